@@ -1,0 +1,6 @@
+namespace GarvoZa {
+/// <summary>
+/// Same signature as animeCallBack.
+/// </summary>
+public delegate bool animePlayerCallBack(string anime, int start, string next);
+}

@@ -1,0 +1,6 @@
+namespace GarvoZa {
+/// <summary>
+/// Takes two id strings.
+/// </summary>
+public delegate bool metaCallBack(string id1, string id2);
+}

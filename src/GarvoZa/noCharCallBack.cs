@@ -1,0 +1,6 @@
+namespace GarvoZa {
+/// <summary>
+/// Returns bool, with no arguments.
+/// </summary>
+public delegate bool noCharCallBack();
+}

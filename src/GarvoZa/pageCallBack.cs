@@ -1,0 +1,6 @@
+namespace GarvoZa {
+/// <summary>
+/// Takes one id string.
+/// </summary>
+public delegate bool pageCallBack(string id);
+}

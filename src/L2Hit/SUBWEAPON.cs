@@ -1,0 +1,34 @@
+namespace L2Hit {
+/// <summary>
+/// The _B members repeat the earlier weapons in the same order, e.g. SUB_SYURIKEN 1 and
+/// SUB_SYURIKEN_B 14.
+/// </summary>
+public enum SUBWEAPON
+{
+	NON,
+	SUB_SYURIKEN,
+	SUB_KURUMA,
+	SUB_DAICHI,
+	SUB_HATUDAN,
+	SUB_MAKIBI,
+	SUB_CHAKURA,
+	SUB_GUN,
+	SUB_BOM,
+	SUB_DISK,
+	SUB_SHIELD1,
+	SUB_SHIELD2,
+	SUB_SHIELD3,
+	SUB_ANKJEWEL,
+	SUB_SYURIKEN_B,
+	SUB_KURUMA_B,
+	SUB_DAICHI_B,
+	SUB_HATUDAN_B,
+	SUB_MAKIBI_B,
+	SUB_CHAKURA_B,
+	SUB_GUN_B,
+	SUB_BOM_B,
+	SUB_DISK_B,
+	SUB_REGUN,
+	SUB_DOGU_BEAM
+}
+}

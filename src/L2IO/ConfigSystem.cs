@@ -1,0 +1,19 @@
+using System.Xml.Serialization;
+using UnityEngine;
+using KaguyaLib;
+
+namespace L2IO
+{
+    public class ConfigSystem
+    {
+        public int keyConfigver;
+
+        /// <summary>
+        /// Leaves keyConfigver at zero until a caller sets it.
+        /// </summary>
+        public ConfigSystem()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,22 @@
+namespace L2Menu {
+/// <summary>
+/// non 0; members follow menu order.
+/// </summary>
+public enum MENUOBJECT
+{
+	non,
+	item,
+	app,
+	text,
+	snap,
+	mantra,
+	music,
+	book,
+	report,
+	skull,
+	config,
+	left_b,
+	right_b,
+	sekihi
+}
+}

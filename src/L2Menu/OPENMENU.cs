@@ -1,0 +1,12 @@
+namespace L2Menu {
+/// <summary>
+/// Each state is paired with its animating state.
+/// </summary>
+public enum OPENMENU
+{
+	close,
+	closeAnime,
+	open,
+	openAnime
+}
+}

@@ -1,0 +1,6 @@
+namespace L2Menu {
+/// <summary>
+/// Called when the text display ends.
+/// </summary>
+public delegate void bunsyouEndCallBack();
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; the stage uses LaserPartScript behaviour as it is.
+/// </summary>
+public class TezcatlipocaLaser : LaserPartScript {
+	
+	
+}
