@@ -312,8 +312,8 @@ public class AnchorGateZ : L2Task.L2TaskSystemBase
 			// at all.
 			if ((myView==null) || (myView.Room==bgsys.getCurrentView().Room)) {
 				bool setEnter=false;
-				NewPlayer.PLAYER_MST s = player.getSta();
-				if (s == NewPlayer.PLAYER_MST.WARP_ACTION || s == NewPlayer.PLAYER_MST.WARP_ACTION_FADE) {
+				NewPlayer.PLAYER_MST ps = player.getSta();
+				if (ps == NewPlayer.PLAYER_MST.WARP_ACTION || ps == NewPlayer.PLAYER_MST.WARP_ACTION_FADE) {
 					return true;
 				}
 				

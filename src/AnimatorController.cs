@@ -2,22 +2,9 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using L2Flag;
-using L2ClassLibrary;
 using L2MobTask;
 using L2Task;
-using L2Effect;
-using L2Bel;
 using L2Base;
-using L2Const;
-using L2ModeClass;
-using L2ModeExtention;
-using L2GameProgressData;
-using L2Character;
-using L2Event;
-using L2Item;
-using L2System;
-using L2CharaMainStatus;
-using L2Moji;
 using L2SE;
 
 

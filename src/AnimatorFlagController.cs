@@ -1,20 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
-using L2ClassLibrary;
 using L2MobTask;
 using L2Task;
-using L2Effect;
-using L2Bel;
 using L2Flag;
 using L2Base;
-using L2Const;
-using L2ModeClass;
-using L2ModeExtention;
-using L2GameProgressData;
-using L2Character;
-using L2Event;
-using L2Item;
-using L2System;
 
 public class AnimatorFlagController : MonoBehaviour {
 	[Tooltip("反映させるフラグですが、一つのコンポーネントでフラグセットを複数持つことができ、setEffectFlagで呼び出す時にセット番号を指定出来ます。")]

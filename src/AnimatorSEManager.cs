@@ -1,14 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 using L2SE;
-using L2ClassLibrary;
 using L2MobTask;
 using L2Task;
-using L2Effect;
 using L2Base;
-using L2Item;
-using L2System;
-using L2Const;
 
 public class AnimatorSEManager : MonoBehaviour {
 	private EnvSEPlayer[] envSeContainer;

@@ -1,16 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
-using L2ClassLibrary;
 using L2MobTask;
 using L2Task;
 using L2Flag;
 using L2Base;
-using L2Const;
-using L2ModeClass;
-using L2ModeExtention;
-using L2Event;
-using L2Item;
-using L2System;
 
 public class AnimatorScreenShaker : MonoBehaviour {
 	[Tooltip("振動設定です。振動設定自体を複数持つ事が出来ます。")]

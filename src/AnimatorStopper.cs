@@ -1,16 +1,7 @@
 using UnityEngine;
 using L2Flag;
-using L2ClassLibrary;
 using L2Task;
-using L2Effect;
-using L2Bel;
 using L2Base;
-using L2Const;
-using L2ModeClass;
-using L2ModeExtention;
-using L2Event;
-using L2Item;
-using L2System;
 using L2MobTask;
 
 public class AnimatorStopper : L2TaskSystemBase

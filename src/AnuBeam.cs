@@ -1,10 +1,8 @@
 using UnityEngine;
 using L2Base;
-using L2Header;
 using L2Task;
 using L2Message;
 using L2MobTask;
-using PaintIn2D;
 using CustomScriptableObject;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using L2Base;
 using L2Message;
-using PaintIn2D;
 using CustomScriptableObject;
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using L2Base;
-using L2GeneralLibrary;
 
 /// <summary>
 /// Opens the dialogue once the player point is inside a box that is areaWidth wide, centred on x,

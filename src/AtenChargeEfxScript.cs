@@ -1,6 +1,4 @@
 using UnityEngine;
-using L2GLDefine;
-using L2Common;
 using L2MobTask;
 
 public class AtenChargeEfxScript : GroundCharacter {

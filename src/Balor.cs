@@ -1,4 +1,5 @@
 using UnityEngine;
+using L2MobTask;
 
 public class Balor : L2MobTask.GroundCharacter
 {		

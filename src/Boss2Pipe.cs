@@ -1,7 +1,6 @@
 using UnityEngine;
 using L2MobTask;
 using L2Base;
-using CharacterInt;
 
 /// <summary>
 /// Fires one homing shot per call to setPipeAttack, following a parent joint each frame; fz 0 is

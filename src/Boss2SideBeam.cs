@@ -1,7 +1,6 @@
 using UnityEngine;
 using L2MobTask;
 using L2Base;
-using CharacterInt;
 
 /// <summary>
 /// Side laser with two entry points: a fixed position and direction, or a joint-tracked position

@@ -1,7 +1,6 @@
 using UnityEngine;
 using L2MobTask;
 using L2Base;
-using CharacterInt;
 
 /// <summary>
 /// Falling press: appears at the top of the view, drops until it lands, then shakes the screen and

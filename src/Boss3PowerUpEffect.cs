@@ -1,7 +1,6 @@
 using UnityEngine;
 using L2MobTask;
 using L2Base;
-using CharacterInt;
 
 /// <summary>
 /// Power-up effect that freezes its animator and particles while the pause flag is set and reports

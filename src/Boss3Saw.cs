@@ -1,7 +1,6 @@
 using UnityEngine;
 using L2MobTask;
 using L2Base;
-using CharacterInt;
 
 /// <summary>
 /// Saw that leaps in an arc, rolls along the ground once it lands, and is destroyed on hitting a

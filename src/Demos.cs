@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using L2Base;
-using L2Work;
 using L2Task;
 using System;
 using TMPro;

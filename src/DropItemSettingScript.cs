@@ -2,7 +2,6 @@ using UnityEngine;
 using L2MobTask;
 using L2SoundManager;
 using L2Flag;
-using L2EffectManager;
 
 /// <summary>
 /// Per-enemy drop table. setItemValues must run before popDropItem, or the amounts stay at zero.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using L2MobTask;
 using L2Flag;
-using L2res;
 
 public class Echidna : GroundCharacter
 {

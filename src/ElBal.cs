@@ -1,10 +1,7 @@
 using UnityEngine;
 using L2Base;
 using L2MobTask;
-using L2TaskList;
 using L2Flag;
-using L2Script;
-using L2Sound;
 
 /// <summary>
 /// 幽閉の城のエルバル(基底クラス）

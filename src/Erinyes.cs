@@ -1,5 +1,4 @@
 using UnityEngine;
-using L2Utility;
 using L2MobTask;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using L2Base;
 using L2Task;
 using L2Hit;
-using L2Navigate;
 using L2MobTask;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using L2Engine;
 using L2Flag;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using L2GLib;
-using L2GLib.FileSystem;
 using L2MobTask;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using L2GLib.DataTable;
 using L2MobTask;
 
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using L2GLib;
 using L2MobTask;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Define;
 
 /// <summary>
 /// Hitscan shot: resolves its whole path on the first frame it runs, then ends on the next.

@@ -1,6 +1,4 @@
 using UnityEngine;
-using L2GLib;
-using L2GLib.DataTable;
 using L2MobTask;
 
 /// <summary>

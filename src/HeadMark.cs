@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using TMPro;
 using UnityEngine.UI;
-using PS4L2;
 
 /// <summary>
 ///		セーブ関連の便利な固定値

@@ -143,11 +143,11 @@ public class HresvergBeam : GroundCharacter
 			if( count > 60 )
 			{
 				fz++;
-				Vector3	lScale		= mainSS.MyObject.transform.localScale;
+				Vector3	lScaleB		= mainSS.MyObject.transform.localScale;
 				// Stretch starts at scale 32/105; minLength (32 units) is the width that does not
 				// shift the position.
-				lScale.x			= nowScale = 32 / baseLength;
-				mainSS.MyObject.transform.localScale	= lScale;
+				lScaleB.x			= nowScale = 32 / baseLength;
+				mainSS.MyObject.transform.localScale	= lScaleB;
 				
 				mainSS.setAnime( mainSS.getAnimeIndexNo( "bullet2" ), 0, 0, Speed );
 				minLength			= baseLength * nowScale;

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using L2Base;
+using Charcter = L2Base.Charcter;
 using L2MobTask;
 
 public class JormungandFinisher : GuardianFinisher {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using L2Base;
-using L2Achivement;
 
 public class L2DebugPlayerLocation : MonoBehaviour {
 

@@ -1,14 +1,7 @@
 using UnityEngine;
 
-using AC = L2Utilities.AppCaller;
-using FB = L2Utilities.ForbidInt;
-using MG = myView.LocalMargin;
 using MCB = L2MobTask.MoveCharacterBase;
-using MSN = L2MobTask.MyScene;
-using SP = L2MobTask.SP;
 using SC = L2MobTask.SpriteStudioContainer;
-using TP = L2Utilities.TimerProcedure;
-using UT = L2Utilities.Utility;
 
 /// <summary>
 /// First boss phase. fz is the state: 100/101 intro, 0–9 hover, turn, damage, dive and climb, 255

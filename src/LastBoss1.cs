@@ -1,14 +1,7 @@
 using UnityEngine;
 
-using AC = L2Utilities.AppCaller;
-using FB = L2Utilities.ForbidInt;
-using MG = myView.LocalMargin;
 using MCB = L2MobTask.MoveCharacterBase;
-using MSN = L2MobTask.MyScene;
-using SP = L2MobTask.SP;
 using SC = L2MobTask.SpriteStudioContainer;
-using TP = L2Utilities.TimerProcedure;
-using UT = L2Utilities.Utility;
 
 /// <summary>
 /// Second phase. It owns floors, tentacles and the head, hand and sword. HP mirrors the head, and

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using L2GlobalDefine;
-using FieldDef;
 
 /**
 	LastBossの第三段階等の変形演出を制御する

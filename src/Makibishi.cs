@@ -1,5 +1,4 @@
 using UnityEngine;
-using Define;
 
 /// <summary>
 /// Caltrops: thrown in an arc, bounce and slide on the ground, then lie still until their frame

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using static UnityEngine.UI.GridLayoutGroup;
-using static L2MobTask;
+using L2MobTask;
 using static L2Global;
 using static L2ClipGlobal;
 

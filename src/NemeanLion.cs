@@ -1,10 +1,8 @@
 using L2MobTask;
 using UnityEngine;
 using L2Base;
-using L2Player;
 using UnityEngine.UI;
 using TMPro;
-using MessagePack;
 
 //ネメアの獅子
 public class NemeanLion : GroundCharacter

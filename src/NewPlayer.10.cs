@@ -1,5 +1,6 @@
 using UnityEngine;
 using L2Base;
+using Charcter = L2Base.Charcter;
 using L2Task;
 using L2Hit;
 using L2MobTask;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using L2Base;
+using L2Base.Charcter;
 using L2Hit;
 using L2Task;
 
@@ -193,7 +194,7 @@ public partial class NewPlayer : L2TaskSystemBase
 						hangDmg = 0;
 
 						sta = PLAYER_MST.HANGMAN;
-						if(look_type == VECTOR_TYPE.LEFT){
+						if(look_type == LOOK_MODE.LEFT){
 							pani.setAnime(PLAYERANIME.swimStreamUD,VECTOR_TYPE.LEFT,0,true,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.ATTACK);
 						}else{
 							pani.setAnime(PLAYERANIME.swimStreamUD,VECTOR_TYPE.RIGHT,0,true,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.ATTACK);
@@ -210,7 +211,7 @@ public partial class NewPlayer : L2TaskSystemBase
 					}else{
 
 						sta = PLAYER_MST.WEIGHT;
-						if(look_type == VECTOR_TYPE.LEFT){
+						if(look_type == LOOK_MODE.LEFT){
 							pani.setAnime(PLAYERANIME.omori,VECTOR_TYPE.LEFT,1,true,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.JUMPTURN);
 						}else{
 							pani.setAnime(PLAYERANIME.omori,VECTOR_TYPE.RIGHT,1,true,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.JUMPTURN);
@@ -303,28 +304,28 @@ public partial class NewPlayer : L2TaskSystemBase
 					// Stairs use ATTACK blocking instead of JUMPTURN.
 					switch(sta){
 					case PLAYER_MST.LADDER:
-						if(look_type == VECTOR_TYPE.LEFT){
+						if(look_type == LOOK_MODE.LEFT){
 							pani.setAnime(PLAYERANIME.useItem,VECTOR_TYPE.LEFT,1,true,move_normal,true,true,false,PLAYER_ANIMETION_LEVEL.JUMPTURN);
 						}else{
 							pani.setAnime(PLAYERANIME.useItem,VECTOR_TYPE.RIGHT,1,true,move_normal,true,true,false,PLAYER_ANIMETION_LEVEL.JUMPTURN);
 						}
 						break;
 					case PLAYER_MST.STAIRS:
-						if(look_type == VECTOR_TYPE.LEFT){
+						if(look_type == LOOK_MODE.LEFT){
 							pani.setAnime(PLAYERANIME.useItem,VECTOR_TYPE.LEFT,1,true,move_normal,true,true,false,PLAYER_ANIMETION_LEVEL.ATTACK);
 						}else{
 							pani.setAnime(PLAYERANIME.useItem,VECTOR_TYPE.RIGHT,1,true,move_normal,true,true,false,PLAYER_ANIMETION_LEVEL.ATTACK);
 						}
 						break;
 					case PLAYER_MST.WALK:
-						if(look_type == VECTOR_TYPE.LEFT){
+						if(look_type == LOOK_MODE.LEFT){
 							pani.setAnime(PLAYERANIME.useItem,VECTOR_TYPE.LEFT,1,true,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.JUMPTURN);
 						}else{
 							pani.setAnime(PLAYERANIME.useItem,VECTOR_TYPE.RIGHT,1,true,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.JUMPTURN);
 						}
 						break;
 					default:
-						if(look_type == VECTOR_TYPE.LEFT){
+						if(look_type == LOOK_MODE.LEFT){
 							pani.setAnime(PLAYERANIME.useItem,VECTOR_TYPE.LEFT,1,true,move_normal,true,true,false,PLAYER_ANIMETION_LEVEL.JUMPTURN);
 						}else{
 							pani.setAnime(PLAYERANIME.useItem,VECTOR_TYPE.RIGHT,1,true,move_normal,true,true,false,PLAYER_ANIMETION_LEVEL.JUMPTURN);
@@ -426,7 +427,7 @@ public partial class NewPlayer : L2TaskSystemBase
 						// DOWN.
 						if(hitCheckBottom(out raycasthit)){
 							sta = PLAYER_MST.WALK;
-							if(look_type == VECTOR_TYPE.LEFT){
+							if(look_type == LOOK_MODE.LEFT){
 								pani.setAnime(PLAYERANIME.wait,VECTOR_TYPE.LEFT,0,true,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.ATTACK);
 							}else{
 								pani.setAnime(PLAYERANIME.wait,VECTOR_TYPE.RIGHT,0,true,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.ATTACK);
@@ -436,7 +437,7 @@ public partial class NewPlayer : L2TaskSystemBase
 							rakka.x = 0;
 							rakka.y = 0;
 							sta = PLAYER_MST.DOWN;
-							if(look_type == VECTOR_TYPE.LEFT){
+							if(look_type == LOOK_MODE.LEFT){
 								pani.setAnime(PLAYERANIME.jumpDown,VECTOR_TYPE.LEFT,0,true,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.ATTACK);
 							}else{
 								pani.setAnime(PLAYERANIME.jumpDown,VECTOR_TYPE.RIGHT,0,true,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.ATTACK);
@@ -468,7 +469,7 @@ public partial class NewPlayer : L2TaskSystemBase
 
 					sta = PLAYER_MST.WALK;
 
-					if(look_type == VECTOR_TYPE.LEFT){
+					if(look_type == LOOK_MODE.LEFT){
 						pani.setAnime(PLAYERANIME.fanfale,VECTOR_TYPE.LEFT,0,true,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.ATTACK);
 					}else{
 						pani.setAnime(PLAYERANIME.fanfale,VECTOR_TYPE.RIGHT,0,true,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.ATTACK);
@@ -519,7 +520,7 @@ public partial class NewPlayer : L2TaskSystemBase
 			pani.setBlock(PLAYER_ANIMETION_LEVEL.NON);
 
 
-			if(look_type == VECTOR_TYPE.LEFT){
+			if(look_type == LOOK_MODE.LEFT){
 				pani.setAnime(anm,VECTOR_TYPE.LEFT,loop,dynamic,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.NON );
 			}else{
 				pani.setAnime(anm,VECTOR_TYPE.RIGHT,loop,dynamic,move_normal,true,true,true,PLAYER_ANIMETION_LEVEL.NON );

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Animations;
 using TMPro;
 using L2Base;//ここにL2KEYSがあるから必ず必要
 using L2MobTask;

@@ -4,16 +4,8 @@ using UnityEngine;
 using Steamworks;
 
 using L2Base;
-using L2Task.Task;
-using L2Base.Setting;
-using L2Base.Particle;
 using L2Base.Charcter;
-using L2Base.Aura;
-using L2Base.Weapon;
-using L2Base.Data;
 using L2Task;
-using L2Base.Status;
-using L2Base.Navi;
 
 /// <summary>
 /// プレイヤー情報(アニメーション・移動・姿勢変化など,プレイヤーキャラ制御)

@@ -1,13 +1,8 @@
 using UnityEngine;
-using DG.Tweening;
 using L2Base;
-using L2Base.Interface;
 using L2Base.Charcter;
-using PlayerOption;
 using L2MobTask;
 using L2Hit;
-using SubWeaponDefs;
-using BossDefs;
 
 public partial class NewPlayer : L2Task.L2TaskSystemBase {
 

@@ -1,9 +1,6 @@
 using UnityEngine;
 using L2Base;
 using L2Base.Charcter;
-using L2Base.XmlDataContener;
-using L2Base.GimmickSystem;
-using L2Save;
 
 using L2Math = L2Base.L2Math;
 

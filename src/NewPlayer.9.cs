@@ -2,15 +2,8 @@ using UnityEngine;
 using System;
 using System.Xml.Serialization;
 using L2Base;
-using L2Base.Sprite;
 using L2Base.Charcter;
 using L2Task;
-using L2Action;
-using L2Action.Operation;
-using L2Option;
-using L2Element;
-using L2ReplaceTexture;
-using UnityEngine.Rendering;
 using UnityStandardAssets.ImageEffects;
 
 public partial class NewPlayer : L2TaskSystemBase
@@ -813,7 +806,7 @@ public partial class NewPlayer : L2TaskSystemBase
                             // and the squat counter is reset.
                             if (Mathf.Abs(icepow) >= currentWalkSpd)
                             {
-                                if (footCon != L2Base.FOOT_CONDITION.SNOW)
+                                if (footCon != FOOT_CONDITION.SNOW)
                                 {
                                     pani.setBlock(PLAYER_ANIMETION_LEVEL.NON);
                                     sta = PLAYER_MST.SLIP;
@@ -986,7 +979,7 @@ public partial class NewPlayer : L2TaskSystemBase
                                             }
                                             switch (footCon)
                                             {
-                                                case L2Base.FOOT_CONDITION.ICE:
+                                                case FOOT_CONDITION.ICE:
                                                     slipSeFunc();
                                                     break;
                                             }
@@ -1035,7 +1028,7 @@ public partial class NewPlayer : L2TaskSystemBase
                                             }
                                             switch (footCon)
                                             {
-                                                case L2Base.FOOT_CONDITION.ICE:
+                                                case FOOT_CONDITION.ICE:
                                                     slipSeFunc();
                                                     break;
                                             }

@@ -716,10 +716,6 @@ public partial class NewPlayer : L2Task.L2TaskSystemBase
     // ミョルニルバー回収した数
     protected int thunderHitCount = 0;
 
-    protected MoveObjectTester roofPress;
-    protected MoveObjectTester floorPress;
-    protected MoveObjectTester leftPress;
-    protected MoveObjectTester rightPress;
     
     // 圧死完了までの検査用フレーム
     private int pressDeathCounter;

@@ -1,8 +1,6 @@
 using L2Base;
-using L2Comp;
 using L2Flag;
 using L2MobTask;
-using L2Player;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using L2Comp;
 using L2Flag;
 using L2MobTask;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Define;
 using L2MobTask;
 
 /// <summary>

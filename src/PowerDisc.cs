@@ -1,5 +1,4 @@
 using UnityEngine;
-using Define;
 
 /// <summary>
 /// Spinning disc: ends on the first enemy hit; on a wall it stops dealing damage, glows additively

@@ -1,7 +1,6 @@
 using UnityEngine;
 using L2Base;
 using L2MobTask;
-using XL2Entry;
 
 /// <summary>
 /// Ground-based boss that hops between floorPositions markers, then attacks with fire, dash, tail

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debug = L2Base.dbg;
 
 public class Rhakshasa : L2MobTask.GroundCharacter
 {

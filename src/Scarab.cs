@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debug = L2Base.dbg;
 
 /// <summary>
 /// Beetle that walks, turns at walls and ledges, and at a ledge found above the player brings out a

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using TMPro;
 using L2Base;
 using L2Menu;
-using L2Data;
 using GarvoZa;
 using L2Task;
 using L2Sys;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using L2Base;
 using L2Menu;
-using L2Data;
 using GarvoZa;
 
 public class SekihiText : MonoBehaviour{

@@ -1,10 +1,8 @@
 using UnityEngine;
-using UnityEngine.Serialization;
 using TMPro;
 
 using L2Base;
 using L2Task;
-using L2Worker;
 using GarvoZa;
 using L2Menu;
 

@@ -4,7 +4,6 @@
  * @date   2019/08/20
  */
 using UnityEngine;
-using L2GameParameter;
 
 /// <summary>
 /// Stage controller for the boss fight: spawns rock waves, tracks how many rocks remain, forwards

@@ -4,7 +4,6 @@
  * @date   2019/09/04
  */
 using UnityEngine;
-using L2GameParameter;
 
 /// <summary>
 /// Boss drool: falls, slows near the floor, and on its first grounded frame spawns one fire to each

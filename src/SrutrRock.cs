@@ -4,7 +4,6 @@
  * @date   2019/08/21
  */
 using UnityEngine;
-using L2GameParameter;
 
 /// <summary>
 /// Falling rock: damages enemies while falling, gets crushed when destroyed, overloaded or kicked,

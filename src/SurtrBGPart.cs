@@ -1,5 +1,4 @@
 using UnityEngine;
-using L2GameParameter;
 
 /// <summary>
 /// Background piece that breaks once when an attack rect overlaps its fixed hit area.

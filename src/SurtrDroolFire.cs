@@ -4,7 +4,6 @@
  * @date   2019/09/04
  */
 using UnityEngine;
-using L2GameParameter;
 
 /// <summary>
 /// Fire spreading along the ground; each fire spawns the next one when it stops, until the limit

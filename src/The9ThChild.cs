@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using L2GlobalDefine;
 using L2MobTask;
 
 /**

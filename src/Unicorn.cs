@@ -1,16 +1,7 @@
 using UnityEngine;
 using L2Base;
 using L2Core;
-using L2MagicSystem;
 using L2MobTask;
-using L2ItemUpgradeSystem;
-using L2ObjectAlphaChanger;
-using L2VisualEffectSystem;
-using L2Player;
-using L2ScrollSystem;
-using L2ItemBase;
-using L2TownSystem;
-using L2UserInterface;
 
 public class Unicorn : GroundCharacter{
 	public int		baseDashPower;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using L2System;
 
 /// <summary>
 /// Tracks the water stage's horizontal scroll and pushes each frame's whole-unit step onto the

@@ -1,6 +1,5 @@
 using UnityEngine;
 using L2MobTask;
-using L2Effect;
 
 /// <summary>
 /// Bullet that splits into two VritraSpread shots after a level-scaled delay, or at once when it

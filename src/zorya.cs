@@ -1,11 +1,7 @@
 using System;
 using UnityEngine;
 using L2Base;
-using L2EnemyTask;
-using L2EffectTask;
-using L2GameTask;
 using L2MobTask;
-using L2Particles;
 using L2SE;
 
 /// <summary>

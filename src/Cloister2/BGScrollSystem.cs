@@ -1,15 +1,12 @@
 using UnityEngine;
-using Cloister2;
 using System.Collections.Generic;
 
-namespace Cloister2
-{
     /*	シーン開始時にAnchorを参照して初期座標の決定（見下ろし型視覚調整あり） */
     /*	スクロールマネージャを紐付け */
 
 
     [ExecuteInEditMode]
-    public class BGScrollSystem : Cloister2.L2Task.L2TaskSystemBase
+    public class BGScrollSystem : L2Task.L2TaskSystemBase
     {
         protected List<BGScrollLayer> bgLayers = new List<BGScrollLayer>();
         public FieldRoomSetter roomSetter;
@@ -46,7 +43,7 @@ namespace Cloister2
         protected BGAbstractScrollController scroller;
         protected L2SystemCore syscore;
        
-        private Cloister2.NewPlayer plObj;
+        private NewPlayer plObj;
         private float onePixelFloat;
         private ViewProperty currentView;
         private ViewProperty preView;
@@ -1361,4 +1358,3 @@ namespace Cloister2
         }
 
     }
-}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using L2Work;
 using L2Task;
 using TMPro;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
-using texttagmod;
 using L2IO;
 using L2Base;
-using L2Main;
 using TMPro;
 
 namespace L2Menu

@@ -3,7 +3,6 @@ using L2Base;
 using TMPro;
 using GarvoZa;
 using System;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 
 namespace L2Menu

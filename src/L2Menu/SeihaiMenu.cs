@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using L2;
-using L2SystemSave;
 using L2Base;
 using L2Task;
-using L2Map;
 using GarvoZa;
 
 namespace L2Menu

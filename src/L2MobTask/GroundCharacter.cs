@@ -1,6 +1,5 @@
 using UnityEngine;
 using L2Base;
-using L2EventDB;
 
 namespace L2MobTask
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MyDef;
 using L2Base;
 
 namespace L2MobTask

@@ -72,7 +72,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 	/// is chosen, a second pass plays attack sounds, and the request is stored in buffp, buffv and
 	/// buff_speed for setShieldMode and the next wait check.
 	/// </summary>
-	public override void animetion(PlayerAnimetionBase.PLAYERANIME a, PlayerAnimetionBase.VECTOR_TYPE v, int loop, bool dynamic, Vector3 nor, int start = 0, float speed = 1f)
+	public override void animetion(PLAYERANIME a, VECTOR_TYPE v, int loop, bool dynamic, Vector3 nor, int start = 0, float speed = 1f)
 	{
 		// Stays true only for a wait request that follows updownEnd; every other request leaves it
 		// false.
@@ -85,96 +85,96 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		{
 		// Fanfale, the numbered animeN poses, the item poses and enter use a single clip for both
 		// facings, so v is ignored here. Shield mode is switched off first.
-		case PlayerAnimetionBase.PLAYERANIME.fanfale:
+		case PLAYERANIME.fanfale:
 			// setShieldMode sees shieldActive already cleared above, so it only updates shMode and
 			// does not replay the previous clip.
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Fanfale, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime0:
+		case PLAYERANIME.anime0:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime0, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime1:
+		case PLAYERANIME.anime1:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime1, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime2:
+		case PLAYERANIME.anime2:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime2, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime3:
+		case PLAYERANIME.anime3:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime3, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime4:
+		case PLAYERANIME.anime4:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime4, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime5:
+		case PLAYERANIME.anime5:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime5, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime6:
+		case PLAYERANIME.anime6:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime6, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime7:
+		case PLAYERANIME.anime7:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime7, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime8:
+		case PLAYERANIME.anime8:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime8, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime9:
+		case PLAYERANIME.anime9:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime9, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime10:
+		case PLAYERANIME.anime10:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime10, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime11:
+		case PLAYERANIME.anime11:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime11, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime12:
+		case PLAYERANIME.anime12:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime12, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime13:
+		case PLAYERANIME.anime13:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime13, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime14:
+		case PLAYERANIME.anime14:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime14, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime15:
+		case PLAYERANIME.anime15:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime15, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime16:
+		case PLAYERANIME.anime16:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime16, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime17:
+		case PLAYERANIME.anime17:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime17, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime18:
+		case PLAYERANIME.anime18:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime18, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.anime19:
+		case PLAYERANIME.anime19:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Anime19, loop, start, speed);
 			break;
 		// Damage, swim, slip, glap, push and sub-weapon poses keep shMode as it is, so the shield
 		// comes back on the next shield-capable pose.
-		case PlayerAnimetionBase.PLAYERANIME.jumpSlip:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.jumpSlip:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.JumpSlipL, loop, start, speed);
 			}
@@ -183,8 +183,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.JumpSlipR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.damageBt:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.damageBt:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DamageBLt, loop, start, speed);
 			}
@@ -193,8 +193,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DamageBRt, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.damageBg:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.damageBg:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DamageBLg, loop, start, speed);
 			}
@@ -203,8 +203,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DamageBRg, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.damageDt:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.damageDt:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DamageDLt, loop, start, speed);
 			}
@@ -213,8 +213,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DamageDRt, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.damageDg:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.damageDg:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DamageDLg, loop, start, speed);
 			}
@@ -223,8 +223,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DamageDRg, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.damageFt:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.damageFt:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DamageFLt, loop, start, speed);
 			}
@@ -233,8 +233,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DamageFRt, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.damageFg:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.damageFg:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DamageFLg, loop, start, speed);
 			}
@@ -243,8 +243,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DamageFRg, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.damageUt:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.damageUt:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DamageULt, loop, start, speed);
 			}
@@ -253,8 +253,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DamageURt, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.damageUg:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.damageUg:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DamageULg, loop, start, speed);
 			}
@@ -263,24 +263,24 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DamageURg, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.getItemStartJ:
+		case PLAYERANIME.getItemStartJ:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.GetItemStartJ, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.getItemStartL:
+		case PLAYERANIME.getItemStartL:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.GetItemStartL, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.getItemEndL:
+		case PLAYERANIME.getItemEndL:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.GetItemEndL, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.useItem:
+		case PLAYERANIME.useItem:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.UseItem, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.swimStream1:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.swimStream1:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SwimStream1L, loop, start, speed);
 			}
@@ -289,8 +289,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SwimStream1R, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.swimStream2:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.swimStream2:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SwimStream2L, loop, start, speed);
 			}
@@ -299,8 +299,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SwimStream2R, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.swimStreamUD:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.swimStreamUD:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SwimStreamUDL, loop, start, speed);
 			}
@@ -311,9 +311,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			break;
 		// Shield break, slip down, dash, falls, omori and death poses force shield mode off, so a
 		// later idle or walk shows the plain clip until shield mode is set again.
-		case PlayerAnimetionBase.PLAYERANIME.shieldBreak:
+		case PLAYERANIME.shieldBreak:
 			this.setShieldMode(false);
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.ShieldBreakL, loop, start, speed);
 			}
@@ -322,9 +322,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.ShieldBreakR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.slipDown:
+		case PLAYERANIME.slipDown:
 			this.setShieldMode(false);
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SlipDownL, loop, start, speed);
 			}
@@ -333,9 +333,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SlipDownR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.dash:
+		case PLAYERANIME.dash:
 			this.setShieldMode(false);
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DashL, loop, start, speed);
 			}
@@ -344,9 +344,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DashR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.dashEnd:
+		case PLAYERANIME.dashEnd:
 			this.setShieldMode(false);
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DashEndL, loop, start, speed);
 			}
@@ -355,8 +355,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DashEndR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.slip:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.slip:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SlipL, loop, start, speed);
 			}
@@ -365,8 +365,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SlipR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.updownEnd:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.updownEnd:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.UpdownEndL, loop, start, speed);
 			}
@@ -375,8 +375,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.UpdownEndR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.slipRun:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.slipRun:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SlipRunL, loop, start, speed);
 			}
@@ -385,8 +385,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SlipRunR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.slide:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.slide:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SlideL, loop, start, speed);
 			}
@@ -395,8 +395,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SlideR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.slipFall:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.slipFall:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SlipFallL, loop, start, speed);
 			}
@@ -405,8 +405,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SlipFallR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.swim:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.swim:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SwimL, loop, start, speed);
 			}
@@ -415,9 +415,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SwimR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.jumpFalldown:
+		case PLAYERANIME.jumpFalldown:
 			this.setShieldMode(false);
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.JumpFalldownL, loop, start, speed);
 			}
@@ -426,8 +426,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.JumpFalldownR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.glap:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.glap:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.GlapL, loop, start, speed);
 			}
@@ -436,8 +436,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.GlapR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.glapPre:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.glapPre:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.GlapPreL, loop, start, speed);
 			}
@@ -446,8 +446,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.GlapPreR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.glapEnd:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.glapEnd:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.GlapEndL, loop, start, speed);
 			}
@@ -456,8 +456,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.GlapEndR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.glapJump:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.glapJump:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.GlapJumpL, loop, start, speed);
 			}
@@ -466,8 +466,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.GlapJumpR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.glapSlide:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.glapSlide:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.GlapSlideL, loop, start, speed);
 			}
@@ -476,8 +476,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.GlapSlideR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.push:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.push:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.PushL, loop, start, speed);
 			}
@@ -486,8 +486,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.PushR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.cantPush:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.cantPush:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.CantPushL, loop, start, speed);
 			}
@@ -496,8 +496,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.CantPushR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.shuriken:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.shuriken:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.ShurikenL, loop, start, speed);
 			}
@@ -506,8 +506,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.ShurikenR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.yari:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.yari:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.YariL, loop, start, speed);
 			}
@@ -516,8 +516,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.YariR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.yariU:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.yariU:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.YariUL, loop, start, speed);
 			}
@@ -526,8 +526,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.YariUR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.yariN:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.yariN:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.YariNL, loop, start, speed);
 			}
@@ -536,8 +536,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.YariNR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.hatudan:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.hatudan:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.HatudanL, loop, start, speed);
 			}
@@ -546,8 +546,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.HatudanR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.makibishi:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.makibishi:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.MakibishiL, loop, start, speed);
 			}
@@ -556,8 +556,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.MakibishiR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.chaklam:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.chaklam:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.ChaklamL, loop, start, speed);
 			}
@@ -566,8 +566,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.ChaklamR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.gun:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.gun:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.GunL, loop, start, speed);
 			}
@@ -576,8 +576,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.GunR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.gunRe:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.gunRe:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.GunReL, loop, start, speed);
 			}
@@ -586,8 +586,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.GunReR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.bomb:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.bomb:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.BombL, loop, start, speed);
 			}
@@ -596,8 +596,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.BombR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.bombD:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.bombD:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.BombDL, loop, start, speed);
 			}
@@ -609,11 +609,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		// Idle, walk, jump, squat, turnWait, narrowUp, narrowDown, lookup and ladder-wait poses
 		// are shield-capable. When shMode is set, the pose's own clip is replaced by the single
 		// ShieldL or ShieldR clip.
-		case PlayerAnimetionBase.PLAYERANIME.turnWait:
+		case PLAYERANIME.turnWait:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -622,7 +622,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.TurnWaitL, loop, start, speed);
 			}
@@ -631,11 +631,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.TurnWaitR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.narrowUp:
+		case PLAYERANIME.narrowUp:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -644,7 +644,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.NarrowUpL, loop, start, speed);
 			}
@@ -653,11 +653,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.NarrowUpR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.narrowDown:
+		case PLAYERANIME.narrowDown:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -666,7 +666,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.NarrowDownL, loop, start, speed);
 			}
@@ -675,11 +675,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.NarrowDownR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.lookup:
+		case PLAYERANIME.lookup:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -688,7 +688,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.LookupL, loop, start, speed);
 			}
@@ -697,9 +697,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.LookupR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.dead:
+		case PLAYERANIME.dead:
 			this.setShieldMode(false);
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DeadL, loop, start, speed);
 			}
@@ -708,9 +708,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DeadR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.dead_water:
+		case PLAYERANIME.dead_water:
 			this.setShieldMode(false);
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DeadL_water, loop, start, speed);
 			}
@@ -719,9 +719,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DeadR_water, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.dead_magma:
+		case PLAYERANIME.dead_magma:
 			this.setShieldMode(false);
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DeadL_magma, loop, start, speed);
 			}
@@ -732,9 +732,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			break;
 		// Only weapon-swing poses clear noAttackMode, which is why getShieldActiveMode returns 1
 		// for them.
-		case PlayerAnimetionBase.PLAYERANIME.axe:
+		case PLAYERANIME.axe:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.AxeL, loop, start, speed);
 			}
@@ -743,9 +743,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.AxeR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.axeend:
+		case PLAYERANIME.axeend:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.AxeLend, loop, start, speed);
 			}
@@ -754,9 +754,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.AxeRend, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip:
+		case PLAYERANIME.whip:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WhipL, loop, start, speed);
 			}
@@ -765,9 +765,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WhipR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whipend:
+		case PLAYERANIME.whipend:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WhipLend, loop, start, speed);
 			}
@@ -776,9 +776,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WhipRend, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whipCon1:
+		case PLAYERANIME.whipCon1:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WhipCon1L, loop, start, speed);
 			}
@@ -787,9 +787,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WhipCon1R, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whipCon2:
+		case PLAYERANIME.whipCon2:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WhipCon2L, loop, start, speed);
 			}
@@ -798,9 +798,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WhipCon2R, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip2:
+		case PLAYERANIME.whip2:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WhipL2, loop, start, speed);
 			}
@@ -809,9 +809,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WhipR2, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip2end:
+		case PLAYERANIME.whip2end:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WhipL2end, loop, start, speed);
 			}
@@ -820,9 +820,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WhipR2end, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip2Con1:
+		case PLAYERANIME.whip2Con1:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WhipCon1L2, loop, start, speed);
 			}
@@ -831,9 +831,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WhipCon1R2, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip2Con2:
+		case PLAYERANIME.whip2Con2:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WhipCon2L2, loop, start, speed);
 			}
@@ -842,9 +842,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WhipCon2R2, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip3:
+		case PLAYERANIME.whip3:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WhipL3, loop, start, speed);
 			}
@@ -853,9 +853,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WhipR3, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip3end:
+		case PLAYERANIME.whip3end:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WhipL3end, loop, start, speed);
 			}
@@ -864,9 +864,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WhipR3end, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip3Con1:
+		case PLAYERANIME.whip3Con1:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WhipCon1L3, loop, start, speed);
 			}
@@ -875,9 +875,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WhipCon1R3, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip3Con2:
+		case PLAYERANIME.whip3Con2:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WhipCon2L3, loop, start, speed);
 			}
@@ -886,9 +886,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WhipCon2R3, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.knife:
+		case PLAYERANIME.knife:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.KnifeL, loop, start, speed);
 			}
@@ -897,9 +897,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.KnifeR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.knifeend:
+		case PLAYERANIME.knifeend:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.KnifeLend, loop, start, speed);
 			}
@@ -908,9 +908,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.KnifeRend, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.knifeCon1:
+		case PLAYERANIME.knifeCon1:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.KnifeCon1L, loop, start, speed);
 			}
@@ -919,9 +919,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.KnifeCon1R, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.knifeCon2:
+		case PLAYERANIME.knifeCon2:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.KnifeCon2L, loop, start, speed);
 			}
@@ -930,9 +930,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.KnifeCon2R, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.knifeCon3:
+		case PLAYERANIME.knifeCon3:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.KnifeCon3L, loop, start, speed);
 			}
@@ -941,9 +941,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.KnifeCon3R, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.rapier:
+		case PLAYERANIME.rapier:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.RapierL, loop, start, speed);
 			}
@@ -952,9 +952,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.RapierR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.rapierend:
+		case PLAYERANIME.rapierend:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.RapierLend, loop, start, speed);
 			}
@@ -963,9 +963,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.RapierRend, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.rapierCon1:
+		case PLAYERANIME.rapierCon1:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.RapierCon1L, loop, start, speed);
 			}
@@ -974,9 +974,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.RapierCon1R, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.rapierCon2:
+		case PLAYERANIME.rapierCon2:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.RapierCon2L, loop, start, speed);
 			}
@@ -985,9 +985,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.RapierCon2R, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.sword:
+		case PLAYERANIME.sword:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SwordL, loop, start, speed);
 			}
@@ -996,9 +996,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SwordR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.swordend:
+		case PLAYERANIME.swordend:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SwordLend, loop, start, speed);
 			}
@@ -1007,9 +1007,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SwordRend, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.swordCon1:
+		case PLAYERANIME.swordCon1:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SwordCon1L, loop, start, speed);
 			}
@@ -1018,9 +1018,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SwordCon1R, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.swordCon2:
+		case PLAYERANIME.swordCon2:
 			this.noAttackMode = false;
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SwordCon2L, loop, start, speed);
 			}
@@ -1029,8 +1029,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SwordCon2R, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.narrow:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.narrow:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.NarrowL, loop, start, speed);
 			}
@@ -1039,11 +1039,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.NarrowR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.walk:
+		case PLAYERANIME.walk:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1052,7 +1052,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WalkL, loop, start, speed);
 			}
@@ -1063,11 +1063,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			break;
 		// walkD and walkU reuse the plain walk clips; only the pose name recorded in buffp
 		// differs.
-		case PlayerAnimetionBase.PLAYERANIME.walkD:
+		case PLAYERANIME.walkD:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1076,7 +1076,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WalkL, loop, start, speed);
 			}
@@ -1085,11 +1085,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WalkR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.walkU:
+		case PLAYERANIME.walkU:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1098,7 +1098,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WalkL, loop, start, speed);
 			}
@@ -1107,11 +1107,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WalkR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.wait:
+		case PLAYERANIME.wait:
 			// A wait request is dropped when the previous clip was updownEnd and the facing is
 			// unchanged or was non, so the climb-off clip plays to its end; shieldActive and buff
 			// state are still updated below as though wait had played.
-			if ((v == base.buffv || base.buffv == PlayerAnimetionBase.VECTOR_TYPE.non) && base.buffp == PlayerAnimetionBase.PLAYERANIME.updownEnd)
+			if ((v == base.buffv || base.buffv == VECTOR_TYPE.non) && base.buffp == PLAYERANIME.updownEnd)
 			{
 				flag = true;
 			}
@@ -1124,7 +1124,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1133,7 +1133,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WaitL, loop, start, speed);
 			}
@@ -1142,8 +1142,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WaitR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.narrowTurn:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.narrowTurn:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.NarrowTurnL, loop, start, speed);
 			}
@@ -1152,8 +1152,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.NarrowTurnR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.turn:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.turn:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.TurnL, loop, start, speed);
 			}
@@ -1162,11 +1162,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.TurnR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.jumpStart:
+		case PLAYERANIME.jumpStart:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1175,7 +1175,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.JumpStartL, loop, start, speed);
 			}
@@ -1184,11 +1184,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.JumpStartR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.jumpTop:
+		case PLAYERANIME.jumpTop:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1197,7 +1197,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.JumpTopL, loop, start, speed);
 			}
@@ -1206,11 +1206,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.JumpTopR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.jumpUp1:
+		case PLAYERANIME.jumpUp1:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1219,7 +1219,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.JumpUp1L, loop, start, speed);
 			}
@@ -1228,11 +1228,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.JumpUp1R, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.jumpUp2:
+		case PLAYERANIME.jumpUp2:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1241,7 +1241,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.JumpUp2L, loop, start, speed);
 			}
@@ -1250,11 +1250,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.JumpUp2R, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.jumpEnd:
+		case PLAYERANIME.jumpEnd:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1263,7 +1263,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.JumpEndL, loop, start, speed);
 			}
@@ -1272,11 +1272,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.JumpEndR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.jumpDown:
+		case PLAYERANIME.jumpDown:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1285,7 +1285,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.JumpDownL, loop, start, speed);
 			}
@@ -1294,8 +1294,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.JumpDownR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.jumpFall:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.jumpFall:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.JumpFallL, loop, start, speed);
 			}
@@ -1304,14 +1304,14 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.JumpFallR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.updown:
+		case PLAYERANIME.updown:
 			base.callAnimetion(Index.Updown, loop, start, speed);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.waitUpdown:
+		case PLAYERANIME.waitUpdown:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1320,7 +1320,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WaitUpdownL, loop, start, speed);
 			}
@@ -1331,11 +1331,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			break;
 		// The ladder-wait and ladder-wait-end poses play the same clip. checkAnimetionEnd
 		// alternates between them so the clip keeps cycling.
-		case PlayerAnimetionBase.PLAYERANIME.waitUpdownEnd:
+		case PLAYERANIME.waitUpdownEnd:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1344,7 +1344,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WaitUpdownL, loop, start, speed);
 			}
@@ -1353,8 +1353,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.WaitUpdownR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.damageB:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.damageB:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DamageBL, loop, start, speed);
 			}
@@ -1363,8 +1363,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DamageBR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.damageD:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.damageD:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DamageDL, loop, start, speed);
 			}
@@ -1373,8 +1373,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DamageDR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.damageF:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.damageF:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DamageFL, loop, start, speed);
 			}
@@ -1383,8 +1383,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.DamageFR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.damageU:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.damageU:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.DamageUL, loop, start, speed);
 			}
@@ -1394,11 +1394,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			}
 			break;
 		// squatStart has no clip of its own and plays the squat-wait clip.
-		case PlayerAnimetionBase.PLAYERANIME.squatStart:
+		case PLAYERANIME.squatStart:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1407,7 +1407,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SquatWaitL, loop, start, speed);
 			}
@@ -1416,11 +1416,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SquatWaitR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.squatWait:
+		case PLAYERANIME.squatWait:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1429,7 +1429,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SquatWaitL, loop, start, speed);
 			}
@@ -1438,11 +1438,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SquatWaitR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.squatWalk:
+		case PLAYERANIME.squatWalk:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1451,7 +1451,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SquatWalkL, loop, start, speed);
 			}
@@ -1460,11 +1460,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SquatWalkR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.squatWalkD:
+		case PLAYERANIME.squatWalkD:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1473,7 +1473,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SquatWalkDL, loop, start, speed);
 			}
@@ -1483,11 +1483,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			}
 			break;
 		// squatWalkU reuses the plain squat-walk clip, while squatWalkD has its own.
-		case PlayerAnimetionBase.PLAYERANIME.squatWalkU:
+		case PLAYERANIME.squatWalkU:
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1496,7 +1496,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SquatWalkL, loop, start, speed);
 			}
@@ -1505,8 +1505,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SquatWalkR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.squatTurn:
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+		case PLAYERANIME.squatTurn:
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.SquatTurnL, loop, start, speed);
 			}
@@ -1515,9 +1515,9 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.SquatTurnR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.omori:
+		case PLAYERANIME.omori:
 			this.setShieldMode(false);
-			if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.OmoriL, loop, start, speed);
 			}
@@ -1526,7 +1526,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.callAnimetion(Index.OmoriR, loop, start, speed);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.enter:
+		case PLAYERANIME.enter:
 			this.setShieldMode(false);
 			base.callAnimetion(Index.Enter, loop, start, speed);
 			break;
@@ -1537,7 +1537,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			this.shieldActive = true;
 			if (this.shMode)
 			{
-				if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+				if (v == VECTOR_TYPE.LEFT)
 				{
 					base.callAnimetion(Index.ShieldL, loop, start, speed);
 				}
@@ -1546,7 +1546,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.callAnimetion(Index.ShieldR, loop, start, speed);
 				}
 			}
-			else if (v == PlayerAnimetionBase.VECTOR_TYPE.LEFT)
+			else if (v == VECTOR_TYPE.LEFT)
 			{
 				base.callAnimetion(Index.WaitL, loop, start, speed);
 			}
@@ -1560,32 +1560,32 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		// a number, fall into the default idle clip above and do not set noAttackMode to false.
 		switch (a)
 		{
-		case PlayerAnimetionBase.PLAYERANIME.whip:
-		case PlayerAnimetionBase.PLAYERANIME.whip2:
-		case PlayerAnimetionBase.PLAYERANIME.whip3:
-		case PlayerAnimetionBase.PLAYERANIME.knife:
-		case PlayerAnimetionBase.PLAYERANIME.rapier:
-		case PlayerAnimetionBase.PLAYERANIME.sword:
-		case PlayerAnimetionBase.PLAYERANIME.whipCon:
-		case PlayerAnimetionBase.PLAYERANIME.whipCon1:
-		case PlayerAnimetionBase.PLAYERANIME.whipCon2:
-		case PlayerAnimetionBase.PLAYERANIME.whip2Con:
-		case PlayerAnimetionBase.PLAYERANIME.whip2Con1:
-		case PlayerAnimetionBase.PLAYERANIME.whip2Con2:
-		case PlayerAnimetionBase.PLAYERANIME.whip3Con:
-		case PlayerAnimetionBase.PLAYERANIME.whip3Con1:
-		case PlayerAnimetionBase.PLAYERANIME.whip3Con2:
-		case PlayerAnimetionBase.PLAYERANIME.knifeCon:
-		case PlayerAnimetionBase.PLAYERANIME.knifeCon1:
-		case PlayerAnimetionBase.PLAYERANIME.knifeCon2:
-		case PlayerAnimetionBase.PLAYERANIME.rapierCon:
-		case PlayerAnimetionBase.PLAYERANIME.rapierCon1:
-		case PlayerAnimetionBase.PLAYERANIME.rapierCon2:
-		case PlayerAnimetionBase.PLAYERANIME.swordCon:
-		case PlayerAnimetionBase.PLAYERANIME.swordCon1:
-		case PlayerAnimetionBase.PLAYERANIME.swordCon2:
-		case PlayerAnimetionBase.PLAYERANIME.axe:
-		case PlayerAnimetionBase.PLAYERANIME.katana:
+		case PLAYERANIME.whip:
+		case PLAYERANIME.whip2:
+		case PLAYERANIME.whip3:
+		case PLAYERANIME.knife:
+		case PLAYERANIME.rapier:
+		case PLAYERANIME.sword:
+		case PLAYERANIME.whipCon:
+		case PLAYERANIME.whipCon1:
+		case PLAYERANIME.whipCon2:
+		case PLAYERANIME.whip2Con:
+		case PLAYERANIME.whip2Con1:
+		case PLAYERANIME.whip2Con2:
+		case PLAYERANIME.whip3Con:
+		case PLAYERANIME.whip3Con1:
+		case PLAYERANIME.whip3Con2:
+		case PLAYERANIME.knifeCon:
+		case PLAYERANIME.knifeCon1:
+		case PLAYERANIME.knifeCon2:
+		case PLAYERANIME.rapierCon:
+		case PLAYERANIME.rapierCon1:
+		case PLAYERANIME.rapierCon2:
+		case PLAYERANIME.swordCon:
+		case PLAYERANIME.swordCon1:
+		case PLAYERANIME.swordCon2:
+		case PLAYERANIME.axe:
+		case PLAYERANIME.katana:
 			// Sounds play only when the clip starts at frame 0, so a call that resumes a clip
 			// partway through does not repeat the attack sound.
 			if (start == 0)
@@ -1632,28 +1632,28 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		{
 			switch (this.getNowAnime())
 			{
-			case PlayerAnimetionBase.PLAYERANIME.turnWait:
+			case PLAYERANIME.turnWait:
 				// A horizontal axis value of exactly 0 means no horizontal input, which returns
 				// the player to idle; any other value goes into walking.
 				if (this.sys.GetAxisBuff(AXISTYPE.HORIZONTAL, KEYSTATE.NORMAL) == 0f)
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.wait, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
+					this.animetion(PLAYERANIME.wait, VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
 				}
 				else
 				{
-					this.narrowAnimetion(PlayerAnimetionBase.PLAYERANIME.walk, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
+					this.narrowAnimetion(PLAYERANIME.walk, VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
 				}
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.turn:
+			case PLAYERANIME.turn:
 				if (this.sys.GetAxisBuff(AXISTYPE.HORIZONTAL, KEYSTATE.NORMAL) == 0f)
 				{
 					// Loop is 1 here, unlike the 0 used for wait. The looping meaning comes from
 					// callAnimetion.
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.turnWait, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal());
+					this.animetion(PLAYERANIME.turnWait, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal());
 				}
 				else
 				{
-					this.narrowAnimetion(PlayerAnimetionBase.PLAYERANIME.walk, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
+					this.narrowAnimetion(PLAYERANIME.walk, VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
 				}
 				if (this.nplay.isMainAttack())
 				{
@@ -1662,7 +1662,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.pa.setWhip(false);
 				}
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.squatTurn:
+			case PLAYERANIME.squatTurn:
 			{
 				// Holding both left and right makes num 0, the same as holding neither, so the
 				// player stays crouched and idle.
@@ -1677,11 +1677,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				}
 				if (num == 0)
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.squatWait, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
+					this.animetion(PLAYERANIME.squatWait, VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.squatWalk, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
+					this.animetion(PLAYERANIME.squatWalk, VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
 				}
 				if (this.nplay.isMainAttack())
 				{
@@ -1694,46 +1694,46 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			// These looping squat clips end at one squat wait and clear main-attack state
 			// unconditionally, unlike squatTurn, which clears it only while a main attack is
 			// active.
-			case PlayerAnimetionBase.PLAYERANIME.squatWait:
-			case PlayerAnimetionBase.PLAYERANIME.squatWalk:
+			case PLAYERANIME.squatWait:
+			case PLAYERANIME.squatWalk:
 				this.nplay.setAttackFlag(L2Hit.MAINWEAPON.NON);
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.NON);
 				base.pa.setWhip(false);
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.squatWait, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 0, false, this.nplay.getNormal());
+				this.animetion(PLAYERANIME.squatWait, VECTOR_TYPE.LEFT, 0, false, this.nplay.getNormal());
 				break;
 			// Both item-start poses lead into getItemEndL, which then returns to wait through the
 			// case below.
-			case PlayerAnimetionBase.PLAYERANIME.getItemStartJ:
-			case PlayerAnimetionBase.PLAYERANIME.getItemStartL:
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.getItemEndL, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal());
+			case PLAYERANIME.getItemStartJ:
+			case PLAYERANIME.getItemStartL:
+				this.animetion(PLAYERANIME.getItemEndL, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal());
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.useItem:
-			case PlayerAnimetionBase.PLAYERANIME.enter:
-			case PlayerAnimetionBase.PLAYERANIME.getItemEndL:
-			case PlayerAnimetionBase.PLAYERANIME.jumpDown:
-			case PlayerAnimetionBase.PLAYERANIME.jumpEnd:
-			case PlayerAnimetionBase.PLAYERANIME.jumpStart:
-			case PlayerAnimetionBase.PLAYERANIME.jumpTop:
-			case PlayerAnimetionBase.PLAYERANIME.jumpUp1:
-			case PlayerAnimetionBase.PLAYERANIME.jumpUp2:
+			case PLAYERANIME.useItem:
+			case PLAYERANIME.enter:
+			case PLAYERANIME.getItemEndL:
+			case PLAYERANIME.jumpDown:
+			case PLAYERANIME.jumpEnd:
+			case PLAYERANIME.jumpStart:
+			case PLAYERANIME.jumpTop:
+			case PLAYERANIME.jumpUp1:
+			case PLAYERANIME.jumpUp2:
 			// Finished wait and walk clips restart as wait with the attack state cleared, so a
 			// missed attack end cannot leave the player blocked.
-			case PlayerAnimetionBase.PLAYERANIME.wait:
-			case PlayerAnimetionBase.PLAYERANIME.walk:
-			case PlayerAnimetionBase.PLAYERANIME.updownEnd:
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.wait, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
+			case PLAYERANIME.wait:
+			case PLAYERANIME.walk:
+			case PLAYERANIME.updownEnd:
+				this.animetion(PLAYERANIME.wait, VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
 				this.nplay.setAttackFlag(L2Hit.MAINWEAPON.NON);
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.NON);
 				base.pa.setWhip(false);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.whip:
+			case PLAYERANIME.whip:
 				// Combo flag 1 is read once and then reset below whether it was set or not, so
 				// each swing needs fresh input to chain into the next.
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
 					// The speed argument is isGuntlet cast to float, so the follow-up clip plays
 					// at whatever value that returns.
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whipCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					// This LEFT first-whip branch does not call callLegActionAnime, while the
 					// other whip branches and the RIGHT mirror do; the legs keep their current
 					// clip.
@@ -1741,7 +1741,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whipend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				// Blocking stays at ATTACK through the end clip. It is lowered to NON only when
 				// the end clip itself finishes, in the case for the end clips further down.
@@ -1751,293 +1751,293 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			// Whip combos alternate Con2 and Con1 after the first swing. For example, whip,
 			// whipCon2, whipCon1, whipCon2 continues for as long as flag 1 is set at each clip
 			// end.
-			case PlayerAnimetionBase.PLAYERANIME.whipCon1:
+			case PLAYERANIME.whipCon1:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whipCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whipCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					base.pa.callLegActionAnime(PLAYERANIME.whipCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whipend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.whipCon2:
+			case PLAYERANIME.whipCon2:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whipCon1, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whipCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whipCon1, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					base.pa.callLegActionAnime(PLAYERANIME.whipCon1, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whipend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.whip2:
+			case PLAYERANIME.whip2:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whip2Con2, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whip2Con2, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					base.pa.callLegActionAnime(PLAYERANIME.whip2Con2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whip2end, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.whip2Con1:
+			case PLAYERANIME.whip2Con1:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whip2Con2, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whip2Con2, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					base.pa.callLegActionAnime(PLAYERANIME.whip2Con2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whip2end, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.whip2Con2:
+			case PLAYERANIME.whip2Con2:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whip2Con1, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip2Con1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whip2Con1, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					base.pa.callLegActionAnime(PLAYERANIME.whip2Con1, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whip2end, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.whip3:
+			case PLAYERANIME.whip3:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whip3Con2, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whip3Con2, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					base.pa.callLegActionAnime(PLAYERANIME.whip3Con2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whip3end, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.whip3Con1:
+			case PLAYERANIME.whip3Con1:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whip3Con2, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whip3Con2, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					base.pa.callLegActionAnime(PLAYERANIME.whip3Con2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whip3end, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.whip3Con2:
+			case PLAYERANIME.whip3Con2:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whip3Con1, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip3Con1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whip3Con1, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					base.pa.callLegActionAnime(PLAYERANIME.whip3Con1, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.whip3end, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
 			// The axe has no combo; it always goes to axeend.
-			case PlayerAnimetionBase.PLAYERANIME.axe:
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.axeend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+			case PLAYERANIME.axe:
+				this.animetion(PLAYERANIME.axeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
 			// Unlike the whips, knife, rapier and sword chains do not call setNowDcount.
-			case PlayerAnimetionBase.PLAYERANIME.knife:
+			case PLAYERANIME.knife:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.knifeCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					base.pa.callLegActionAnime(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.knifeCon1:
+			case PLAYERANIME.knifeCon1:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.knifeCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					base.pa.callLegActionAnime(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
 			// Knife is the only three-step chain: Con2, then Con3, then Con1, then Con2 again. For
 			// example, knife, knifeCon2, knifeCon3, knifeCon1.
-			case PlayerAnimetionBase.PLAYERANIME.knifeCon2:
+			case PLAYERANIME.knifeCon2:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeCon3, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.knifeCon3, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					this.animetion(PLAYERANIME.knifeCon3, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					base.pa.callLegActionAnime(PLAYERANIME.knifeCon3, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.knifeCon3:
+			case PLAYERANIME.knifeCon3:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeCon1, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.knifeCon1, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					this.animetion(PLAYERANIME.knifeCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					base.pa.callLegActionAnime(PLAYERANIME.knifeCon1, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.rapier:
+			case PLAYERANIME.rapier:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.rapierCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.rapierCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					base.pa.callLegActionAnime(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.rapierend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.rapierCon1:
+			case PLAYERANIME.rapierCon1:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.rapierCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.rapierCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					base.pa.callLegActionAnime(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.rapierend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.rapierCon2:
+			case PLAYERANIME.rapierCon2:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.rapierCon1, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.rapierCon1, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					this.animetion(PLAYERANIME.rapierCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					base.pa.callLegActionAnime(PLAYERANIME.rapierCon1, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.rapierend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.sword:
+			case PLAYERANIME.sword:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.swordCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.swordCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					base.pa.callLegActionAnime(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.swordend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.swordCon1:
+			case PLAYERANIME.swordCon1:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.swordCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.swordCon2, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					base.pa.callLegActionAnime(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.swordend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.swordCon2:
+			case PLAYERANIME.swordCon2:
 				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.swordCon1, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-					base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.swordCon1, PlayerAnimetionBase.VECTOR_TYPE.LEFT);
+					this.animetion(PLAYERANIME.swordCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					base.pa.callLegActionAnime(PLAYERANIME.swordCon1, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.swordend, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.gun:
-			case PlayerAnimetionBase.PLAYERANIME.gunRe:
-			case PlayerAnimetionBase.PLAYERANIME.chaklam:
-			case PlayerAnimetionBase.PLAYERANIME.yari:
-			case PlayerAnimetionBase.PLAYERANIME.yariU:
-			case PlayerAnimetionBase.PLAYERANIME.yariN:
-			case PlayerAnimetionBase.PLAYERANIME.bomb:
-			case PlayerAnimetionBase.PLAYERANIME.bombD:
-			case PlayerAnimetionBase.PLAYERANIME.shuriken:
-			case PlayerAnimetionBase.PLAYERANIME.makibishi:
-			case PlayerAnimetionBase.PLAYERANIME.whipend:
-			case PlayerAnimetionBase.PLAYERANIME.whip2end:
-			case PlayerAnimetionBase.PLAYERANIME.whip3end:
-			case PlayerAnimetionBase.PLAYERANIME.axeend:
-			case PlayerAnimetionBase.PLAYERANIME.knifeend:
-			case PlayerAnimetionBase.PLAYERANIME.rapierend:
-			case PlayerAnimetionBase.PLAYERANIME.swordend:
-			case PlayerAnimetionBase.PLAYERANIME.hatudan:
+			case PLAYERANIME.gun:
+			case PLAYERANIME.gunRe:
+			case PLAYERANIME.chaklam:
+			case PLAYERANIME.yari:
+			case PLAYERANIME.yariU:
+			case PLAYERANIME.yariN:
+			case PLAYERANIME.bomb:
+			case PLAYERANIME.bombD:
+			case PLAYERANIME.shuriken:
+			case PLAYERANIME.makibishi:
+			case PLAYERANIME.whipend:
+			case PLAYERANIME.whip2end:
+			case PLAYERANIME.whip3end:
+			case PLAYERANIME.axeend:
+			case PLAYERANIME.knifeend:
+			case PLAYERANIME.rapierend:
+			case PLAYERANIME.swordend:
+			case PLAYERANIME.hatudan:
 				// On a ladder, a finished attack returns to the ladder-wait pose instead of
 				// standing idle. Both main and sub-weapon flags are cleared, and blocking is
 				// dropped.
 				if (this.nplay.getPlayerSta() == NewPlayer.PLAYER_MST.LADDER)
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.waitUpdownEnd, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
+					this.animetion(PLAYERANIME.waitUpdownEnd, VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
 				}
 				else
 				{
-					this.animetion(PlayerAnimetionBase.PLAYERANIME.wait, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
+					this.animetion(PLAYERANIME.wait, VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
 				}
 				this.nplay.setAttackFlag(L2Hit.MAINWEAPON.NON);
 				this.nplay.setSubAttackFlag(L2Hit.SUBWEAPON.NON);
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.NON);
 				base.pa.setWhip(false);
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.waitUpdown:
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.waitUpdownEnd, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
+			case PLAYERANIME.waitUpdown:
+				this.animetion(PLAYERANIME.waitUpdownEnd, VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
 				if (this.nplay.isMainAttack())
 				{
 					this.nplay.setAttackFlag(L2Hit.MAINWEAPON.NON);
@@ -2045,8 +2045,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					base.pa.setWhip(false);
 				}
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.waitUpdownEnd:
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.waitUpdown, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal());
+			case PLAYERANIME.waitUpdownEnd:
+				this.animetion(PLAYERANIME.waitUpdown, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal());
 				if (this.nplay.isMainAttack())
 				{
 					this.nplay.setAttackFlag(L2Hit.MAINWEAPON.NON);
@@ -2055,16 +2055,16 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				}
 				break;
 			// Death clips have no follow-up, so the last frame is held.
-			case PlayerAnimetionBase.PLAYERANIME.dead:
-			case PlayerAnimetionBase.PLAYERANIME.dead_water:
-			case PlayerAnimetionBase.PLAYERANIME.dead_magma:
+			case PLAYERANIME.dead:
+			case PLAYERANIME.dead_water:
+			case PLAYERANIME.dead_magma:
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.glap:
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.glapEnd, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal());
+			case PLAYERANIME.glap:
+				this.animetion(PLAYERANIME.glapEnd, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal());
 				break;
-			case PlayerAnimetionBase.PLAYERANIME.glapJump:
+			case PLAYERANIME.glapJump:
 				// Loop 0 means the glap jump hands over to jumpDown, and its end returns to wait.
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.jumpDown, PlayerAnimetionBase.VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
+				this.animetion(PLAYERANIME.jumpDown, VECTOR_TYPE.LEFT, 0, true, this.nplay.getNormal());
 				break;
 			}
 			// A LEFT look never reaches the RIGHT switch below; any other look mode uses the RIGHT
@@ -2073,24 +2073,24 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		}
 		switch (this.getNowAnime())
 		{
-		case PlayerAnimetionBase.PLAYERANIME.turnWait:
+		case PLAYERANIME.turnWait:
 			if (this.sys.GetAxisBuff(AXISTYPE.HORIZONTAL, KEYSTATE.NORMAL) == 0f)
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.wait, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
+				this.animetion(PLAYERANIME.wait, VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
 			}
 			else
 			{
-				this.narrowAnimetion(PlayerAnimetionBase.PLAYERANIME.walk, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
+				this.narrowAnimetion(PLAYERANIME.walk, VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.turn:
+		case PLAYERANIME.turn:
 			if (this.sys.GetAxisBuff(AXISTYPE.HORIZONTAL, KEYSTATE.NORMAL) == 0f)
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.turnWait, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal());
+				this.animetion(PLAYERANIME.turnWait, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal());
 			}
 			else
 			{
-				this.narrowAnimetion(PlayerAnimetionBase.PLAYERANIME.walk, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
+				this.narrowAnimetion(PLAYERANIME.walk, VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
 			}
 			if (this.nplay.isMainAttack())
 			{
@@ -2099,7 +2099,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.pa.setWhip(false);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.squatTurn:
+		case PLAYERANIME.squatTurn:
 		{
 			int num2 = 0;
 			if (this.sys.getL2Keys(L2KEYS.left, KEYSTATE.NORMAL))
@@ -2112,11 +2112,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			}
 			if (num2 == 0)
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.squatWait, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
+				this.animetion(PLAYERANIME.squatWait, VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.squatWalk, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
+				this.animetion(PLAYERANIME.squatWalk, VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
 			}
 			if (this.nplay.isMainAttack())
 			{
@@ -2126,328 +2126,328 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			}
 			break;
 		}
-		case PlayerAnimetionBase.PLAYERANIME.squatWait:
-		case PlayerAnimetionBase.PLAYERANIME.squatWalk:
+		case PLAYERANIME.squatWait:
+		case PLAYERANIME.squatWalk:
 			this.nplay.setAttackFlag(L2Hit.MAINWEAPON.NON);
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.NON);
 			base.pa.setWhip(false);
-			this.animetion(PlayerAnimetionBase.PLAYERANIME.squatWait, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 0, false, this.nplay.getNormal());
+			this.animetion(PLAYERANIME.squatWait, VECTOR_TYPE.RIGHT, 0, false, this.nplay.getNormal());
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.getItemStartJ:
-		case PlayerAnimetionBase.PLAYERANIME.getItemStartL:
-			this.animetion(PlayerAnimetionBase.PLAYERANIME.getItemEndL, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal());
+		case PLAYERANIME.getItemStartJ:
+		case PLAYERANIME.getItemStartL:
+			this.animetion(PLAYERANIME.getItemEndL, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal());
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.useItem:
-		case PlayerAnimetionBase.PLAYERANIME.enter:
-		case PlayerAnimetionBase.PLAYERANIME.getItemEndL:
-		case PlayerAnimetionBase.PLAYERANIME.jumpDown:
-		case PlayerAnimetionBase.PLAYERANIME.jumpEnd:
-		case PlayerAnimetionBase.PLAYERANIME.jumpStart:
-		case PlayerAnimetionBase.PLAYERANIME.jumpTop:
-		case PlayerAnimetionBase.PLAYERANIME.jumpUp1:
-		case PlayerAnimetionBase.PLAYERANIME.jumpUp2:
-		case PlayerAnimetionBase.PLAYERANIME.wait:
-		case PlayerAnimetionBase.PLAYERANIME.walk:
-		case PlayerAnimetionBase.PLAYERANIME.updownEnd:
-			this.animetion(PlayerAnimetionBase.PLAYERANIME.wait, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
+		case PLAYERANIME.useItem:
+		case PLAYERANIME.enter:
+		case PLAYERANIME.getItemEndL:
+		case PLAYERANIME.jumpDown:
+		case PLAYERANIME.jumpEnd:
+		case PLAYERANIME.jumpStart:
+		case PLAYERANIME.jumpTop:
+		case PLAYERANIME.jumpUp1:
+		case PLAYERANIME.jumpUp2:
+		case PLAYERANIME.wait:
+		case PLAYERANIME.walk:
+		case PLAYERANIME.updownEnd:
+			this.animetion(PLAYERANIME.wait, VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
 			this.nplay.setAttackFlag(L2Hit.MAINWEAPON.NON);
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.NON);
 			base.pa.setWhip(false);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip:
+		case PLAYERANIME.whip:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whipCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whipCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				base.pa.callLegActionAnime(PLAYERANIME.whipCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whipend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whipCon1:
+		case PLAYERANIME.whipCon1:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whipCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whipCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				base.pa.callLegActionAnime(PLAYERANIME.whipCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whipend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whipCon2:
+		case PLAYERANIME.whipCon2:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whipCon1, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whipCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whipCon1, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				base.pa.callLegActionAnime(PLAYERANIME.whipCon1, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whipend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip2:
+		case PLAYERANIME.whip2:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whip2Con2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whip2Con2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				base.pa.callLegActionAnime(PLAYERANIME.whip2Con2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whip2end, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip2Con1:
+		case PLAYERANIME.whip2Con1:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whip2Con2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whip2Con2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				base.pa.callLegActionAnime(PLAYERANIME.whip2Con2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whip2end, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip2Con2:
+		case PLAYERANIME.whip2Con2:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whip2Con1, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip2Con1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whip2Con1, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				base.pa.callLegActionAnime(PLAYERANIME.whip2Con1, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whip2end, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip3:
+		case PLAYERANIME.whip3:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whip3Con2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whip3Con2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				base.pa.callLegActionAnime(PLAYERANIME.whip3Con2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whip3end, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip3Con1:
+		case PLAYERANIME.whip3Con1:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whip3Con2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whip3Con2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				base.pa.callLegActionAnime(PLAYERANIME.whip3Con2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whip3end, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.whip3Con2:
+		case PLAYERANIME.whip3Con2:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whip3Con1, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip3Con1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.whip3Con1, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				base.pa.callLegActionAnime(PLAYERANIME.whip3Con1, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.whip3end, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.axe:
-			this.animetion(PlayerAnimetionBase.PLAYERANIME.axeend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+		case PLAYERANIME.axe:
+			this.animetion(PLAYERANIME.axeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.knife:
+		case PLAYERANIME.knife:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.knifeCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				base.pa.callLegActionAnime(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.knifeCon1:
+		case PLAYERANIME.knifeCon1:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.knifeCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				base.pa.callLegActionAnime(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.knifeCon2:
+		case PLAYERANIME.knifeCon2:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeCon3, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.knifeCon3, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				this.animetion(PLAYERANIME.knifeCon3, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				base.pa.callLegActionAnime(PLAYERANIME.knifeCon3, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.knifeCon3:
+		case PLAYERANIME.knifeCon3:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeCon1, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.knifeCon1, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				this.animetion(PLAYERANIME.knifeCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				base.pa.callLegActionAnime(PLAYERANIME.knifeCon1, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.knifeend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.rapier:
+		case PLAYERANIME.rapier:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.rapierCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.rapierCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				base.pa.callLegActionAnime(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.rapierend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.rapierCon1:
+		case PLAYERANIME.rapierCon1:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.rapierCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.rapierCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				base.pa.callLegActionAnime(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.rapierend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.rapierCon2:
+		case PLAYERANIME.rapierCon2:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.rapierCon1, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.rapierCon1, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				this.animetion(PLAYERANIME.rapierCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				base.pa.callLegActionAnime(PLAYERANIME.rapierCon1, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.rapierend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.sword:
+		case PLAYERANIME.sword:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.swordCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.swordCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				base.pa.callLegActionAnime(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.swordend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.swordCon1:
+		case PLAYERANIME.swordCon1:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.swordCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.swordCon2, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				base.pa.callLegActionAnime(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.swordend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.swordCon2:
+		case PLAYERANIME.swordCon2:
 			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.swordCon1, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
-				base.pa.callLegActionAnime(PlayerAnimetionBase.PLAYERANIME.swordCon1, PlayerAnimetionBase.VECTOR_TYPE.RIGHT);
+				this.animetion(PLAYERANIME.swordCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				base.pa.callLegActionAnime(PLAYERANIME.swordCon1, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.swordend, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.gun:
-		case PlayerAnimetionBase.PLAYERANIME.gunRe:
-		case PlayerAnimetionBase.PLAYERANIME.chaklam:
-		case PlayerAnimetionBase.PLAYERANIME.yari:
-		case PlayerAnimetionBase.PLAYERANIME.yariU:
-		case PlayerAnimetionBase.PLAYERANIME.yariN:
-		case PlayerAnimetionBase.PLAYERANIME.bomb:
-		case PlayerAnimetionBase.PLAYERANIME.bombD:
-		case PlayerAnimetionBase.PLAYERANIME.shuriken:
-		case PlayerAnimetionBase.PLAYERANIME.makibishi:
-		case PlayerAnimetionBase.PLAYERANIME.whipend:
-		case PlayerAnimetionBase.PLAYERANIME.whip2end:
-		case PlayerAnimetionBase.PLAYERANIME.whip3end:
-		case PlayerAnimetionBase.PLAYERANIME.axeend:
-		case PlayerAnimetionBase.PLAYERANIME.knifeend:
-		case PlayerAnimetionBase.PLAYERANIME.rapierend:
-		case PlayerAnimetionBase.PLAYERANIME.swordend:
-		case PlayerAnimetionBase.PLAYERANIME.hatudan:
+		case PLAYERANIME.gun:
+		case PLAYERANIME.gunRe:
+		case PLAYERANIME.chaklam:
+		case PLAYERANIME.yari:
+		case PLAYERANIME.yariU:
+		case PLAYERANIME.yariN:
+		case PLAYERANIME.bomb:
+		case PLAYERANIME.bombD:
+		case PLAYERANIME.shuriken:
+		case PLAYERANIME.makibishi:
+		case PLAYERANIME.whipend:
+		case PLAYERANIME.whip2end:
+		case PLAYERANIME.whip3end:
+		case PLAYERANIME.axeend:
+		case PLAYERANIME.knifeend:
+		case PLAYERANIME.rapierend:
+		case PLAYERANIME.swordend:
+		case PLAYERANIME.hatudan:
 			if (this.nplay.getPlayerSta() == NewPlayer.PLAYER_MST.LADDER)
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.waitUpdownEnd, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
+				this.animetion(PLAYERANIME.waitUpdownEnd, VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
 			}
 			else
 			{
-				this.animetion(PlayerAnimetionBase.PLAYERANIME.wait, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
+				this.animetion(PLAYERANIME.wait, VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
 			}
 			this.nplay.setAttackFlag(L2Hit.MAINWEAPON.NON);
 			this.nplay.setSubAttackFlag(L2Hit.SUBWEAPON.NON);
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.NON);
 			base.pa.setWhip(false);
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.waitUpdown:
-			this.animetion(PlayerAnimetionBase.PLAYERANIME.waitUpdownEnd, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
+		case PLAYERANIME.waitUpdown:
+			this.animetion(PLAYERANIME.waitUpdownEnd, VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
 			if (this.nplay.isMainAttack())
 			{
 				this.nplay.setAttackFlag(L2Hit.MAINWEAPON.NON);
@@ -2455,8 +2455,8 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.pa.setWhip(false);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.waitUpdownEnd:
-			this.animetion(PlayerAnimetionBase.PLAYERANIME.waitUpdown, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal());
+		case PLAYERANIME.waitUpdownEnd:
+			this.animetion(PLAYERANIME.waitUpdown, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal());
 			if (this.nplay.isMainAttack())
 			{
 				this.nplay.setAttackFlag(L2Hit.MAINWEAPON.NON);
@@ -2464,15 +2464,15 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				base.pa.setWhip(false);
 			}
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.dead:
-		case PlayerAnimetionBase.PLAYERANIME.dead_water:
-		case PlayerAnimetionBase.PLAYERANIME.dead_magma:
+		case PLAYERANIME.dead:
+		case PLAYERANIME.dead_water:
+		case PLAYERANIME.dead_magma:
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.glap:
-			this.animetion(PlayerAnimetionBase.PLAYERANIME.glapEnd, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal());
+		case PLAYERANIME.glap:
+			this.animetion(PLAYERANIME.glapEnd, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal());
 			break;
-		case PlayerAnimetionBase.PLAYERANIME.glapJump:
-			this.animetion(PlayerAnimetionBase.PLAYERANIME.jumpDown, PlayerAnimetionBase.VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
+		case PLAYERANIME.glapJump:
+			this.animetion(PLAYERANIME.jumpDown, VECTOR_TYPE.RIGHT, 0, true, this.nplay.getNormal());
 			break;
 		}
 	}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using L2Item.Weps;
 
 namespace L2Base.Charcter {
 	/// <summary>

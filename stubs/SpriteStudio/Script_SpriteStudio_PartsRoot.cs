@@ -1,0 +1,169 @@
+// Stand-in for the SpriteStudio player's part root (Script_SpriteStudio_PartsRoot), written for this project's callers.
+using UnityEngine;
+using Library_SpriteStudio;
+
+// Plays the named animations of ListInformationPlay by frame count; nothing is drawn.
+public class Script_SpriteStudio_PartsRoot : MonoBehaviour
+{
+    public enum PlayStyle { NO_CHANGE }
+
+    // One animation: its name and its frame range, FrameStart to FrameEnd, both shown.
+    public class InformationPlay
+    {
+        public string Name;
+        public int FrameStart;
+        public int FrameEnd;
+    }
+
+    public class DataReferenced
+    {
+        public AnimationData[] ListNodeAnimationData = new AnimationData[0];
+    }
+
+    public class ColorBlendOverwrite
+    {
+        public KindColorOperation Operation;
+        public Color Color;
+
+        public void SetOverall(KindColorOperation operation, ref Color color)
+        {
+            Operation = operation;
+            Color = color;
+        }
+    }
+
+    // Milliseconds of animation per engine frame; 16 is the callers' normal step, one animation frame.
+    private static float frameAddMillSecs = 16f;
+
+    public static void setFrameAddMillSecs(float millSecs) { frameAddMillSecs = millSecs; }
+
+    public InformationPlay[] ListInformationPlay = new InformationPlay[0];
+    public DataReferenced SpriteStudioDataReferenced = new DataReferenced();
+    public FunctionCallBackPlayEnd FunctionPlayEnd;
+    // Raised only for frames that carry user data; this stand-in's animations carry none.
+    public FunctionCallBackUserData FunctionUserData;
+    public bool FlagHideForce;
+
+    private ColorBlendOverwrite colorBlend;
+    private bool playing;
+    private bool paused;
+    private float frame;
+    private float rate = 1f;
+    private int timesPlay;
+    private int timesLeft;
+    private float mixFrame;
+    private int mixFrames;
+
+    public bool startFinished { get; private set; }
+    public int AnimationNo { get; private set; }
+    public int FrameNoNow { get { return AnimationNo < ListInformationPlay.Length ? ListInformationPlay[AnimationNo].FrameStart + (int)frame : 0; } }
+    public bool MotionMixMode { get; private set; }
+
+    public void startCommand() { startFinished = true; }
+
+    public void forceUpdateCommand() { }
+
+    public void resetUpdateCancelMode() { }
+
+    public void refreshRootObject() { }
+
+    public void setRenderActive(bool active) { }
+
+    public void initUserDataArray(int size) { }
+
+    public void setActivate(bool active) { enabled = active; }
+
+    public void setHideForce(bool hide) { FlagHideForce = hide; }
+
+    public void HideSetForce(bool hide, bool setChild, bool setInstance) { FlagHideForce = hide; }
+
+    public ColorBlendOverwrite DataGetColorBlendOverwrite()
+    {
+        if (colorBlend == null) colorBlend = new ColorBlendOverwrite();
+        return colorBlend;
+    }
+
+    public void DataReleaseColorBlendOverwrite() { colorBlend = null; }
+
+    public int AnimationGetIndexNo(string name)
+    {
+        for (int i = 0; i < ListInformationPlay.Length; i++)
+        {
+            if (ListInformationPlay[i].Name == name) return i;
+        }
+        return -1;
+    }
+
+    // times: 0 loops for ever, n plays n times. startFrame counts from the animation's first frame.
+    // The range labels and offsets name labels this stand-in's data don't have; callers pass the whole range.
+    public bool AnimationPlay(int no, int times, int startFrame, float speed, PlayStyle style = PlayStyle.NO_CHANGE,
+        string labelStart = "", int offsetStart = int.MinValue, string labelEnd = "", int offsetEnd = int.MaxValue)
+    {
+        if (no < 0 || no >= ListInformationPlay.Length) return false;
+        timesPlay = times;
+        Begin(no, startFrame, speed);
+        MotionMixMode = false;
+        return true;
+    }
+
+    // Blends into animation no over mixFrames frames, holding its startFrame meanwhile, then plays it with the last loop setting.
+    public bool AnimationCompletionPlay(int no, int startFrame, int mixFrames, float speed)
+    {
+        if (no < 0 || no >= ListInformationPlay.Length) return false;
+        Begin(no, startFrame, speed);
+        this.mixFrames = mixFrames;
+        mixFrame = 0f;
+        MotionMixMode = mixFrames > 0;
+        return true;
+    }
+
+    public int getMotionMixFrame() { return (int)mixFrame; }
+
+    public void AnimationStop()
+    {
+        playing = false;
+        paused = false;
+        MotionMixMode = false;
+    }
+
+    public void AnimationPause(bool pause) { paused = playing && pause; }
+
+    public bool AnimationCheckPlay() { return playing; }
+
+    public bool AnimationCheckPause() { return paused; }
+
+    private int Length() { return ListInformationPlay[AnimationNo].FrameEnd - ListInformationPlay[AnimationNo].FrameStart + 1; }
+
+    private void Begin(int no, int startFrame, float speed)
+    {
+        AnimationNo = no;
+        frame = Mathf.Clamp(startFrame, 0, Length() - 1);
+        rate = speed;
+        timesLeft = timesPlay;
+        playing = true;
+        paused = false;
+    }
+
+    private void Update()
+    {
+        if (!playing || paused) return;
+        float step = rate * frameAddMillSecs / 16f;
+        if (MotionMixMode)
+        {
+            mixFrame += step;
+            if (mixFrame >= mixFrames) MotionMixMode = false;
+            return;
+        }
+        frame += step;
+        int length = Length();
+        if (frame >= 0f && frame < length) return;
+        if (timesLeft > 0 && --timesLeft == 0)
+        {
+            frame = frame < 0f ? 0f : length - 1;
+            playing = false;
+            if (FunctionPlayEnd != null) FunctionPlayEnd(gameObject);
+            return;
+        }
+        frame -= Mathf.Floor(frame / length) * length;
+    }
+}

@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.Bounds (Unity engine math), written for this project's callers.
+using System;
+
+namespace UnityEngine
+{
+    public struct Bounds
+    {
+        public Vector3 center, extents;
+
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+
+        public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
+        public Vector3 min { get => center - extents; set => SetMinMax(value, max); }
+        public Vector3 max { get => center + extents; set => SetMinMax(min, value); }
+
+        public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
+
+        public bool Contains(Vector3 p)
+        {
+            Vector3 a = min, b = max;
+            return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
+        }
+
+        public bool Intersects(Bounds o)
+        {
+            Vector3 a = min, b = max, c = o.min, d = o.max;
+            return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
+        }
+
+        public override string ToString() => "Center: " + center + ", Extents: " + extents;
+    }
+}

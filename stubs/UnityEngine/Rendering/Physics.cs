@@ -1,0 +1,124 @@
+// Stand-in for UnityEngine.Physics, RaycastHit and the collider components (Unity engine physics), written for this project's callers.
+using System;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+
+        // The box in world space, kept axis-aligned: rotation is not applied to its extents.
+        internal Bounds WorldBox
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return new Bounds(transform.TransformPoint(center),
+                    Vector3.Scale(size, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z))));
+            }
+        }
+    }
+
+    public class MeshCollider : Collider { }
+
+    public class Collider2D : Behaviour
+    {
+        public Vector2 offset { get; set; }
+        public Bounds bounds => new Bounds(transform.position + (Vector3)offset, Vector3.zero);
+    }
+
+    public struct RaycastHit
+    {
+        internal Collider hitCollider;
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider collider => hitCollider;
+        public Transform transform => hitCollider == null ? null : hitCollider.transform;
+    }
+
+    // Casts and overlaps test the enabled BoxColliders on active objects of the loaded scenes, as axis-aligned
+    // boxes. Orientation arguments are not applied. A cast that starts inside a box does not hit that box.
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = ~(1 << 2);
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo,
+            float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
+            Cast(origin, Vector3.zero, direction, maxDistance, layerMask, out hitInfo);
+
+        public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation = default,
+            float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
+            Cast(center, halfExtents, direction, maxDistance, layerMask, out _);
+
+        public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, out RaycastHit hitInfo,
+            Quaternion orientation = default, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
+            Cast(center, halfExtents, direction, maxDistance, layerMask, out hitInfo);
+
+        public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default,
+            int layerMask = DefaultRaycastLayers)
+        {
+            float[] c0 = A(center - halfExtents), c1 = A(center + halfExtents);
+            foreach (BoxCollider c in Candidates(layerMask))
+            {
+                Bounds b = c.WorldBox;
+                float[] lo = A(b.min), hi = A(b.max);
+                bool overlap = true;
+                for (int i = 0; i < 3; i++) overlap &= c0[i] < hi[i] && c1[i] > lo[i];
+                if (overlap) return true;
+            }
+            return false;
+        }
+
+        static float[] A(Vector3 v) => new[] { v.x, v.y, v.z };
+        static Vector3 V(float[] a) => new Vector3(a[0], a[1], a[2]);
+
+        static System.Collections.Generic.IEnumerable<BoxCollider> Candidates(int layerMask)
+        {
+            foreach (BoxCollider c in Object.FindObjectsOfType<BoxCollider>())
+                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0) yield return c;
+        }
+
+        // Sweeps a box of the given half extents (zero for a ray) by testing its centre's ray against each
+        // collider box grown by those half extents (slab test); the nearest entry wins.
+        static bool Cast(Vector3 origin, Vector3 half, Vector3 direction, float maxDistance, int layerMask, out RaycastHit hit)
+        {
+            hit = default;
+            if (direction.sqrMagnitude == 0f) return false;
+            float[] o = A(origin), d = A(direction.normalized);
+            float best = float.PositiveInfinity;
+            foreach (BoxCollider c in Candidates(layerMask))
+            {
+                Bounds box = c.WorldBox;
+                float[] lo = A(box.min - half), hi = A(box.max + half);
+                float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
+                int axis = -1;
+                bool miss = false;
+                for (int i = 0; i < 3 && !miss; i++)
+                {
+                    if (d[i] == 0f) { miss = o[i] <= lo[i] || o[i] >= hi[i]; continue; }
+                    float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
+                    if (t1 > t2) (t1, t2) = (t2, t1);
+                    if (t1 > enter) { enter = t1; axis = i; }
+                    exit = Math.Min(exit, t2);
+                }
+                if (miss || axis < 0 || enter > exit || enter < 0f || enter > maxDistance || enter >= best) continue;
+                best = enter;
+                float[] n = new float[3], p = new float[3], bl = A(box.min), bh = A(box.max);
+                n[axis] = d[axis] > 0f ? -1f : 1f;
+                // The contact point lies on the collider's face, level with the sweeping box's centre.
+                for (int i = 0; i < 3; i++)
+                    p[i] = i == axis ? (n[i] < 0f ? bl[i] : bh[i]) : Math.Clamp(o[i] + d[i] * enter, bl[i], bh[i]);
+                hit = new RaycastHit { hitCollider = c, point = V(p), normal = V(n), distance = enter };
+            }
+            return best < float.PositiveInfinity;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// The engine stand-in is one static world: tests run one at a time, each on a fresh persistent data folder.
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest
+{
+    protected GameTest()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "l2test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
+        GameHost.Boot();
+    }
+}
