@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using L2SE;
 using L2MobTask;
 using L2Task;
 using L2Base;

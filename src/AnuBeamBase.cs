@@ -1,9 +1,7 @@
 using UnityEngine;
 using L2Base;
 using L2Task;
-using L2Message;
 using L2MobTask;
-using CustomScriptableObject;
 
 /// <summary>
 /// Spawns and drives the beam segments. Segments from stId up to but not including endId are on,

@@ -1,7 +1,5 @@
 using UnityEngine;
 using L2Base;
-using L2Message;
-using CustomScriptableObject;
 
 
 
@@ -25,7 +23,7 @@ public class AnuFinisher : GuardianFinisher
 		{
 			case 0:
 				// The fanfare waits until the player is no longer in a damage motion.
-				if ((sys.getPlayerEvent().actionEvent & (int)ACTIONEVENTFLAG.DAMAGEMOTION) == 0)
+				if ((sys.getPlayerEvent().actionEvent & (int)PLAYERACTION.damage) == 0)
 				{
 					pl.setPlayerAnimeOverride(L2Base.Charcter.PLAYERANIME.fanfale,1, false);
 					animeSta++;

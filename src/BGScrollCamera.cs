@@ -51,7 +51,7 @@ public class BGScrollCamera : L2TaskSystemBase
             return;
         this.startFlg = true;
         this.sys = GameObject.Find("GameSystem").GetComponent<L2System>();
-        this.sys.setSceneTask(this, ENTRY_TASKNUM.WEAPON, true);
+        this.sys.setSceneTask(this, (int)ENTRY_TASKNUM.WEAPON, true);
     }
 
     public override void Init()

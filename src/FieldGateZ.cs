@@ -104,8 +104,8 @@ public class FieldGateZ :L2Task.L2TaskSystemBase {
 								case FieldGateMode.GATE:
 										L2Base.PLAYEREVENT wkEve;
 										wkEve = sys.getPlayerEvent();
-										if ((wkEve.actionEvent & L2Key.ACTIONEVENT_SPECIAL_MOVE_DISABLE_BIT) == 0 && !sys.getPlayer().isUsingAnimeActive() &&      //スペシャルムーブ禁止に入っていない
-													(wkEve.actionKeys & L2Key.ACTION_KEYS_UP) == L2Key.ACTION_KEYS_UP &&			//上押していた
+										if ((wkEve.actionEvent & (int)PLAYERACTION.fly) == 0 && !sys.getPlayer().isUsingAnimeActive() &&      //スペシャルムーブ禁止に入っていない
+													(wkEve.actionKeys & (int)PLAYERACTIONKEYS.up) == (int)PLAYERACTIONKEYS.up &&			//上押していた
 																sys.getPlayer().checkCanSetActionOrder(true)) {
 												inAction = true;
 										}

@@ -138,7 +138,7 @@ public class GuardianFinisher:L2Task.L2TaskSystemBase {
 						// The fanfare waits until special moves are allowed or the player is more
 						// than 40 below the view's bottom limit. After 540 frames of waiting it
 						// gives up and reports done.
-						if ((sys.getPlayerEvent().actionEvent & L2Key.ACTIONEVENT_SPECIAL_MOVE_DISABLE_BIT)==0 || pl.transform.position.y < myView.LimitBottom-40 ) {
+						if ((sys.getPlayerEvent().actionEvent & (int)PLAYERACTION.fly)==0 || pl.transform.position.y < myView.LimitBottom-40 ) {
 								pl.setPlayerAnimeOverride(PLAYERANIME.fanfale,1,false);
 								pl.setAnimeOverrideGroundCheck(true);
 								animeSta=1;

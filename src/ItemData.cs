@@ -24,13 +24,13 @@ public class ItemData {
 		itemId = id;
 		// The classification order is main weapon, then sub weapon, then use item. Only otherwise
 		// does eqp apply, and only that path sets equipItem.
-		if (l2sys.exchengeMainWeaponNameToEnum (id) != ItemDatabaseSystem.ItemNames.NOTHING) {
+		if (l2sys.exchengeMainWeaponNameToEnum (id) != L2Hit.MAINWEAPON.NON) {
 			equipable = true;
 			mainWeapon = true;
-		} else if (l2sys.exchengeSubWeaponNameToEnum (id) != ItemDatabaseSystem.ItemNames.NOTHING) {
+		} else if (l2sys.exchengeSubWeaponNameToEnum (id) != L2Hit.SUBWEAPON.NON) {
 			equipable = true;
 			subWeapon = true;
-		} else if (l2sys.exchengeUseItemNameToEnum (id) != ItemDatabaseSystem.ItemNames.NOTHING) {
+		} else if (l2sys.exchengeUseItemNameToEnum (id) != L2Hit.USEITEM.NON) {
 			equipable = true;
 			useItem = true;
 		} else {

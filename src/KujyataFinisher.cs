@@ -17,7 +17,7 @@ public class KujyataFinisher : GuardianFinisher {
 			// The fanfare override starts only once this action-event bit is clear, so it is not
 			// cut off by an action still in progress.
 			if((sys.getPlayerEvent().actionEvent & 0x20000000) == 0) {
-				pl.setPlayerAnimeOverride(L2Base.Charcter.PLAYERANIME.fanfale);
+				pl.setPlayerAnimeOverride(L2Base.Charcter.PLAYERANIME.fanfale,1);
 				pl.setAnimeOverrideGroundCheck(true);
 				animeSta++;
 				count = 0;
@@ -29,11 +29,11 @@ public class KujyataFinisher : GuardianFinisher {
 				// The fanfare loop plays six times in all (count 0 through 5) before moving on to
 				// anime16.
 				if(count < 6) {
-					pl.setPlayerAnimeOverride(L2Base.Charcter.PLAYERANIME.fanfale);
+					pl.setPlayerAnimeOverride(L2Base.Charcter.PLAYERANIME.fanfale,1);
 					pl.setAnimeOverrideGroundCheck(true);
 				}
 				else {
-					pl.setPlayerAnimeOverride(L2Base.Charcter.PLAYERANIME.anime16);
+					pl.setPlayerAnimeOverride(L2Base.Charcter.PLAYERANIME.anime16,1);
 					pl.setAnimeOverrideGroundCheck(true);
 					animeSta = 2;
 				}

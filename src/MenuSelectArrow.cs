@@ -14,6 +14,13 @@ public class MenuSelectArrow : MonoBehaviour
     private int FlashState = 0;
     private Image img;
 
+    // ArrowSetAction の状態番号
+    public static class MenuSelectAction
+    {
+        public const int open = 1;          // 一度瞬く
+        public const int close_wait = 2;    // 初期値に戻して待機
+    }
+
     // 初期値
     private float[] ArrowAlphaData = {
         1f, 1f, 1f, 1f, 0.9f, 0.8f, 0.7f, 0.6f, 0.5f, 0.4f, -1

@@ -138,7 +138,7 @@ public partial class NewPlayer : L2TaskSystemBase
             
         // Once the drift stops, a moving state is realigned to the facing direction, so no
         // leftover sideways move state stays active.
-        if( icepow == 0.0f && move_type != MOVE_MODE.WAIT ){
+        if( icepow == 0.0f && move_type != MOVE_MODE.STOP ){
             switch( look_type ){
             case LOOK_MODE.LEFT:
                 move_type   = MOVE_MODE.LEFT;
@@ -616,12 +616,12 @@ public partial class NewPlayer : L2TaskSystemBase
         case SPECIALSTAGEMODE.ANU_ISLAND:
             if( floatPosBuffer.y < 0.0f ){
                 float r = anuFloorR;
-                // hight is the arc's y directly along the angle toward the player. In the goal
-                // landing state (NON), the player always snaps to it; otherwise only after sinking
+                // hight is the arc's y directly along the angle toward the player. In the WALK
+                // state, the player always snaps to it; otherwise only after sinking
                 // below it.
                 float sita = Mathf.Atan2( floatPosBuffer.y , floatPosBuffer.x );
                 float hight = r * Mathf.Sin( sita );
-                if( sta == PLAYER_MST.NON ){ // goal着地演出中。
+                if( sta == PLAYER_MST.WALK ){ // goal着地演出中。
                     floatPosBuffer.y = hight;
                     return true;
                 }

@@ -823,7 +823,7 @@ public partial class NewPlayer : L2TaskSystemBase
         {
             switch (sta)
             {
-                case PLAYER_MST.NORMAL:
+                case PLAYER_MST.WALK:
                     break;
                 default:
                     return false;

@@ -147,7 +147,7 @@ public partial class NewPlayer : L2TaskSystemBase
 				currentAnimator.Play(0,0,0);
 
 				SoundEffectManager seMan = sys.getL2SystemCore().seManager;
-				seMan.releaseGameObjectFromPlayer( seMan.playSE(gameObject, SoundEffect.ID.SE_ID.Sumeputaapu ));
+				seMan.releaseGameObjectFromPlayer( seMan.playSE(gameObject, L2SoundManager.DEFINE.Sumeputaapu ));
 
 				sta = PLAYER_MST.WARP_ACTION;
 				
@@ -546,7 +546,7 @@ public partial class NewPlayer : L2TaskSystemBase
 		if(finishLifeRecover){
 			finishLifeRecover = false;
 			sys.recoverStatus();
-			sysMain.seManager.releaseGameObjectFromPlayer( sysMain.seManager.playSE(null ,SoundEffect.ID.SE_ID.Safety ) );
+			sysMain.seManager.releaseGameObjectFromPlayer( sysMain.seManager.playSE(null ,L2SoundManager.DEFINE.Safety ) );
 		}
 	}
 
@@ -845,7 +845,7 @@ public partial class NewPlayer : L2TaskSystemBase
 	protected bool	atkAnimeLegCheck(){
 		// On a slope, walking leg animations are swapped for their standing versions at LEG level.
 		// The method returns true whenever a slope is present, even if no animation changed.
-		if(slopeType != SLOPETYPE.none){
+		if(slopeType != SLOPE_TYPE.NONE){
 			switch(pani.getNowAnime()){
 				case PLAYERANIME.turn:
 				case PLAYERANIME.walk:

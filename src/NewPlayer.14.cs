@@ -27,6 +27,8 @@ public partial class NewPlayer : L2TaskSystemBase
 		NORMAL,
 		ICE,
 		SNOW,
+		WATER,
+		POISON,
 	}
 
 	/*
@@ -154,6 +156,7 @@ public partial class NewPlayer : L2TaskSystemBase
 		WARP_ACTION_FADE,
 		GETITEM_J,
 		BARRIER_DEAD,
+		POP,
 	};
 	public enum LOOK_MODE
 	{
@@ -167,6 +170,7 @@ public partial class NewPlayer : L2TaskSystemBase
 		NONE,
 		LEFT,
 		RIGHT,
+		UP,
 	}
 
 	public delegate void playerSetHit(int no);

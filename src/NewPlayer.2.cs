@@ -691,7 +691,7 @@ public partial class NewPlayer : L2Task.L2TaskSystemBase {
                 if (shield_on) {
 
                     subattackflag = SUBWEAPON.NON;
-                    pani.setShieldMode(L2Base.Charcter.SHIELD_MODE.NON);
+                    pani.setShieldMode(0);
                     shield_on = false;
 
                 }

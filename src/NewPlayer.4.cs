@@ -236,7 +236,7 @@ public partial class NewPlayer : L2Task.L2TaskSystemBase
 							short work = 0;
 							sys.getFlag (2, 5, ref work);
 							if(work > 1){
-								this.itemRenderer.sprite = useIcons[this.flyingSubNum];
+								this.itemRenderer.sprite = useIcons[flyingSubNum];
 							}
 						}
 						break;

@@ -188,7 +188,7 @@ public partial class NewPlayer : L2TaskSystemBase {
 
 				// envCount only accumulates while the zone type matches the previous one. Any
 				// change of zone restarts the delay before the power-up starts.
-				if (water_com.spMode != EnvironmentSetter.EnvironmentPowerUpMode.NORMAL && preEnvType == nowEnvType ) {
+				if (water_com.spMode != EnvironmentSetter.EnvironmentPowerUpMode.NONE && preEnvType == nowEnvType ) {
 					envCount++;
 					if (envCount > water_com.spModeStartFrame) {
 						switch (water_com.spMode) {

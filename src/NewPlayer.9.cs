@@ -835,7 +835,7 @@ public partial class NewPlayer : L2TaskSystemBase
                                 // frames.
                                 if ((seCounter % 8) == 1)
                                 {
-                                    sys.getL2SystemCore().seManager.playSE(sys.getPlayer().gameObject, L2SEManager.SE.ICE_SLIP_LV2, 0.8f);
+                                    sys.getL2SystemCore().seManager.playSE(sys.getPlayer().gameObject, L2SoundManager.DEFINE.ICE_SLIP_LV2, 0.8f);
                                 }
                                 switch (dashMode)
                                 {
@@ -1628,10 +1628,10 @@ public partial class NewPlayer : L2TaskSystemBase
         }
 
         yokohari = floatPosBuffer;
-        // The step is scaled by waterflag. In state NON outside water-like environments, snow
+        // The step is scaled by waterflag. In state WALK outside water-like environments, snow
         // shoes force the factor to 1.
         float enviromentF = waterflag;
-        if (sta == PLAYER_MST.NON)
+        if (sta == PLAYER_MST.WALK)
         {
             switch (nowEnvType)
             {
@@ -1653,10 +1653,10 @@ public partial class NewPlayer : L2TaskSystemBase
         yokohari.y += jump * enviromentF;
 
         // The position computed this frame is kept only when one of these holds: icepow is
-        // nonzero, isAttackMoveStop() is false, or the state is neither NON nor STAIRS. Otherwise
+        // nonzero, isAttackMoveStop() is false, or the state is neither WALK nor STAIRS. Otherwise
         // floatPosBuffer keeps its earlier value and this frame's spd/jump are dropped. Only the
         // forceMovePower added at the start of the method still applies.
-        if ( icepow != 0 || isAttackMoveStop() == false || (sta != PLAYER_MST.NON && sta != PLAYER_MST.STAIRS)) {
+        if ( icepow != 0 || isAttackMoveStop() == false || (sta != PLAYER_MST.WALK && sta != PLAYER_MST.STAIRS)) {
             floatPosBuffer = yokohari;
         }
 

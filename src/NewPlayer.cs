@@ -254,14 +254,19 @@ public partial class NewPlayer : L2Task.L2TaskSystemBase
     // アニメフレームを行うかどうか。
     protected bool nowitemusing = false;
 
-    protected L2Hit.MAINWEAPON attackflag = L2Hit.MAINWEAPON.None;
-    protected L2Hit.SUBWEAPON subattackflag = L2Hit.SUBWEAPON.None;
-    protected L2Hit.USEITEM itemuseflag = L2Hit.USEITEM.None;
+    protected L2Hit.MAINWEAPON attackflag = L2Hit.MAINWEAPON.NON;
+    protected L2Hit.SUBWEAPON subattackflag = L2Hit.SUBWEAPON.NON;
+    protected L2Hit.USEITEM itemuseflag = L2Hit.USEITEM.NON;
 
     protected bool usingAnimeActive = false;
 
     // 弾管理の数
     protected const int flyingSubNum = 10;
+    // 弾の種類(ランプのアイコン選択)
+    protected int flyingSubType = 0;
+
+    // 床判定レイの方向(L2Math.MyRayCastの2:下)
+    protected const int hitCheckLayer = 2;
 
     // 追加ダメージ
     protected int hitdamege = 0;

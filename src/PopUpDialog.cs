@@ -208,7 +208,7 @@ public class PopUpDialog : L2Menu.MenuObjBase
             m_obj.transform.SetParent(this.transform, false);
             m_obj.SetActive(false);
             m_obj.GetComponent<Canvas>().sortingOrder = 0;
-            sys.setMenuObjectNF(this, L2Menu.MENUOBJECT_NF.popup_dialog);
+            sys.setMenuObjectNF(this, (int)L2Menu.NFCANVAS.PopDialog);
             this.transform.SetParent(sys_obj.transform, false);
             L2Core = sys.getL2SystemCore();
 

@@ -192,7 +192,7 @@ public class RecordWriteMenu : MenuObjBase
 			// A sorting order of 500 keeps the dialog drawn above the record canvas, which uses 0.
 			dl_obj.GetComponent<Canvas>().sortingOrder = 500;
 
-			sys.setMenuObjectNF(this, (int)MENUOBJECT.record_w);	//	管理人の家での、記録の書き込み、消去のメニュー用方向キーの設定
+			sys.setMenuObjectNF(this, (int)NFCANVAS.RecordWrite);	//	管理人の家での、記録の書き込み、消去のメニュー用方向キーの設定
 
 			//	管理人の家での、記録の書き込み、消去のメニューCanvasオブジェクトをシーン上のInitScrMenuに含ませる
 			this.transform.SetParent(sys_obj.transform, false);

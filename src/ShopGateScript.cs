@@ -1,13 +1,12 @@
 using UnityEngine;
 using L2Base;
 using L2Hit;
-using L2Mst;
 using L2Task;
 using L2Flag;
 
 
 /// <summary>
-/// Gate that opens a shop or storyteller dialog when the player presses A inside its rectangle, or
+/// Gate that opens a shop or storyteller dialog when the player presses up inside its rectangle, or
 /// on touch when fieldEventMode is set. It runs as a scene task: sta 0 waits for entry, 1 fades
 /// out, 2 opens the dialog, 255 waits for the dialog to close.
 /// </summary>
@@ -67,7 +66,7 @@ public class ShopGateScript : L2TaskSystemBase
     {
         sysCore = GameObject.Find("SystemMain").GetComponent<L2SystemCore>();
         sys = sysCore.L2Sys;
-        sys.setSceneTask(this, SCENETASKORDER.TASK_ENEMY, true);
+        sys.setSceneTask(this, -1, true);
 
         // Rect spans GateWidth centred on x and starts one unit below the pivot, so a player
         // standing on the floor line still counts as inside.
@@ -162,14 +161,14 @@ public class ShopGateScript : L2TaskSystemBase
                                         return true;
                                     }
 
-                                    // The button path needs A held, no action event pending, no
+                                    // The button path needs up pressed, no action event pending, no
                                     // animation in use and the player able to take an order.
                                     if((wk.actionEvent & PLAYEREVENT.ACTIONFLGEVENT) == 0 &&
                                       !sys.getPlayer().isUsingAnimeActive() &&
-                                      (wk.actionKeys & NewController.CBIT_A) == NewController.CBIT_A &&
+                                      (wk.actionKeys & (int)PLAYERACTIONKEYS.up) != 0 &&
                                       sys.getPlayer().checkCanSetActionOrder(true)) {
 
-                                        int se_hd = sysCore.seManager.playSE(plObj, (int)Mstsetsumei.SE_NO.SE_GATE_INOUT);
+                                        int se_hd = sysCore.seManager.playSE(plObj, 63);
                                         // The sound is detached from the player so it keeps
                                         // playing while the player is hidden.
                                         sysCore.seManager.releaseGameObjectFromPlayer(se_hd);
@@ -234,12 +233,12 @@ public class ShopGateScript : L2TaskSystemBase
             case 2:
                 Vector3 ps = new Vector3(0, 0, 0);
                 Canvas cns;
-                // A storyteller uses the MBOX2 canvas and a shop uses MBOX1. The canvas's parent
+                // A storyteller uses the talk canvas (2) and a shop the shop canvas (1). The canvas's parent
                 // must carry a ShopTask.
                 if(isKataribe) {
-                    cns = sysCore.getDialogCanvas(DIALOGCANVASID.MBOX2);
+                    cns = sysCore.getDialogCanvas(2);
                 } else {
-                    cns = sysCore.getDialogCanvas(DIALOGCANVASID.MBOX1);
+                    cns = sysCore.getDialogCanvas(1);
                 }
                 GameObject cobj = cns.transform.parent.gameObject;
                 ShopTask spt = cns.transform.parent.GetComponent<ShopTask>();
@@ -249,7 +248,7 @@ public class ShopGateScript : L2TaskSystemBase
                 cobj.transform.localPosition = ps;
                 sys.setSysFlag(SYSTEMFLAG.SHOPING);
                 spt.initShop(bgmNo);
-                spt.setOption(sheetName, Anime_Main, Anime_Sub);
+                spt.setOption(sheetName, Anime_Main, Anime_Sub, null);
                 if(fieldEventMode) {
                     // なし。
                 } else {

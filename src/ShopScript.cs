@@ -651,7 +651,7 @@ public class ShopScript : ShopTask
             itemname = exchangeItemName(item_id[i]);
             if (itemname != item_id[i])
             {
-                sys.getFlag(sys.SeetNametoNo("02Items"), itemname, out itemnum);
+                sys.getFlag(sys.SeetNametoNo("02Items"), itemname, ref itemnum);
                 if (itemnum != 0)
                 {
                     // Pistol ammo is counted against "pistolBox", not the item's own name, to
@@ -678,7 +678,7 @@ public class ShopScript : ShopTask
                 // Flag sheet 0 is read here, unlike the "02Items" sheet used for the other flags.
                 // Any non-zero value marks Pepper sold out.
                 short bumbFlag = 0;
-                sys.getFlag(0,"Pepper-b", out bumbFlag);
+                sys.getFlag(0,"Pepper-b", ref bumbFlag);
                 if (bumbFlag==0) { isSouldOut[i] = false; }
                 else             { isSouldOut[i] = true;}
 
@@ -686,7 +686,7 @@ public class ShopScript : ShopTask
             // シールドが持てるのは３枚だけ
             else if (item_id[i] == "Shield2")
             {
-                sys.getFlag(sys.SeetNametoNo("02Items"), "Shield", out itemnum);
+                sys.getFlag(sys.SeetNametoNo("02Items"), "Shield", ref itemnum);
                 // Shield2 is sold out once the Shield flag reaches 2, and Shield3 once it reaches
                 // 3.
                 if (itemnum>=2) { isSouldOut[i] = true; } else { isSouldOut[i] = false; }
@@ -694,7 +694,7 @@ public class ShopScript : ShopTask
             }
             else if (item_id[i] == "Shield3")
 			{
-                sys.getFlag(sys.SeetNametoNo("02Items"), "Shield", out itemnum);
+                sys.getFlag(sys.SeetNametoNo("02Items"), "Shield", ref itemnum);
                 if (itemnum >= 3) { isSouldOut[i] = true; } else { isSouldOut[i] = false; }
 
             }

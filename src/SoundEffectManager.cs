@@ -130,7 +130,7 @@ public class SoundEffectManager : MonoBehaviour
         return ret;
     }
 
-    public int playSE(GameObject source, int seNum, float vol, float pitch)
+    public int playSE(GameObject source, int seNum, float vol, float pitch = 1.0f)
     {
         return playSE(source, seNum, 128, vol, pitch, 0, 1.0f, 1);
 

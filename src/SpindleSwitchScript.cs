@@ -201,7 +201,7 @@ public class SpindleSwitchScript : L2TaskSystemBase
 						sys.getPlayer().setPlayerPosInView(position2);
 						sys.setPlayerActionOder(PLAYERACTIONODER.setweight);
 						sta = 1;
-						sys.decItem("Weight");
+						sys.decItem("Weight", 1);
 						withSpindle = true;
 						myAnimator.enabled = true;
 						stateTime = 0f;

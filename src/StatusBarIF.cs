@@ -548,7 +548,7 @@ public class StatusBarIF : L2Task.L2TaskSystemBase
     public void checkPapper()
     {
         short HP = 0;
-        sys.getFlag(sys.SeetNametoNo("00system"), "Pepper-b", out HP);
+        sys.getFlag(sys.SeetNametoNo("00system"), "Pepper-b", ref HP);
         // Sprite is only replaced for levels 0 to 11; other values keep the previous sprite.
         if (0 <= HP && HP < 12)
             Pepper.sprite = L2Math.Load("Textures/status/Pepper", HP + "");
@@ -557,7 +557,7 @@ public class StatusBarIF : L2Task.L2TaskSystemBase
     public void checkVessel()
     {
         short Vessel_P = 0;
-        sys.getFlag(sys.SeetNametoNo("02Items"), "Vessel", out Vessel_P);
+        sys.getFlag(sys.SeetNametoNo("02Items"), "Vessel", ref Vessel_P);
 
         // Level n uses sprite index n-1; levels above 3 would index past the array.
         if (Vessel_P > 0)
@@ -569,7 +569,7 @@ public class StatusBarIF : L2Task.L2TaskSystemBase
     public void checkMjolnir()
     {
         short Mjolnir_P = 0;
-        sys.getFlag(sys.SeetNametoNo("02Items"), "Mjolnir", out Mjolnir_P);
+        sys.getFlag(sys.SeetNametoNo("02Items"), "Mjolnir", ref Mjolnir_P);
 
         // Level n uses sprite index n-1 and levels 2 to 4 each turn on their own spark object;
         // level 1 shows no spark.
@@ -593,7 +593,7 @@ public class StatusBarIF : L2Task.L2TaskSystemBase
     public void checkBeherit()
     {
         short Beherit_P = 0;
-        sys.getFlag(sys.SeetNametoNo("02Items"), "Beherit", out Beherit_P);
+        sys.getFlag(sys.SeetNametoNo("02Items"), "Beherit", ref Beherit_P);
 
         // Level 1 uses the first sprite, 2 to 6 the second, 7 and above the third; 0 or below
         // keeps the current sprite.
@@ -619,7 +619,7 @@ public class StatusBarIF : L2Task.L2TaskSystemBase
         short Lamp_P = 0;
         // The sprite is only changed if the flag read reports success; level 2 also turns on the
         // lamp particle.
-        if (sys.getFlag(sys.SeetNametoNo("02Items"), "Lamp", out Lamp_P))
+        if (sys.getFlag(sys.SeetNametoNo("02Items"), "Lamp", ref Lamp_P))
         {
             if (Lamp_P == 1)
             {
@@ -637,7 +637,7 @@ public class StatusBarIF : L2Task.L2TaskSystemBase
     {
         short crystal_num = 0;
         int i;
-        sys.getFlag(sys.SeetNametoNo("00system"), "Crystal S-b", out crystal_num);
+        sys.getFlag(sys.SeetNametoNo("00system"), "Crystal S-b", ref crystal_num);
         i = crystal_num;
         return i;
     }
@@ -886,8 +886,8 @@ public class StatusBarIF : L2Task.L2TaskSystemBase
             //数字を直に変更
             short max = 0;
             short now = 0;
-            sys.getFlag("00system", "pistolBox", out max);
-            sys.getFlag("00system", "Pistol-b", out now);
+            sys.getFlag("00system", "pistolBox", ref max);
+            sys.getFlag("00system", "Pistol-b", ref now);
             subNum.setCount((int)max, (int)now);
         }
         else
@@ -897,7 +897,7 @@ public class StatusBarIF : L2Task.L2TaskSystemBase
                 // The count comes from the flag, not from num; with none left the icon and number
                 // are hidden as if no sub weapon were equipped.
                 short Ankh = 0;
-                sys.getFlag("00system", "A_Jewel", out Ankh);
+                sys.getFlag("00system", "A_Jewel", ref Ankh);
                 num = Ankh;
                 if (num == 0)
                 {

@@ -799,7 +799,7 @@ public class Title : L2Task.L2TaskSystemBase
              // goes to load_stop.
              if (sys.isLoadBuffinData())
             {
-                if (sys.getSaveLoadErrCode() == L2SaveLoad.SaveNLoadErrCode.NoErr)
+                if (sys.getSaveLoadErrCode() == L2IO.L2IOERR.Non)
                 {
                     swi = SELECT.wait_load;
                     sys.getL2SystemCore().gameScreenFadeOut(10);

@@ -177,7 +177,7 @@ public class TitleBookMenu : MenuObjBase {
 							int pos = cursol_y - list_scroll;
 							con.Cursol.transform.localPosition = new Vector3(-320,124-(pos*25.5f),0);
 							if(rn != cursol_y) {
-								L2Core.seManager.playSE(null,SE.ID.KAISEN0);
+								L2Core.seManager.playSE(null,(int)MENUSOUNDNAME.moveCousol);
 							}
 						}
 						else {
@@ -196,7 +196,7 @@ public class TitleBookMenu : MenuObjBase {
 							int pos = cursol_y - list_scroll;
 							con.Cursol.transform.localPosition = new Vector3(-320,124-(pos*25.5f),0);
 							if(rn != cursol_y) {
-								L2Core.seManager.playSE(null,SE.ID.KAISEN0);
+								L2Core.seManager.playSE(null,(int)MENUSOUNDNAME.moveCousol);
 							}
 						}
 					}
@@ -217,7 +217,7 @@ public class TitleBookMenu : MenuObjBase {
 							int pos = cursol_y - list_scroll;
 							con.Cursol.transform.localPosition = new Vector3(-320,124-(pos*25.5f),0);
 							if(rn != cursol_y) {
-								L2Core.seManager.playSE(null,SE.ID.KAISEN0);
+								L2Core.seManager.playSE(null,(int)MENUSOUNDNAME.moveCousol);
 							}
 						}
 						else {
@@ -234,7 +234,7 @@ public class TitleBookMenu : MenuObjBase {
 							int pos = cursol_y - list_scroll;
 							con.Cursol.transform.localPosition = new Vector3(-320,124-(pos*25.5f),0);
 							if(rn != cursol_y) {
-								L2Core.seManager.playSE(null,SE.ID.KAISEN0);
+								L2Core.seManager.playSE(null,(int)MENUSOUNDNAME.moveCousol);
 							}
 						}
 					}
@@ -248,7 +248,7 @@ public class TitleBookMenu : MenuObjBase {
 							if(page < 0) {
 								page = page_max-1;
 							}
-							L2Core.seManager.playSE(null,SE.ID.KAISEN0);
+							L2Core.seManager.playSE(null,(int)MENUSOUNDNAME.moveCousol);
 							PageReset(page);
 						}
 					}
@@ -259,7 +259,7 @@ public class TitleBookMenu : MenuObjBase {
 							if(page > page_max-1) {
 								page = 0;
 							}
-							L2Core.seManager.playSE(null,SE.ID.KAISEN0);
+							L2Core.seManager.playSE(null,(int)MENUSOUNDNAME.moveCousol);
 							PageReset(page);
 						}
 					}
@@ -296,7 +296,7 @@ public class TitleBookMenu : MenuObjBase {
 				SetContents(ContentsIDNo);
 				// This is the amount the body text overflows a 150-unit panel.
 				PanelText_e = con.PanelText.preferredHeight - 150;
-				L2Core.seManager.playSE(null,SE.ID.DECIDE3);
+				L2Core.seManager.playSE(null,(int)MENUSOUNDNAME.softIns);
 				sta = 3;
 			}
 			break;
@@ -305,19 +305,19 @@ public class TitleBookMenu : MenuObjBase {
 			{
 				if(sys.getL2Keys(L2KEYS.up, KEYSTATE.DOWN)) {
 					BeforeBook(page,cursol_y);
-					L2Core.seManager.playSE(null,SE.ID.KAISEN0);
+					L2Core.seManager.playSE(null,(int)MENUSOUNDNAME.moveCousol);
 				}
 				else if(sys.getL2Keys(L2KEYS.down, KEYSTATE.DOWN)) {
 					NextBook(page,cursol_y);
-					L2Core.seManager.playSE(null,SE.ID.KAISEN0);
+					L2Core.seManager.playSE(null,(int)MENUSOUNDNAME.moveCousol);
 				}
 				else if(sys.getL2Keys(L2KEYS.left, KEYSTATE.DOWN)) {
 					BeforeBookPage(page,cursol_y);
-					L2Core.seManager.playSE(null,SE.ID.KAISEN0);
+					L2Core.seManager.playSE(null,(int)MENUSOUNDNAME.moveCousol);
 				}
 				else if(sys.getL2Keys(L2KEYS.right, KEYSTATE.DOWN)) {
 					NextBookPage(page,cursol_y);
-					L2Core.seManager.playSE(null,SE.ID.KAISEN0);
+					L2Core.seManager.playSE(null,(int)MENUSOUNDNAME.moveCousol);
 				}
 				else if(sys.getL2Keys(L2KEYS.ok, KEYSTATE.DOWN)) {
 
@@ -330,7 +330,7 @@ public class TitleBookMenu : MenuObjBase {
 					con.Cursol.gameObject.SetActive(true);
 					con.contents.gameObject.SetActive(false);
 					SetHelpBar(0);
-					L2Core.seManager.playSE(null,SE.ID.KAISEN1);
+					L2Core.seManager.playSE(null,(int)MENUSOUNDNAME.softunIns);
 					sys.delSysFlag(SYSTEMFLAG.MSDNTCANCEL);
 				}
 			}

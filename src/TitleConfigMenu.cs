@@ -299,7 +299,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                     SetArrowFlash(cursol_y);
                     TextRefresh(cursol_y);
 
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_MOVE);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.moveCousol);
                 }
                 if (sys.getL2Keys(L2KEYS.down, KEYSTATE.REPEAT))
                 {
@@ -320,19 +320,19 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                     TextRefresh(cursol_y);
 
 
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_MOVE);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.moveCousol);
 
                 }
                 if (sys.getL2Keys(L2KEYS.left, KEYSTATE.REPEAT))
                 {
                     LeftSet();
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_MOVE);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.moveCousol);
 
                 }
                 if (sys.getL2Keys(L2KEYS.right, KEYSTATE.REPEAT))
                 {
                     RightSet();
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_MOVE);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.moveCousol);
                 }
 
                 if (sys.getL2Keys(L2KEYS.ok, KEYSTATE.DOWN))
@@ -343,7 +343,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                     sys.setSysFlag(SYSTEMFLAG.MSDNTCANCEL);
                     sys.setSysFlag(SYSTEMFLAG.MSLIDEBLOCK);
 
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_SELECT);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.saveWindowOpen);
 
                     ConfigActionMain();
                 }
@@ -352,7 +352,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                 {
                     sta = 83; scroll_count = 10;
 
-                    L2Core.seManager.playSE(null, SE.SYS_WINDOW_CHAMEND);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.saveWindowCancel);
                 }
 
 
@@ -395,7 +395,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                 if (sys.getL2Keys(L2KEYS.left, KEYSTATE.REPEAT))
                 {
 
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_MOVE);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.moveCousol);
 
                     KeyStatus--;
                     // KeyStatus has only two values, so both wrap directions land on the other
@@ -424,7 +424,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                 if (sys.getL2Keys(L2KEYS.right, KEYSTATE.REPEAT))
                 {
 
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_MOVE);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.moveCousol);
 
                     KeyStatus++;
                     if (KeyStatus > 1) KeyStatus = 0;
@@ -450,7 +450,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                 }
                 if (sys.getL2Keys(L2KEYS.up, KEYSTATE.REPEAT))
                 {
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_MOVE);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.moveCousol);
 
                     sub_cursol_y = sub_cursol_y - 1;
 
@@ -466,7 +466,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                 }
                 if (sys.getL2Keys(L2KEYS.down, KEYSTATE.REPEAT))
                 {
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_MOVE);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.moveCousol);
 
                     sub_cursol_y = sub_cursol_y + 1;
 
@@ -497,7 +497,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                     con.M_ArrowL[0].ArrowSetAction(3);
                     con.M_ArrowR[0].ArrowSetAction(3);
 
-                    L2Core.seManager.playSE(null, SE.SYS_WINDOW_CHAMEND);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.saveWindowCancel);
 
                     TextRefresh(0);
                 }
@@ -515,7 +515,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                         }
                         else
                         {
-                            L2Core.seManager.playSE(null, SE.SYS_WARNING);
+                            L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.dameBeep);
                         }
                     }
                     else if (KeyStatus == 1)
@@ -527,7 +527,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                         }
                         else
                         {
-                            L2Core.seManager.playSE(null, SE.SYS_WARNING);
+                            L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.dameBeep);
                         }
 
                     }
@@ -535,7 +535,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                 if (canOkKeyPush == true)
                 {
 
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_SELECT);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.saveWindowOpen);
 
                     // 割り当てキーの時
                     if (sub_cursol_y < 10)
@@ -679,7 +679,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                                 {
                                     Debug.Log("未対応のキーじゃ");
 
-                                    L2Core.seManager.playSE(null, SE.SYS_WARNING);
+                                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.dameBeep);
 
                                 }
                                 else
@@ -692,7 +692,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                                         sta = 15;
 
 
-                                        L2Core.seManager.playSE(null, SE.SYS_WARNING);
+                                        L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.dameBeep);
                                         break;
                                     }
                                     else
@@ -708,7 +708,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                                                 WaitCount = 120;
                                                 sta = 15;
 
-                                                L2Core.seManager.playSE(null, SE.SYS_WARNING);
+                                                L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.dameBeep);
 
                                                 break;
                                             }
@@ -732,7 +732,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                                                         WaitCount = 120;
                                                         sta = 16;
 
-                                                        L2Core.seManager.playSE(null, SE.SYS_WARNING);
+                                                        L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.dameBeep);
 
                                                         // This break leaves only the for loop. bchange is
                                                         // already true, so the plain assignment below is
@@ -757,7 +757,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                                                         WaitCount = 120;
                                                         sta = 16;
 
-                                                        L2Core.seManager.playSE(null, SE.SYS_WARNING);
+                                                        L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.dameBeep);
 
                                                         break;
                                                     }
@@ -841,7 +841,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                                 WaitCount = 120;
                                 sta = 15;
 
-                                L2Core.seManager.playSE(null, SE.SYS_WARNING);
+                                L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.dameBeep);
 
 
                                 break;
@@ -860,7 +860,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                                         WaitCount = 120;
                                         sta = 15;
 
-                                        L2Core.seManager.playSE(null, SE.SYS_WARNING);
+                                        L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.dameBeep);
 
                                         break;
                                     }
@@ -884,7 +884,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                                                 WaitCount = 120;
                                                 sta = 16;
 
-                                                L2Core.seManager.playSE(null, SE.SYS_WARNING);
+                                                L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.dameBeep);
 
                                                 break;
 
@@ -904,7 +904,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                                                 WaitCount = 120;
                                                 sta = 16;
 
-                                                L2Core.seManager.playSE(null, SE.SYS_WARNING);
+                                                L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.dameBeep);
 
                                                 break;
 
@@ -970,7 +970,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
 
                     SetArrowFlashSound(cursol_y);
 
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_MOVE);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.moveCousol);
 
                 }
                 if (sys.getL2Keys(L2KEYS.down, KEYSTATE.REPEAT))
@@ -980,18 +980,18 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
 
                     SetArrowFlashSound(cursol_y);
 
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_MOVE);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.moveCousol);
                 }
                 if (sys.getL2Keys(L2KEYS.left, KEYSTATE.REPEAT))
                 {
                     LeftSet_s();
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_MOVE);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.moveCousol);
 
                 }
                 if (sys.getL2Keys(L2KEYS.right, KEYSTATE.REPEAT))
                 {
                     RightSet_s();
-                    L2Core.seManager.playSE(null, SE.SYS_CONFIG_MOVE);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.moveCousol);
 
                 }
                 // OK and cancel both leave volume mode with the same steps, because the changes
@@ -1009,7 +1009,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                     con.M_ArrowR[2].ArrowSetAction(2);
                     con.M_ArrowR[3].ArrowSetAction(2);
 
-                    L2Core.seManager.playSE(null, SE.SYS_WINDOW_CHAMEND);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.saveWindowCancel);
 
                     sta = 1;
 
@@ -1028,7 +1028,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                     con.M_ArrowR[2].ArrowSetAction(2);
                     con.M_ArrowR[3].ArrowSetAction(2);
 
-                    L2Core.seManager.playSE(null, SE.SYS_WINDOW_CHAMEND);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.saveWindowCancel);
 
                     sta = 1;
 
@@ -1051,7 +1051,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                     WaitCount = 120;
                     sta = 14;
 
-                    L2Core.seManager.playSE(null, SE.SYS_WARNING);
+                    L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.dameBeep);
 
                 }
                 else
@@ -2338,7 +2338,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                 // fade-out.
                 sys.setSysFlag(SYSTEMFLAG.BKMENUKEY);
 
-                L2Core.seManager.playSE(null, SE.SYS_CONFIG_SELECT);
+                L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.saveWindowOpen);
 
                 con.M_ArrowL[0].ArrowSetAction(2);
                 con.M_ArrowR[0].ArrowSetAction(2);
@@ -2351,7 +2351,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
 
                 SetArrowFlashSound(cursol_y);
 
-                L2Core.seManager.playSE(null, SE.SYS_CONFIG_SELECT);
+                L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.saveWindowOpen);
 
                 sta = 8;
                 break;
@@ -2361,7 +2361,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
 
                 SetArrowFlashSound(cursol_y);
 
-                L2Core.seManager.playSE(null, SE.SYS_CONFIG_SELECT);
+                L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.saveWindowOpen);
 
                 sta = 8;
                 break;
@@ -2371,7 +2371,7 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
 
                 SetArrowFlashSound(cursol_y);
 
-                L2Core.seManager.playSE(null, SE.SYS_CONFIG_SELECT);
+                L2Core.seManager.playSE(null, (int)MENUSOUNDNAME.saveWindowOpen);
 
                 sta = 8;
                 break;

@@ -161,7 +161,7 @@ public class XelputterMainSC : MonoBehaviour
     /// Fills the collapsed view of a post. Only the first line of the message is shown here;
     /// Updata_main truncates it further to fit.
     /// </summary>
-    public float TextSet( Sprite[] IconSp , XELPTTERDATA  wxpt , bool SizeFlg )
+    public float TextSet( Sprite[] IconSp , XELPTTERDATA  wxpt , bool SizeFlg = true )
     {
         string  sheet;
         string  id;

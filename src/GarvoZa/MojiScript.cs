@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Text;
 using L2Base;
 using L2Task;
-using L2Resource;
 
 namespace GarvoZa
 {

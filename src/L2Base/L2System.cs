@@ -1843,6 +1843,10 @@ namespace L2Base {
             return this.setTaskMod(this.SceneTaskSys, obj, lay, TASKSYSNAME.SCENE, shadow);
         }
 
+        public bool setSceneTask(L2TaskSystemBase obj, SCENE_ORDER lay, bool shadow = true) {
+            return this.setSceneTask(obj, (int)lay, shadow);
+        }
+
         /// <summary>
         /// A null task system returns false without logging; only a refused setTask is reported.
         /// </summary>

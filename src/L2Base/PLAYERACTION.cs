@@ -38,6 +38,9 @@ public enum PLAYERACTION
 	d_left = 0x8000000,
 	d_right = 0x10000000,
 	fly = 0x20000000,
-	death = 0x40000000
+	death = 0x40000000,
+	// Tested against actionKeys: PLAYERACTIONKEYS.pushL and pushR.
+	push_left = (int)PLAYERACTIONKEYS.pushL,
+	push_right = (int)PLAYERACTIONKEYS.pushR
 }
 }

@@ -15,8 +15,8 @@ public enum MENUOBJECT
 	report,
 	skull,
 	config,
-	left_b,
-	right_b,
+	lArrow,
+	rArrow,
 	sekihi
 }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using L2Base;
 using L2Task;
-using L2Resource;
 
 
 namespace L2Menu
@@ -30,7 +29,7 @@ namespace L2Menu
             // Awake throws.
             sys_obj = GameObject.Find("GameSystem");
             sys = sys_obj.GetComponent<L2System>();
-            sys.setTask(this, SYSSTATE.TITLE,true);
+            sys.setTask(this, (int)SYSSTATE.TITLE,true);
             core = sys.getL2SystemCore();
             cameraflag = false;
         }

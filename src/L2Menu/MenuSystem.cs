@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using UnityEngine;
 using UnityEngine.UI;
-using L2Base.Sound;
+using L2Hit;
 using TMPro;
 
 namespace L2Menu
@@ -2092,13 +2092,13 @@ namespace L2Menu
 			// whichever one the name belongs to. Only the first match is applied.
 			if (block)
 			{
-				if (sys.exchengeMainWeaponNameToEnum(name) != MainWeapon.non)
+				if (sys.exchengeMainWeaponNameToEnum(name) != MAINWEAPON.NON)
 				{
 					sys.setMainWeapon(sys.exchengeMainWeaponNameToEnum(name));
-				}else if (sys.exchengeSubWeaponNameToEnumMini(name) != SubWeapon.non)
+				}else if (sys.exchengeSubWeaponNameToEnumMini(name) != SUBWEAPON.NON)
 				{
 					sys.setSubWeapon(sys.exchengeSubWeaponNameToEnumMini(name));
-				}else if (sys.exchengeUseItemNameToEnum(name) != UseItem.non)
+				}else if (sys.exchengeUseItemNameToEnum(name) != USEITEM.NON)
 				{
 					sys.setUseItem(sys.exchengeUseItemNameToEnum(name));
 				}

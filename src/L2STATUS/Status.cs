@@ -548,7 +548,7 @@ namespace L2STATUS
 			if(l2Exp >= (player_level*32))
 			{
 				l2Exp %= (player_level*32);
-                    sys.getL2SystemCore().seManager.playSE(null, L2SEManager.SE.LEVELUP);
+                    sys.getL2SystemCore().seManager.playSE(null, L2SoundManager.DEFINE.LEVELUP);
 					reCoverHp();
 			}
 			statusbar.setExp(l2Exp);// ステータスも進行左上。

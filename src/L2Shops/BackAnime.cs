@@ -46,7 +46,7 @@ namespace L2Shops {
         /// </summary>
         public Vector3 getMainPostion(SHOPIO io, int frame) {
             Vector3 position = Vector3.zero;
-            if (io == SHOPIO.IN) {
+            if (io == SHOPIO.shopIn) {
                 if (frame < 0) {
                     position = main_in_st;
                 } else if (frame > 20) {
@@ -72,7 +72,7 @@ namespace L2Shops {
         /// </summary>
         public Vector3 getSubPostion(SHOPIO io, int frame) {
             Vector3 position = Vector3.zero;
-            if (io == SHOPIO.IN) {
+            if (io == SHOPIO.shopIn) {
                 if (frame < 0) {
                     position = sub_in_st;
                 } else if (frame > 20) {

@@ -1,6 +1,6 @@
 namespace L2Task {
 /// <summary>
-/// Implicit values 0 to 9; NON is last.
+/// Implicit values 0 to 9, then RESUME 10; DELETE and STOP are BYE and PAUSE.
 /// </summary>
 public enum TPAUSE
 {
@@ -13,6 +13,9 @@ public enum TPAUSE
 	NOTEND,
 	ONEND,
 	DESTROY,
-	NON
+	NON,
+	RESUME,
+	DELETE = BYE,
+	STOP = PAUSE
 }
 }

@@ -1,6 +1,5 @@
 namespace L2Base.Charcter
 {
-using L2Base.Hit;
 using System;
 using UnityEngine;
 
@@ -30,7 +29,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			{
 				// The call goes through the virtual animetion and overwrites buffp, buffv and
 				// buff_speed with the same values it reads.
-				base.animetion(base.buffp, base.buffv, 0, true, Vector3.zero, 0, base.buff_speed);
+				this.animetion(base.buffp, base.buffv, 0, true, Vector3.zero, 0, base.buff_speed);
 			}
 		}
 	}
@@ -1594,11 +1593,11 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				// when both flags are on.
 				if (Index._FireOn)
 				{
-					base.sys.getL2SystemCore().seManager.playSE(this.sys.getPlayer().gameObject, SEManager.upkeep_se.PLAYER_FIRE_ATTACK);
+					base.sys.getL2SystemCore().seManager.playSE(this.sys.getPlayer().gameObject, L2SoundManager.DEFINE.PLAYER_FIRE_ATTACK);
 				}
 				if (Index._SpaulderOn)
 				{
-					base.sys.getL2SystemCore().seManager.playSE(this.sys.getPlayer().gameObject, SEManager.upkeep_se.PLAYER_SPAULDER_ATTACK);
+					base.sys.getL2SystemCore().seManager.playSE(this.sys.getPlayer().gameObject, L2SoundManager.DEFINE.PLAYER_SPAULDER_ATTACK);
 				}
 			}
 			break;
@@ -1729,7 +1728,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.whip:
 				// Combo flag 1 is read once and then reset below whether it was set or not, so
 				// each swing needs fresh input to chain into the next.
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					// The speed argument is isGuntlet cast to float, so the follow-up clip plays
 					// at whatever value that returns.
@@ -1746,13 +1745,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				// Blocking stays at ATTACK through the end clip. It is lowered to NON only when
 				// the end clip itself finishes, in the case for the end clips further down.
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			// Whip combos alternate Con2 and Con1 after the first swing. For example, whip,
 			// whipCon2, whipCon1, whipCon2 continues for as long as flag 1 is set at each clip
 			// end.
 			case PLAYERANIME.whipCon1:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
@@ -1763,10 +1762,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.whipCon2:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.whipCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
@@ -1777,10 +1776,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.whip2:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
@@ -1791,10 +1790,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.whip2Con1:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
@@ -1805,10 +1804,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.whip2Con2:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.whip2Con1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
@@ -1819,10 +1818,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.whip3:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
@@ -1833,10 +1832,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.whip3Con1:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
@@ -1847,10 +1846,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.whip3Con2:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.whip3Con1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.setNowDcount();
@@ -1861,17 +1860,17 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			// The axe has no combo; it always goes to axeend.
 			case PLAYERANIME.axe:
 				this.animetion(PLAYERANIME.axeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			// Unlike the whips, knife, rapier and sword chains do not call setNowDcount.
 			case PLAYERANIME.knife:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT);
@@ -1881,10 +1880,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.knifeCon1:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT);
@@ -1894,12 +1893,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			// Knife is the only three-step chain: Con2, then Con3, then Con1, then Con2 again. For
 			// example, knife, knifeCon2, knifeCon3, knifeCon1.
 			case PLAYERANIME.knifeCon2:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.knifeCon3, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.knifeCon3, VECTOR_TYPE.LEFT);
@@ -1909,10 +1908,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.knifeCon3:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.knifeCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.knifeCon1, VECTOR_TYPE.LEFT);
@@ -1922,10 +1921,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.rapier:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT);
@@ -1935,10 +1934,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.rapierCon1:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT);
@@ -1948,10 +1947,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.rapierCon2:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.rapierCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.rapierCon1, VECTOR_TYPE.LEFT);
@@ -1961,10 +1960,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.sword:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT);
@@ -1974,10 +1973,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.swordCon1:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT);
@@ -1987,10 +1986,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.swordCon2:
-				if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+				if (base.pa.getCombFlag(1))
 				{
 					this.animetion(PLAYERANIME.swordCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.swordCon1, VECTOR_TYPE.LEFT);
@@ -2000,7 +1999,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 					this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-				base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+				base.pa.reSetCombFlag(1);
 				break;
 			case PLAYERANIME.gun:
 			case PLAYERANIME.gunRe:
@@ -2155,7 +2154,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			base.pa.setWhip(false);
 			break;
 		case PLAYERANIME.whip:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
@@ -2166,10 +2165,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.whipCon1:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
@@ -2180,10 +2179,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.whipCon2:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.whipCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
@@ -2194,10 +2193,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.whip2:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
@@ -2208,10 +2207,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.whip2Con1:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
@@ -2222,10 +2221,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.whip2Con2:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.whip2Con1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
@@ -2236,10 +2235,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.whip3:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
@@ -2250,10 +2249,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.whip3Con1:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
@@ -2264,10 +2263,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.whip3Con2:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.whip3Con1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.setNowDcount();
@@ -2278,15 +2277,15 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.axe:
 			this.animetion(PLAYERANIME.axeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.knife:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT);
@@ -2296,10 +2295,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.knifeCon1:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT);
@@ -2309,10 +2308,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.knifeCon2:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.knifeCon3, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.knifeCon3, VECTOR_TYPE.RIGHT);
@@ -2322,10 +2321,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.knifeCon3:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.knifeCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.knifeCon1, VECTOR_TYPE.RIGHT);
@@ -2335,10 +2334,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.rapier:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT);
@@ -2348,10 +2347,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.rapierCon1:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT);
@@ -2361,10 +2360,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.rapierCon2:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.rapierCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.rapierCon1, VECTOR_TYPE.RIGHT);
@@ -2374,10 +2373,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.sword:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT);
@@ -2387,10 +2386,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.swordCon1:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT);
@@ -2400,10 +2399,10 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.swordCon2:
-			if (base.pa.getCombFlag((PlayerActionBase.CONSERVATION)1))
+			if (base.pa.getCombFlag(1))
 			{
 				this.animetion(PLAYERANIME.swordCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.swordCon1, VECTOR_TYPE.RIGHT);
@@ -2413,7 +2412,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
-			base.pa.reSetCombFlag((PlayerActionBase.CONSERVATION)1);
+			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.gun:
 		case PLAYERANIME.gunRe:

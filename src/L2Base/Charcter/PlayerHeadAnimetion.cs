@@ -996,7 +996,7 @@ namespace L2Base.Charcter {
 				// The block level is dropped to NON first. The attack cases raise it again to
 				// ATTACK only after the next combo clip has been started.
 				pa.setBlock(PLAYER_ANIMETION_LEVEL.NON);
-				if(look_type == NewPlayer.LOOK_MODE.NON) {
+				if(look_type == NewPlayer.LOOK_MODE.LEFT) {
 					switch(getNowAnime()) {
 					case PLAYERANIME.updownEnd:
 						// The end of updownEnd chains into squatEnd with loop 1 from frame 0.
@@ -1303,7 +1303,7 @@ namespace L2Base.Charcter {
 						break;
 					}
 				} else {
-					// This mirrors the NON branch but with RIGHT facing. In this branch
+					// This mirrors the LEFT branch but with RIGHT facing. In this branch
 					// getItemStart is handled before the wait group; the order does not change
 					// which case is matched.
 					switch(getNowAnime()) {

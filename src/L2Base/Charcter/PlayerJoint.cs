@@ -24,23 +24,23 @@ namespace L2Base.Charcter {
                 // waitUpdownEnd.
                 case PLAYERANIME.damageB:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.damageF:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.jumpDown:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 9;
                             break;
@@ -58,7 +58,7 @@ namespace L2Base.Charcter {
                 // poses use 9 and 14, the same as wait.
                 case PLAYERANIME.jumpEnd:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 7;
                             break;
@@ -70,7 +70,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpStart:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 7;
                             break;
@@ -82,7 +82,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpTop:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 9;
                             break;
@@ -94,7 +94,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpUp1:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 9;
                             break;
@@ -106,7 +106,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpUp2:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 9;
                             break;
@@ -120,7 +120,7 @@ namespace L2Base.Charcter {
                 // bodyJointHead: (0,4) here, (0,7) there.
                 case PLAYERANIME.squatTurn:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 4;
                             break;
@@ -134,7 +134,7 @@ namespace L2Base.Charcter {
                 // -1 is used for both facings, so x is not mirrored for left in this method.
                 case PLAYERANIME.squatWait:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = -1;
                             point.y = 3;
                             break;
@@ -146,7 +146,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.squatWalk:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 5;
                             break;
@@ -160,7 +160,7 @@ namespace L2Base.Charcter {
                 // 9. In bodyJointHead it gives 14, the same as wait.
                 case PLAYERANIME.turn:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 10;
                             break;
@@ -172,23 +172,23 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.updown:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.updownEnd:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.wait:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 9;
                             break;
@@ -200,7 +200,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.waitUpdown:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 9;
                             break;
@@ -212,9 +212,9 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.waitUpdownEnd:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
@@ -222,7 +222,7 @@ namespace L2Base.Charcter {
                 // 14 in bodyJointHead.
                 case PLAYERANIME.walk:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 8;
                             break;
@@ -236,7 +236,7 @@ namespace L2Base.Charcter {
                 // facings.
                 case PLAYERANIME.whip:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 1;
                             point.y = 9;
                             break;
@@ -258,23 +258,23 @@ namespace L2Base.Charcter {
             switch (a) {
                 case PLAYERANIME.damageB:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.damageF:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.jumpDown:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -286,7 +286,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpEnd:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 11;
                             break;
@@ -298,7 +298,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpStart:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 11;
                             break;
@@ -310,7 +310,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpTop:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -322,7 +322,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpUp1:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -334,7 +334,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpUp2:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -346,7 +346,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.squatTurn:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 7;
                             break;
@@ -360,7 +360,7 @@ namespace L2Base.Charcter {
                 // and (0,5). A change to one squat pose here does not carry over to the other.
                 case PLAYERANIME.squatWait:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = -2;
                             point.y = 7;
                             break;
@@ -372,7 +372,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.squatWalk:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = -2;
                             point.y = 7;
                             break;
@@ -384,7 +384,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.turn:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -396,23 +396,23 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.updown:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.updownEnd:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.wait:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -424,7 +424,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.waitUpdown:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -436,15 +436,15 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.waitUpdownEnd:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.walk:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 13;
                             break;
@@ -458,7 +458,7 @@ namespace L2Base.Charcter {
                 // whip is (1,9).
                 case PLAYERANIME.whip:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 2;
                             point.y = 14;
                             break;
@@ -478,23 +478,23 @@ namespace L2Base.Charcter {
             switch (a) {
                 case PLAYERANIME.damageB:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.damageF:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.jumpDown:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -506,7 +506,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpEnd:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 11;
                             break;
@@ -518,7 +518,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpStart:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 11;
                             break;
@@ -530,7 +530,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpTop:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -542,7 +542,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpUp1:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -554,7 +554,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpUp2:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -566,7 +566,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.squatTurn:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 7;
                             break;
@@ -578,7 +578,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.squatWait:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = -2;
                             point.y = 7;
                             break;
@@ -590,7 +590,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.squatWalk:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = -2;
                             point.y = 7;
                             break;
@@ -602,7 +602,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.turn:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -614,23 +614,23 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.updown:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.updownEnd:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.wait:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -642,7 +642,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.waitUpdown:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 14;
                             break;
@@ -654,15 +654,15 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.waitUpdownEnd:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.walk:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 13;
                             break;
@@ -674,7 +674,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.whip:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 2;
                             point.y = 14;
                             break;
@@ -694,23 +694,23 @@ namespace L2Base.Charcter {
             switch (a) {
                 case PLAYERANIME.damageB:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.damageF:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.jumpDown:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 9;
                             break;
@@ -722,7 +722,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpEnd:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 7;
                             break;
@@ -734,7 +734,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpStart:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 7;
                             break;
@@ -746,7 +746,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpTop:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 9;
                             break;
@@ -758,7 +758,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpUp1:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 9;
                             break;
@@ -770,7 +770,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.jumpUp2:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 9;
                             break;
@@ -782,7 +782,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.squatTurn:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 4;
                             break;
@@ -794,7 +794,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.squatWait:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = -1;
                             point.y = 3;
                             break;
@@ -806,7 +806,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.squatWalk:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 5;
                             break;
@@ -818,7 +818,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.turn:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 10;
                             break;
@@ -830,23 +830,23 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.updown:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.updownEnd:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.wait:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 9;
                             break;
@@ -858,7 +858,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.waitUpdown:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 9;
                             break;
@@ -870,15 +870,15 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.waitUpdownEnd:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             break;
-                        case VECTOR_TYPE.left:
+                        case VECTOR_TYPE.LEFT:
                             break;
                     }
                     break;
                 case PLAYERANIME.walk:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 0;
                             point.y = 8;
                             break;
@@ -890,7 +890,7 @@ namespace L2Base.Charcter {
                     break;
                 case PLAYERANIME.whip:
                     switch (v) {
-                        case VECTOR_TYPE.right:
+                        case VECTOR_TYPE.RIGHT:
                             point.x = 1;
                             point.y = 9;
                             break;
