@@ -46,7 +46,7 @@ public static class GameHost
             Set(core, "firstSceane", 0);
         }
         // Scene objects wake once their fields are wired, as when Unity loads a scene.
-        foreach (GameObject go in new[] { systemMain, gameSystem }) go.SetActive(true);
+        Host.Place(systemMain, gameSystem);
     }
 
     static GameObject NewObject(string name, Transform parent)

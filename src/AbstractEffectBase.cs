@@ -91,7 +91,7 @@ public abstract class AbstractEffectBase : L2MobTask.MoveCharacterBase
         base.Final();
     }
 
-    public abstract void setEffectParameter(ObjectDirection parDir, bool unstoppable, int power = 0, float hitRad = 0);
+    public abstract void setEffectParameter(ObjectDirection parDir, bool unstoppable = false, int power = 0, float hitRad = 0);
     protected abstract void stopAllAnimations(bool stop);
     protected abstract void initEfxAnime();
 }

@@ -239,7 +239,7 @@ public class Ajisukitakahikone : GroundCharacter
 		{
 			// The gauge scale is the player's max HP divided by 100, because the boss bar shows
 			// the player's HP.
-			sys.setDrawBossHPFlag(f: true, sys.getPlayerMaxHP() / 100);
+			sys.setDrawBossHPFlag(true, sys.getPlayerMaxHP() / 100);
 			gaugeInit = false;
 		}
 		switch (fz)
@@ -256,9 +256,9 @@ public class Ajisukitakahikone : GroundCharacter
 			actionPosition.x = playerPositon.x + num;
 			actionPosition.y = playerPositon.y;
 			MoveDirection = (((sys.getPlayerEvent().actionEvent & 0x8000) == 0) ? MoveCharacterBase.ObjectDirection.LEFT : MoveCharacterBase.ObjectDirection.RIGHT);
-			sys.setDrawBossHPFlag(f: false, 0);
+			sys.setDrawBossHPFlag(false, 0);
 			playSE(138, 1f, 1.4f);
-			mainSS.setAnimeActive(f: true);
+			mainSS.setAnimeActive(true);
 			switch (MoveDirection)
 			{
 			case MoveCharacterBase.ObjectDirection.LEFT:
@@ -290,7 +290,7 @@ public class Ajisukitakahikone : GroundCharacter
 			{
 				alpha = 0f;
 				mainSS.setColor(0f, 0f, 0f, 0f);
-				mainSS.setAnimeActive(f: false);
+				mainSS.setAnimeActive(false);
 				fz++;
 			}
 			else
@@ -341,7 +341,7 @@ public class Ajisukitakahikone : GroundCharacter
 		mainSS.startColorBlend();
 		mainSS.setColorBlendMode(SpriteStudioContainer.COLOR_BLEND_MODE.ADD);
 		deadId = mainSS.getAnimeIndexNo("deadL");
-		mainSS.setAnimeActive(f: false);
+		mainSS.setAnimeActive(false);
 		colors = new List<Color>();
 		screenMesh = drawSurface.mesh;
 		// One colour is kept per mesh vertex, so SetColors always receives a list matching
@@ -386,7 +386,7 @@ public class Ajisukitakahikone : GroundCharacter
 				// reset.
 				centerX = (myView.LimitLeft + myView.LimitRight) * 0.5f;
 				mainSS.setColor(1f, 0f, 0f, 0f);
-				mainSS.setAnimeActive(f: false);
+				mainSS.setAnimeActive(false);
 				screenColor.a = 1f;
 				screenColor.r = 1f;
 				screenColor.g = 1f;
@@ -406,13 +406,13 @@ public class Ajisukitakahikone : GroundCharacter
 			}
 			else
 			{
-				sys.setDrawBossHPFlag(f: false, 0);
+				sys.setDrawBossHPFlag(false, 0);
 				taskOut();
 			}
 		}
 		else
 		{
-			sys.setDrawBossHPFlag(f: false, 0);
+			sys.setDrawBossHPFlag(false, 0);
 			taskOut();
 		}
 	}
@@ -421,7 +421,7 @@ public class Ajisukitakahikone : GroundCharacter
 	{
 		colors.Clear();
 		colors = null;
-		sys.setDrawBossHPFlag(f: false, 0);
+		sys.setDrawBossHPFlag(false, 0);
 		mainSS.destroyColorBlend();
 		mainSS = null;
 		base.Final();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using L2Util;
 using L2MobTask;
 
 /// <summary>

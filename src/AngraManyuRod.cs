@@ -1,5 +1,4 @@
 using UnityEngine;
-using L2Util;
 using L2MobTask;
 
 /// <summary>
@@ -87,9 +86,9 @@ public class AngraManyuRod : GroundCharacter{
 			}
 			break;
 		case 1:
-			if((collHitFlag & COLL_HIT_DATA.FLOOR) != 0){
+			if((collHitFlag & COL_FLOOR) != 0){
 				fz = 2;
-				playSE(SE.CRASH2,0.6f,1.5f);
+				playSE(L2SoundManager.DEFINE.CRASH2,0.6f,1.5f);
 				hSpeed = 0;
 				vSpeed = 0;
 				// The stuck rod fires back along its path, opposite to its flight angle.
@@ -118,7 +117,7 @@ public class AngraManyuRod : GroundCharacter{
 					count = 0;
 					GameObject tmp = Instantiate(bulletPrefab,joint_blt.transform.position,Quaternion.identity);
 					AngraMainyuBall set = tmp.GetComponent<AngraMainyuBall>();
-					playSE(SE.BOMB2,1,1);
+					playSE(L2SoundManager.DEFINE.BOMB2,1,1);
 					float deg = 0;
 					// Spread from moveDeg-5 to moveDeg+155 in 10° steps across 17 choices, with
 					// speed 1/5 to 5/5 of bulletSpd.

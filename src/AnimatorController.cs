@@ -5,7 +5,6 @@ using L2Flag;
 using L2MobTask;
 using L2Task;
 using L2Base;
-using L2SE;
 
 
 /// <summary>

@@ -178,7 +178,7 @@ public class Anu : L2MobTask.GroundCharacter {
 				// left-back joints.
 				buzShot ^= 1;
 				// Wraps the aim into -π..π before it is passed to the weapon.
-				rad = rad < -Mathf.PI ? rad + PIx2 : rad > Mathf.PI ? rad - PIx2 : rad;
+				rad = rad < -Mathf.PI ? rad + L2Global.PI2 : rad > Mathf.PI ? rad - L2Global.PI2 : rad;
 				actRad = Mathf.Atan2(actPos.y, actPos.x);
 				g = Instantiate(BuzSawPrefab, actPos, Quaternion.identity);
 				b = g.GetComponent<AbstractAnuWeaponBase>();
@@ -198,7 +198,7 @@ public class Anu : L2MobTask.GroundCharacter {
 					// rad is the tangent of the ring at the boss. The four missiles sit 10 and 20
 					// units along it on either side, and each is tilted 10° or 20° outward.
 					float rad = myRad + 0.5f * Mathf.PI;
-					rad = rad > Mathf.PI ? rad - PIx2 : rad;
+					rad = rad > Mathf.PI ? rad - L2Global.PI2 : rad;
 					actPos.x = myPosition.x - 10 * Mathf.Cos(rad);
 					actPos.y = myPosition.y - 10 * Mathf.Sin(rad);
 					shotMissile(ref actPos, rad + 10 * Mathf.Deg2Rad);
@@ -229,7 +229,7 @@ public class Anu : L2MobTask.GroundCharacter {
 						pPos.y = scCon.circleR * Mathf.Sin(pRad);
 						pRad = Mathf.Atan2(pPos.y, pPos.x);
 						float rad = pRad - myRad;
-						rad = rad < -Mathf.PI ? rad + PIx2 : rad > Mathf.PI ? rad - PIx2 : rad;
+						rad = rad < -Mathf.PI ? rad + L2Global.PI2 : rad > Mathf.PI ? rad - L2Global.PI2 : rad;
 						// rad / π maps the angle gap to -1..1. ±0.4 means the player's ring angle
 						// is within 72° of the boss.
 						rad /= Mathf.PI;
@@ -277,7 +277,7 @@ public class Anu : L2MobTask.GroundCharacter {
 				pPos.y = scCon.circleR * Mathf.Sin(pRad);
 				pRad = Mathf.Atan2(pPos.y, pPos.x);
 				float rad = pRad - myRad;
-				rad = rad < -Mathf.PI ? rad + PIx2 : rad > Mathf.PI ? rad - PIx2 : rad;
+				rad = rad < -Mathf.PI ? rad + L2Global.PI2 : rad > Mathf.PI ? rad - L2Global.PI2 : rad;
 				rad /= Mathf.PI;
 				actCount = 0;
 				pressCount += 1;
@@ -289,7 +289,7 @@ public class Anu : L2MobTask.GroundCharacter {
 					pressR = 50;
 					startRad = pressRad - 0.5f * Mathf.PI;
 					// Wraps the start angle of the arc.
-					startRad = startRad < -Mathf.PI ? startRad + PIx2 : startRad > -Mathf.PI ? startRad + PIx2 : startRad;
+					startRad = startRad < -Mathf.PI ? startRad + L2Global.PI2 : startRad > -Mathf.PI ? startRad + L2Global.PI2 : startRad;
 					// The dive sweeps the body 1.5π around the arc centre. The sign sets the
 					// direction, matching the player's side.
 					floatRad = -1.5f * Mathf.PI;
@@ -298,7 +298,7 @@ public class Anu : L2MobTask.GroundCharacter {
 				} else {
 					pressR = 50;
 					startRad = pressRad + 0.5f * Mathf.PI;
-					startRad = startRad < -Mathf.PI ? startRad + PIx2 : startRad > -Mathf.PI ? startRad + PIx2 : startRad;
+					startRad = startRad < -Mathf.PI ? startRad + L2Global.PI2 : startRad > -Mathf.PI ? startRad + L2Global.PI2 : startRad;
 					floatRad = 1.5f * Mathf.PI;
 					pressCenterPos.x = myPosition.x - pressR * Mathf.Cos(startRad);
 					pressCenterPos.y = myPosition.y - pressR * Mathf.Sin(startRad);
@@ -495,9 +495,9 @@ public class Anu : L2MobTask.GroundCharacter {
 		case 9:  // 回転準備
 			beamRot += Mathf.Abs(degSpd);
 			actCount++;
-			// The beams sweep until the accumulated rotation passes 2 × PIx2, two full turns. Only
+			// The beams sweep until the accumulated rotation passes 2 × L2Global.PI2, two full turns. Only
 			// then does the spin decelerate.
-			if (beamRot > 2f * PIx2) {
+			if (beamRot > 2f * L2Global.PI2) {
 				degSpd -= degAccl;
 				if (degAccl > 0) {
 					if (degSpd < 0) {
@@ -626,7 +626,7 @@ public class Anu : L2MobTask.GroundCharacter {
 		stageRotate();
 		if (floatAction) {
 			floatRad -= 6f * Mathf.Deg2Rad;
-			floatRad = floatRad < -Mathf.PI ? floatRad + PIx2 : floatRad > Mathf.PI ? floatRad - PIx2 : floatRad;
+			floatRad = floatRad < -Mathf.PI ? floatRad + L2Global.PI2 : floatRad > Mathf.PI ? floatRad - L2Global.PI2 : floatRad;
 			Vector3 floatPos = Vector3.zero;
 			floatPos.x = 0;
 			floatPos.y = floatLength * Mathf.Sin(floatRad);
@@ -665,7 +665,7 @@ public class Anu : L2MobTask.GroundCharacter {
 		GameObject g = Instantiate(MissilePrefab, pos, Quaternion.identity);
 		AbstractAnuWeaponBase b = g.GetComponent<AbstractAnuWeaponBase>();
 		rad += 0.5f * Mathf.PI;
-		rad = rad > Mathf.PI ? rad - PIx2 : rad;
+		rad = rad > Mathf.PI ? rad - L2Global.PI2 : rad;
 		b.setScrollController(scCon, this);
 		b.initTask();
 		b.setWeaponParameter(ObjectDirection.LEFT, rad, 0, missileSpeed, missilePower, 0.2f);
@@ -682,7 +682,7 @@ public class Anu : L2MobTask.GroundCharacter {
 		// per runs 0..1 along the travel distance, so the orbit angle finishes its full floatRad
 		// sweep exactly as nowDist reaches totalDist.
 		float rad = startRad + (floatRad * per);
-		rad = rad < -Mathf.PI ? rad + PIx2 : rad > Mathf.PI ? rad - PIx2 : rad;
+		rad = rad < -Mathf.PI ? rad + L2Global.PI2 : rad > Mathf.PI ? rad - L2Global.PI2 : rad;
 		myPosition.x = (pressCenterPos.x + nowDist * Mathf.Cos(pressRad)) + pressR * Mathf.Cos(rad);
 		myPosition.y = (pressCenterPos.y + nowDist * Mathf.Sin(pressRad)) + pressR * Mathf.Sin(rad);
 	}
@@ -815,7 +815,7 @@ public class Anu : L2MobTask.GroundCharacter {
 			Vector2 playerPosition = pl.getPlayerPositon();
 			float pRad = Mathf.Atan2(playerPosition.y, playerPosition.x);
 			float rad = pRad - myRad;
-			rad = rad < -Mathf.PI ? rad + PIx2 : rad > Mathf.PI ? rad - PIx2 : rad;
+			rad = rad < -Mathf.PI ? rad + L2Global.PI2 : rad > Mathf.PI ? rad - L2Global.PI2 : rad;
 			if (rad < 0) {
 				playerPosition.x -= 70;
 			} else {
@@ -823,7 +823,7 @@ public class Anu : L2MobTask.GroundCharacter {
 			}
 			pRad = Mathf.Atan2(playerPosition.y, playerPosition.x);
 			rad = myRad - pRad;
-			rad = rad < -Mathf.PI ? rad + PIx2 : rad > Mathf.PI ? rad - PIx2 : rad;
+			rad = rad < -Mathf.PI ? rad + L2Global.PI2 : rad > Mathf.PI ? rad - L2Global.PI2 : rad;
 			bool dir;
 			if (rad > 0) {
 				dir = true;
@@ -942,7 +942,7 @@ public class Anu : L2MobTask.GroundCharacter {
 			pressDeg += frameRad * Mathf.Rad2Deg;
 			pressDeg = pressDeg > 180 ? pressDeg - 360 : pressDeg < -180 ? pressDeg + 360 : pressDeg;
 			pressRad += frameRad;
-			pressRad = pressRad < -Mathf.PI ? pressRad + PIx2 : pressRad > Mathf.PI ? pressRad - PIx2 : pressRad;
+			pressRad = pressRad < -Mathf.PI ? pressRad + L2Global.PI2 : pressRad > Mathf.PI ? pressRad - L2Global.PI2 : pressRad;
 			float dist = Mathf.Sqrt(actionPosition.y * actionPosition.y + actionPosition.x * actionPosition.x);
 			float rad = Mathf.Atan2(actionPosition.y, actionPosition.x);
 			rad += frameRad;

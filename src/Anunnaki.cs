@@ -134,10 +134,10 @@ public class Anunnaki : GroundCharacter {
                     }
                 }
                 //bound
-                if((limitFlg & (eBIT_V_NORMAL_LIMIT | eBIT_V_ANU_LIMIT)) != 0) {
+                if((limitFlg & (V_LIMIT_UP | V_LIMIT_DOWN)) != 0) {
                     actionPosition.y += vOver;
                 }
-                if((limitFlg & (eBIT_H_NORMAL_LIMIT | eBIT_H_ANU_LIMIT)) != 0) {
+                if((limitFlg & (V_LIMIT_RIGHT | V_LIMIT_LEFT)) != 0) {
                     actionPosition.x += hOver;
                 }
                 break;

@@ -207,7 +207,7 @@ public class BarrierGenerator : MoveCharacterBase
                     {
                         sVec.x = actionPosition.x - 3.0f + 2.0f * i;
 
-                        if (L2Math.MyRayCast(ref sVec, 0, out monbit))
+                        if (L2Math.MyRayCast(ref sVec, 0, out monbit, Mathf.Infinity))
                         {
                             if (monbit.point.y > myView.LimitTop)
                             {
@@ -294,7 +294,7 @@ public class BarrierGenerator : MoveCharacterBase
         hitResCount = 0;
 
         // No hits are emitted while any of these event bits is set.
-        if ((eventActiveFlg & (ACTION_EVENT.READ_OCCUR | ACTION_EVENT.HIT_ENABLE | ACTION_EVENT.VIEW_IN)) != 0)
+        if ((eventActiveFlg & (EVENT_FLG_OUT | EVENT_FLG_WAIT | EVENT_FLG_DEAD)) != 0)
         {
             // 読み込み無理な動作中は当たり判定を無効にする。
             return;

@@ -19,6 +19,13 @@ public class Bat : GroundCharacter
         FLY
     }
 
+    // 効果音番号(羽ばたき)。番号はコードから決まらないため未使用の番号
+    enum seEnemy
+    {
+        FLY = 314,
+        FLINGING = 315
+    }
+
     private float walkSpeed;
     private float rad;
     private int   deg;
@@ -361,7 +368,7 @@ public class Bat : GroundCharacter
                         startFlying();
                         actionCounter = 0;
                     }else{
-						collHitFlag |= (int)Constants.HIT_Order.FLOORDEF;
+						collHitFlag |= COL_FLOOR;
 						Vector3 floordef;
 						// Carries the bat along with a moving ceiling by adding that ceiling's
 						// movement for this frame.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using L2Util;
 using L2MobTask;
 using L2Base;
 
@@ -49,7 +48,7 @@ public class Belial : GroundCharacter{
 			fz++;
 			taskDead();
 			changeEnemyDamageColor();
-			playSE(SE.EXPLODE_W1,1,0.7f);
+			playSE(L2SoundManager.DEFINE.EXPLODE_W1,1,0.7f);
 			if(MoveDirection == ObjectDirection.LEFT){
 				mainSS.setAnime(deadId,1,0);
 			}
@@ -80,7 +79,7 @@ public class Belial : GroundCharacter{
 			GameObject tmp = Instantiate(firePrefab,pos,Quaternion.identity);
 			StraitEnemyBullet set = tmp.GetComponent<StraitEnemyBullet>();
 			set.initTask();
-			playSE(SE.BOMB2,0.8f,1.2f);
+			playSE(L2SoundManager.DEFINE.BOMB2,0.8f,1.2f);
 
 			float rad;
 			// Base angle in degrees, counter-clockwise from the right; the random table below adds
@@ -142,10 +141,10 @@ public class Belial : GroundCharacter{
 				case 0:
 					if(MoveDirection == ObjectDirection.LEFT){
 						// 壁が正面
-						if(L2Math.MyRayCast(ref actionPosition,3,out hit,width+moveSpd*5,true) || (collHitFlag & COLL_HIT_DATA.FLOOR_RIGHT) != 0){
+						if(L2Math.MyRayCast(ref actionPosition,3,out hit,width+moveSpd*5,true) || (collHitFlag & COL_LEFT_WALL) != 0){
 							fz = 2;
 							mainSS.setAnime(turnId,1,0,Speed);
-							playSE(SE.RUN,1,0.85f);
+							playSE(L2SoundManager.DEFINE.RUN,1,0.85f);
 						}
 						else{
 							Vector3 plPos = pl.getPlayerPositon();
@@ -158,22 +157,22 @@ public class Belial : GroundCharacter{
 								locMode = LocationMode.THREWFALL;
 								mainSS.setAnime(jumpLId,0,0,Speed);
 								jumpParticle.Play();
-								playSE(SE.DASH_UP,1,1);
+								playSE(L2SoundManager.DEFINE.DASH_UP,1,1);
 							}
 							else{
 								if(mainSS.AnimeEndFlag){
 									mainSS.setAnime(walkId,0,0,Speed);
-									playSE(SE.RUN2,1,0.9f);
+									playSE(L2SoundManager.DEFINE.RUN2,1,0.9f);
 								}
 							}
 						}
 					}
 					else{
 						// 壁が正面
-						if(L2Math.MyRayCast(ref actionPosition,1,out hit,width+moveSpd*5,true) || (collHitFlag & COLL_HIT_DATA.FLOOR_LEFT) != 0){
+						if(L2Math.MyRayCast(ref actionPosition,1,out hit,width+moveSpd*5,true) || (collHitFlag & COL_RIGHT_WALL) != 0){
 							fz = 2;
 							mainSS.setAnime(turnId+1,1,0,Speed);
-							playSE(SE.RUN,1,0.85f);
+							playSE(L2SoundManager.DEFINE.RUN,1,0.85f);
 						}
 						else{
 							Vector3 plPos = pl.getPlayerPositon();
@@ -184,12 +183,12 @@ public class Belial : GroundCharacter{
 								locMode = LocationMode.THREWFALL;
 								mainSS.setAnime(jumpRId,0,0,Speed);
 								jumpParticle.Play();
-								playSE(SE.DASH_UP,1,1);
+								playSE(L2SoundManager.DEFINE.DASH_UP,1,1);
 							}
 							else{
 								if(mainSS.AnimeEndFlag){
 									mainSS.setAnime(walkId+1,0,0,Speed);
-									playSE(SE.RUN2,1,0.9f);
+									playSE(L2SoundManager.DEFINE.RUN2,1,0.9f);
 								}
 							}
 						}
@@ -231,7 +230,7 @@ public class Belial : GroundCharacter{
 			default:
 				// 着地した時
 				landingParticle.Play();
-				playSE(SE.RUN2,1,1);
+				playSE(L2SoundManager.DEFINE.RUN2,1,1);
 				// Reverses and damps the landing speed into a small bounce; only a bounce under
 				// 0.5 ends the jump, any larger one goes back to falling.
 				vSpeed *= -0.15f;

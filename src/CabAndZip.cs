@@ -168,8 +168,8 @@ public class CabAndZip : GroundCharacter {
 			}
 			break;
 			//死亡中,
-		case (deadSta+1)://回転中,
-		case (deadSta+2)://透明化中(消失中),
+		case (DeadSTANo+1)://回転中,
+		case (DeadSTANo+2)://透明化中(消失中),
         break;
 		//部屋ガーダー：プレイヤーに近づいていく。
 		case 10:

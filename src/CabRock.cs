@@ -52,11 +52,11 @@ public class CabRock : GroundCharacter {
 		switch( fz) {
 		// This is the first breaking frame. The boulder stops, switches to FLY so it stops taking
 		// ground collision, and plays the crash once before moving on to the drain state.
-		case deadSta:
+		case DeadSTANo:
 			vSpeed = 0f;
 			hSpeed = 0f;
 			locMode = LocationMode.FLY;
-			playSE( (int)L2SystemSE.CSE_index_enemys.BOSS_CRASH, 0.85f, 1.15f);
+			playSE( (int)L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
 			crushEffect.Play();
 			fz++;
 			mySS.setAnimeActive( false);
@@ -64,7 +64,7 @@ public class CabRock : GroundCharacter {
 
 		// Emission is stopped and the live particles are counted. The boulder is finished only
 		// when no particle remains, so the debris can fade out before it is hidden.
-		case deadSta+1:
+		case DeadSTANo+1:
 			int pc = 0;
 			for( int i=0; i<ptclCnt; i++) {
 				if( mcParticles[i].isPlaying) {
@@ -79,7 +79,7 @@ public class CabRock : GroundCharacter {
 
 		default:
 			if( !myView.isInView( actionPosition.x, actionPosition.y)) {
-				playSE( (int)L2SystemSE.CSE_index_enemys.BOSS_CRASH, 0.85f, 1.15f);
+				playSE( (int)L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
 				crushEffect.Play();
 				vSpeed = 0f;
 				hSpeed = 0f;
@@ -89,8 +89,8 @@ public class CabRock : GroundCharacter {
 				return true;
 			}
 
-			if( ( collHitFlag & (CollHitCheckSide.hHitBack | CollHitCheckSide.hHit)) != 0) {
-				playSE( (int)L2SystemSE.CSE_index_enemys.BOSS_CRASH, 0.85f, 1.15f);
+			if( ( collHitFlag & (COL_RIGHT_WALL | COL_LEFT_WALL)) != 0) {
+				playSE( (int)L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
 				crushEffect.Play();
 				vSpeed = 0f;
 				hSpeed = 0f;
@@ -101,11 +101,11 @@ public class CabRock : GroundCharacter {
 			}
 			// A ceiling hit only counts while the boulder is below baseY, which is 10 above its
 			// launch height. Moving upward it bounces back at 75% speed; otherwise it breaks.
-			if( ( ( collHitFlag & CollHitCheckSide.uHit) != 0) && ( actionPosition.y < baseY)) {
+			if( ( ( collHitFlag & COL_ROOF) != 0) && ( actionPosition.y < baseY)) {
 				if( vSpeed > 0f) {
 					vSpeed *= -0.75f;
 				} else {
-					playSE( (int)L2SystemSE.CSE_index_enemys.BOSS_CRASH, 0.85f, 1.15f);
+					playSE( (int)L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
 					crushEffect.Play();
 					vSpeed = 0f;
 					hSpeed = 0f;
@@ -122,7 +122,7 @@ public class CabRock : GroundCharacter {
 			case LocationMode.GROUND:
 				switch( locMode) {
 				case LocationMode.GROUND:
-					int seNo = getL2Core().seManager.playSE(this.gameObject, (int)L2SystemSE.CSE_index_enemys.BOSS_CRASH, 0.85f, 1.15f);
+					int seNo = getL2Core().seManager.playSE(this.gameObject, (int)L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
 					getL2Core().seManager.releaseGameObjectFromPlayer( seNo);
 					crushEffect.Play();
 					vSpeed = 0f;
@@ -148,7 +148,7 @@ public class CabRock : GroundCharacter {
 					// The first landing always bounces, because actCnt is 0. A later landing
 					// breaks once the reflected vSpeed drops below 0.2.
 					if( actCnt > 0 && vSpeed < 0.2f) {
-						int seNo2 = getL2Core().seManager.playSE(this.gameObject, (int)L2SystemSE.CSE_index_enemys.BOSS_CRASH, 0.85f, 1.15f);
+						int seNo2 = getL2Core().seManager.playSE(this.gameObject, (int)L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
 						getL2Core().seManager.releaseGameObjectFromPlayer( seNo2);
 						vSpeed = 0f;
 						hSpeed = 0f;
@@ -157,7 +157,7 @@ public class CabRock : GroundCharacter {
 						fz = deadSta+1;
 						crushEffect.Play();
 					} else {
-						int seNo3 = getL2Core().seManager.playSE(this.gameObject, (int)L2SystemSE.CSE_index_enemys.GROUND, 0.85f, 1.15f);
+						int seNo3 = getL2Core().seManager.playSE(this.gameObject, (int)L2SoundManager.DEFINE.GROUND, 0.85f, 1.15f);
 						getL2Core().seManager.releaseGameObjectFromPlayer( seNo3);
 						locMode = LocationMode.FALL;
 						actCnt++;

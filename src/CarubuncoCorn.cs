@@ -127,7 +127,7 @@ public class CarubuncoCorn : GroundCharacter {
 		// The speed is flipped only if it still points into the wall, so a contact that lasts
 		// several frames does not reverse it twice. Every contact frame still uses up one of the
 		// two wall bounces.
-		if( ( collHitFlag & CollHitCheckSide.hHitBack) != 0) {
+		if( ( collHitFlag & COL_RIGHT_WALL) != 0) {
 			if( wallRef < 2) {
 				if( hSpeed > 0f) {
 					hSpeed *= -0.75f;
@@ -137,7 +137,7 @@ public class CarubuncoCorn : GroundCharacter {
 				return false;
 			}
 		}
-		if( ( collHitFlag & CollHitCheckSide.hHit) != 0) {
+		if( ( collHitFlag & COL_LEFT_WALL) != 0) {
 			if( wallRef < 2) {
 				if( hSpeed < 0f) {
 					hSpeed *= -0.75f;
@@ -147,12 +147,12 @@ public class CarubuncoCorn : GroundCharacter {
 				return false;
 			}
 		}
-		if( ( collHitFlag & CollHitCheckSide.uHit) != 0) {
+		if( ( collHitFlag & COL_ROOF) != 0) {
 			if( vSpeed > 0f) {
 				vSpeed *= -0.8f;
 			}
 		}
-		if( ( collHitFlag & CollHitCheckSide.lHit) != 0) {
+		if( ( collHitFlag & COL_FLOOR) != 0) {
 			// Floor contacts are counted the same way. On the third contact, type 0 is moved to
 			// the front layer and keeps falling through, and the other types end.
 			if( floorRef < 2) {

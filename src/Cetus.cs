@@ -311,7 +311,7 @@ public class Cetus : GroundCharacter
     {
         // On the frame it leaves the water, it keeps a quarter of its speed and splashes. This
         // must be checked before the steering below, which only runs in water.
-        if (preEnvMode != envMode && envMode == EnvironmentalMode.NORMAL)
+        if (preEnvMode != envMode && envMode == EnvironmentalMode.AIR)
         {
             nowSpeed *= 0.25f;
             setWaterParticle();
@@ -390,7 +390,7 @@ public class Cetus : GroundCharacter
         }
         switch (envMode)
         {
-            case EnvironmentalMode.NORMAL:
+            case EnvironmentalMode.AIR:
                 // Falling in air is capped at terminalVelocity, which is negative, so the cap
                 // works on downward speed.
                 vSpeed -= 0.125f;
@@ -545,7 +545,7 @@ public class Cetus : GroundCharacter
                                     break;
                             }
                         }
-                        if (preEnvMode != envMode && envMode == EnvironmentalMode.NORMAL)
+                        if (preEnvMode != envMode && envMode == EnvironmentalMode.AIR)
                         {
                             setWaterParticle();
                         }

@@ -41,7 +41,7 @@ public class Chakram : SubWeaponBase {
 			if (totalHit > 0) {	// カウンターラウンドシールド(2以上の時)
 				int	i;
 				for(i = 0; i < hitResCount && totalHit > 0;i++) {
-					if (hitElmList[i] != ELEMENT_TAG.PHYSICS)
+					if (hitElmList[i] != HitResponseType.HIT)
 						continue;
 					if (hitresList[i].go.GetComponent<BarrierGenerator>() != null) {
 						totalHit--;
@@ -65,19 +65,19 @@ public class Chakram : SubWeaponBase {
 	}
 
 	/// <summary>
-	/// Steers vSpeed toward a height above the player, 7 standing, 15 dashing or crouching,
+	/// Steers vSpeed toward a height above the player, 7 crouching, 15 standing or in the air,
 	/// changing by 0.15 per frame and capped at ±2.
 	/// </summary>
 	void tracePlayerPosition() {
 		float	dh = pl.getPlayerPositon().y;
 		int		actionEvent = sys.getPlayerEvent().actionEvent;
-		if (((actionEvent)&ACTION_TAG.CROUCH) == 0) {
-			if ((actionEvent & ACTION_TAG.DASH) == 0)
+		if (((actionEvent)&(int)L2Base.PLAYERACTION.fly) == 0) {
+			if ((actionEvent & (int)L2Base.PLAYERACTION.stand) == 0)
 				dh += 7.0f;
 			else
 				dh += 15.0f;
 		} else {
-			dh += 15.0f;    // しゃがんでいるときは常時ジャンプ相当の位置
+			dh += 15.0f;    // 空中にいるときは常時ジャンプ相当の位置
 		}
 		if (dh < actionPosition.y) {
 			vSpeed -= 0.15f;
@@ -108,12 +108,12 @@ public class Chakram : SubWeaponBase {
 
 		// Finishes only when pinched from above and below in the same frame; one side alone does
 		// not end it.
-		if ((collHitFlag & HITPOS_TAG.DOWN) != 0 && (collHitFlag & HITPOS_TAG.UP) != 0) {
+		if ((collHitFlag & COL_FLOOR) != 0 && (collHitFlag & COL_ROOF) != 0) {
 			setFinisehdFlag();
 		}
 
 		if (envMode == EnvironmentalMode.SNOW) {
-			playSE(SE_171_CHAKRAM, 0.7f, 0.9f);
+			playSE(L2SoundManager.DEFINE.FOOT_SNOW_H, 0.7f, 0.9f);
 			dropChakram();
 			setFinisehdFlag();
 			return	true;
@@ -134,7 +134,7 @@ public class Chakram : SubWeaponBase {
 							maxSpeed *= -1;
 							fz = 1;
 							MoveDirection = ObjectDirection.RIGHT;
-						} else if ((collHitFlag & HITPOS_TAG.LWALL) != 0) {
+						} else if ((collHitFlag & COL_LEFT_WALL) != 0) {
 							L2SystemCore	l2Core = getL2Core();
 							l2Core.seManager.releaseGameObjectFromPlayer(l2Core.seManager.playSE(gameObject, 104));
 							setWallHitEffect();
@@ -156,7 +156,7 @@ public class Chakram : SubWeaponBase {
 							maxSpeed *= -1;
 							fz = 1;
 							MoveDirection = ObjectDirection.LEFT;
-						} else if ((collHitFlag & HITPOS_TAG.RWALL) != 0) {
+						} else if ((collHitFlag & COL_RIGHT_WALL) != 0) {
 							L2SystemCore	l2Core = getL2Core();
 							l2Core.seManager.releaseGameObjectFromPlayer(l2Core.seManager.playSE(gameObject, 104));
 							setWallHitEffect();
@@ -196,7 +196,7 @@ public class Chakram : SubWeaponBase {
 				tracePlayerPosition();
 				MoveCharacterBase.ObjectDirection	mDir = MoveDirection;
 				if(mDir == ObjectDirection.RIGHT) {
-					if ((collHitFlag & HITPOS_TAG.RWALL) != 0) {
+					if ((collHitFlag & COL_RIGHT_WALL) != 0) {
 						L2SystemCore	l2Core = getL2Core();
 						l2Core.seManager.releaseGameObjectFromPlayer(l2Core.seManager.playSE(gameObject, 104));
 						setWallHitEffect();
@@ -208,7 +208,7 @@ public class Chakram : SubWeaponBase {
 							hSpeed = maxSpeed;
 					}
 				} else {
-					if ((collHitFlag & HITPOS_TAG.LWALL) != 0) {
+					if ((collHitFlag & COL_LEFT_WALL) != 0) {
 						L2SystemCore	l2Core = getL2Core();
 						l2Core.seManager.releaseGameObjectFromPlayer(l2Core.seManager.playSE(gameObject, 104));
 						setWallHitEffect();

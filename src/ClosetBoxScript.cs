@@ -1,5 +1,4 @@
 using L2Base;
-using L2Global;
 using L2MobTask;
 using TMPro;
 using UnityEngine;

@@ -113,8 +113,8 @@ public class ColchianDragon : GroundCharacter
                     {
                         // Only one of the two sprite containers animates at a time: main for moves
                         // and attacks, sub for fire breathing.
-                        mainSS.setAnimeActive(flag: true);
-                        subSS.setAnimeActive(flag: false);
+                        mainSS.setAnimeActive(true);
+                        subSS.setAnimeActive(false);
                         mainSS.setAnime(moveId + 1, 1, 0, Speed);
                         playSE(157, 1f, 0.8f);
                         fz = 5;
@@ -123,8 +123,8 @@ public class ColchianDragon : GroundCharacter
                     }
                     else
                     {
-                        mainSS.setAnimeActive(flag: false);
-                        subSS.setAnimeActive(flag: true);
+                        mainSS.setAnimeActive(false);
+                        subSS.setAnimeActive(true);
                         // Starting count at fireInterval makes the first projectile fire on the
                         // next tick that the sub animation flag 0 is set, instead of waiting a
                         // full interval.
@@ -147,8 +147,8 @@ public class ColchianDragon : GroundCharacter
                     // to state 1.
                     if (leftCheckPos > pl.getPlayerPositon().x)
                     {
-                        mainSS.setAnimeActive(flag: true);
-                        subSS.setAnimeActive(flag: false);
+                        mainSS.setAnimeActive(true);
+                        subSS.setAnimeActive(false);
                         mainSS.setAnime(leftAttackId, 1, 0, Speed);
                         playSE(157, 1f, 0.8f);
                         fz = 5;
@@ -157,8 +157,8 @@ public class ColchianDragon : GroundCharacter
                     }
                     else
                     {
-                        mainSS.setAnimeActive(flag: false);
-                        subSS.setAnimeActive(flag: true);
+                        mainSS.setAnimeActive(false);
+                        subSS.setAnimeActive(true);
                         count = fireInterval;
                         subSS.setAnime(leftFireId + 1, 1, 0, Speed);
                         playSE(157, 1f, 0.8f);
@@ -183,8 +183,8 @@ public class ColchianDragon : GroundCharacter
                     // to state 1, otherwise it fires and rests in state 4.
                     if (actionPosition.x > pl.getPlayerPositon().x)
                     {
-                        mainSS.setAnimeActive(flag: true);
-                        subSS.setAnimeActive(flag: false);
+                        mainSS.setAnimeActive(true);
+                        subSS.setAnimeActive(false);
                         mainSS.setAnime(moveId, 1, 0, Speed);
                         playSE(157, 1f, 0.8f);
                         fz = 5;
@@ -193,8 +193,8 @@ public class ColchianDragon : GroundCharacter
                     }
                     else
                     {
-                        mainSS.setAnimeActive(flag: false);
-                        subSS.setAnimeActive(flag: true);
+                        mainSS.setAnimeActive(false);
+                        subSS.setAnimeActive(true);
                         count = fireInterval;
                         subSS.setAnime(rightFireId + 1, 1, 0, Speed);
                         playSE(157, 1f, 0.8f);
@@ -219,8 +219,8 @@ public class ColchianDragon : GroundCharacter
                     // x).
                     if (rightCheckPos < pl.getPlayerPositon().x)
                     {
-                        mainSS.setAnimeActive(flag: true);
-                        subSS.setAnimeActive(flag: false);
+                        mainSS.setAnimeActive(true);
+                        subSS.setAnimeActive(false);
                         mainSS.setAnime(rightAttackId, 1, 0, Speed);
                         playSE(157, 1f, 0.8f);
                         fz = 5;
@@ -229,8 +229,8 @@ public class ColchianDragon : GroundCharacter
                     }
                     else
                     {
-                        mainSS.setAnimeActive(flag: false);
-                        subSS.setAnimeActive(flag: true);
+                        mainSS.setAnimeActive(false);
+                        subSS.setAnimeActive(true);
                         subSS.setAnime(rightFireId, 1, 0, Speed);
                         playSE(157, 1f, 0.8f);
                         count = fireInterval;
@@ -285,7 +285,7 @@ public class ColchianDragon : GroundCharacter
                         GameObject gameObject3 = Object.Instantiate(firePrefab, fireJoint.transform.position, Quaternion.identity);
                         StraitEnemyBullet component3 = gameObject3.GetComponent<StraitEnemyBullet>();
                         component3.initTask();
-                        component3.setBulletParameter(firePower, fireSpeed, 1f, num5 * 0.017453292f, "fire", isPierce: false);
+                        component3.setBulletParameter(firePower, fireSpeed, 1f, num5 * 0.017453292f, "fire", false);
                         playSE(9, 1f, 0.8f);
                     }
                 }
@@ -315,7 +315,7 @@ public class ColchianDragon : GroundCharacter
                     subSS.setColorBlendMode(SpriteStudioContainer.COLOR_BLEND_MODE.DEC);
                     mainSS.setColor(1f, 0f, 0f, 0f);
                     subSS.setColor(1f, 0f, 0f, 0f);
-                    getL2Core().ScrollSystem.setSpriteStudioCameraActive(flag: true);
+                    getL2Core().ScrollSystem.setSpriteStudioCameraActive(true);
                     getL2Core().ScrollSystem.getSSCameraControll().setColor(1f, 1f, 1f, 1f);
                     // Draws in front of the SpriteStudio camera layer, 10 units nearer, for the
                     // duration of the fade.
@@ -334,7 +334,7 @@ public class ColchianDragon : GroundCharacter
                 finalAlpha -= 0.016f;
                 if (finalAlpha < 0f)
                 {
-                    getL2Core().ScrollSystem.setSpriteStudioCameraActive(flag: false);
+                    getL2Core().ScrollSystem.setSpriteStudioCameraActive(false);
                     zDrawOffset = 0f;
                     // Cleanup happens here because the camera and draw offset changed in state
                     // 1025 have to be restored before the task leaves.
@@ -450,12 +450,12 @@ public class ColchianDragon : GroundCharacter
         mainSS.initSSData();
         mainSS.setColorBlendMode(SpriteStudioContainer.COLOR_BLEND_MODE.ADD);
         mainSS.setColor(1f, 0f, 0f, 0f);
-        mainSS.setAnimeActive(flag: false);
+        mainSS.setAnimeActive(false);
         subSS = SSContainers[1];
         subSS.initSSData();
         subSS.setColorBlendMode(SpriteStudioContainer.COLOR_BLEND_MODE.ADD);
         subSS.setColor(1f, 0f, 0f, 0f);
-        subSS.setAnimeActive(flag: false);
+        subSS.setAnimeActive(false);
         startId = mainSS.getAnimeIndexNo("startL");
         leftAttackId = mainSS.getAnimeIndexNo("leftAttack");
         rightAttackId = mainSS.getAnimeIndexNo("rightAttack");
@@ -503,18 +503,18 @@ public class ColchianDragon : GroundCharacter
         {
             groundReset();
             zDrawOffset = 0f;
-            getL2Core().ScrollSystem.setSpriteStudioCameraActive(flag: false);
+            getL2Core().ScrollSystem.setSpriteStudioCameraActive(false);
             fz = 0;
             count = 0;
             hSpeed = 0f;
             vSpeed = 0f;
             mainSS.setColorBlendMode(SpriteStudioContainer.COLOR_BLEND_MODE.ADD);
             mainSS.setColor(1f, 0f, 0f, 0f);
-            mainSS.setAnimeActive(flag: true);
+            mainSS.setAnimeActive(true);
             subSS.setColorBlendMode(SpriteStudioContainer.COLOR_BLEND_MODE.ADD);
             subSS.setColor(1f, 0f, 0f, 0f);
             subSS.stopAnime();
-            subSS.setAnimeActive(flag: false);
+            subSS.setAnimeActive(false);
             landingCheck = true;
             // The start animation and facing follow the player's side: index startId faces left,
             // startId + 1 faces right.

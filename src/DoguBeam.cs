@@ -18,7 +18,7 @@ public class DoguBeam : SubWeaponBase {
 			// beam.
 			if (totalHit > 0) {	// カウンターラウンドシールド(2以上の時)
 				for(int i = 0; i < hitResCount && totalHit > 0;i++) {
-					if (hitElmList[i] != ELEMENT_TAG.PHYSICS)
+					if (hitElmList[i] != HitResponseType.HIT)
 						continue;
 					if (hitresList[i].go.GetComponent<BarrierGenerator>() != null)
 						totalHit--;
@@ -34,17 +34,17 @@ public class DoguBeam : SubWeaponBase {
 				// A wall ahead stops the beam in place; a wall behind keeps its speed but still
 				// starts the fade.
 				if (MoveDirection == ObjectDirection.LEFT) {
-					if ((collHitFlag & HITPOS_TAG.LWALL) != 0) {
+					if ((collHitFlag & COL_LEFT_WALL) != 0) {
 						hSpeed = 0f;
 						fz = 1;
-					} else if ((collHitFlag & HITPOS_TAG.RWALL) != 0) {
+					} else if ((collHitFlag & COL_RIGHT_WALL) != 0) {
 						fz = 1;
 					}
 				} else {
-					if ((collHitFlag & HITPOS_TAG.RWALL) != 0) {
+					if ((collHitFlag & COL_RIGHT_WALL) != 0) {
 						hSpeed = 0f;
 						fz = 1;
-					} else if ((collHitFlag & HITPOS_TAG.LWALL) != 0) {
+					} else if ((collHitFlag & COL_LEFT_WALL) != 0) {
 						fz = 1;
 					}
 				}
@@ -64,7 +64,7 @@ public class DoguBeam : SubWeaponBase {
 			return	true;	// もう子ルーチンを呼ぶ必要はない
 
 		// Unlike the ring, either floor or ceiling alone ends the beam.
-		if ((collHitFlag & (HITPOS_TAG.DOWN | HITPOS_TAG.UP)) != 0) {
+		if ((collHitFlag & (COL_FLOOR | COL_ROOF)) != 0) {
 			setFinisehdFlag();
 			return	true;	// もう子ルーチンを呼ぶ必要はない
 		}

@@ -339,7 +339,7 @@ public class Dokkalfar : GroundCharacter {
 		else {
 			bodySS.setAnime(atkPreId + 1,1,0,Speed);
 		}
-		getL2Core().seManager.playSE(gameObject,SEManager.SE_ID.SE_ATTACK1_1,0.8f,1.5f);
+		getL2Core().seManager.playSE(gameObject,L2SoundManager.DEFINE.SE_ATTACK1_1,0.8f,1.5f);
 		hSpeed = 0;
 	}
 
@@ -369,7 +369,7 @@ public class Dokkalfar : GroundCharacter {
 			else {
 				locMode = LocationMode.FALL;
 			}
-			getL2Core().seManager.playSE(gameObject,SEManager.SE_ID.SE_ENEMY_BROKE1,0.8f,1.1f);
+			getL2Core().seManager.playSE(gameObject,L2SoundManager.DEFINE.SE_ENEMY_BROKE1,0.8f,1.1f);
 
 			if (MoveDirection == ObjectDirection.LEFT) {
 				bodySS.setAnime(deadId,1,0,Speed);
@@ -485,7 +485,7 @@ public class Dokkalfar : GroundCharacter {
 							bodySS.resetForceUpdateFlag();
 							efxObj.setEffectParameter(this,magicJoint.transform.position,0,
 													Speed, FireSpeed, FireAttackPower);
-							getL2Core().seManager.playSE(gameObject,SEManager.SE_ID.SE_ATTACK3_2,1.0f,1.1f);
+							getL2Core().seManager.playSE(gameObject,L2SoundManager.DEFINE.SE_ATTACK3_2,1.0f,1.1f);
 							break;
 						default:									//雷
 							an += atkDownId;
@@ -494,7 +494,7 @@ public class Dokkalfar : GroundCharacter {
 							bodySS.resetForceUpdateFlag();
 							efxObj.setEffectParameter(this,magicJoint.transform.position,1,Speed,
 														ThunderSpeed,ThunderAttackPower);
-							getL2Core().seManager.playSE(gameObject,SEManager.SE_ID.SE_ATTACK3_2,1.0f,1.1f);
+							getL2Core().seManager.playSE(gameObject,L2SoundManager.DEFINE.SE_ATTACK3_2,1.0f,1.1f);
 							break;
 						}
 						// パーティクル出力開始
@@ -505,7 +505,7 @@ public class Dokkalfar : GroundCharacter {
 					actCnt ++;
 					if (actCnt > chargeCnt) {				// 溜め時間中は何もしない
 						actCnt = 0;
-						getL2Core().seManager.playSE(gameObject,SEManager.SE_ID.SE_ATTACK3_2,1.0f,1.5f);
+						getL2Core().seManager.playSE(gameObject,L2SoundManager.DEFINE.SE_ATTACK3_2,1.0f,1.5f);
 						efxObj.sparkBall(true);				// エフェクトを飛ばす
 						// The launched effect is no longer driven by this enemy, so the reference
 						// is dropped and a later cast creates a new one.

@@ -134,7 +134,7 @@ public class ElbalBomb : SubWeaponBase
 			// 爆発アニメにチェンジ
 			mainSS.setAnime( fireId, 1, 0, 1 );
 			fz = 2;
-			SeManager m = getL2Core().seManager;
+			SoundEffectManager m = getL2Core().seManager;
 			m.releaseGameObjectFromPlayer( m.playSE( this.gameObject, 54 ) );
 			break;
 		case 2: // 爆発アニメ終了

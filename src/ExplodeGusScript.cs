@@ -162,10 +162,10 @@ public class ExplodeGusScript : MoveCharacterBase
                 hitbox.weapon_id = sys.getWeaponID();  // たまたま引っかかったブキＰＩＤをゲット
 
                 if (chainExp){
-                    playSE(Mstsetsumei.SE_NO.SE_GUS_EXPLODE, 0.4f);
+                    playSE(L2SoundManager.DEFINE.SE_GUS_EXPLODE, 0.4f);
                 }
                 else{
-                    playSE(Mstsetsumei.SE_NO.SE_GUS_EXPLODE, 1.0f);
+                    playSE(L2SoundManager.DEFINE.SE_GUS_EXPLODE, 1.0f);
                 }
                 chainExp = false;
                 fz++;
@@ -218,7 +218,7 @@ public class ExplodeGusScript : MoveCharacterBase
         totalShield = 0;
         hitResCount = 0;
 
-        if ((eventActiveFlg & (ACTION_EVENT.READ_OCCUR | ACTION_EVENT.HIT_ENABLE | ACTION_EVENT.VIEW_IN)) != 0){
+        if ((eventActiveFlg & (EVENT_FLG_OUT | EVENT_FLG_WAIT | EVENT_FLG_DEAD)) != 0){
             // 読み込み無理な動作中は当たり判定を無効にする。
             return;
         }

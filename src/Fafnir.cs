@@ -548,10 +548,10 @@ public class Fafnir : GroundCharacter
 
 			FafnirFirebress	bressIns = bress.GetComponent<FafnirFirebress>();
 
-			bressIns.initTask( (int)Constants.PROCESS_PRI.ENEMY_SHOT );
+			bressIns.initTask( (int)L2Task.ENTRY_TASKNUM.ENEMY_SHOT );
 			// The breath and ball take the neck joint's z rotation in radians as their direction.
 			bressIns.setBressParameter( bressPower, bressSpeed, n_j.transform.rotation.eulerAngles.z*Mathf.PI/180.0f, 40 );
-			getL2Core().seManager.playSE( h2njoint, Constants.SE_009_SHOTBRESS, 0.80f, 1.0f );
+			getL2Core().seManager.playSE( h2njoint, L2SoundManager.DEFINE.SE_009_SHOTBRESS, 0.80f, 1.0f );
 
 			break;
 		case 2:
@@ -565,13 +565,13 @@ public class Fafnir : GroundCharacter
 
 			FafnirFireball	ballIns = ball.GetComponent<FafnirFireball>();
 
-			ballIns.initTask( (int)Constants.PROCESS_PRI.ENEMY_SHOT );
+			ballIns.initTask( (int)L2Task.ENTRY_TASKNUM.ENEMY_SHOT );
 			ballIns.setBallParameter( ballPower, ballSpeed, n_j.transform.rotation.eulerAngles.z*Mathf.PI/180.0f, ballBounds );
 
 			atkActivated = 3;
 			attackCount = 0;
 			headSS.setAnime( headFireOffId, 1, 0, actSpd );
-			getL2Core().seManager.playSE( h2njoint, Constants.SE_046_SHOTFIREBALL, 1.0f, 1.1f );
+			getL2Core().seManager.playSE( h2njoint, L2SoundManager.DEFINE.SE_046_SHOTFIREBALL, 1.0f, 1.1f );
 			break;
 		default:
 			break;
@@ -1196,7 +1196,7 @@ public class Fafnir : GroundCharacter
 				fz = 14;
 				//  |êTNgP
 			} else {
-				getL2Core().seManager.playSE( gameObject, Constants.SE_019_DAMAGE );		//  ¹¿É¹ðA±¬h~ÅA±ÌÊuÅ 
+				getL2Core().seManager.playSE( gameObject, L2SoundManager.DEFINE.SE_019_DAMAGE );		//  ¹¿É¹ðA±¬h~ÅA±ÌÊuÅ 
 
 				ttlDmg += totalDmg;
 				//  ~Ä[hÉÚs

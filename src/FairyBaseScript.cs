@@ -134,9 +134,9 @@ public abstract class FairyBaseScript : GroundCharacter {
         targetPos = pl.getPlayerPositon();
         targetPos.y += 25;
         PLAYEREVENT inEvent = sys.getPlayerEvent();
-        if ((inEvent.actionEvent & (int)PLAYEREVENTMASK.RIGHT) != 0) {
+        if ((inEvent.actionEvent & (int)PLAYERACTION.right) != 0) {
             targetPos.x += 12;
-        } else if ((inEvent.actionEvent & (int)PLAYEREVENTMASK.LEFT) != 0) {
+        } else if ((inEvent.actionEvent & (int)PLAYERACTION.left) != 0) {
             targetPos.x -= 12;
         }
 
@@ -352,7 +352,7 @@ public abstract class FairyBaseScript : GroundCharacter {
 
                     switch ((int)MoveDirection) {
                     case (int)ObjectDirection.LEFT:
-                        if ((inEvent.actionEvent & (int)PLAYEREVENTMASK.LEFT) != 0) {
+                        if ((inEvent.actionEvent & (int)PLAYERACTION.left) != 0) {
                             startTurn();
                             // fz++ from WAIT gives WAIT + 1, the turn step while waiting.
                             fz++;
@@ -361,7 +361,7 @@ public abstract class FairyBaseScript : GroundCharacter {
                         }
                         break;
                     default:
-                        if ((inEvent.actionEvent & (int)PLAYEREVENTMASK.RIGHT) != 0) {
+                        if ((inEvent.actionEvent & (int)PLAYERACTION.right) != 0) {
                             startTurn();
                             fz++;
                         } else {

@@ -1,6 +1,5 @@
 using System;
 using L2Base;
-using L2Global;
 using L2MobTask;
 using TMPro;
 using UnityEngine;

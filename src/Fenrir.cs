@@ -8,6 +8,13 @@ using L2Hit;
 /// </summary>
 public class Fenrir : GroundCharacter
 {
+	private enum f
+	{
+		START,
+		NORMAL,
+		DAMAGE
+	}
+
 	[Space]
 	public int hardModeDifficulty = 2;
 
@@ -347,8 +354,8 @@ public class Fenrir : GroundCharacter
 		Vector3 hitPos;
 
 		bool effectPlay = true;
-		// Scroll-in, auto-run and last events ignore hits entirely, and groundBack is skipped too.
-		if((eventActiveFlg & (CharacterEventFlags.EVENT_SCROLL_IN | CharacterEventFlags.EVENT_AUTO_RUN | CharacterEventFlags.EVENT_LAST)) != 0) {
+		// While out, waiting or dead, hits are ignored entirely, and groundBack is skipped too.
+		if((eventActiveFlg & (EVENT_FLG_OUT | EVENT_FLG_WAIT | EVENT_FLG_DEAD)) != 0) {
 			return true;
 		}
 

@@ -96,13 +96,13 @@ public class FenrirMissile:GroundCharacter {
 			break;
 		// First death frame: it stops moving and takes the damage color, then fz++ moves on to the
 		// fade state.
-		case FIRESTAT:
+		case DeadSTANo:
 			fz++;
 			hSpeed = 0;
 			vSpeed = 0;
 			changeEnemyDamageColor();
 			break;
-		case FIREWAITSTAT:
+		case DeadSTANo + 1:
 			enemyDownColorChange();
 			// Keeps running until the fade has brought alpha under 0.1.
 			if( mainSS.alpha < 0.1f ) return false;

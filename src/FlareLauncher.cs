@@ -72,7 +72,7 @@ public class FlareLauncher : SubWeaponBase {
 	/// once bursting.
 	/// </summary>
 	public override	void Hit() {
-		if((eventActiveFlg & (ACTION_TAG.DOWN_KEY | ACTION_TAG.DIVE_KEY_COMMON | ACTION_TAG.BOSS_BATTLE)) != 0)
+		if((eventActiveFlg & (EVENT_FLG_OUT | EVENT_FLG_WAIT | EVENT_FLG_DEAD)) != 0)
 			return;
 
 		int i,j,l;

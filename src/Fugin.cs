@@ -7,6 +7,13 @@ using L2MobTask;
 /// </summary>
 public class Fugin : MuginAndFuninBase
 {
+	// fz states of MuginAndFuninBase (Munin writes them as 5 and 7).
+	private enum fugin
+	{
+		ATTACK_DOWN = 5,
+		ATTACK = 7
+	}
+
 	[Tooltip("攻撃用の弾プレハブです。")]
 	public GameObject fireObject;
 	[Tooltip("羽ばたき時の羽プレハブです。")]

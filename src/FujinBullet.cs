@@ -115,17 +115,17 @@ public class FujinBullet:GroundCharacter {
 			// Any bit set in limitFlg starts the fade.
 			if( limitFlg != 0 ){
 				for( int i=0; i<ptclCnt; i++ ) mcParticles[i].Stop();
-				fz = FIREWAITSTAT;
+				fz = DeadSTANo + 1;
 			}
 			break;
 		// 消滅処理
-		case FIRESTAT:
+		case DeadSTANo:
 			changeEnemyDamageColor();
 			fz++;
 			for( int i=0; i<ptclCnt; i++ ) mcParticles[i].Stop();
 			break;
 		// 消滅中
-		case FIREWAITSTAT:{
+		case DeadSTANo + 1:{
 				int i;
 				int ptcl_count;
 

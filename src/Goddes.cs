@@ -136,7 +136,7 @@ public class Goddes : GroundCharacter {
 				wingSS.setAnimeActive(false);
 
 				if (shdowtask != null) {
-					getShadowObject().pause(SpriteStudioContainer.Pause_Mode.ADD_PAUSE_TIME);
+					getShadowObject().pause((int)L2Task.TPAUSE.SETEND);
 				}
 
 				taskOut();

@@ -17,6 +17,7 @@ public class GranadeBomb : SubWeaponBase {
 	private	bool	lv2;
 	private	Animator	lightAnime;
 	private	uint	preWid;
+	private const float PI_DESH = Mathf.PI * 0.25f;	// 壁とみなす法線の角度(45度)
 
 	//!< 反射復帰
 	public override bool subWeaponBack() {
@@ -51,7 +52,7 @@ public class GranadeBomb : SubWeaponBase {
 	public override bool subWeaponFirst() {
 		bool	result = true;
 		// Only the ceiling bit of the previous frame's contacts is carried over.
-		collHitFlag |= (byte)(preHitFlg & HITPOS_TAG.UP);
+		collHitFlag |= (byte)(preHitFlg & COL_ROOF);
 		preHitFlg = 0;
 		Vector3	basePos = actionPosition;
 
@@ -62,7 +63,7 @@ public class GranadeBomb : SubWeaponBase {
 			case 0:
 			// In snow it stops and waits in state 11; the fuse still counts down there.
 			if(envMode == EnvironmentalMode.SNOW) {
-				playSE(SE_171_CHAKRAM,0.6f,1.3f);
+				playSE(L2SoundManager.DEFINE.FOOT_SNOW_H,0.6f,1.3f);
 				vSpeed		= 0f;
 				hSpeed		= 0f;
 				locMode		= LocationMode.AIR;
@@ -73,14 +74,14 @@ public class GranadeBomb : SubWeaponBase {
 			if(bombCount < 1)
 				fz = 1;
 			if (hSpeed < 0f) {
-				if ((collHitFlag & HITPOS_TAG.LWALL) != 0) {
+				if ((collHitFlag & COL_LEFT_WALL) != 0) {
 					hSpeed *= -1f;
 					MoveDirection = ObjectDirection.RIGHT;
 					// A wall hit while moving up explodes at once; otherwise it bounces.
 					if (vSpeed > 0f) {
 						fz = 1;
 					}
-				} else if ((collHitFlag & HITPOS_TAG.RWALL) != 0) {
+				} else if ((collHitFlag & COL_RIGHT_WALL) != 0) {
 					if (vSpeed > 0f) {
 						fz = 1;
 					}
@@ -94,11 +95,11 @@ public class GranadeBomb : SubWeaponBase {
 				// Spin per frame in degrees follows the speed, e.g. hSpeed 2 gives 12.
 				gb = (int)Mathf.Round(-hSpeed * 6f);
 			} else if (hSpeed > 0f) {
-				if ((collHitFlag & HITPOS_TAG.LWALL) != 0) {
+				if ((collHitFlag & COL_LEFT_WALL) != 0) {
 					if (vSpeed > 0f) {
 						fz = 1;
 					}
-				} else if ((collHitFlag & HITPOS_TAG.RWALL) != 0) {
+				} else if ((collHitFlag & COL_RIGHT_WALL) != 0) {
 					hSpeed *= -1f;
 					MoveDirection = ObjectDirection.LEFT;
 					if (vSpeed > 0f) {
@@ -130,7 +131,7 @@ public class GranadeBomb : SubWeaponBase {
 						locMode = LocationMode.FALL;
 					}
 				} else {
-					if ((collHitFlag & HITPOS_TAG.UP) != 0) {
+					if ((collHitFlag & COL_ROOF) != 0) {
 						fz = 1;
 					}
 				}
@@ -204,8 +205,8 @@ public class GranadeBomb : SubWeaponBase {
 		int actionEvent = sys.getPlayerEvent().actionEvent;
 		explosive = true;	// 爆弾
 		locMode = preLocMode = LocationMode.FLY;
-		if (((actionEvent) & ACTION_TAG.CROUCH) == 0) {
-			if ((actionEvent & (ACTION_TAG.DASH | ACTION_TAG.JUMP)) == 0) {
+		if (((actionEvent) & (int)L2Base.PLAYERACTION.fly) == 0) {
+			if ((actionEvent & (int)(L2Base.PLAYERACTION.stand | L2Base.PLAYERACTION.ladder)) == 0) {
 				locMode = preLocMode = LocationMode.AIR;
 				vSpeed = 0f;
 				hSpeed = 2f;
@@ -253,7 +254,7 @@ public class GranadeBomb : SubWeaponBase {
 	}
 
 	public override	void Hit() {
-		if((eventActiveFlg & (ACTION_TAG.DOWN_KEY | ACTION_TAG.DIVE_KEY_COMMON | ACTION_TAG.BOSS_BATTLE)) != 0)
+		if((eventActiveFlg & (EVENT_FLG_OUT | EVENT_FLG_WAIT | EVENT_FLG_DEAD)) != 0)
 			return;
 
 		int i,j,l;

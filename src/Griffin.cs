@@ -667,9 +667,9 @@ public class Griffin : GroundCharacter
     /// </summary>
     override public bool groundBack()
     {
-        if (this.fz < this.DeadSTANo && this.nowHp < 1)
+        if (this.fz < DeadSTANo && this.nowHp < 1)
         {
-			fz = this.DeadSTANo;
+			fz = DeadSTANo;
 		}
         return true;
     }

@@ -116,7 +116,7 @@ public class GriffinFire:GroundCharacter {
 			if( hSpeed < ( -bltSpd ) ) hSpeed = -bltSpd;
 			if( actionPosition.x < myView.LimitLeft ) finishFire();
 			break;
-		case FIRESTAT:
+		case DeadSTANo:
 			// The damage color is shown only when the fireball dies from losing hp, not when it
 			// hits something or leaves the view.
 			if( nowHp < 1 ){
@@ -126,7 +126,7 @@ public class GriffinFire:GroundCharacter {
 			// From here on the fading fireball deals no damage.
 			weaponAttackPower = bodyAttackPower = 0;
 			break;
-		// Covers FIREWAITSTAT and every later state: it fades alpha by 0.16 per frame and ends
+		// Covers DeadSTANo + 1 and every later state: it fades alpha by 0.16 per frame and ends
 		// once no particles remain.
 		default:{
 				int	i;

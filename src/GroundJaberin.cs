@@ -1,7 +1,6 @@
 using UnityEngine;
 using L2MobTask;
 using L2Hit;
-using L2Global;
 
 /// <summary>
 /// Thrown spear: levels 0 and 1 fall straight down with no gravity; higher levels are thrown at 15

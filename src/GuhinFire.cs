@@ -28,17 +28,17 @@ public class GuhinFire:GroundCharacter {
 			if( mainSS.AnimeEndFlag ){
 				mainSS.setAnimeActive( false );
 				for( int i=0; i<ptclCnt; i++ ) mcParticles[i].Stop();
-				fz = FIREWAITSTAT;
+				fz = DeadSTANo + 1;
 			}
 			break;
 		// 消滅の初回
-		case FIRESTAT:
+		case DeadSTANo:
 			for( int i=0; i<ptclCnt; i++ ) mcParticles[i].Stop();
 			changeEnemyDamageColor();
 			fz++;
 			break;
 		// 消滅中
-		case FIREWAITSTAT:{
+		case DeadSTANo + 1:{
 				float	anime_alpha;
 				int		ptcl_count;
 
@@ -149,7 +149,7 @@ public class GuhinFire:GroundCharacter {
 			}else{
 				// 斜めの壁に向かって吐いたときの対処
 				mainSS.setAnimeActive( false );
-				fz = FIREWAITSTAT;
+				fz = DeadSTANo + 1;
 			}
 	}
 

@@ -189,7 +189,7 @@ public class Hanuman : L2MobTask.GroundCharacter{
 		float distance;
 		//攻撃の判定 -->アタック準備
 		if( MoveDirection == ObjectDirection.LEFT ){
-			if( (collHitFlag & (byte)HitFlag.RIGHT )!=0 || checkLeftFloorEdge( ref actionPosition, out distance ) ){
+			if( (collHitFlag & (byte)V_LIMIT_RIGHT )!=0 || checkLeftFloorEdge( ref actionPosition, out distance ) ){
 				startTurn();
 				return true;
 			}
@@ -198,7 +198,7 @@ public class Hanuman : L2MobTask.GroundCharacter{
 				return true;
 			}
 		}else{
-			if( (collHitFlag & (byte)HitFlag.DOWN )!=0 || checkRightFloorEdge( ref actionPosition, out distance ) ){
+			if( (collHitFlag & (byte)V_LIMIT_DOWN )!=0 || checkRightFloorEdge( ref actionPosition, out distance ) ){
 				startTurn();
 				return true;
 			}
@@ -215,7 +215,7 @@ public class Hanuman : L2MobTask.GroundCharacter{
 
 		// Falling more than its own height below the bottom limit removes the enemy without a
 		// death animation.
-		if( ( limitFlg & (byte)HitFlag.DOWN ) == (byte)HitFlag.DOWN ){
+		if( ( limitFlg & (byte)V_LIMIT_DOWN ) == (byte)V_LIMIT_DOWN ){
 			if( vOver > height ){
 				taskOut();
 				return true;
@@ -249,7 +249,7 @@ public class Hanuman : L2MobTask.GroundCharacter{
 					switch( fz ){
 					case 0:	//歩き --> ターン、歩き ----> アタック準備、
 						//壁または床端＞ターン
-						if( (limitFlg & (byte)(HitFlag.RIGHT|HitFlag.LEFT)) != 0 ){
+						if( (limitFlg & (byte)(V_LIMIT_RIGHT|V_LIMIT_LEFT)) != 0 ){
 							actionPosition.x = actionPosition.x + hOver;
 							startTurn();
 						}else{

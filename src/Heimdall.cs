@@ -2230,7 +2230,7 @@ public class Heimdall : GroundCharacter
 
 		mainSS.setColor(1f, 0f, 0f, 0f);
 
-		mainSS.setAnimeActive(active: false);
+		mainSS.setAnimeActive(false);
 
 		jointRod = mainSS.getPartsJointObject("joint");
 
@@ -2345,7 +2345,7 @@ public class Heimdall : GroundCharacter
 
 				mainSS.setColor(1f, 0f, 0f, 0f);
 
-				mainSS.setAnimeActive(active: true);
+				mainSS.setAnimeActive(true);
 
 				mainSS.setAnime(startWaitId, 0, 0, Speed);
 

@@ -67,7 +67,7 @@ public class HeimdallPillar:GroundCharacter {
 			}
 			break;
 		// Death removes the pillar at once, with no fade.
-		case FIRESTAT:
+		case DeadSTANo:
 			return false;
 		}
 		return true;

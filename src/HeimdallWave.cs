@@ -99,7 +99,7 @@ public class HeimdallWave:GroundCharacter {
 			break;
 		// After reaching the screen edge or a wall, the wave fades out over about 13 frames, then
 		// waits for all particles to die out.
-		case FIRESTAT:{
+		case DeadSTANo:{
 				int i;
 				int ptcl_count;
 

@@ -1238,7 +1238,7 @@ public class Hel : L2MobTask.GroundCharacter
 
 	public override bool ActionCharacterBack ()
 	{
-		if ((eventActiveFlg & (int)EVENT_FLAG.EVENT_DISABLE_MASK) != 0) {
+		if ((eventActiveFlg & (EVENT_FLG_OUT | EVENT_FLG_WAIT | EVENT_FLG_DEAD)) != 0) {
 			return true;
 		}
 

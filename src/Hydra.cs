@@ -7,6 +7,14 @@ using UnityEngine;
 /// </summary>
 public class Hydra : GroundCharacter
 {
+	// Direction numbers of the int form of L2Math.MyRayCast.
+	private static class RayCastDir
+	{
+		public const int UP = 0;
+		public const int RIGHT = 1;
+		public const int DOWN = 2;
+	}
+
 	public int hardModeDifficulty;
 
 	public GameObject firePrefab;

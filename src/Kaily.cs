@@ -292,7 +292,7 @@ public class Kaily : L2MobTask.GroundCharacter
 				break;
 
 			// 死亡
-			case deadSta:
+			case DeadSTANo:
 				switch (lookDirection)
 				{
 					case ObjectDirection.LEFT:
@@ -313,7 +313,7 @@ public class Kaily : L2MobTask.GroundCharacter
 				break;
 
 			// 死亡中
-			case deadSta + 1:
+			case DeadSTANo + 1:
 				// アニメ終了時
 				if (bodySS.AnimeEndFlag)
 				{

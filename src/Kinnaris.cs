@@ -327,7 +327,7 @@ public class Kinnaris : L2MobTask.GroundCharacter
     {
         // Leaving the bottom limit by more than the body height removes the task rather than
         // letting it fall forever.
-        if ((0 != (MoveCharacterBase.LIMIT_FLG.BOTTOM & limitFlg)) && vOver > this.height)
+        if ((0 != (V_LIMIT_DOWN & limitFlg)) && vOver > this.height)
         {
             this.taskOut();
             return true;
@@ -392,7 +392,7 @@ public class Kinnaris : L2MobTask.GroundCharacter
                                 break;
                             case 1:
                                 // 端で止まらない
-                                if ((0 != ((MoveCharacterBase.LIMIT_FLG.LEFT | MoveCharacterBase.LIMIT_FLG.RIGHT) & limitFlg)))
+                                if ((0 != ((V_LIMIT_LEFT | V_LIMIT_RIGHT) & limitFlg)))
                                 {
                                     // Pushes the body back inside the limit by the overshoot
                                     // before turning, so the limit flag does not fire again at
@@ -406,7 +406,7 @@ public class Kinnaris : L2MobTask.GroundCharacter
                                     {
                                         case MoveCharacterBase.ObjectDirection.LEFT:
 
-                                            if (0 != (MoveCharacterBase.HIT_CHECK_MASK.L & collHitFlag)
+                                            if (0 != (COL_LEFT_WALL & collHitFlag)
                                                || checkLeftFloorEdge(ref actionPosition, out tmp_fl))
                                             {
                                                 // 足場無し
@@ -420,7 +420,7 @@ public class Kinnaris : L2MobTask.GroundCharacter
                                             break;
 
                                         default:
-                                            if (0 != (MoveCharacterBase.HIT_CHECK_MASK.R & collHitFlag)
+                                            if (0 != (COL_RIGHT_WALL & collHitFlag)
                                                 || checkRightFloorEdge(ref actionPosition, out tmp_fl))
                                             {
                                                 // 足場無し

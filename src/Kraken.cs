@@ -126,7 +126,7 @@ public class Kraken : L2MobTask.GroundCharacter
                 float tmp_spd;
                 switch (this.envMode)
                 {
-                    case MoveCharacterBase.EnvironmentalMode.GROUND:
+                    case MoveCharacterBase.EnvironmentalMode.AIR:
                         this.groundReset();
                         this.gravity = 0.25f;
 
@@ -344,7 +344,7 @@ public class Kraken : L2MobTask.GroundCharacter
         hSpeed += (targetSpeed - hSpeed) * 0.3f;
         if (this.envMode == L2MobTask.MoveCharacterBase.EnvironmentalMode.WATER_SURFACE)
         {
-            if (0 != (L2MobTask.MoveCharacterBase.HIT_CHECK_MASK.F & collHitFlag))
+            if (0 != (COL_FLOOR & collHitFlag))
             {
                 vSpeed = 0;
                 this.locMode = L2MobTask.MoveCharacterBase.LocationMode.GROUND;
@@ -393,7 +393,7 @@ public class Kraken : L2MobTask.GroundCharacter
     // 行動制御（ボスでオーバーライド）
     public override bool groundFirst()
     {
-        if ((0 != (MoveCharacterBase.LIMIT_FLG.BOTTOM & limitFlg)) && vOver > this.height)
+        if ((0 != (V_LIMIT_DOWN & limitFlg)) && vOver > this.height)
         {
             this.taskOut();
 
@@ -405,7 +405,7 @@ public class Kraken : L2MobTask.GroundCharacter
             return true;
         }
 
-        if ((0 != (MoveCharacterBase.LIMIT_FLG.TOP & limitFlg)))
+        if ((0 != (V_LIMIT_UP & limitFlg)))
         {
             // Hitting the top limit moves the body back by the overshoot.
             actionPosition.y += vOver;
@@ -548,16 +548,16 @@ public class Kraken : L2MobTask.GroundCharacter
                                         // The facing and limit sides here are the opposite of
                                         // those used in the water branch below; this is kept as
                                         // written.
-                                        if (0 != (MoveCharacterBase.LIMIT_FLG.RIGHT & limitFlg)
-                                            || 0 != (MoveCharacterBase.HIT_CHECK_MASK.L & collHitFlag))
+                                        if (0 != (V_LIMIT_RIGHT & limitFlg)
+                                            || 0 != (COL_LEFT_WALL & collHitFlag))
                                         {
                                             actionPosition.x += hOver;
                                             startTurn();
                                         }
                                         break;
                                     default:
-                                        if (0 != (MoveCharacterBase.LIMIT_FLG.LEFT & limitFlg)
-                                            || 0 != (MoveCharacterBase.HIT_CHECK_MASK.R & collHitFlag))
+                                        if (0 != (V_LIMIT_LEFT & limitFlg)
+                                            || 0 != (COL_RIGHT_WALL & collHitFlag))
                                         {
                                             actionPosition.x += hOver;
                                             startTurn();
@@ -638,7 +638,7 @@ public class Kraken : L2MobTask.GroundCharacter
                                 {
                                     case MoveCharacterBase.ObjectDirection.LEFT:
                                         Vector3 pl_pos = this.pl.getPlayerPositon();
-                                        if (0 != (MoveCharacterBase.LIMIT_FLG.RIGHT & limitFlg))
+                                        if (0 != (V_LIMIT_RIGHT & limitFlg))
                                         {
                                             actionPosition.x += hOver;
                                             hSpeed = 0;
@@ -661,7 +661,7 @@ public class Kraken : L2MobTask.GroundCharacter
                                                     // the way to the player at that height, and no hit
                                                     // within 40 units on the ray checked from the body;
                                                     // otherwise it turns back.
-                                                    if(MoveCharacterBase.EnvironmentalMode.GROUND == getEnvMode(ref f_pos, this.envHeight)
+                                                    if(MoveCharacterBase.EnvironmentalMode.AIR == getEnvMode(ref f_pos, this.envHeight)
                                                             && !L2Math.MyRayCast(ref f_pos, 3, out f_hit, pl_difX, true)
                                                             && !L2Math.MyRayCast(ref actionPosition, 0, out f_hit, 40f, true))
                                                     {
@@ -679,7 +679,7 @@ public class Kraken : L2MobTask.GroundCharacter
                                         break;
                                     default:
                                         Vector3 pr_pos = this.pl.getPlayerPositon();
-                                        if (0 != (MoveCharacterBase.LIMIT_FLG.LEFT & limitFlg))
+                                        if (0 != (V_LIMIT_LEFT & limitFlg))
                                         {
                                             actionPosition.x += hOver;
                                             hSpeed = 0;
@@ -696,7 +696,7 @@ public class Kraken : L2MobTask.GroundCharacter
                                                     Vector3 f_pos = actionPosition;
                                                     f_pos.y += 30f;
                                                     RaycastHit f_hit;
-                                                    if (MoveCharacterBase.EnvironmentalMode.GROUND == getEnvMode(ref f_pos, this.envHeight)
+                                                    if (MoveCharacterBase.EnvironmentalMode.AIR == getEnvMode(ref f_pos, this.envHeight)
                                                             && !L2Math.MyRayCast(ref f_pos, 1, out f_hit, pl_difX, true)
                                                             && !L2Math.MyRayCast(ref actionPosition, 0, out f_hit, 40f, true))
                                                     {

@@ -26,8 +26,8 @@ public class LabolasMagicCircle : GroundCharacter {
 		fz = 1;
 		count = 0;
 		SSContainers[0].setAnimeActive(true);
-		SSContainers[0].setAnime( SSContainers[0].getAnimeIndexNo( "magic"), (int)SS5.PLAY_MODE.ONCE, 0,1.0f);
-		playSE( (int)MechAnimeCommonSE.ACTIONSE.BOMB_2, 1.0f, 0.7f);
+		SSContainers[0].setAnime( SSContainers[0].getAnimeIndexNo( "magic"), (int)SpriteStudioContainer.LOOP.ONCE, 0,1.0f);
+		playSE( (int)L2SoundManager.DEFINE.BOMB_2, 1.0f, 0.7f);
 		zDrawOffset = getL2Core().ScrollSystem.frontZPosition - actionPosition.z;
 	}
 

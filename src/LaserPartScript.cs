@@ -43,7 +43,7 @@ public class LaserPartScript : GroundCharacter {
 		fz = 11;
 		nowHp = 1;
 		mainSS.setAnimeActive( true);
-		mainSS.setAnime( animeId, (int)MeganuInstance.PLAY_MODE.LOOP, 0, 1.0f);
+		mainSS.setAnime( animeId, (int)SpriteStudioContainer.LOOP.LOOP, 0, 1.0f);
 		// The angle is wrapped into -180 to 180 before the rotation and trig use it.
 		shotDeg = shotDeg > 180 ? shotDeg - 360f : shotDeg < -180f ? shotDeg + 360f : shotDeg;
 		float rad = shotDeg * Mathf.Deg2Rad;
@@ -172,7 +172,7 @@ public class LaserPartScript : GroundCharacter {
 			locMode = MoveCharacterBase.LocationMode.X_1000;
 		}
 		gravity = 0f;
-		setCenterHeightMode( CENTERHEIGHT_CHARAU);
+		setCenterHeightMode( HitPoint.CenterHeightMode.LOCATION_CENTER);
 		mainSS = SSContainers[0];
 		mainSS.initSSData();
 		mainSS.setAnimeActive(false);

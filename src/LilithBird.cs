@@ -23,7 +23,7 @@ public class LilithBird : GroundCharacter {
 		// 0xff is an idle state that matches no case in groundFirst.
 		fz = 0xff;
 		width = height = 8.0f;
-		setCenterHeightMode( CENTERHEIGHT_CHARAU);
+		setCenterHeightMode( HitPoint.CenterHeightMode.LOCATION_CENTER);
 		mainSS = SSContainers[0];
 		mainSS.initSSData();
 		mainSS.startColorBlend();
@@ -62,7 +62,7 @@ public class LilithBird : GroundCharacter {
 		float rad = Mathf.Atan2( waitPoint.transform.position.y - actionPosition.y, waitPoint.transform.position.x - actionPosition.x);
 		hSpeed = 2.0f * Mathf.Cos( rad);
 		vSpeed = 2.0f * Mathf.Sin( rad);
-		playSE( (int)MechAnimeCommonSE.ACTIONSE.SHORT_ATTACK_1, 1.0f, 0.9f);
+		playSE( (int)L2SoundManager.DEFINE.SHORT_ATTACK_1, 1.0f, 0.9f);
 		brakeMode = false;
 		pl = sys.getPlayer();
 	}
@@ -99,11 +99,11 @@ public class LilithBird : GroundCharacter {
 		actionPosition.y = waitPoint.transform.position.y;
 	}
 	public void attackStart() {
-		mainSS.setAnime( waitId + birdType, (int)MeganuInstance.PLAY_MODE.LOOP, 0, Speed);
+		mainSS.setAnime( waitId + birdType, (int)SpriteStudioContainer.LOOP.LOOP, 0, Speed);
 		hSpeed = 0.86f;
 		vSpeed = 2.0f;
 		fz = 2;
-		playSE( (int)MechAnimeCommonSE.ACTIONSE.SHORT_ATTACK_1, 1.0f, 0.9f);
+		playSE( (int)L2SoundManager.DEFINE.SHORT_ATTACK_1, 1.0f, 0.9f);
 	}
 
 	public override bool groundFirst() {
@@ -121,7 +121,7 @@ public class LilithBird : GroundCharacter {
 				if( xx * xx + yy * yy < 5.0f) {
 					hSpeed = 0f;
 					vSpeed = 0f;
-					mainSS.setAnime( stayId + birdType, (int)MeganuInstance.PLAY_MODE.LOOP, 0, Speed);
+					mainSS.setAnime( stayId + birdType, (int)SpriteStudioContainer.LOOP.LOOP, 0, Speed);
 					lilith.birdOnCallback();
 					stayWaitPoint();
 					fz = 1;
@@ -140,7 +140,7 @@ public class LilithBird : GroundCharacter {
 						}
 						if( !brakeMode) {
 							brakeMode = true;
-							mainSS.setAnime( waitId + birdType, (int)MeganuInstance.PLAY_MODE.LOOP, 0, 1.0f);
+							mainSS.setAnime( waitId + birdType, (int)SpriteStudioContainer.LOOP.LOOP, 0, 1.0f);
 						}
 					}
 					if( yy > -20f) {
@@ -155,7 +155,7 @@ public class LilithBird : GroundCharacter {
 						}
 						if( !brakeMode) {
 							brakeMode = true;
-							mainSS.setAnime( waitId + birdType, (int)MeganuInstance.PLAY_MODE.LOOP, 0, 1.0f);
+							mainSS.setAnime( waitId + birdType, (int)SpriteStudioContainer.LOOP.LOOP, 0, 1.0f);
 						}
 					}
 				}
@@ -187,11 +187,11 @@ public class LilithBird : GroundCharacter {
 						// steer later.
 						switch( birdType) {
 						case 0:
-							mainSS.setAnime( flyId + birdType, (int)MeganuInstance.PLAY_MODE.LOOP, 0, 1.0f);
+							mainSS.setAnime( flyId + birdType, (int)SpriteStudioContainer.LOOP.LOOP, 0, 1.0f);
 							fz = 3;
 							break;
 						default:
-							mainSS.setAnime( flyId + birdType, (int)MeganuInstance.PLAY_MODE.LOOP, 0, 1.0f);
+							mainSS.setAnime( flyId + birdType, (int)SpriteStudioContainer.LOOP.LOOP, 0, 1.0f);
 							baseRad = moveRad;
 							fz = 4;
 							break;

@@ -16,7 +16,7 @@ public class LindwormFire : LindwormAttackBase {
 		finishFlag = false;
 		height = 7.0f;
 		width = 7.0f;
-		setCenterHeightMode( CENTERHEIGHT_CHARAU);
+		setCenterHeightMode( HitPoint.CenterHeightMode.LOCATION_CENTER);
 		Weight = 5;
 		gravity = 0.25f;
 	}
@@ -49,7 +49,7 @@ public class LindwormFire : LindwormAttackBase {
 		mainSS.setColorBlendMode( SpriteStudioContainer.COLOR_BLEND_MODE.ADD);
 		mainSS.setColor( 1.0f, 0f, 0f, 0f);
 		mainSS.setAnimeActive(true);
-		mainSS.setAnime( mainSS.getAnimeIndexNo( "fireStart"),(int)MeganuInstance.PLAY_MODE.ONCE, 0, Speed);
+		mainSS.setAnime( mainSS.getAnimeIndexNo( "fireStart"),(int)SpriteStudioContainer.LOOP.ONCE, 0, Speed);
 		switch( MoveDirection) {
 		case ObjectDirection.LEFT:
 			// Left-facing fire orbits counterclockwise by 12 degrees per frame, others clockwise.
@@ -108,20 +108,20 @@ public class LindwormFire : LindwormAttackBase {
 			return true;
 		}
 		//壁で消す処理
-		if( hSpeed < 0f && (limitFlg & LIMIT_RIGHT) != 0) {
+		if( hSpeed < 0f && (limitFlg & V_LIMIT_RIGHT) != 0) {
 			if( hOver > 10f) {
 				setFinishFlag();
 			}
-		} else if( hSpeed > 0f && (limitFlg & LIMIT_LEFT) != 0) {
+		} else if( hSpeed > 0f && (limitFlg & V_LIMIT_LEFT) != 0) {
 			if( hOver < -10f) {
 				setFinishFlag();
 			}
 		}
-		if( vSpeed < 0f && (limitFlg & LIMIT_UP) != 0) {
+		if( vSpeed < 0f && (limitFlg & V_LIMIT_UP) != 0) {
 			if( vOver > 10f) {
 				setFinishFlag();
 			}
-		} else if( vSpeed > 0f && (limitFlg & LIMIT_DOWN) != 0) {
+		} else if( vSpeed > 0f && (limitFlg & V_LIMIT_DOWN) != 0) {
 			if( vOver < -10f) {
 				setFinishFlag();
 			}
@@ -130,7 +130,7 @@ public class LindwormFire : LindwormAttackBase {
 		case 0:
 			fireRotation();
 			if( mainSS.AnimeEndFlag) {
-				mainSS.setAnime( mainSS.getAnimeIndexNo( "fire"), (int)MeganuInstance.PLAY_MODE.ONCE, 0, Speed);
+				mainSS.setAnime( mainSS.getAnimeIndexNo( "fire"), (int)SpriteStudioContainer.LOOP.ONCE, 0, Speed);
 				fz = 1;
 			}
 			if( lindworm.NowHitPoint < 1) {

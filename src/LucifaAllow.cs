@@ -125,7 +125,7 @@ public class LucifaAllow : L2MobTask.GroundCharacter
         nowRad += addRad;
         // Wraps the angle into the range -π to π with a single step, so addRad should be smaller
         // than a full turn.
-        nowRad = ( nowRad < -Mathf.PI ) ? ( nowRad += ( L2MobTask.NumberOperation.circleRad ) ) : ( ( nowRad > Mathf.PI ) ? ( nowRad -= ( L2MobTask.NumberOperation.circleRad ) ) : nowRad );
+        nowRad = ( nowRad < -Mathf.PI ) ? ( nowRad += ( L2Global.PI2 ) ) : ( ( nowRad > Mathf.PI ) ? ( nowRad -= ( L2Global.PI2 ) ) : nowRad );
         mainSS.MyObject.transform.rotation = Quaternion.AngleAxis( nowRad * Mathf.Rad2Deg, Vector3.forward );
         // Position follows the parent's current position every call, so the arrow moves along with
         // the parent.

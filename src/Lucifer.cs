@@ -157,7 +157,7 @@ public class Lucifer : GroundCharacter
 			fz ++;
 			taskDead();
 			changeEnemyDamageColor();
-			mainSS.setAnime( deadId, PlayMode.ONCE );
+			mainSS.setAnime( deadId, (int)SpriteStudioContainer.LOOP.ONCE );
 			
 			// Once dead, the body drops through the floor.
 			locMode = LocationMode.THREWFALL;
@@ -343,7 +343,7 @@ public class Lucifer : GroundCharacter
 
 				//--- アニメ作動開始 ---
 				mainSS.setAnimeActive( true );
-				mainSS.setAnime( waitId, PlayMode.LOOP, 0, Speed );
+				mainSS.setAnime( waitId, (int)SpriteStudioContainer.LOOP.LOOP, 0, Speed );
 
 				//--- ここより毎回初期化する変数 ---
 				//--- 矢の威力 ---

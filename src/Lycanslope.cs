@@ -314,13 +314,13 @@ public class Lycanslope : GroundCharacter
 		switch( MoveDirection ){
 		case ObjectDirection.LEFT:
 			//--- 着地地点を計る(とりあえず下をクリックしないようにする) ---
-			mySS.setAnime( anm_sit, PlayMode.ONCE, 0, Speed );
+			mySS.setAnime( anm_sit, (int)SpriteStudioContainer.LOOP.ONCE, 0, Speed );
 		
 			break;
 		
 		default:
 			//--- 着地地点を計る(とりあえず下をクリックしないようにする) ---
-			mySS.setAnime( anm_sit + 1, PlayMode.ONCE, 0, Speed );
+			mySS.setAnime( anm_sit + 1, (int)SpriteStudioContainer.LOOP.ONCE, 0, Speed );
 			
 			break;
 		}
@@ -370,13 +370,13 @@ public class Lycanslope : GroundCharacter
 		switch( MoveDirection ){
 		case ObjectDirection.LEFT:
 			//--- 着地地点を計る(とりあえず下をクリックしないようにする) ---
-			mySS.setAnime( anm_jumpDown, PlayMode.LOOP, 0, Speed );
+			mySS.setAnime( anm_jumpDown, (int)SpriteStudioContainer.LOOP.LOOP, 0, Speed );
 		
 			break;
 		
 		default:
 			//--- 着地地点を計る(とりあえず下をクリックしないようにする) ---
-			mySS.setAnime( anm_jumpDown + 1, PlayMode.LOOP, 0, Speed );
+			mySS.setAnime( anm_jumpDown + 1, (int)SpriteStudioContainer.LOOP.LOOP, 0, Speed );
 			
 			break;
 		}
@@ -398,13 +398,13 @@ public class Lycanslope : GroundCharacter
 		switch( MoveDirection ){
 		case ObjectDirection.LEFT:
 			//--- 着地地点を計る(とりあえず下をクリックしないようにする) ---
-			mySS.setAnime( anm_sit, PlayMode.ONCE, 0, Speed );
+			mySS.setAnime( anm_sit, (int)SpriteStudioContainer.LOOP.ONCE, 0, Speed );
 		
 			break;
 		
 		default:
 			//--- 着地地点を計る(とりあえず下をクリックしないようにする) ---
-			mySS.setAnime( anm_sit + 1, PlayMode.ONCE, 0, Speed );
+			mySS.setAnime( anm_sit + 1, (int)SpriteStudioContainer.LOOP.ONCE, 0, Speed );
 			
 			break;
 		}
@@ -433,14 +433,14 @@ public class Lycanslope : GroundCharacter
 		switch( MoveDirection ){
 		case ObjectDirection.LEFT:
 			//--- 着地地点を計る(とりあえず下をクリックしないようにする) ---
-			mySS.setAnime( anm_walk, PlayMode.LOOP, 0, Speed );
+			mySS.setAnime( anm_walk, (int)SpriteStudioContainer.LOOP.LOOP, 0, Speed );
 			hSpeed	= -walkSpeed;
 
 			break;
 		
 		default:
 			//--- 着地地点を計る(とりあえず下をクリックしないようにする) ---
-			mySS.setAnime( anm_walk + 1, PlayMode.LOOP, 0, Speed );
+			mySS.setAnime( anm_walk + 1, (int)SpriteStudioContainer.LOOP.LOOP, 0, Speed );
 			hSpeed	= walkSpeed;
 			
 			break;
@@ -464,14 +464,14 @@ public class Lycanslope : GroundCharacter
 			switch( MoveDirection ){
 			case ObjectDirection.LEFT:
 				//--- 着地地点を計る(とりあえず下をクリックしないようにする) ---
-				mySS.setAnime( anm_turn, PlayMode.ONCE, 0, Speed );
+				mySS.setAnime( anm_turn, (int)SpriteStudioContainer.LOOP.ONCE, 0, Speed );
 				MoveDirection = ObjectDirection.RIGHT;
 
 				break;
 			
 			default:
 				//--- 着地地点を計る(とりあえず下をクリックしないようにする) ---
-				mySS.setAnime( anm_turn + 1, PlayMode.ONCE, 0, Speed );
+				mySS.setAnime( anm_turn + 1, (int)SpriteStudioContainer.LOOP.ONCE, 0, Speed );
 				MoveDirection = ObjectDirection.LEFT;
 				
 				break;
@@ -496,13 +496,13 @@ public class Lycanslope : GroundCharacter
 		switch( MoveDirection ){
 		case ObjectDirection.LEFT:
 			//--- 着地地点を計る(とりあえず下をクリックしないようにする) ---
-			mySS.setAnime( anm_jumpDown, PlayMode.LOOP, 0, Speed );
+			mySS.setAnime( anm_jumpDown, (int)SpriteStudioContainer.LOOP.LOOP, 0, Speed );
 
 			break;
 		
 		default:
 			//--- 着地地点を計る(とりあえず下をクリックしないようにする) ---
-			mySS.setAnime( anm_jumpDown + 1, PlayMode.LOOP, 0, Speed );
+			mySS.setAnime( anm_jumpDown + 1, (int)SpriteStudioContainer.LOOP.LOOP, 0, Speed );
 			
 			break;
 		}			
@@ -545,11 +545,11 @@ public class Lycanslope : GroundCharacter
 
 			switch( MoveDirection ){
 			case ObjectDirection.LEFT:
-				mySS.setAnime( anm_dead, PlayMode.ONCE, 0, Speed );
+				mySS.setAnime( anm_dead, (int)SpriteStudioContainer.LOOP.ONCE, 0, Speed );
 				break;
 				
 			default:
-				mySS.setAnime( anm_dead + 1, PlayMode.ONCE, 0, Speed );
+				mySS.setAnime( anm_dead + 1, (int)SpriteStudioContainer.LOOP.ONCE, 0, Speed );
 				break;
 			
 			}
@@ -699,12 +699,12 @@ public class Lycanslope : GroundCharacter
 
 						switch( MoveDirection ){
 						case ObjectDirection.LEFT:
-							mySS.setAnime( anm_jumpUp, PlayMode.LOOP );
+							mySS.setAnime( anm_jumpUp, (int)SpriteStudioContainer.LOOP.LOOP );
 
 							break;
 						
 						default:
-							mySS.setAnime( anm_jumpUp + 1, PlayMode.LOOP );
+							mySS.setAnime( anm_jumpUp + 1, (int)SpriteStudioContainer.LOOP.LOOP );
 
 							break;						
 						}

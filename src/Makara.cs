@@ -254,7 +254,7 @@ public class Makara : GroundCharacter
         }
         // Death runs once at DeadSTANo; fz is then advanced past it so later frames only return.
         int num = this.fz;
-        if (num == this.DeadSTANo)
+        if (num == DeadSTANo)
         {
             this.taskDead();
             if (this.locMode != MoveCharacterBase.LocationMode.GROUND)
@@ -277,7 +277,7 @@ public class Makara : GroundCharacter
             this.changeEnemyDamageColor();
             return true;
         }
-        if (this.fz > this.DeadSTANo)
+        if (this.fz > DeadSTANo)
         {
             return true;
         }

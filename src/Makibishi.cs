@@ -150,7 +150,7 @@ public class Makibishi : SubWeaponBase {
 							locMode = L2MobTask.MoveCharacterBase.LocationMode.FALL;
 						}
 					}
-				}else if(envMode != L2MobTask.MoveCharacterBase.EnvironmentalMode.NORMAL)	{
+				}else if(envMode != L2MobTask.MoveCharacterBase.EnvironmentalMode.AIR)	{
 					if(pldmgOn == true){
 						++flyCount;
 						// Outside normal environments the in-flight animation is swapped after 30

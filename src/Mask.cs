@@ -12,11 +12,11 @@ public class Mask : GroundCharacter
     {
         // On death, the last frame's displacement is kept as velocity so the mask keeps drifting
         // along its orbit path.
-        if (this.nowHp < 1 && this.fz < this.DeadSTANo)
+        if (this.nowHp < 1 && this.fz < DeadSTANo)
         {
             this.hSpeed = this.actionPosition.x - this.prePos.x;
             this.vSpeed = this.actionPosition.y - this.prePos.y;
-            this.fz = this.DeadSTANo;
+            this.fz = DeadSTANo;
         }
         return true;
     }

@@ -5,6 +5,12 @@ using UnityEngine;
 /// </summary>
 public class MiniLabolas : L2MobTask.GroundCharacter
 {
+    /// <summary>startMiniのmode値</summary>
+    public enum ACTION_MODE
+    {
+        APPEAR_TOWARD = 2, // 魔法陣から出て落下する(startMiniのdefault)
+    }
+
     //#メンバー変数#ここから#----------------------------------------------------------------------
     GlasyaLabolas parent;
     L2MobTask.SpriteStudioContainer mainSS;

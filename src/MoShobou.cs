@@ -1,6 +1,5 @@
 using UnityEngine;
 using L2Base;
-using L2Core;
 using L2MobTask;
 
 /// <summary>
@@ -258,7 +257,7 @@ public class MoShobou : GroundCharacter
 
 	public override bool groundFirst()
     {
-		if((limitFlg & ((int)LimitFlg.DROP)) != 0)
+		if((limitFlg & V_LIMIT_DOWN) != 0)
 		{
 			if(fz > DeadSTANo)
 			{
@@ -281,7 +280,7 @@ public class MoShobou : GroundCharacter
 		switch(MoveDirection)
 		{
 			case ObjectDirection.LEFT:
-			if((limitFlg & ((int)LimitFlg.LEFT)) != 0)
+			if((limitFlg & V_LIMIT_LEFT) != 0)
 			{
 				turnflg = true;
 				// Undoes the horizontal overshoot past the edge and queues a turn for the next
@@ -292,7 +291,7 @@ public class MoShobou : GroundCharacter
 			break;
 			
 			case ObjectDirection.RIGHT:
-			if((limitFlg & ((int)LimitFlg.RIGHT)) != 0)
+			if((limitFlg & V_LIMIT_RIGHT) != 0)
 			{
 				turnflg = true;
 				actionPosition.x += hOver;

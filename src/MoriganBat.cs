@@ -106,7 +106,7 @@ public class MoriganBat : L2MobTask.GroundCharacter
             if( distRad < -0.08f )
             {
                 moveRad -= 0.08f;
-                if( moveRad < -Mathf.PI ) { moveRad += L2MobTask.NumberOperation.circleRad; }
+                if( moveRad < -Mathf.PI ) { moveRad += L2Global.PI2; }
             }
             else { moveRad = rad; }
         }
@@ -115,7 +115,7 @@ public class MoriganBat : L2MobTask.GroundCharacter
             if( distRad > 0.08f )
             {
                 moveRad += 0.08f;
-                if( moveRad > Mathf.PI ) { moveRad -= L2MobTask.NumberOperation.circleRad; }
+                if( moveRad > Mathf.PI ) { moveRad -= L2Global.PI2; }
             }
             else { moveRad = rad; }
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using L2Base;
-using L2Core;
 using L2MobTask;
 
 /// <summary>
@@ -249,13 +248,13 @@ public abstract class MuginAndFuninBase : GroundCharacter {
             }
             else
             {
-                eventActiveFlg |= (int)STA_CHA_ACT_BIT.PROPER_END_PROC_KIND;//色が消えきったら処理終了
+                eventActiveFlg |= EVENT_FLG_DEAD;//色が消えきったら処理終了
                 taskOut();
             }
         }
         else
         {
-            eventActiveFlg |= (int)STA_CHA_ACT_BIT.PROPER_END_PROC_KIND;//色が消えきったら処理終了
+            eventActiveFlg |= EVENT_FLG_DEAD;//色が消えきったら処理終了
             taskOut();
         }
     }

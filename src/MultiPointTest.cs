@@ -23,7 +23,7 @@ public class MultiPointTest : GroundCharacter
 
     public override void resetActionCharacter(bool total_reset)
     {
-        SSContainers[0].setAnimeActive(sw: true);
+        SSContainers[0].setAnimeActive(true);
         SSContainers[0].setAnime(moveid, 0);
         actCount = 0;
         fz = 0;
@@ -48,7 +48,7 @@ public class MultiPointTest : GroundCharacter
                 {
                     actCount = 0;
                     fz = 2;
-                    SSContainers[0].setAnime(deadid);
+                    SSContainers[0].setAnime(deadid, 1);
                 }
                 break;
             case 2:

@@ -3,7 +3,6 @@ using UnityEngine;
 using static UnityEngine.UI.GridLayoutGroup;
 using L2MobTask;
 using static L2Global;
-using static L2ClipGlobal;
 
 //===========================================
 // [?] ムニンクラスバージョン２

@@ -139,7 +139,7 @@ public class NemainBullet : L2MobTask.GroundCharacter
             if( distRad < -0.5f )
             {
                 moveRad -= 0.5f;
-                if( moveRad < -Mathf.PI ) { moveRad += L2MobTask.NumberOperation.circleRad; }
+                if( moveRad < -Mathf.PI ) { moveRad += L2Global.PI2; }
             }
             else { moveRad = rad; }
         }
@@ -148,7 +148,7 @@ public class NemainBullet : L2MobTask.GroundCharacter
             if( distRad > 0.5f )
             {
                 moveRad += 0.5f;
-                if( moveRad > Mathf.PI ) { moveRad -= L2MobTask.NumberOperation.circleRad; }
+                if( moveRad > Mathf.PI ) { moveRad -= L2Global.PI2; }
             }
             else { moveRad = rad; }
         }

@@ -731,7 +731,7 @@ public class Nidhogg : GroundCharacter{
 				dockSS();
 				break;
 			/** 死亡モーション */
-			case deadSta:
+			case DeadSTANo:
 				switch(MoveDirection){
 				case ObjectDirection.LEFT:
 					tempAnimeID = 0;
@@ -773,7 +773,7 @@ public class Nidhogg : GroundCharacter{
 				fz++;
 				break;
 			/** 残像消え */
-			case deadSta + 1:
+			case DeadSTANo + 1:
 				actionPosition.y -= 0.1f;
 				recoverEnemyDamageColor();
 				switch(actionCount){

@@ -517,7 +517,7 @@ public class NineTail : GroundCharacter
 		mainSS.initSSData();
 		mainSS.setColorBlendMode(SpriteStudioContainer.COLOR_BLEND_MODE.ADD);
 		mainSS.setColor(1f, 0f, 0f, 0f);
-		mainSS.setAnimeActive(boost: false);
+		mainSS.setAnimeActive(false);
 		attackBLId = mainSS.getAnimeIndexNo("attackBL");
 		attackBRId = mainSS.getAnimeIndexNo("attackBR");
 		attackFId = mainSS.getAnimeIndexNo("attackF");
@@ -598,7 +598,7 @@ public class NineTail : GroundCharacter
 		}
 		groundReset();
 		mainSS.setColor(1f, 0f, 0f, 0f);
-		mainSS.setAnimeActive(boost: true);
+		mainSS.setAnimeActive(true);
 		mainSS.setAnime(attackFendId, 1, 0, Speed);
 		stance = 0;
 		nextStance = 2;

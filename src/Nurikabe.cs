@@ -55,7 +55,7 @@ public class Nurikabe : GroundCharacter
 		case 0:
 			if (sys.checkStartFlag(startFlags))
 			{
-				mainSS.setAnimeActive(boost: true);
+				mainSS.setAnimeActive(true);
 				fz = 1;
 				playSE(41, 1f, 0.8f);
                 var d = MoveDirection;
@@ -143,7 +143,7 @@ public class Nurikabe : GroundCharacter
 		mainSS.initSSData();
 		mainSS.startColorBlend();
 		mainSS.setColorBlendMode(SpriteStudioContainer.COLOR_BLEND_MODE.ADD);
-		mainSS.setAnimeActive(boost: false);
+		mainSS.setAnimeActive(false);
 		startId = mainSS.getAnimeIndexNo("startL");
 		walkId = mainSS.getAnimeIndexNo("walkL");
 		nowHp = 1;
@@ -167,7 +167,7 @@ public class Nurikabe : GroundCharacter
 		}
 		groundReset();
 		mainSS.setColor(1f, 0f, 0f, 0f);
-		mainSS.setAnimeActive(boost: false);
+		mainSS.setAnimeActive(false);
 		moveSpeed = 0.25f * Speed;
 		fz = 0;
 		vSpeed = 0f;

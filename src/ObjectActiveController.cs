@@ -124,7 +124,7 @@ public class ObjectActiveController : L2MobTask.MoveCharacterBase
 			bgCam = bgSys.bgCamera;
 		}
 
-		envMode = preEnvMode = EnvironmentalMode.NORMAL;		// Default is NORMAL.
+		envMode = preEnvMode = EnvironmentalMode.AIR;		// Default is AIR.
 	}
 
 	// タスクリセット

@@ -375,7 +375,7 @@ public class Odontyranus : GroundCharacter
 			}else	{
 				my_pos = this.actionPosition;
 				my_pos.y+=7f;
-				if(L2Math.MyRayCast(ref my_pos , (int)ItemType.BLOCK_L , out hit , 9f , true ) == true){
+				if(L2Math.MyRayCast(ref my_pos , (int)RAY_8_DIR.LEFT , out hit , 9f , true ) == true){
 					this.startTurn();
 					return true;
 				}else{
@@ -402,7 +402,7 @@ public class Odontyranus : GroundCharacter
 			}else	{
 				my_pos = this.actionPosition;
 				my_pos.y+=7f;
-				if(L2Math.MyRayCast(ref my_pos , (int)ItemType.BLOCK_R , out hit , 9f , true ) == true){
+				if(L2Math.MyRayCast(ref my_pos , (int)RAY_8_DIR.RIGHT , out hit , 9f , true ) == true){
 					this.startTurn();
 					return true;
 				}else{
@@ -462,7 +462,7 @@ public class Odontyranus : GroundCharacter
 		}
 		// This block runs only on the first dying frame; fz++ moves past DeadSTANo so later frames
 		// return early.
-		if ( this.fz == this.DeadSTANo ) {
+		if ( this.fz == DeadSTANo ) {
 			this.taskDead();
 			if ( this.locMode == LocationMode.GROUND ) {
 				this.hSpeed=0;
@@ -481,7 +481,7 @@ public class Odontyranus : GroundCharacter
 			this.changeEnemyDamageColor();
 			return true;
 		}
-		if ( this.fz > this.DeadSTANo ) {
+		if ( this.fz > DeadSTANo ) {
 			return true;
 		}
 

@@ -202,11 +202,11 @@ public class Orthrus : GroundCharacter
 
 	public override bool groundBack()
 	{
-		if ( this.fz < this.DeadSTANo ) {
+		if ( this.fz < DeadSTANo ) {
 			// HP is the sum of the three head HPs; once no head is active, the boss goes straight
 			// into its dying state.
 			if ( this.activeHeads < 1 ) {
-				this.fz = this.DeadSTANo;
+				this.fz = DeadSTANo;
 				this.nowHp = 0;
 			} else {
 				this.nowHp = this.heads[ 0 ].NowHitPoint + this.heads[ 1 ].NowHitPoint + this.heads[ 2 ].NowHitPoint;
@@ -250,7 +250,7 @@ public class Orthrus : GroundCharacter
 
 		RaycastHit hit;
 		// Snaps the spawn point down to a floor block found within 300 units below it.
-		if( L2Math.MyRayCast(ref this.startPosition , ( int )ItemType.BLOCK_D ,out hit , 300f , true ) == true ){
+		if( L2Math.MyRayCast(ref this.startPosition , ( int )RAY_8_DIR.DOWN ,out hit , 300f , true ) == true ){
 			this.startPosition.y= this.actionPosition.y = hit.point.y;
 		}
 

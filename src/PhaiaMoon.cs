@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 using L2MobTask;
+using static L2SoundManager.DEFINE;
 
 /// <summary>
 /// Moon piece of the Phaia fight: spins around its parent while fz is 0 or 1, then flies at the
@@ -75,7 +76,7 @@ public class PhaiaMoon : GroundCharacter {
         shotSpd = 0;
         // Direction is fixed once here; the moon does not home after release.
         shotRad = Mathf.Atan2( targetPosition.y - actionPosition.y, targetPosition.x - actionPosition.x );
-        playSE( FireBall, 1, 1.4f );
+        playSE( SE_046_SHOTFIREBALL, 1, 1.4f );
         playSE( BossWithin, 0.7f, 0.8f );
     }
     private void checkPhaia () {

@@ -198,7 +198,7 @@ public class PhaiaSoul : GroundCharacter {
 				hideSoul ();
 			}
 			break;
-		case(deadSta+1):
+		case(DeadSTANo+1):
 			if ( ! mainSS.getForceHide() ) {
 				setCrushEffect();
 			}

@@ -248,7 +248,7 @@ public class PushObjectScript : GroundCharacter
                 {
                     // 自分に対してのpush動作
                     PLAYEREVENT pe = sys.getPlayerEvent();
-                    if (0 != (pe.actionKeys & ((int)ACTIONKEY.LEFT)))
+                    if (0 != (pe.actionKeys & ((int)PLAYERACTIONKEYS.pushL)))
                     {
                         // 左を押している
                         if (ObjectDirection.RIGHT == this.MoveDirection)
@@ -269,7 +269,7 @@ public class PushObjectScript : GroundCharacter
                             }
                         }
                     }
-                    else if (0 != (pe.actionKeys & ((int)ACTIONKEY.RIGHT)))
+                    else if (0 != (pe.actionKeys & ((int)PLAYERACTIONKEYS.pushR)))
                     {
                         // 右を押している
                         if (ObjectDirection.LEFT == this.MoveDirection)
@@ -465,7 +465,7 @@ public class PushObjectScript : GroundCharacter
         RaycastHit rh;
         if (viewTaskFlag)
         {
-            if ((this.limitFlg & (int)AUTOREMOVE.UP) != 0)   // 上画面外なら削除
+            if ((this.limitFlg & V_LIMIT_UP) != 0)   // 上画面外なら削除
             {
                 if (vOver > height)
                 {
@@ -474,7 +474,7 @@ public class PushObjectScript : GroundCharacter
                     return true;
                 }
             }
-            else  if ((this.limitFlg & (int)AUTOREMOVE.DOWN) != 0)   // 下画面外なら削除
+            else  if ((this.limitFlg & V_LIMIT_DOWN) != 0)   // 下画面外なら削除
             {
                 if (vOver < -height)
                 {
@@ -484,7 +484,7 @@ public class PushObjectScript : GroundCharacter
                 }
             }
 
-            if ((this.limitFlg & (int)AUTOREMOVE.RIGHT) != 0)
+            if ((this.limitFlg & V_LIMIT_RIGHT) != 0)
             {
                 if (hOver > width)
                 {
@@ -493,7 +493,7 @@ public class PushObjectScript : GroundCharacter
                     return true;
                 }
             }
-            else if ((this.limitFlg & (int)AUTOREMOVE.LEFT) != 0)
+            else if ((this.limitFlg & V_LIMIT_LEFT) != 0)
             {
                 if (hOver < -width)
                 {
@@ -573,7 +573,7 @@ public class PushObjectScript : GroundCharacter
                         switch (MoveDirection)
                         {
                             case ObjectDirection.LEFT:
-                                if ((this.collHitFlag & (int)L2Hit.HITELEMENT.HIT_RIGHT) != 0)
+                                if ((this.collHitFlag & COL_RIGHT_WALL) != 0)
                                 {
                                     fz = 0;
                                     hSpeed = 0;
@@ -581,7 +581,7 @@ public class PushObjectScript : GroundCharacter
                                 }
                                 break;
                             default:
-                                if ((this.collHitFlag & (int)L2Hit.HITELEMENT.HIT_LEFT) != 0)
+                                if ((this.collHitFlag & COL_LEFT_WALL) != 0)
                                 {
                                     fz = 0;
                                     hSpeed = 0;

@@ -205,7 +205,7 @@ public class RatatoskBeamBaseScript : GroundCharacter {
 				float rad = Mathf.Atan2( PlPos.y + 10 - actionPosition.y, PlPos.x - actionPosition.x );
 				obj = (GameObject)Instantiate( BeamPrefab, actionPosition, Quaternion.identity );
 				enemy = obj.GetComponent<StraitEnemyBullet>();
-				playSE( Laser, 1.0f, 0.82f );
+				playSE( L2SoundManager.DEFINE.Laser, 1.0f, 0.82f );
 				enemy.initTask();
 				enemy.setBulletParameter( beamPow, beamSpeed, 1, rad, "laser", true );
 			}

@@ -193,7 +193,7 @@ public class Redcap : L2MobTask.GroundCharacter
         }
         switch (centerHeightMode)
         {
-            case centerHeightModes.Type1:
+            case L2MobTask.HitPoint.CenterHeightMode.LOCATION_CENTER:
                 vect.y += centerHeightValue;
                 tempVect.y = centerHeightValue;
                 break;
@@ -467,7 +467,7 @@ public class Redcap : L2MobTask.GroundCharacter
         }
         switch (centerHeightMode)
         {
-            case centerHeightModes.Type1:
+            case L2MobTask.HitPoint.CenterHeightMode.LOCATION_CENTER:
                 vect.y -= centerHeightValue;
                 break;
         }
@@ -1334,7 +1334,7 @@ public class Redcap : L2MobTask.GroundCharacter
                     // so the roof or floor is checked from the raw start position.
                     switch (centerHeightMode)
                     {
-                        case centerHeightModes.Type1:
+                        case L2MobTask.HitPoint.CenterHeightMode.LOCATION_CENTER:
                             wVect.y += centerHeightValue;
                             break;
                     }
@@ -1346,7 +1346,7 @@ public class Redcap : L2MobTask.GroundCharacter
 
                     switch (centerHeightMode)
                     {
-                        case centerHeightModes.Type1:
+                        case L2MobTask.HitPoint.CenterHeightMode.LOCATION_CENTER:
                             wVect.y -= centerHeightValue;
                             break;
                     }
@@ -1368,7 +1368,7 @@ public class Redcap : L2MobTask.GroundCharacter
                     wVect = startPosition;
                     switch (centerHeightMode)
                     {
-                        case centerHeightModes.Type1:
+                        case L2MobTask.HitPoint.CenterHeightMode.LOCATION_CENTER:
                             wVect.y += centerHeightValue;
                             break;
                     }
@@ -1380,7 +1380,7 @@ public class Redcap : L2MobTask.GroundCharacter
 
                     switch (centerHeightMode)
                     {
-                        case centerHeightModes.Type1:
+                        case L2MobTask.HitPoint.CenterHeightMode.LOCATION_CENTER:
                             wVect.y -= centerHeightValue;
                             break;
                     }

@@ -583,7 +583,7 @@ public class Rhakshasa : L2MobTask.GroundCharacter
     {
 
         // 画面外take outのみ
-        if ((limitFlg & (int)LimitFlgDefines.LIMITF_BOTTOM) == (int)LimitFlgDefines.LIMITF_BOTTOM && vOver > height)
+        if ((limitFlg & V_LIMIT_DOWN) == V_LIMIT_DOWN && vOver > height)
         {
             taskOut();
             return true;
@@ -635,7 +635,7 @@ public class Rhakshasa : L2MobTask.GroundCharacter
                             case 0:
                                 // At a view limit, hOver pushes the character back inside before
                                 // it turns or jumps.
-                                if ((limitFlg & ((int)LimitFlgDefines.LIMITF_LEFT | (int)LimitFlgDefines.LIMITF_RIGHT)) != 0)
+                                if ((limitFlg & (V_LIMIT_LEFT | V_LIMIT_RIGHT)) != 0)
                                 {
                                     actionPosition.x = actionPosition.x + hOver;
                                     // actCnt counts only while below the interval, so once it is

@@ -194,7 +194,7 @@ public class Scarab : AbstractAtenEnemyBase
     {
 
         // 画面外take outのみです
-        if ((limitFlg & (int)LimitFlgDefines.LIMITF_BOTTOM) != 0 && vOver < -height)
+        if ((limitFlg & V_LIMIT_DOWN) != 0 && vOver < -height)
         {
             taskOut();
             return true;
@@ -258,7 +258,7 @@ public class Scarab : AbstractAtenEnemyBase
                                 {
                                     case L2MobTask.MoveCharacterBase.ObjectDirection.LEFT:
                                         // 壁
-                                        if ((limitFlg & (int)LimitFlgDefines.LIMITF_LEFT) != 0)
+                                        if ((limitFlg & V_LIMIT_LEFT) != 0)
                                         {
                                             if (edgeFind)
                                             {
@@ -302,7 +302,7 @@ public class Scarab : AbstractAtenEnemyBase
                                         break;
                                     default:
                                         // 壁
-                                        if ((limitFlg & (int)LimitFlgDefines.LIMITF_RIGHT) != 0)
+                                        if ((limitFlg & V_LIMIT_RIGHT) != 0)
                                         {
                                             if (edgeFind)
                                             {

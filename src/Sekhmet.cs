@@ -99,7 +99,7 @@ public class Sekhmet : GroundCharacter {
 	
 	public override bool groundFirst () {
 		switch (fz) {
-		case deadSta:
+		case DeadSTANo:
 			changeEnemyDamageColor();
 			mainSS.pauseAnime(true);
 			hSpeed = 0;
@@ -111,7 +111,7 @@ public class Sekhmet : GroundCharacter {
 			
 		// Waits for the damage colour to recover, then switches to subtractive blending and marks
 		// the task dead without its flag.
-		case deadSta+1:
+		case DeadSTANo+1:
 			recoverEnemyDamageColor();
 			if (mainSS.red < 0.01f) {
 				mainSS.setColorBlendMode(SpriteStudioContainer.COLOR_BLEND_MODE.DEC);
@@ -121,7 +121,7 @@ public class Sekhmet : GroundCharacter {
 			}
 			break;
 			
-		case deadSta+2:
+		case DeadSTANo+2:
 			break;
 			
 		default:
@@ -649,11 +649,11 @@ public class Sekhmet : GroundCharacter {
 										// units (squared distance under 1600), but only if it sits
 										// within 30 units on the axis it is not moving along.
 										if (distX * distX + distY * distY < 1600) {
-											if (shSpeed.about(0, 0.01f)) {
+											if (L2Math.about(shSpeed, 0, 0.01f)) {
 												if (distX<30 && distX>-30) {
 													check = true;
 												}
-											} else if (svSpeed.about(0, 0.01f)) {
+											} else if (L2Math.about(svSpeed, 0, 0.01f)) {
 												if (distY<30 && distY>-30) {
 													check = true;
 												}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Constant;
 using L2MobTask;
 using L2Hit;
 
@@ -481,11 +480,11 @@ public class Skelton :GroundCharacter {
         }
         // Falling past the bottom limit by more than the body height means the skeleton has left
         // the stage, so it is removed instead of being killed.
-        if ((limitFlg & (byte)LimitFlag.BOTTOM_LIMIT) == (byte)LimitFlag.BOTTOM_LIMIT && vOver > height) {
+        if ((limitFlg & (byte)V_LIMIT_DOWN) == (byte)V_LIMIT_DOWN && vOver > height) {
 			taskOut();
 			return true;
 		}
-        if ((limitFlg & (byte)LimitFlag.TOP_LIMIT) == (byte)LimitFlag.TOP_LIMIT) {
+        if ((limitFlg & (byte)V_LIMIT_UP) == (byte)V_LIMIT_UP) {
 			actionPosition.y += vOver;
 		}
         
@@ -571,7 +570,7 @@ public class Skelton :GroundCharacter {
                                 }
                                 break;
 							case 1://歩き
-                                if ((limitFlg & (byte)(LimitFlag.LEFT_LIMIT | LimitFlag.RIGHT_LIMIT)) != 0)
+                                if ((limitFlg & (byte)(V_LIMIT_LEFT | V_LIMIT_RIGHT)) != 0)
                                 {
                                     //左右どっちかに当たった
                                     actionPosition.x += hOver;
@@ -628,7 +627,7 @@ public class Skelton :GroundCharacter {
                                                 switch (MoveDirection)
                                                 {
                                                     case ObjectDirection.LEFT:
-                                                        if ((collHitFlag & CollisionHitInfo.HIT_LEFT) != 0 || checkLeftFloorEdge(ref actionPosition, out floorEdge))
+                                                        if ((collHitFlag & COL_LEFT_WALL) != 0 || checkLeftFloorEdge(ref actionPosition, out floorEdge))
                                                         {
                                                             //左向いてるのに左に当たった判定
                                                             //もしくは行った先が足場が無い場合
@@ -640,7 +639,7 @@ public class Skelton :GroundCharacter {
                                                         }
                                                         break;
                                                     default:
-                                                        if ((collHitFlag & CollisionHitInfo.HIT_RIGHT) != 0 || checkRightFloorEdge(ref actionPosition, out floorEdge))
+                                                        if ((collHitFlag & COL_RIGHT_WALL) != 0 || checkRightFloorEdge(ref actionPosition, out floorEdge))
                                                         {
                                                             //右向いてるのに右に当たった判定
                                                             //もしくは行った先が足場が無い場合
@@ -660,7 +659,7 @@ public class Skelton :GroundCharacter {
                                             switch (MoveDirection)
                                             {
                                                 case ObjectDirection.LEFT:
-                                                    if ((collHitFlag & CollisionHitInfo.HIT_LEFT) != 0 || checkLeftFloorEdge(ref actionPosition, out floorEdge))
+                                                    if ((collHitFlag & COL_LEFT_WALL) != 0 || checkLeftFloorEdge(ref actionPosition, out floorEdge))
                                                     {
                                                         //左向いてるのに左に当たった判定
                                                         //もしくは行った先が足場が無い場合
@@ -668,7 +667,7 @@ public class Skelton :GroundCharacter {
                                                     }
                                                     break;
                                                 default:
-                                                    if ((collHitFlag & CollisionHitInfo.HIT_RIGHT) != 0 || checkRightFloorEdge(ref actionPosition, out floorEdge))
+                                                    if ((collHitFlag & COL_RIGHT_WALL) != 0 || checkRightFloorEdge(ref actionPosition, out floorEdge))
                                                     {
                                                         //右向いてるのに右に当たった判定
                                                         //もしくは行った先が足場が無い場合
@@ -821,7 +820,7 @@ public class Skelton :GroundCharacter {
 	}
 
 	public override bool ActionCharacterBack(){
-		if ((eventActiveFlg & (byte)EnemyEventFlag.HIDDEN) != (byte)EnemyEventFlag.NONE) {
+		if ((eventActiveFlg & EVENT_FLG_WAIT) != 0) {
 			return true;
 		}
         SpriteStudioContainer ss = SSContainers[0];

@@ -111,7 +111,7 @@ public class Soul : GroundCharacter
             particlesPlayFlg[i] = true;
             particlesSpdList[i] = particlesInitSpd[i];
         }
-        eventActiveFlg = (byte)EnemyEventFlag.NONE;
+        eventActiveFlg = 0;
         // The core must have been set with setCore before this, since the position is taken from
         // it.
         actionPosition = core.getActionPosition();

@@ -54,7 +54,7 @@ public class SrutrDrool : L2MobTask.GroundCharacter
             return false;
         }
 
-        if( this.fz == this.DeadSTANo )
+        if( this.fz == DeadSTANo )
         {
             return false;
         }

@@ -180,8 +180,8 @@ public class StepAnimationController : L2MobTask.MoveCharacterBase {
     }
 
     // ストップと移動の先行判定
-    if ((eventActiveFlg & EVENTMOVEMODE) != 0 && (eventActiveFlg & DEADMOVE) == 0) {
-      // Event-moving objects that are not in DEADMOVE skip the stop handling and the step logic
+    if ((eventActiveFlg & EVENT_FLG_WAIT) != 0 && (eventActiveFlg & EVENT_FLG_DEAD) == 0) {
+      // Event-moving objects that are not in EVENT_FLG_DEAD skip the stop handling and the step logic
       // for this frame.
       return true;
     }
@@ -193,7 +193,7 @@ public class StepAnimationController : L2MobTask.MoveCharacterBase {
       // restores it and not the forced pause.
       if (!flgStopMode) {  // ストップ開始時に一度だけ実行
         flgStopMode = true;
-        if ((eventActiveFlg & EVENTMOVEMODE) == 0 && !hitstopFlg) {
+        if ((eventActiveFlg & EVENT_FLG_WAIT) == 0 && !hitstopFlg) {
           for (int sn = 0; sn < numAnimes; sn++) {
             SSContPauseFlg[sn] = SSContainers[sn].isAnimePause();
           }
@@ -215,7 +215,7 @@ public class StepAnimationController : L2MobTask.MoveCharacterBase {
 
     } else if (flgStopMode) {
       flgStopMode = false;  // 復帰時に一度だけ実行
-      if ((eventActiveFlg & EVENTMOVEMODE) == 0 ) {
+      if ((eventActiveFlg & EVENT_FLG_WAIT) == 0 ) {
         if (!hitstopFlg) {
           for (int sn = 0; sn < numAnimes; sn++) {
             SSContainers[sn].pauseAnime(SSContPauseFlg[sn]);
@@ -238,31 +238,31 @@ public class StepAnimationController : L2MobTask.MoveCharacterBase {
     // 視点移動判定
     currentView = core.ScrollSystem.getCurrentView();
     somethingHit = false;
-    if (((eventActiveFlg & (EVENTMOVEMODE | DEADMOVE)) != 0) && recoveryObj.recoveryAction()) {
+    if (((eventActiveFlg & (EVENT_FLG_WAIT | EVENT_FLG_DEAD)) != 0) && recoveryObj.recoveryAction()) {
       if (currentView.Room.Scrolling) {
         if (currentView.Room.Equals(myView.Room)) {
           farstSkip = false;
           resetMoveCharacter(true);
         } else {
-          // Clears only the DEADMOVE bit. The cast keeps the result within the byte-sized flag
+          // Clears only the EVENT_FLG_DEAD bit. The cast keeps the result within the byte-sized flag
           // field.
-          eventActiveFlg &= unchecked((byte)~(DEADMOVE));
-          if ((eventActiveFlg & EVENTMOVEMODE)!=0 ) {
+          eventActiveFlg &= unchecked((byte)~(EVENT_FLG_DEAD));
+          if ((eventActiveFlg & EVENT_FLG_WAIT)!=0 ) {
             farstSkip = true;
           } else {
             farstSkip = false;
           }
         }
       } else {
-        eventActiveFlg &= unchecked((byte)~(DEADMOVE));
-        if ((eventActiveFlg & EVENTMOVEMODE) != 0 ) {
+        eventActiveFlg &= unchecked((byte)~(EVENT_FLG_DEAD));
+        if ((eventActiveFlg & EVENT_FLG_WAIT) != 0 ) {
           farstSkip = true;
         } else {
           farstSkip = false;
         }
       }
     }
-    if (((eventActiveFlg & (EVENTMOVEMODE | CHANGEVIEW)) != 0) 
+    if (((eventActiveFlg & (EVENT_FLG_WAIT | EVENT_FLG_OUT)) != 0) 
         || (viewTaskFlag && nonCameraActionMode 
               && (currentView == null || !currentView.Room.Equals(myView.Room)))) {
       return true;

@@ -162,7 +162,7 @@ public class Svipdagr : GroundCharacter
 				hardmode = sys.getGameLevel() >= hardModeDifficulty;
 				bodySS.setColorBlendMode(SpriteStudioContainer.COLOR_BLEND_MODE.ADD);
 				bodySS.setColor(1f, 0f, 0f, 0f);
-				bodySS.setAnimeActive(active_flag: true);
+				bodySS.setAnimeActive(true);
 				groundReset();
 				startWait();
 			}
@@ -1106,7 +1106,7 @@ public class Svipdagr : GroundCharacter
 		{
 			// While the system stop flag is set, the shield check is skipped so the enemy does not
 			// react during a pause.
-			if (sys.getSysFlag(systemStopFlg) != 0)
+			if (sys.getSysFlag((SYSTEMFLAG)systemStopFlg) != 0)
 			{
 				return true;
 			}

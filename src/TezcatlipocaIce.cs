@@ -203,7 +203,7 @@ public class TezcatlipocaIce : PushObjectScript {
                                 switch (MoveDirection)
                                 {
                                     case ObjectDirection.LEFT:
-                                        if ((collHitFlag & (int)CollisionDirection.CD_LEFT) != 0)
+                                        if ((collHitFlag & COL_LEFT_WALL) != 0)
                                         {
                                             fz = 0;
                                             hSpeed = 0f;
@@ -211,7 +211,7 @@ public class TezcatlipocaIce : PushObjectScript {
                                         }
                                         break;
                                     default:
-                                        if ((collHitFlag & (int)CollisionDirection.CD_RIGHT) != 0)
+                                        if ((collHitFlag & COL_RIGHT_WALL) != 0)
                                         {
                                             fz = 0;
                                             hSpeed = 0f;

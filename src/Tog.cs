@@ -57,7 +57,7 @@ public class Tog : GroundCharacter
     {
         MoveDirection = dir;     
         //各種リセット
-        eventActiveFlg &= ~EVT_RESETSTART;
+        eventActiveFlg &= unchecked((byte)~EVENT_FLG_WAIT);
         resetParameter();       //色をもとにもどす
         nowHp = togHp;
 
@@ -465,7 +465,7 @@ public class Tog : GroundCharacter
                                             actionPosition.x += hOver;
                                             turnFlg = true;
                                         }
-                                        if ((collHitFlag & (int)CollisionDirection.CD_LEFT) != 0)
+                                        if ((collHitFlag & COL_LEFT_WALL) != 0)
                                         {
                                             //何かにヒットした!
                                             turnFlg = true;
@@ -478,7 +478,7 @@ public class Tog : GroundCharacter
                                             actionPosition.x += hOver;
                                             turnFlg = true;
                                         }
-                                        if ((collHitFlag & (int)CollisionDirection.CD_RIGHT) != 0)
+                                        if ((collHitFlag & COL_RIGHT_WALL) != 0)
                                         {
                                             //何かにヒットした!
                                             turnFlg = true;
@@ -643,7 +643,7 @@ public class Tog : GroundCharacter
         // 253 clears bit 2 (the damage flag) and 247 clears bit 8.
         eventActiveFlg &= 253;         //ダメージ中フラグ解除
         eventActiveFlg &= 247;
-        eventActiveFlg &= ~EVT_RESETSTART;
+        eventActiveFlg &= unchecked((byte)~EVENT_FLG_WAIT);
         hSpeed = 0;
         vSpeed = 0;
         mainSS.setColor(1f, 0f, 0f, 0f);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using L2Base;
-using L2Core;
 using L2MobTask;
 
 public class Unicorn : GroundCharacter{

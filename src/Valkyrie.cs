@@ -286,7 +286,7 @@ public class Valkyrie : GroundCharacter
 				bodySS.setAnime(deadID + 1, 1, 0, Speed);
 				break;
 			}
-			getL2Core().seManager.playSE(gameObject, (int)L2SystemCore.SE_LIST.DEAD_SYSTEM, 1f, 1.5f);
+			getL2Core().seManager.playSE(gameObject, L2SoundManager.DEFINE.DEAD_SYSTEM, 1f, 1.5f);
 			hSpeed = 0f;	//移動禁止
 			vSpeed = 0f;	//移動禁止
 			changeEnemyDamageColor();
@@ -395,10 +395,10 @@ public class Valkyrie : GroundCharacter
 					// their 120° spacing in state 3.
 					gObj = Instantiate(GhostPrefab, transform.position, Quaternion.identity);
 					ghosts[i] = gObj.GetComponent<ValkyrieGhost>();
-					ghosts[i].initTask((int)L2SystemCore.ACT_HASH_STACK_INDEX.ENEMY_SHOT);
+					ghosts[i].initTask((int)L2Task.ENTRY_TASKNUM.ENEMY_SHOT);
 					ghosts[i].setGhostParameter(this, i, GhostHp, GhostPower, GhostSpeed);
 				}
-				getL2Core().seManager.playSE(gameObject, (int)L2SystemCore.SE_LIST.DAP_IN, 0.9f, 1.4f);
+				getL2Core().seManager.playSE(gameObject, L2SoundManager.DEFINE.DAP_IN, 0.9f, 1.4f);
 			}
 			basePosition.x += (targetX - basePosition.x) * 0.07f;
 			basePosition.y += (targetY - basePosition.y) * 0.07f;
@@ -449,7 +449,7 @@ public class Valkyrie : GroundCharacter
 						ghosts[i] = null;
 					}
 				}
-				getL2Core().seManager.playSE(gameObject, (int)L2SystemCore.SE_LIST.SPEAR_ATTACK, 1f, 1.2f);
+				getL2Core().seManager.playSE(gameObject, L2SoundManager.DEFINE.SPEAR_ATTACK, 1f, 1.2f);
 			}
 			basePosition.x += (targetX - basePosition.x) * 0.07f;
 			basePosition.y += (targetY - basePosition.y) * 0.07f;

@@ -295,7 +295,7 @@ public class ValkyrieGhost : GroundCharacter
 
 	public override bool groundBack()
 	{
-		if (this.fz < this.DeadSTANo)
+		if (this.fz < DeadSTANo)
 		{
 			if (this.ghostCounter)
 			{
@@ -305,7 +305,7 @@ public class ValkyrieGhost : GroundCharacter
 				// A counter is triggered within 40 units of the player (40² = 1600).
 				if (num * num + num2 * num2 < 1600f)
 				{
-					this.fz = this.DeadSTANo;
+					this.fz = DeadSTANo;
 					this.sys.getPlayer().setGhostCounter();
 					this.hSpeed = 0f;
 					this.vSpeed = 0f;
@@ -313,7 +313,7 @@ public class ValkyrieGhost : GroundCharacter
 			}
 			else if (this.NoCounterMode && this.somethingHit && this.nowHp < 1)
 			{
-				this.fz = this.DeadSTANo;
+				this.fz = DeadSTANo;
 				this.hSpeed = 0f;
 				this.vSpeed = 0f;
 			}

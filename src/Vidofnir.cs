@@ -421,7 +421,7 @@ public class Vidofnir : GroundCharacter
 			return true;
 		}
 
-		if (sys.checkSysFlag(systemStopFlg) != 0)
+		if (sys.checkSysFlag((SYSTEMFLAG)systemStopFlg) != 0)
 		{
 			anYame = false;
 		}

@@ -10,14 +10,14 @@ public class VidofnirMagma : GroundCharacter
 		}
 		int num = this.fz;
 		// Death is processed once; fz then moves past DeadSTANo so taskDead does not repeat.
-		if (num == this.DeadSTANo)
+		if (num == DeadSTANo)
 		{
 			this.fz++;
 			this.taskDead();
 			this.changeEnemyDamageColor();
 			return true;
 		}
-		if (this.fz > this.DeadSTANo)
+		if (this.fz > DeadSTANo)
 		{
 			return true;
 		}

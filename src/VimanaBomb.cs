@@ -17,7 +17,7 @@ public class VimanaBomb : SubWeaponBase
 	{
 		bool result = true;
 		// Collision bits from the previous frame are merged in before being read below.
-		this.collHitFlag |= (int)this.preHitFlg;
+		this.collHitFlag |= this.preHitFlg;
 		this.preHitFlg = 0;
 		Vector3 vector = this.actionPosition;
 		if (this.eventActiveFlg != 0)

@@ -38,7 +38,7 @@ public class VritraSplash : L2MobTask.GroundCharacter {
 				mySS.setAnimeActive(true);
 				mySS.setAnime(mySS.getAnimeIndexNo("wave"), 1, 0, Speed);
 				fz = 1;
-				playSE(SE.BATTLE_12, 1.0f, 0.8f);
+				playSE(L2SoundManager.DEFINE.BATTLE_12, 1.0f, 0.8f);
 			}
 			break;
 		case 1:

@@ -22,12 +22,12 @@ public class VritraSpreadCore : StraitEnemyBullet {
 		// Current heading plus 30 degrees; the second shot is 60 degrees below it, giving a plus
 		// and minus 30 degree pair.
 		float deg = Mathf.Atan2(vSpeed, hSpeed);
-		deg += 30.0f * L2Base.MathEx.DS2RAD;
+		deg += 30.0f * L2Global.DegToRad;
 		for(int no = 0 ; no < 2 ; no++){
 			obj = Instantiate(VritraSpread, actionPosition , Quaternion.identity);
 			vriSp = obj.GetComponent<VritraSpread>();
 			vriSp.initTask();
-			vriSp.setBulletParameter(weaponAttackPower, moveSpeed, animeSpeed, deg - no * 60.0f * L2Base.MathEx.DS2RAD, "fire1", false);
+			vriSp.setBulletParameter(weaponAttackPower, moveSpeed, animeSpeed, deg - no * 60.0f * L2Global.DegToRad, "fire1", false);
 			vriSp.setScrollController(scCon);
 		}
 	}

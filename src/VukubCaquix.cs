@@ -253,24 +253,24 @@ public class VukubCaquix : L2MobTask.GroundCharacter {
 					obj = Instantiate(RockPrefab , rockJoint.transform.position , Quaternion.identity);
 					rck = obj.GetComponent<VucabRock>();
 					rck.initTask();
-					deg = (240.0f + getRandomDeg()) * L2Base.MathEx.DS2RAD;
+					deg = (240.0f + getRandomDeg()) * L2Global.DegToRad;
 					rck.setRockParameter(0 , deg , rockSpeed , rockDamage);
 					obj = Instantiate(RockPrefab , rockJoint.transform.position , Quaternion.identity);
 					rck = obj.GetComponent<VucabRock>();
 					rck.initTask();
-					deg = (250.0f + getRandomDeg()) * L2Base.MathEx.DS2RAD;
+					deg = (250.0f + getRandomDeg()) * L2Global.DegToRad;
 					rck.setRockParameter(1 , deg , rockSpeed , rockDamage);
 
 					if(hardmode){
 						obj = Instantiate(RockPrefab , rockJoint.transform.position , Quaternion.identity);
 						rck = obj.GetComponent<VucabRock>();
 						rck.initTask();
-						deg = (230.0f + getRandomDeg()) * L2Base.MathEx.DS2RAD;
+						deg = (230.0f + getRandomDeg()) * L2Global.DegToRad;
 						rck.setRockParameter(2 , deg , rockSpeed , rockDamage / 2);
 						obj = Instantiate(RockPrefab , rockJoint.transform.position , Quaternion.identity);
 						rck = obj.GetComponent<VucabRock>();
 						rck.initTask();
-						deg = (260.0f + getRandomDeg()) * L2Base.MathEx.DS2RAD;
+						deg = (260.0f + getRandomDeg()) * L2Global.DegToRad;
 						rck.setRockParameter(3 , deg , rockSpeed , rockDamage / 2);
 					}
 					Vector3 péntpos = punchEffect.transform.position;
@@ -278,7 +278,7 @@ public class VukubCaquix : L2MobTask.GroundCharacter {
 					péntpos.y = rockJoint.transform.position.y;
 					punchEffect.transform.position = péntpos;
 					punchEffect.Play();
-					playSE(SE.BATTLE_83 , 1.0f , 0.9f);
+					playSE(L2SoundManager.DEFINE.BATTLE_83 , 1.0f , 0.9f);
 					setYShakeOrder(4.0f , 0.7f);
 					actCnt = 0;
 					fz = 55;
@@ -310,7 +310,7 @@ public class VukubCaquix : L2MobTask.GroundCharacter {
 			fz = 7;
 			setBodyAnimation(waitId , 1);
 			HomingEnemyBullet fether;
-			playSE(SE.BATTLE_52, 1.0f, 1.2f);
+			playSE(L2SoundManager.DEFINE.BATTLE_52, 1.0f, 1.2f);
 			Vector3 jptn = featherJoint.transform.position;
 			if(hardmode){
 				// Hard mode: five feathers with values 18 to 38 in steps of 5; normal: three with
@@ -337,7 +337,7 @@ public class VukubCaquix : L2MobTask.GroundCharacter {
 			break;
 		case DeadSTANo + 0:		// 死亡
 			setBodyCompletionAnimation(deadId, 10);
-			playSE(SE.BATTLE_138, 1.0f, 0.85f);
+			playSE(L2SoundManager.DEFINE.BATTLE_138, 1.0f, 0.85f);
 			fz ++;
 			break;
 		case DeadSTANo + 1:

@@ -25,7 +25,7 @@ public class WheelShuriken : SubWeaponBase
             {
                 for (int i = 0; i < hitResCount; i++)
                 {
-                    if (hitElmList[i] == WEAPONHITTYPE.HTI_ATTACK)
+                    if (hitElmList[i] == HitResponseType.HIT)
                     {
                         if (hitresList[i].go.GetComponent<BarrierGenerator>() == null)
                         {

@@ -319,7 +319,7 @@ public class Yeti : GroundCharacter {
       forceTurn = false;
       return true;
     }
-    else if (fz > this.DeadSTANo) {
+    else if (fz > DeadSTANo) {
       return true;
     }
 

@@ -122,7 +122,7 @@ public class AnuMakibishi : AnuSubWeaponBase {
 
 					// Off the ground, the thrown-state animation lasts at most 30 frames before
 					// the resting one is set.
-					if(envMode != MoveCharacterBase.EnvironmentMode.AIR && pldmgOn){
+					if(envMode != MoveCharacterBase.EnvironmentalMode.AIR && pldmgOn){
 						flyCount++;
 						if(flyCount > 30){
 							pldmgOn = false;

@@ -104,7 +104,7 @@ public abstract class AnuSubWeaponBase : SubWeaponBase {
 		//物凄い距離を稼いだとしてもスカスカにぶつからない様にそちら方向へ移動をサーチして取る
 		float firstMoveHorizontal; 
 		float firstMoveVertical;
-		if(preEnvMode == MoveCharacterBase.EnvironmentMode.AIR){
+		if(preEnvMode == MoveCharacterBase.EnvironmentalMode.AIR){
 			firstMoveHorizontal = hSpeed;
 			firstMoveVertical = vSpeed;
 		}else{

@@ -26,7 +26,7 @@ public class AnuWheelShuriken : AnuSubWeaponBase {
 				GroundCharacter mcb;
 
 				for(i = 0; i < hitResCount && totalHit > 0;i++){
-				if(hitElmList[i] != E_HIT_ELEMENT.ATTACK)continue;
+				if(hitElmList[i] != HitResponseType.HIT)continue;
 					if(hitresList[i].go.GetComponent<BarrierGenerator>() == null){
 						//これは攻撃による相殺
 						mcb = hitresList[i].go.GetComponent<GroundCharacter>();

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using L2Base;
 using L2MobTask;
-using L2SE;
 
 /// <summary>
 /// Ground enemy that idles, patrols and turns at walls or ledges, and near the player either fires
@@ -296,7 +295,7 @@ public class Zorya : GroundCharacter
             {
                 targetPos.y = myView.LimitTop - 48f;
             }
-            if (checkCharacterSpace(ref targetPos, this, primFloor: true))
+            if (checkCharacterSpace(ref targetPos, this, true))
             {
                 if (goalPoint == 3)
                 {
@@ -306,7 +305,7 @@ public class Zorya : GroundCharacter
             if (!findFlag)
             {
                 targetPos.y -= 40f;
-                if (checkCharacterSpace(ref targetPos, this, primFloor: true))
+                if (checkCharacterSpace(ref targetPos, this, true))
                 {
                     switch (goalPoint)
                     {
@@ -320,7 +319,7 @@ public class Zorya : GroundCharacter
             if (!findFlag)
             {
                 targetPos.y -= 40f;
-                if (checkCharacterSpace(ref targetPos, this, primFloor: true))
+                if (checkCharacterSpace(ref targetPos, this, true))
                 {
                     switch (goalPoint)
                     {
@@ -335,7 +334,7 @@ public class Zorya : GroundCharacter
             if (!findFlag)
             {
                 targetPos.y -= 40f;
-                if (checkCharacterSpace(ref targetPos, this, primFloor: true))
+                if (checkCharacterSpace(ref targetPos, this, true))
                 {
                     switch (goalPoint)
                     {
@@ -351,7 +350,7 @@ public class Zorya : GroundCharacter
             if (!findFlag)
             {
                 targetPos.y -= 40f;
-                if (checkCharacterSpace(ref targetPos, this, primFloor: true))
+                if (checkCharacterSpace(ref targetPos, this, true))
                 {
                     switch (goalPoint)
                     {
@@ -376,7 +375,7 @@ public class Zorya : GroundCharacter
             {
                 targetPos.y = myView.LimitBottom + 16f;
             }
-            if (checkCharacterSpace(ref targetPos, this, primFloor: true))
+            if (checkCharacterSpace(ref targetPos, this, true))
             {
                 if (goalPoint == 5)
                 {
@@ -386,7 +385,7 @@ public class Zorya : GroundCharacter
             if (!findFlag)
             {
                 targetPos.y += 40f;
-                if (checkCharacterSpace(ref targetPos, this, primFloor: true))
+                if (checkCharacterSpace(ref targetPos, this, true))
                 {
                     switch (goalPoint)
                     {
@@ -400,7 +399,7 @@ public class Zorya : GroundCharacter
             if (!findFlag)
             {
                 targetPos.y += 40f;
-                if (checkCharacterSpace(ref targetPos, this, primFloor: true))
+                if (checkCharacterSpace(ref targetPos, this, true))
                 {
                     switch (goalPoint)
                     {
@@ -415,7 +414,7 @@ public class Zorya : GroundCharacter
             if (!findFlag)
             {
                 targetPos.y += 40f;
-                if (checkCharacterSpace(ref targetPos, this, primFloor: true))
+                if (checkCharacterSpace(ref targetPos, this, true))
                 {
                     switch (goalPoint)
                     {
@@ -431,7 +430,7 @@ public class Zorya : GroundCharacter
             if (!findFlag)
             {
                 targetPos.y += 40f;
-                if (checkCharacterSpace(ref targetPos, this, primFloor: true))
+                if (checkCharacterSpace(ref targetPos, this, true))
                 {
                     switch (goalPoint)
                     {
@@ -600,10 +599,10 @@ public class Zorya : GroundCharacter
             switch (MoveDirection)
             {
                 case ObjectDirection.LEFT:
-                    mainSS.setAnime(deadId);
+                    mainSS.setAnime(deadId, 1);
                     break;
                 default:
-                    mainSS.setAnime(deadId + 1);
+                    mainSS.setAnime(deadId + 1, 1);
                     break;
             }
             fz++;

@@ -12,6 +12,6 @@ public abstract class GameTest
         string dir = Path.Combine(Path.GetTempPath(), "l2test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
-        GameHost.Boot();
+        UnityEngine.Host.Reset();
     }
 }

@@ -118,6 +118,10 @@ namespace L2Hit
 		/// エリアヒットオブジェクトのフラグ
 		/// </summary>
 		public static UInt32 AREA { get { return 0x00004000; } }
+		/// <summary>
+		/// フラグ無し
+		/// </summary>
+		public static UInt32 NONE { get { return 0x00000000; } }
 
 	}
 

@@ -48,6 +48,20 @@ namespace L2MobTask
             REGACY_MIX,
             NON,
         };
+        // setAnimeのloop値 (0で無限ループ、nでn回再生)
+        public enum LOOP : int {
+            LOOP = 0,
+            ONCE = 1,
+        };
+        public enum AnimeFLG : int {
+            DEFAULT = 0,
+            RESET_ON_END = 0,
+            DELETE_ON_END = 1,
+        };
+        // getAnimeFlagの値 (フラグマーカー到達前は0)
+        public enum ANIME_FLAG : int {
+            PLAYING = 0,
+        };
 
 
 
@@ -1155,11 +1169,11 @@ namespace L2MobTask
 		    }
 		    hitWeaponId = -1;
 	    }
-        public void setAnime(int animeIndex, int loop)
+        public void setAnime(int animeIndex, int loop = 0)
         {
             setAnime(animeIndex, loop, 0, 1.0f);
         }
-        public void setAnime(int animeIndex, int loop, int startFrame, float speedVal)
+        public void setAnime(int animeIndex, int loop, int startFrame, float speedVal = 1.0f)
         {
     	    animeEnd = false;
     	    hitFrameNo = -1;
@@ -1186,7 +1200,7 @@ namespace L2MobTask
         {
 		    return currentLoopSetting;
         }
-        public void setCompletionAnime(int animeIndex, int startFrame, int actionFrames, float speedVal)
+        public void setCompletionAnime(int animeIndex, int startFrame, int actionFrames, float speedVal = 1.0f)
         {
             // Unlike setAnime, a crossfade keeps the current hit slots and loop setting. The
             // values stored here let changeAnimeSpeed restart the crossfade.

@@ -64,6 +64,14 @@ namespace UnityEngine
             Input.Reset();
         }
 
+        // Places inactive root objects into the active scene as a scene load does: all of them are present
+        // (active, found by Find) before any of their Awake / OnEnable runs.
+        public static void Place(params GameObject[] roots)
+        {
+            foreach (GameObject g in roots) g.activeSelfField = true;
+            foreach (GameObject g in roots) ReconcileTree(g);
+        }
+
         static void Run(Func<Msgs, MethodInfo> pick)
         {
             for (int i = 0, n = all.Count; i < n; i++)
