@@ -1,52 +1,73 @@
-// The start: does the engine host's part for the game's scripts (creates the system scene's objects, runs frames
-// with a key script, prints what a player would see). Tests start the game through this class too.
+// The start: does the engine host's part for the game's scripts (creates the system scene's objects, places what the
+// scenes the code loads hold, runs frames with a key script, prints what a player would see). Tests start the game
+// through this class too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public static class GameHost
 {
-    public static readonly Assembly Game = typeof(SoundEffectManager).Assembly;
-    public static readonly List<string> Missing = new List<string>();
-
     // Build indices as the game asks for them: 0 waits for Steam, 1 is the system scene.
     static readonly string[] BuildScenes = { "SystemModuleLoader", "System" };
+
+    // What the scenes that the code loads by name hold: the objects the code looks up there (Resources/Scenes/<scene>/).
+    static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
+    {
+        { "Opening", new[] { "Demos", "FadeQuad", "BaseBGM" } },
+        { "Title", new[] { "TitleCanvas", "TitleAnimation", "BaseBGM" } },
+    };
+
+    static L2SystemCore core;
 
     // Unity's part at start-up: load the system scene and create its objects with the fields the scene wires.
     public static void Boot()
     {
         Host.Reset();
-        Missing.Clear();
+        answered = null;
         SceneManager.buildScenes = BuildScenes;
         SceneManager.LoadScene(1);
         Host.Frame();
+        SceneManager.sceneLoaded += OnSceneLoaded;
 
         GameObject systemMain = NewObject("SystemMain", null);
         GameObject camera = NewObject("MainCamera", systemMain.transform);
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>().orthographic = true;
         GameObject screen = NewObject("GameScreen", camera.transform);
-        NewObject("FlashMask", screen.transform);
-        foreach (string name in new[] { "WarpMenuScreen", "maskT", "maskB" }) NewObject(name, systemMain.transform);
-        GameObject gameSystem = NewObject("GameSystem", null);
+        screen.AddComponent<MeshRenderer>();
+        GameObject flashMask = NewObject("FlashMask", screen.transform);
+        flashMask.AddComponent<MeshFilter>().mesh.vertices = new Vector3[4]; // the screen quad
+        flashMask.AddComponent<MeshRenderer>();
+        GameObject warpScreen = NewObject("WarpMenuScreen", camera.transform);
+        foreach (string name in new[] { "maskT", "maskB" }) NewObject(name, camera.transform);
+        NewObject("DropItemGenerator", systemMain.transform).AddComponent<DropItemGeneratorScript>();
+        GameObject gameSystem = NewObject("GameSystem", systemMain.transform); // kept across scene loads with SystemMain
 
-        Component core = Add(systemMain, "L2SystemCore");
-        Component screenController = Add(screen, "GameScreenController");
-        Add(gameSystem, "L2Base.L2System");
-        if (core != null)
-        {
-            Set(core, "gameScreen", screen);
-            Set(core, "screenController", screenController);
-            Set(core, "mainCamera", camera.GetComponent<Camera>());
-            Set(core, "seManagerPrefab", Resources.Load<GameObject>("SystemMain/SEManager"));
-            Set(core, "firstSceane", 0);
-        }
+        core = systemMain.AddComponent<L2SystemCore>();
+        GameScreenController screenController = screen.AddComponent<GameScreenController>();
+        gameSystem.AddComponent<L2Base.L2System>();
+        screenController.gameScreen = screen;
+        screenController.flashMask = flashMask;
+        screenController.warpScreen = warpScreen;
+        core.gameScreen = screen;
+        core.screenController = screenController;
+        core.mainCamera = camera.GetComponent<Camera>();
+        core.musicManagerPrefab = Resources.Load<GameObject>("SystemMain/MusicManager");
+        core.seManagerPrefab = Resources.Load<GameObject>("SystemMain/SEManager");
+        core.ShopUIPrefab = Resources.Load<GameObject>("SystemMain/ShopUI");
+        core.TalkUIPrefab = Resources.Load<GameObject>("SystemMain/TalkUI");
+        core.initializerPrefab = Resources.Load<L2SystemInitializer>("SystemMain/L2SystemInitializer");
+        core.loadingAnimeObjects = Enumerable.Range(0, 11).Select(i => // the loading animation, then the 10 guardian ones
+            NewObject(i == 0 ? "LoadingAnime" : "LoadingAnimeGuardian" + (i - 1), camera.transform).AddComponent<Animator>()).ToArray();
+        core.RenderMaterials = new List<Material> { Resources.Load<Material>("SystemMain/RenderMaterial") };
+        core.DemoTexture = Resources.Load<Texture>("SystemMain/DemoTexture");
+        core.fieldNameList = new List<string>();
+        core.firstSceane = 0; // as released: L2SystemInitializer drives the start-up, then "Opening"
         // Scene objects wake once their fields are wired, as when Unity loads a scene.
-        Host.Place(systemMain, gameSystem);
+        Host.Place(systemMain);
     }
 
     static GameObject NewObject(string name, Transform parent)
@@ -56,38 +77,62 @@ public static class GameHost
         return go;
     }
 
-    // Adds the game's component by name; a class still left out of the build is reported, not faked.
-    public static Component Add(GameObject go, string typeName)
+    // A scene the code loads by name gets the objects it holds, all present before any of them wakes.
+    static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
-        Type t = Game.GetType(typeName);
-        if (t == null) { Missing.Add(typeName); return null; }
-        return go.AddComponent(t);
-    }
-
-    static void Set(Component c, string field, object value)
-    {
-        for (Type t = c.GetType(); t != null; t = t.BaseType)
+        string[] names;
+        if (!SceneObjects.TryGetValue(scene.name, out names)) return;
+        Host.Place(names.Select(n =>
         {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(c, value); return; }
-        }
-        throw new MissingFieldException(c.GetType().Name, field);
+            GameObject prefab = Resources.Load<GameObject>("Scenes/" + scene.name + "/" + n);
+            prefab.SetActive(false);
+            GameObject go = UnityEngine.Object.Instantiate(prefab);
+            go.name = prefab.name;
+            return go;
+        }).ToArray());
     }
 
     // A key script: a number waits that many frames; a key name (KeyCode, or Up/Down/Left/Right) is pressed for one frame.
+    // While it waits during start-up, a system dialog that comes up (the first run's "errC1") is answered as a user
+    // would: its left choice ("yes"), then OK.
     public static void Run(IEnumerable<string> script)
     {
         foreach (string token in script)
         {
             if (Application.quitRequested) return;
             int frames;
-            if (int.TryParse(token, out frames)) { for (int i = 0; i < frames && !Application.quitRequested; i++) Host.Frame(); continue; }
-            KeyCode key = ParseKey(token);
-            Input.SetKey(key, true);
-            Host.Frame();
-            Input.SetKey(key, false);
-            Host.Frame();
+            if (!int.TryParse(token, out frames)) { Press(ParseKey(token)); continue; }
+            for (int i = 0; i < frames && !Application.quitRequested; i++)
+            {
+                if (AnswerDialog()) i += 3; // its 4 frames count as waited
+                else Host.Frame();
+            }
         }
+    }
+
+    static SystemDialogController answered;
+
+    static bool AnswerDialog()
+    {
+        if (UnityEngine.Object.FindObjectOfType<L2SystemInitializer>() == null) return false;
+        SystemDialogController dialog = UnityEngine.Object.FindObjectOfType<SystemDialogController>();
+        if (dialog == null || dialog == answered || !(dialog.Choice.gameObject.activeSelf || dialog.OneLine.gameObject.activeSelf))
+        {
+            if (dialog == null) answered = null;
+            return false;
+        }
+        answered = dialog;
+        Press(KeyCode.LeftArrow);
+        Press(KeyCode.Z);
+        return true;
+    }
+
+    static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Host.Frame();
+        Input.SetKey(key, false);
+        Host.Frame();
     }
 
     public static KeyCode ParseKey(string name)
@@ -107,11 +152,10 @@ public static class GameHost
     {
         StringBuilder sb = new StringBuilder();
         sb.AppendLine("scene: " + SceneManager.GetActiveScene().name + ", frame " + Time.frameCount);
-        foreach (string m in Missing) sb.AppendLine("not in the build yet: " + m);
         foreach (UnityEngine.UI.Text t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
-            if (!string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
+            if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
         foreach (TMPro.TMP_Text t in UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>())
-            if (!string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
+            if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
         return sb.ToString();
     }
 }

@@ -131,7 +131,8 @@ namespace UnityEngine
         List<GameObject> Tree(bool includeInactive)
         {
             var list = new List<GameObject>();
-            if (includeInactive || activeInHierarchy) Collect(list, includeInactive);
+            // As in Unity, the object asked is searched even when inactive; its inactive children only with includeInactive.
+            if (includeInactive || activeInHierarchy) Collect(list, includeInactive); else list.Add(this);
             return list;
         }
 

@@ -158,6 +158,13 @@ namespace GarvoZa {
 					new[] { new[] { "title_Skull" }, new[] { "" }, new[] { C, "Skull", E }, new[] { C, "Skull", E }, new[] { C, "Skull", E } },
 					new[] { new[] { "title_Snap" }, new[] { "" }, new[] { C, "Snap", E }, new[] { C, "Snap", E }, new[] { C, "Snap", E } },
 					new[] { new[] { "title_Text" }, new[] { "" }, new[] { C, "Text", E }, new[] { C, "Text", E }, new[] { C, "Text", E } },
+					new[] { new[] { "titleStart" }, new[] { "" }, new[] { C, "Start", E }, new[] { C, "Start", E }, new[] { C, "Start", E } },
+					new[] { new[] { "titleContinue" }, new[] { "" }, new[] { C, "Continue", E }, new[] { C, "Continue", E }, new[] { C, "Continue", E } },
+					new[] { new[] { "titleLoad" }, new[] { "" }, new[] { C, "Load", E }, new[] { C, "Load", E }, new[] { C, "Load", E } },
+					new[] { new[] { "titleOption" }, new[] { "" }, new[] { C, "Option", E }, new[] { C, "Option", E }, new[] { C, "Option", E } },
+					new[] { new[] { "titleBook" }, new[] { "" }, new[] { C, "Book", E }, new[] { C, "Book", E }, new[] { C, "Book", E } },
+					new[] { new[] { "titleExit" }, new[] { "" }, new[] { C, "Exit", E }, new[] { C, "Exit", E }, new[] { C, "Exit", E } },
+					new[] { new[] { "titleSystem" }, new[] { "" }, new[] { C, "System", E }, new[] { C, "System", E }, new[] { C, "System", E } },
 				},
 				new string[][][] {
 					new[] { new[] { "ID" }, new[] { "Script" }, new[] { "", "jpn", "" }, new[] { "", "eng", "" }, new[] { "", "chi", "" } },
