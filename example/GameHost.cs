@@ -8,7 +8,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public static class GameHost
+public static partial class GameHost
 {
     // Build indices as the game asks for them: 0 waits for Steam, 1 is the system scene.
     static readonly string[] BuildScenes = { "SystemModuleLoader", "System" };
