@@ -116,11 +116,12 @@ public static partial class GameHost
     {
         if (UnityEngine.Object.FindObjectOfType<L2SystemInitializer>() == null) return false;
         SystemDialogController dialog = UnityEngine.Object.FindObjectOfType<SystemDialogController>();
-        if (dialog == null || dialog == answered || !(dialog.Choice.gameObject.activeSelf || dialog.OneLine.gameObject.activeSelf))
+        if (dialog == null || !(dialog.Choice.gameObject.activeSelf || dialog.OneLine.gameObject.activeSelf))
         {
-            if (dialog == null) answered = null;
+            answered = null; // closed: the next message it shows is a new dialog
             return false;
         }
+        if (dialog == answered) return false;
         answered = dialog;
         Press(KeyCode.LeftArrow);
         Press(KeyCode.Z);

@@ -1149,11 +1149,12 @@ namespace L2IO
 
 					// data is replaced by the decrypted array, so its length becomes the body
 					// length, not the size the caller allocated.
-					data = this.angou.hukugou(readbyte);
+					byte[] checkdata = this.angou.hukugou(readbyte);
 					fs.Close();
 
-					if(data != null)
+					if(checkdata != null)
 					{
+						data = checkdata;
 						ret = true;
 
 						this.syserr = err = L2IOERR.Non;

@@ -37,7 +37,7 @@ namespace GarvoZa {
 					new[] { new[] { "diaLoadEnd" }, new[] { "" }, new[] { C, "Loaded.", E }, new[] { C, "Loaded.", E }, new[] { C, "Loaded.", E } },
 					new[] { new[] { "diaNo" }, new[] { "" }, new[] { C, "No", E }, new[] { C, "No", E }, new[] { C, "No", E } },
 					new[] { new[] { "diaOver" }, new[] { "" }, new[] { C, "Overwrite this file?", E }, new[] { C, "Overwrite this file?", E }, new[] { C, "Overwrite this file?", E } },
-					new[] { new[] { "diaSave" }, new[] { "" }, new[] { C, "Save the game?", E }, new[] { C, "Save the game?", E }, new[] { C, "Save the game?", E } },
+					new[] { new[] { "diaSave" }, new[] { "" }, new[] { C, "Saved.", E }, new[] { C, "Saved.", E }, new[] { C, "Saved.", E } },
 					new[] { new[] { "diaYes" }, new[] { "" }, new[] { C, "Yes", E }, new[] { C, "Yes", E }, new[] { C, "Yes", E } },
 					new[] { new[] { "itemDialog6" }, new[] { "" }, new[] { C, "Use this item?", E }, new[] { C, "Use this item?", E }, new[] { C, "Use this item?", E } },
 					new[] { new[] { "menu" }, new[] { "" }, new[] { C, "menu", E }, new[] { C, "menu", E }, new[] { C, "menu", E } },
