@@ -46,7 +46,7 @@ public static partial class GameHost
         NewObject("DropItemGenerator", systemMain.transform).AddComponent<DropItemGeneratorScript>();
         GameObject gameSystem = NewObject("GameSystem", systemMain.transform); // kept across scene loads with SystemMain
 
-        core = systemMain.AddComponent<L2SystemCore>();
+        core = AddCore(systemMain);
         GameScreenController screenController = screen.AddComponent<GameScreenController>();
         gameSystem.AddComponent<L2Base.L2System>();
         screenController.gameScreen = screen;
@@ -101,6 +101,7 @@ public static partial class GameHost
         {
             if (Application.quitRequested) return;
             int frames;
+            if (RestToken(token)) continue;
             if (!int.TryParse(token, out frames)) { Press(ParseKey(token)); continue; }
             for (int i = 0; i < frames && !Application.quitRequested; i++)
             {

@@ -18,6 +18,6 @@ public class SoundTests : GameTest
         Assert.Equal("se001", source.clip.name);
         Assert.Equal(-1, se.playSE(null, 1));
         Assert.Equal(1, se.playSE(null, 2));
-        Assert.Equal(-1, se.playSE(null, 3));
+        Assert.Equal(-1, se.playSE(null, 290));
     }
 }

@@ -1,0 +1,72 @@
+using L2Base;
+using UnityEngine;
+using UnityEngine.Audio;
+using Xunit;
+
+public class MusicTests : GameTest
+{
+    static L2SystemCore Title()
+    {
+        GameHost.Boot();
+        GameHost.Run(new[] { "420" });
+        return GameObject.Find("SystemMain").GetComponent<L2SystemCore>();
+    }
+
+    static AudioSource Source(MusicManager music, int no) => music.getMusicPlayer(no).GetComponent<AudioSource>();
+
+    static float Mixer(AudioMixer mixer, string name)
+    {
+        float value;
+        Assert.True(mixer.GetFloat(name, out value));
+        return value;
+    }
+
+    // Job: the title's BaseBGMObject sets the base BGM that plays; a cross fade hands over to another track; the option
+    // volume (system2 byte 13) reaches the mixer.
+    [Fact]
+    public void TitleBaseBgmPlaysCrossFadesAndTakesTheOptionVolume()
+    {
+        L2SystemCore core = Title();
+        MusicManager music = core.musicManager;
+        Assert.True(Source(music, 1).isPlaying);
+        Assert.Equal("bgm01", Source(music, 1).clip.name);
+        Assert.False(Source(music, 0).isPlaying);
+
+        music.crossFadeMusics(1, 0, 10, 20);
+        GameHost.Run(new[] { "5" });
+        Assert.InRange(Source(music, 1).volume, 0.4f, 0.6f);
+        GameHost.Run(new[] { "20" });
+        Assert.False(Source(music, 1).isPlaying);
+        Assert.True(Source(music, 0).isPlaying);
+        Assert.Equal(1f, Source(music, 0).volume);
+
+        L2System sys = core.L2Sys;
+        sys.writeSystem2Data(13, 50);
+        sys.loadSoundVolume();
+        Assert.Equal(-30f, Mixer(music.masterMixer, "MusicMasterVolume"), 3);
+        sys.writeSystem2Data(14, 0);
+        sys.loadSoundVolume();
+        Assert.Equal(-100f, Mixer(music.masterMixer, "SoundEffectMasterVolume"), 3);
+    }
+
+    // Musica mode fades the music out and pauses the playing tracks, then restores them and the saved master volume;
+    // a master fade reaches its target on the mixer.
+    [Fact]
+    public void MusicaModePausesAndRestoresAndMasterFadeReachesTarget()
+    {
+        MusicManager music = Title().musicManager;
+        music.masterMusicVolumeFade(0.5f, 10);
+        GameHost.Run(new[] { "12" });
+        Assert.Equal(-40f, Mixer(music.masterMixer, "MusicControlVolume"), 3);
+
+        music.setMusicaMode(true);
+        GameHost.Run(new[] { "15" });
+        Assert.True(music.isMusicaOn());
+        Assert.False(Source(music, 1).isPlaying);
+        music.setMusicaMode(false);
+        GameHost.Run(new[] { "70" });
+        Assert.False(music.isMusicaOn());
+        Assert.True(Source(music, 1).isPlaying);
+        Assert.Equal(0.5f, music.musicVolume, 3);
+    }
+}
