@@ -70,3 +70,64 @@ public class MusicTests : GameTest
         Assert.Equal(0.5f, music.musicVolume, 3);
     }
 }
+
+public class FlagObjectTests : GameTest
+{
+    static L2System Title()
+    {
+        GameHost.Boot();
+        GameHost.Run(new[] { "420" });
+        return GameObject.Find("GameSystem").GetComponent<L2System>();
+    }
+
+    static short Flag(L2System sys, int sheet, int no)
+    {
+        short v = -1;
+        Assert.True(sys.getFlag(sheet, no, ref v));
+        return v;
+    }
+
+    // Job: flag boxes drive the scene objects: a BGMOverrideScript placed into the title plays its track as the override,
+    // an AnimatorFlagController's effect sets (L2FlagBoxEnd: EQR, ADD) write their flags.
+    [Fact]
+    public void OverrideTrackPlaysAndAnimatorEffectFlagsAreWritten()
+    {
+        L2System sys = Title();
+        MusicManager music = sys.getL2SystemCore().musicManager;
+        GameHost.Place("Rest/BGMOverride", Vector3.zero);
+        GameObject animFlags = GameHost.Place("Rest/AnimatorFlags", Vector3.zero);
+        GameHost.Run(new[] { "30" });
+        Assert.True(music.getMusicPlayer(0).isPlaying());
+        Assert.Equal(1f, music.getMusicPlayer(0).GetComponent<AudioSource>().volume);
+        Assert.Equal(0, music.getBGMOverrideNo());
+
+        AnimatorFlagController ctrl = animFlags.GetComponent<AnimatorFlagController>();
+        ctrl.setEffectFlag(0);
+        Assert.Equal(7, Flag(sys, 1, 2));
+        ctrl.setEffectFlag(1);
+        Assert.Equal(10, Flag(sys, 1, 2));
+        Assert.Equal(1, Flag(sys, 1, 3));
+    }
+
+    // Job: items are set, counted, used up and equipped through L2System, and ItemNameConnection mirrors them in the
+    // item flags (sheet "02Items").
+    [Fact]
+    public void ItemsAreSetCountedDecreasedAndMirroredInFlags()
+    {
+        L2System sys = Title();
+        sys.setItem("Lamp", 1);
+        Assert.Equal(1, sys.getItemNum("Lamp"));
+        short v = -1;
+        Assert.True(sys.getFlag("02Items", "Lamp", ref v));
+        Assert.Equal(1, v);
+        Assert.True(sys.decItem("Lamp", 1));
+        Assert.Equal(0, sys.getItemNum("Lamp"));
+        // Coins live in the status; ItemNameConnection mirrors them in the "Gold" flag.
+        sys.setItem("Gold", 30);
+        sys.setItem("Gold", 12);
+        Assert.Equal(42, sys.getItemNum("Gold"));
+        Assert.True(sys.getFlag("00system", "Gold", ref v));
+        Assert.Equal(42, v);
+    }
+
+}
