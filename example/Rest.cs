@@ -15,12 +15,16 @@ public static partial class GameHost
     static L2SystemCore AddCore(GameObject systemMain)
     {
         if (!DebugBuild) return systemMain.AddComponent<L2SystemCore>();
-        GameObject canvas = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Rest/DebugCanvas"));
-        canvas.name = "DebugCanvas";
+        GameObject prefab = Resources.Load<GameObject>("Rest/DebugCanvas");
+        prefab.SetActive(false); // it wakes with the system scene's objects
+        GameObject canvas = UnityEngine.Object.Instantiate(prefab);
+        prefab.SetActive(true);
+        canvas.name = prefab.name;
         canvas.transform.SetParent(systemMain.transform, false);
+        canvas.SetActive(true);
         L2DebugCore debugCore = systemMain.AddComponent<L2DebugCore>();
-        debugCore.menuPanel = canvas.GetComponentInChildren<L2DebugMenuPanel>();
-        debugCore.eventSys = canvas.GetComponentInChildren<UnityEngine.EventSystems.EventSystem>();
+        debugCore.menuPanel = canvas.GetComponentInChildren<L2DebugMenuPanel>(true);
+        debugCore.eventSys = canvas.GetComponentInChildren<UnityEngine.EventSystems.EventSystem>(true);
         return debugCore;
     }
 

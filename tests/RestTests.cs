@@ -131,3 +131,73 @@ public class FlagObjectTests : GameTest
     }
 
 }
+
+public class DebugAndAchievementTests : GameTest
+{
+    // Job: the debug build's SystemMain (L2DebugCore) runs the start-up to the title like the release core; its flag
+    // menu lists the flags of a sheet and sets a flag's value from its input field.
+    [Fact]
+    public void DebugCoreReachesTheTitleAndItsFlagMenuSetsAFlag()
+    {
+        GameHost.DebugBuild = true;
+        try
+        {
+            GameHost.Boot();
+            GameHost.Run(new[] { "420" });
+        }
+        finally { GameHost.DebugBuild = false; }
+        Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        L2DebugCore core = Object.FindObjectOfType<L2DebugCore>();
+        Assert.NotNull(core);
+        Assert.NotNull(core.musicManager);
+
+        core.menuPanel.openSubMenu(); // F12 opens the panel only beside a player (its hit check menu reads it): the flag menu is opened as its button does
+        L2DebugFlagMenu menu = Object.FindObjectOfType<L2DebugFlagMenu>();
+        Assert.Equal("00system", menu.txtSheetName.text);
+        L2DebugFlagPanelA first = menu.GetComponentsInChildren<L2DebugFlagPanelA>()[0];
+        Assert.Equal("playtimeH", first.transform.Find("TxtFlagName").GetComponent<UnityEngine.UI.Text>().text);
+        first.GetComponentInChildren<UnityEngine.UI.InputField>().text = "9";
+        first.setFlagValue();
+        short v = -1;
+        Assert.True(core.L2Sys.getFlag(0, 0, ref v));
+        Assert.Equal(9, v);
+    }
+
+    // Job: behind the Steam check no achievement opens and no cloth key comes from one.
+    [Fact]
+    public void WithoutSteamNoAchievementOpensAndNoClothKeyComes()
+    {
+        GameHost.Boot();
+        GameHost.Run(new[] { "300" });
+        L2SystemCore core = Object.FindObjectOfType<L2SystemCore>();
+        core.openAchivement(AchivementManager.ACH_ID.ACH_C1_ITEMCOMP);
+        Assert.False(core.isAchivementOpened((int)AchivementManager.ACH_ID.ACH_C1_ITEMCOMP));
+        Assert.Equal(0, core.L2Sys.readZissekiData((int)AchivementManager.ACH_ID.ACH_C1_ITEMCOMP));
+        Assert.Equal(0, core.L2Sys.getClothesKeyNum());
+    }
+
+    // With the stand-in set initialized by this test's own call, an achievement opens through Steam stats, is written
+    // to the system4 record and brings its cloth key; opening it again brings nothing new.
+    [Fact]
+    public void BehindTheSteamCheckAnAchievementOpensRecordsAndBringsItsClothKey()
+    {
+        SteamManager.SetInitializedForTest(true);
+        try
+        {
+            GameHost.Boot();
+            GameHost.Run(new[] { "300" });
+            L2SystemCore core = Object.FindObjectOfType<L2SystemCore>();
+            int id = (int)AchivementManager.ACH_ID.ACH_C4_CATALOGUE;
+            core.openAchivement(AchivementManager.ACH_ID.ACH_C4_CATALOGUE);
+            bool achieved;
+            Steamworks.SteamUserStats.GetAchievement("ACH_C4_CATALOGUE", out achieved);
+            Assert.True(achieved);
+            Assert.True(core.isAchivementOpened(id));
+            Assert.Equal(1, core.L2Sys.readZissekiData(id));
+            Assert.Equal(1, core.L2Sys.getClothesKeyNum());
+            core.openAchivement(AchivementManager.ACH_ID.ACH_C4_CATALOGUE);
+            Assert.Equal(1, core.L2Sys.getClothesKeyNum());
+        }
+        finally { SteamManager.SetInitializedForTest(false); }
+    }
+}
