@@ -64,7 +64,8 @@ public static partial class GameHost
             NewObject(i == 0 ? "LoadingAnime" : "LoadingAnimeGuardian" + (i - 1), camera.transform).AddComponent<Animator>()).ToArray();
         core.RenderMaterials = new List<Material> { Resources.Load<Material>("SystemMain/RenderMaterial") };
         core.DemoTexture = Resources.Load<Texture>("SystemMain/DemoTexture");
-        core.fieldNameList = new List<string>();
+        L2Base.L2System l2sys = gameSystem.GetComponent<L2Base.L2System>(); // the field scenes by scene number, as the code names them
+        core.fieldNameList = Enumerable.Range(0, 44).Select(l2sys.SceenNoToFieldID).ToList();
         core.firstSceane = 0; // as released: L2SystemInitializer drives the start-up, then "Opening"
         // Scene objects wake once their fields are wired, as when Unity loads a scene.
         Host.Place(systemMain);
@@ -100,6 +101,7 @@ public static partial class GameHost
         foreach (string token in script)
         {
             if (Application.quitRequested) return;
+            if (WaitSeconds(token)) continue;
             int frames;
             if (!int.TryParse(token, out frames)) { Press(ParseKey(token)); continue; }
             for (int i = 0; i < frames && !Application.quitRequested; i++)
@@ -156,6 +158,7 @@ public static partial class GameHost
             if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
         foreach (TMPro.TMP_Text t in UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>())
             if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
+        ReportTitle(sb);
         return sb.ToString();
     }
 }

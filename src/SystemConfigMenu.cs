@@ -486,13 +486,13 @@ public class SystemConfigMenu: MenuObjBase {
                     sys.delSysFlag(L2Base.SYSTEMFLAG.BKMENUKEY);
 
 
+                    sta = 0; // before the close: EndSwitch sets 100 inside it, so KeyStatus is saved
                     sys.endOfTitleMenus(0);//引数で指定したメニューIDに移動してください、その他はハンドリングをリセットしてください:な？
                                     //0:ゲームのトップメニュー
                                     //1:緊急脱出メニュー
                                     //2:ゲームオーバーメニュー
                                     //3:ギャラリーメニュー
                                     //4:音楽メニュー
-                    sta = 0;
                 }
                 con.CavGroup.alpha = SubFade;
 

@@ -62,6 +62,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Time.Reset();
             Input.Reset();
+            Application.quitRequested = false;
         }
 
         // Places inactive root objects into the active scene as a scene load does: all of them are present
