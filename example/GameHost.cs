@@ -34,7 +34,6 @@ public static partial class GameHost
 
         GameObject systemMain = NewObject("SystemMain", null);
         GameObject camera = NewObject("MainCamera", systemMain.transform);
-        camera.tag = "MainCamera";
         camera.AddComponent<Camera>().orthographic = true;
         GameObject screen = NewObject("GameScreen", camera.transform);
         screen.AddComponent<MeshRenderer>();
@@ -64,7 +63,7 @@ public static partial class GameHost
             NewObject(i == 0 ? "LoadingAnime" : "LoadingAnimeGuardian" + (i - 1), camera.transform).AddComponent<Animator>()).ToArray();
         core.RenderMaterials = new List<Material> { Resources.Load<Material>("SystemMain/RenderMaterial") };
         core.DemoTexture = Resources.Load<Texture>("SystemMain/DemoTexture");
-        core.fieldNameList = new List<string>();
+        core.fieldNameList = FieldNameList();
         core.firstSceane = 0; // as released: L2SystemInitializer drives the start-up, then "Opening"
         // Scene objects wake once their fields are wired, as when Unity loads a scene.
         Host.Place(systemMain);
@@ -81,7 +80,7 @@ public static partial class GameHost
     static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         string[] names;
-        if (!SceneObjects.TryGetValue(scene.name, out names)) return;
+        if ((names = SceneObjectNames(scene.name)) == null) return;
         Host.Place(names.Select(n =>
         {
             GameObject prefab = Resources.Load<GameObject>("Scenes/" + scene.name + "/" + n);
@@ -156,6 +155,7 @@ public static partial class GameHost
             if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
         foreach (TMPro.TMP_Text t in UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>())
             if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
+        ReportPlayer(sb); if (System.Environment.GetEnvironmentVariable("DBG") != null) sb.AppendLine(DebugFlags());
         return sb.ToString();
     }
 }

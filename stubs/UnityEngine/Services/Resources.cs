@@ -112,6 +112,8 @@ namespace UnityEngine
             GameObject go = GameObject.CreateAsset(json.TryGetProperty("name", out v) ? v.GetString() : "GameObject");
             if (parent != null) go.transform.SetParent(parent, false);
             if (json.TryGetProperty("active", out v) && v.ValueKind == JsonValueKind.False) inactive.Add(go);
+            if (json.TryGetProperty("tag", out v)) go.tag = v.GetString();
+            if (json.TryGetProperty("layer", out v)) go.layer = v.GetInt32();
             if (json.TryGetProperty("components", out v))
                 foreach (JsonElement c in v.EnumerateArray())
                 {

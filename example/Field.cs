@@ -1,0 +1,68 @@
+// The field scenes' host part: the names the system scene lists in L2SystemCore.fieldNameList, the objects a field
+// scene holds (Resources/Scenes/<field>/: the BGScrollSystemBase with its room setter, views, rooms, layers and
+// anchors, the Main Camera with BGScrollCamera, and the layout of box colliders), a call that places a prefab into the
+// loaded field, and the player's part of the report.
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static partial class GameHost
+{
+    // The build's field scenes by L2SystemCore scene number (L2System.StartFieldNo 32 is the new game's first field).
+    // Numbers whose scene this host does not hold stay null.
+    static readonly Dictionary<int, string> FieldScenes = new Dictionary<int, string>
+    {
+        { 32, "field01" },
+        { 33, "field02" },
+    };
+
+    // What a field scene holds: the objects the code finds there by name or as Camera.main.
+    static readonly string[] FieldObjects = { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM" };
+
+    static List<string> FieldNameList()
+    {
+        List<string> names = new List<string>();
+        foreach (KeyValuePair<int, string> f in FieldScenes)
+        {
+            while (names.Count <= f.Key) names.Add(null);
+            names[f.Key] = f.Value;
+        }
+        return names;
+    }
+
+    static string[] SceneObjectNames(string scene)
+    {
+        string[] names;
+        if (SceneObjects.TryGetValue(scene, out names)) return names;
+        return FieldScenes.ContainsValue(scene) ? FieldObjects : null;
+    }
+
+    // Places a prefab (a Resources path) into the loaded scene at a position, as if the scene had held it:
+    // it wakes once placed. Other parts put enemies, chests, shops and tablets into a field with it.
+    public static GameObject PlaceObject(string prefabPath, Vector3 position)
+    {
+        GameObject prefab = Resources.Load<GameObject>(prefabPath);
+        if (prefab == null) throw new System.ArgumentException("no prefab Resources/" + prefabPath);
+        bool active = prefab.activeSelf;
+        prefab.SetActive(false);
+        GameObject go = Object.Instantiate(prefab, position, Quaternion.identity);
+        prefab.SetActive(active);
+        go.name = prefab.name;
+        if (active) Host.Place(go);
+        return go;
+    }
+
+    // The player's part of the report: position, state, HP and equipment, when a player exists.
+    static void ReportPlayer(StringBuilder sb)
+    {
+        L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
+        NewPlayer player = sys == null ? null : sys.getPlayer();
+        if (player == null) return;
+        Vector3 p = player.transform.position;
+        sb.AppendLine("player: x " + p.x.ToString("0.##") + ", y " + p.y.ToString("0.##") + ", state " + player.getSta()
+            + ", HP " + sys.getPlayerHP() + "/" + sys.getPlayerMaxHP());
+        sb.AppendLine("equipment: main " + sys.getMainWeapon() + ", sub " + sys.getSubWeapon() + " (" + sys.getNowSubWeaponNum() + ")"
+            + ", use " + sys.getUseItem());
+    }
+}
