@@ -53,6 +53,21 @@ public static partial class GameHost
         return go;
     }
 
+    // A held key in a key script: "KEY:N" holds KEY for N frames, "KEY1+KEY2:N" holds both (e.g. "Right+Z:20" jumps to
+    // the right); the keys are released on the frame after.
+    static bool Hold(string token)
+    {
+        int colon = token.IndexOf(':');
+        if (colon < 0) return false;
+        KeyCode[] keys = System.Array.ConvertAll(token.Substring(0, colon).Split('+'), ParseKey);
+        int frames = int.Parse(token.Substring(colon + 1));
+        foreach (KeyCode k in keys) Input.SetKey(k, true);
+        for (int i = 0; i < frames && !Application.quitRequested; i++) Host.Frame();
+        foreach (KeyCode k in keys) Input.SetKey(k, false);
+        Host.Frame();
+        return true;
+    }
+
     // The player's part of the report: position, state, HP and equipment, when a player exists.
     static void ReportPlayer(StringBuilder sb)
     {
@@ -62,6 +77,9 @@ public static partial class GameHost
         Vector3 p = player.transform.position;
         sb.AppendLine("player: x " + p.x.ToString("0.##") + ", y " + p.y.ToString("0.##") + ", state " + player.getSta()
             + ", HP " + sys.getPlayerHP() + "/" + sys.getPlayerMaxHP());
+        foreach (Script_SpriteStudio_PartsRoot part in player.GetComponentsInChildren<Script_SpriteStudio_PartsRoot>())
+            if (part.name.StartsWith("PlayerBody") && part.AnimationCheckPlay() | part.AnimationNo > 0)
+                sb.AppendLine("player animation: " + part.ListInformationPlay[part.AnimationNo].Name);
         sb.AppendLine("equipment: main " + sys.getMainWeapon() + ", sub " + sys.getSubWeapon() + " (" + sys.getNowSubWeaponNum() + ")"
             + ", use " + sys.getUseItem());
     }

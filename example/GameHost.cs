@@ -100,6 +100,7 @@ public static partial class GameHost
         {
             if (Application.quitRequested) return;
             int frames;
+            if (Hold(token)) continue;
             if (!int.TryParse(token, out frames)) { Press(ParseKey(token)); continue; }
             for (int i = 0; i < frames && !Application.quitRequested; i++)
             {
@@ -155,7 +156,7 @@ public static partial class GameHost
             if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
         foreach (TMPro.TMP_Text t in UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>())
             if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
-        ReportPlayer(sb); if (System.Environment.GetEnvironmentVariable("DBG") != null) sb.AppendLine(DebugFlags());
+        ReportPlayer(sb);
         return sb.ToString();
     }
 }

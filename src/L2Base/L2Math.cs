@@ -224,13 +224,13 @@ namespace L2Base
 
         /// <summary>
         /// Sweeps a box from a_start to a_end. a_box holds half extents, and a_start is the bottom
-        /// centre, so the box is raised by half.y. The layer argument is the mask of layers to test,
-        /// as in MyRayCastOnTag.
+        /// centre, so the box is raised by half.y. Here the layer argument lists layers to exclude,
+        /// because it is inverted into the mask.
         /// </summary>
-        public static bool MyBoxCast(ref Vector3 a_start, ref Vector3 a_end, ref Vector3 a_box, out RaycastHit hit, bool tagc = true, uint layer = 4294967295u)
+        public static bool MyBoxCast(ref Vector3 a_start, ref Vector3 a_end, ref Vector3 a_box, out RaycastHit hit, bool tagc = true, uint layer = 0u)
         {
             bool found = false;
-            int mask = (int)layer;
+            int mask = ~(int)layer;
             Vector3 box = a_box;
             Vector3 half = a_box;
             float distance = vec3length(a_start, a_end);
@@ -530,11 +530,11 @@ namespace L2Base
 
         /// <summary>
         /// box holds half extents and start is the bottom centre, so the centre is raised by box.y.
-        /// The layer argument is the mask as in MyBoxCast.
+        /// The layer argument is inverted as in MyBoxCast.
         /// </summary>
-        public static bool MyBoxCheck(Vector3 start, Vector3 box, uint layer = 4294967295u)
+        public static bool MyBoxCheck(Vector3 start, Vector3 box, uint layer = 0u)
         {
-            int mask = (int)layer;
+            int mask = ~(int)layer;
             start.y += box.y;
             return Physics.CheckBox(start, box, Quaternion.identity, mask);
         }
