@@ -77,6 +77,10 @@ public static partial class GameHost
         Vector3 p = player.transform.position;
         sb.AppendLine("player: x " + p.x.ToString("0.##") + ", y " + p.y.ToString("0.##") + ", state " + player.getSta()
             + ", HP " + sys.getPlayerHP() + "/" + sys.getPlayerMaxHP());
+        L2SystemCore core = sys.getL2SystemCore();
+        if (core.ScrollSystem != null && core.ScrollSystem.getCurrentView() != null)
+            sb.AppendLine("view: " + core.ScrollSystem.getCurrentView().DebugViewName + ", camera x "
+                + core.ScrollSystem.bgCamera.transform.position.x.ToString("0.##"));
         foreach (Script_SpriteStudio_PartsRoot part in player.GetComponentsInChildren<Script_SpriteStudio_PartsRoot>())
             if (part.name.StartsWith("PlayerBody") && part.AnimationCheckPlay() | part.AnimationNo > 0)
                 sb.AppendLine("player animation: " + part.ListInformationPlay[part.AnimationNo].Name);

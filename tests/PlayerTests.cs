@@ -101,4 +101,46 @@ public class PlayerTests : GameTest
         Assert.StartsWith("squat", Animation(player));
         Assert.Equal(0f, track[19].x, 3);
     }
+
+    // Job (ladder): up next to the ladder (its face at x 131) latches on and climbs; the rule is ladder entry.
+    [Fact]
+    public void UpBesideTheLadderLatchesOnAndClimbs()
+    {
+        NewPlayer player = NewGame();
+        Hold(player, 38, KeyCode.RightArrow);
+        Wait(player, 1);
+        Hold(player, 1, KeyCode.UpArrow);
+        List<Vector3> climb = Hold(player, 40, KeyCode.UpArrow);
+        Assert.Equal(NewPlayer.PLAYER_MST.LADDER, player.getSta());
+        Assert.Equal(136f, climb[39].x, 3);
+        Assert.True(climb[39].y > climb[0].y + 40f, "y " + climb[39].y);
+    }
+
+    // Rule: up away from any ladder does not climb.
+    [Fact]
+    public void UpAwayFromTheLadderStaysOnTheFloor()
+    {
+        NewPlayer player = NewGame();
+        Hold(player, 30, KeyCode.UpArrow);
+        Assert.Equal(NewPlayer.PLAYER_MST.WALK, player.getSta());
+        Assert.Equal(100f, player.transform.position.y, 3);
+    }
+
+    // Job (views): walking out of the west view scrolls to the east one (BGScrollSystem.changeView), and in the east
+    // view's water the player swims: a jump there rises slowly and shows the swim animation.
+    [Fact]
+    public void WalkingOutOfAViewScrollsToTheNextAndInItsWaterThePlayerSwims()
+    {
+        NewPlayer player = NewGame();
+        BGScrollSystem scroll = UnityEngine.Object.FindObjectOfType<BGScrollSystem>();
+        Hold(player, 100, KeyCode.RightArrow);
+        Wait(player, 40);
+        Assert.Equal("East", scroll.getCurrentView().DebugViewName);
+        Assert.Equal(640f, scroll.bgCamera.transform.position.x, 3);
+        Hold(player, 100, KeyCode.RightArrow);
+        Wait(player, 10);
+        for (int i = 0; i < 5; i++) { Hold(player, 5, KeyCode.Z); }
+        Assert.StartsWith("swim", Animation(player));
+        Assert.True(player.transform.position.y > 100f);
+    }
 }

@@ -119,6 +119,7 @@ namespace UnityEngine
                 {
                     Type type = FindType(c.GetProperty("type").GetString());
                     Component comp = type.IsInstanceOfType(go.transform) ? go.transform : go.AddComponent(type);
+                    EmptySerializedLists(comp);
                     JsonElement fields;
                     if (c.TryGetProperty("fields", out fields))
                         foreach (JsonProperty f in fields.EnumerateObject())
@@ -130,6 +131,21 @@ namespace UnityEngine
             if (json.TryGetProperty("children", out v))
                 foreach (JsonElement child in v.EnumerateArray()) Build(child, go.transform, fieldSetters, inactive);
             return go;
+        }
+
+        // Unity's serializer never leaves a serialized array or List field of a prefab's component null: unwritten, it is empty.
+        static void EmptySerializedLists(Component comp)
+        {
+            const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly;
+            for (Type t = comp.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo fi in t.GetFields(flags))
+                {
+                    if (fi.GetValue(comp) != null || fi.IsNotSerialized || fi.IsInitOnly) continue;
+                    if (!fi.IsPublic && fi.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (fi.FieldType.IsArray) fi.SetValue(comp, Array.CreateInstance(fi.FieldType.GetElementType(), 0));
+                    else if (fi.FieldType.IsGenericType && fi.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+                        fi.SetValue(comp, Activator.CreateInstance(fi.FieldType));
+                }
         }
 
         static Type FindType(string name)
