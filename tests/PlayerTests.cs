@@ -143,4 +143,19 @@ public class PlayerTests : GameTest
         Assert.StartsWith("swim", Animation(player));
         Assert.True(player.transform.position.y > 100f);
     }
+
+    // Job (main attack): X swings the equipped leather whip (the body plays the whip animation) in place, and the
+    // player is back to waiting once it ends.
+    [Fact]
+    public void XSwingsTheWhipAndReturnsToWaiting()
+    {
+        NewPlayer player = NewGame();
+        Assert.Equal(L2Hit.MAINWEAPON.LWHIP, UnityEngine.Object.FindObjectOfType<L2Base.L2System>().getMainWeapon());
+        Hold(player, 1, KeyCode.X);
+        Wait(player, 3);
+        Assert.Equal("whipR", Animation(player));
+        Wait(player, 40);
+        Assert.Equal("waitR", Animation(player));
+        Assert.Equal(0f, player.transform.position.x, 3);
+    }
 }

@@ -1,4 +1,5 @@
 // Stand-in for the SpriteStudio player's part root (Script_SpriteStudio_PartsRoot), written for this project's callers.
+using System;
 using UnityEngine;
 using Library_SpriteStudio;
 
@@ -13,6 +14,15 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
         public string Name;
         public int FrameStart;
         public int FrameEnd;
+        // The user data keys of the animation: the frame (from FrameStart) and the part that carries each.
+        public UserDataKey[] UserData = new UserDataKey[0];
+    }
+
+    public class UserDataKey
+    {
+        public int Frame;
+        public string PartsName = "";
+        public KeyFrame.ValueUser.Data Data = new KeyFrame.ValueUser.Data();
     }
 
     public class DataReferenced
@@ -40,7 +50,7 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
     public InformationPlay[] ListInformationPlay = new InformationPlay[0];
     public DataReferenced SpriteStudioDataReferenced = new DataReferenced();
     public FunctionCallBackPlayEnd FunctionPlayEnd;
-    // Raised only for frames that carry user data; this stand-in's animations carry none.
+    // Raised for each frame that the animation reaches and that carries user data (InformationPlay.UserData).
     public FunctionCallBackUserData FunctionUserData;
     public bool FlagHideForce;
 
@@ -142,6 +152,18 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
         timesLeft = timesPlay;
         playing = true;
         paused = false;
+        RaiseUserData((int)frame, (int)frame);
+    }
+
+    // Raises the user data keyed at frames from..to of the playing animation.
+    private void RaiseUserData(int from, int to)
+    {
+        if (FunctionUserData == null) return;
+        InformationPlay play = ListInformationPlay[AnimationNo];
+        foreach (UserDataKey key in play.UserData)
+            if (key.Frame >= from && key.Frame <= to)
+                FunctionUserData(gameObject, gameObject, key.PartsName, null, AnimationNo, play.FrameStart + key.Frame,
+                    play.FrameStart + key.Frame, key.Data, false);
     }
 
     private void Update()
@@ -154,8 +176,10 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
             if (mixFrame >= mixFrames) MotionMixMode = false;
             return;
         }
+        int before = (int)Mathf.Floor(frame);
         frame += step;
         int length = Length();
+        RaiseUserData(before + 1, Math.Min((int)Mathf.Floor(frame), length - 1));
         if (frame >= 0f && frame < length) return;
         if (timesLeft > 0 && --timesLeft == 0)
         {

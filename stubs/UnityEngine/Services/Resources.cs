@@ -140,7 +140,7 @@ namespace UnityEngine
             for (Type t = comp.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (FieldInfo fi in t.GetFields(flags))
                 {
-                    if (fi.GetValue(comp) != null || fi.IsNotSerialized || fi.IsInitOnly) continue;
+                    if (fi.GetValue(comp) != null || (fi.Attributes & FieldAttributes.NotSerialized) != 0 || fi.IsInitOnly) continue;
                     if (!fi.IsPublic && fi.GetCustomAttribute<SerializeField>() == null) continue;
                     if (fi.FieldType.IsArray) fi.SetValue(comp, Array.CreateInstance(fi.FieldType.GetElementType(), 0));
                     else if (fi.FieldType.IsGenericType && fi.FieldType.GetGenericTypeDefinition() == typeof(List<>))
