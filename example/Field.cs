@@ -14,7 +14,6 @@ public static partial class GameHost
     static readonly Dictionary<int, string> FieldScenes = new Dictionary<int, string>
     {
         { 32, "field01" },
-        { 33, "field02" },
     };
 
     // What a field scene holds: the objects the code finds there by name or as Camera.main.
