@@ -34,7 +34,6 @@ public static partial class GameHost
 
         GameObject systemMain = NewObject("SystemMain", null);
         GameObject camera = NewObject("MainCamera", systemMain.transform);
-        camera.tag = "MainCamera";
         camera.AddComponent<Camera>().orthographic = true;
         GameObject screen = NewObject("GameScreen", camera.transform);
         screen.AddComponent<MeshRenderer>();
@@ -82,7 +81,7 @@ public static partial class GameHost
     static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
         string[] names;
-        if (!SceneObjects.TryGetValue(scene.name, out names)) return;
+        if ((names = SceneObjectNames(scene.name)) == null) return;
         Host.Place(names.Select(n =>
         {
             GameObject prefab = Resources.Load<GameObject>("Scenes/" + scene.name + "/" + n);
@@ -104,6 +103,7 @@ public static partial class GameHost
             if (WaitSeconds(token)) continue;
             int frames;
             if (RestToken(token)) continue;
+            if (Hold(token)) continue;
             if (!int.TryParse(token, out frames)) { Press(ParseKey(token)); continue; }
             for (int i = 0; i < frames && !Application.quitRequested; i++)
             {
@@ -161,6 +161,7 @@ public static partial class GameHost
         foreach (TMPro.TMP_Text t in UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>())
             if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
         ReportTitle(sb);
+        ReportPlayer(sb);
         return sb.ToString();
     }
 }

@@ -227,7 +227,7 @@ namespace L2Base
         /// centre, so the box is raised by half.y. Here the layer argument lists layers to exclude,
         /// because it is inverted into the mask.
         /// </summary>
-        public static bool MyBoxCast(ref Vector3 a_start, ref Vector3 a_end, ref Vector3 a_box, out RaycastHit hit, bool tagc = true, uint layer = 4294967295u)
+        public static bool MyBoxCast(ref Vector3 a_start, ref Vector3 a_end, ref Vector3 a_box, out RaycastHit hit, bool tagc = true, uint layer = 0u)
         {
             bool found = false;
             int mask = ~(int)layer;
@@ -532,7 +532,7 @@ namespace L2Base
         /// box holds half extents and start is the bottom centre, so the centre is raised by box.y.
         /// The layer argument is inverted as in MyBoxCast.
         /// </summary>
-        public static bool MyBoxCheck(Vector3 start, Vector3 box, uint layer = 4294967295u)
+        public static bool MyBoxCheck(Vector3 start, Vector3 box, uint layer = 0u)
         {
             int mask = ~(int)layer;
             start.y += box.y;

@@ -112,11 +112,14 @@ namespace UnityEngine
             GameObject go = GameObject.CreateAsset(json.TryGetProperty("name", out v) ? v.GetString() : "GameObject");
             if (parent != null) go.transform.SetParent(parent, false);
             if (json.TryGetProperty("active", out v) && v.ValueKind == JsonValueKind.False) inactive.Add(go);
+            if (json.TryGetProperty("tag", out v)) go.tag = v.GetString();
+            if (json.TryGetProperty("layer", out v)) go.layer = v.GetInt32();
             if (json.TryGetProperty("components", out v))
                 foreach (JsonElement c in v.EnumerateArray())
                 {
                     Type type = FindType(c.GetProperty("type").GetString());
                     Component comp = type.IsInstanceOfType(go.transform) ? go.transform : go.AddComponent(type);
+                    EmptySerializedLists(comp);
                     JsonElement fields;
                     if (c.TryGetProperty("fields", out fields))
                         foreach (JsonProperty f in fields.EnumerateObject())
@@ -128,6 +131,21 @@ namespace UnityEngine
             if (json.TryGetProperty("children", out v))
                 foreach (JsonElement child in v.EnumerateArray()) Build(child, go.transform, fieldSetters, inactive);
             return go;
+        }
+
+        // Unity's serializer never leaves a serialized array or List field of a prefab's component null: unwritten, it is empty.
+        static void EmptySerializedLists(Component comp)
+        {
+            const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly;
+            for (Type t = comp.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo fi in t.GetFields(flags))
+                {
+                    if (fi.GetValue(comp) != null || (fi.Attributes & FieldAttributes.NotSerialized) != 0 || fi.IsInitOnly) continue;
+                    if (!fi.IsPublic && fi.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (fi.FieldType.IsArray) fi.SetValue(comp, Array.CreateInstance(fi.FieldType.GetElementType(), 0));
+                    else if (fi.FieldType.IsGenericType && fi.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+                        fi.SetValue(comp, Activator.CreateInstance(fi.FieldType));
+                }
         }
 
         static Type FindType(string name)
