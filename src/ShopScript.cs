@@ -1257,10 +1257,9 @@ public class ShopScript : ShopTask
 						}
 						else
 						{
-							// decItem is given the negated price, so the call subtracts gold only
-							// if decItem adds its argument. Gold is taken before the item is
-							// granted, and both happen in the same frame.
-							sys.decItem("Gold", -item_value[item_cur_line]);
+							// decItem subtracts its argument, so it is given the price. Gold is
+							// taken before the item is granted, and both happen in the same frame.
+							sys.decItem("Gold", item_value[item_cur_line]);
                             // Pistol lines grant into "pistolBox", not the listed name;
                             // setSouldOut and getItemValue read the same key, so all three must
                             // change together.

@@ -4,7 +4,7 @@ namespace GarvoZa {
 		private const string C = "<color=#ffffffff>";
 		private const string E = "</color>";
 		public L2ItemDataBase() {
-			seetName = new string[] { "itemText", "weaponText", "softText", "fashionText" };
+			seetName = new string[] { "itemText", "weaponText", "softText", "fashionText", "message00" };
 			seetNum = seetName.Length;
 			cellData = new string[][][][] {
 				new string[][][] {
@@ -244,6 +244,11 @@ namespace GarvoZa {
 				},
 				new string[][][] {
 					new[] { new[] { "ID" }, new[] { "Script" }, new[] { "", "jpn", "" }, new[] { "", "eng", "" }, new[] { "", "chi", "" } },
+				},
+				new string[][][] {
+					new[] { new[] { "ID" }, new[] { "Script" }, new[] { "", "jpn", "" }, new[] { "", "eng", "" }, new[] { "", "chi", "" } },
+					new[] { new[] { "area" }, new[] { "" }, new[] { C, "A voice says: this place is old.", E }, new[] { C, "A voice says: this place is old.", E }, new[] { C, "A voice says: this place is old.", E } },
+					new[] { new[] { "flag" }, new[] { "" }, new[] { C, "A voice says: the story has been told.", E }, new[] { C, "A voice says: the story has been told.", E }, new[] { C, "A voice says: the story has been told.", E } },
 				},
 			};
 			rawNum = new int[seetNum];
