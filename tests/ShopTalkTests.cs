@@ -180,3 +180,137 @@ public class ShopTalkTests : GameTest
         Assert.Equal("t01", rec.main_id);
     }
 }
+
+// The script interpreter (GarvoZa.MojiScript) through L2System.runScriptLine, as the shop, talk and tablet scripts
+// reach it: a line is a run of [@command,arg,...] items; a jump ends the line and names the next row.
+public class MojiScriptTests : GameTest
+{
+    static L2System Title()
+    {
+        GameHost.Boot();
+        GameHost.Run(new[] { "420" });
+        return GameObject.Find("GameSystem").GetComponent<L2System>();
+    }
+
+    // Runs one line; returns whether it jumped, and the next sheet/id through next.
+    static bool Line(L2System sys, string line, out string next)
+    {
+        string sheet = "s0", id = "i0";
+        bool jumped = sys.runScriptLine(line, 0, 0, ref sheet, ref id);
+        next = sheet + "/" + id;
+        return jumped;
+    }
+
+    static short Flag(L2System sys, int sheet, int no)
+    {
+        short v = -1;
+        Assert.True(sys.getFlag(sheet, no, ref v));
+        return v;
+    }
+
+    // iff jumps when the flag compares true (=, &gt;, &lt;), runs on otherwise; an unknown operator or an unreadable
+    // flag never jumps; a jump ends the line, so what follows it does not run.
+    [Fact]
+    public void IffJumpsOnTheComparisonAndEndsTheLine()
+    {
+        L2System sys = Title();
+        sys.setFlagData(3, 20, 5);
+        string next;
+        Assert.True(Line(sys, "[@iff,3,20,=,5,talk00,a]", out next));
+        Assert.Equal("talk00/a", next);
+        Assert.True(Line(sys, "[@iff,3,20,&gt;,4,talk00,b]", out next));
+        Assert.Equal("talk00/b", next);
+        Assert.True(Line(sys, "[@iff,3,20,&lt;,6,talk00,c]", out next));
+        Assert.False(Line(sys, "[@iff,3,20,&lt;,5,talk00,c]", out next));
+        Assert.Equal("s0/i0", next);
+        Assert.False(Line(sys, "[@iff,3,20,>,4,talk00,d]", out next)); // only the entity form is an operator
+        Assert.False(Line(sys, "[@iff,3,9999,=,0,talk00,e]", out next)); // no such flag
+
+        Assert.True(Line(sys, "[@iff,3,20,=,5,talk00,f][@setfd,3,21,=,7]", out next));
+        Assert.Equal(0, Flag(sys, 3, 21));
+        Assert.True(Line(sys, "[@iff,3,20,=,0,talk00,g][@setfd,3,21,=,7][@iff,3,21,=,7,talk00,h]", out next));
+        Assert.Equal("talk00/h", next);
+    }
+
+    // The other jumps: iseq on an equipped item, isi on a held item, ifg on the coins.
+    [Fact]
+    public void IseqIsiAndIfgJumpOnEquipmentItemsAndCoins()
+    {
+        L2System sys = Title();
+        string next;
+        Assert.False(Line(sys, "[@iseq,Lamp,talk00,eq]", out next));
+        Assert.False(Line(sys, "[@isi,Lamp,talk00,have]", out next));
+        sys.setItem("Lamp", 1);
+        Assert.True(Line(sys, "[@isi,Lamp,talk00,have]", out next));
+        Assert.Equal("talk00/have", next);
+        sys.equipItem("Lamp");
+        Assert.True(Line(sys, "[@iseq,Lamp,talk00,eq]", out next));
+        Assert.Equal("talk00/eq", next);
+
+        sys.setItem("Gold", 50);
+        Assert.True(Line(sys, "[@ifg,&gt;,49,shop00,rich]", out next));
+        Assert.False(Line(sys, "[@ifg,&gt;,50,shop00,rich]", out next));
+    }
+
+    // setf reckons from the flag's value now (+, -, =) and queues the result: the flag changes when the queue runs,
+    // and a flag queued twice keeps its first value; setfd writes at once. A talk's first pass skips setf.
+    [Fact]
+    public void SetfQueuesUntilTheQueueRunsAndSetfdWritesAtOnce()
+    {
+        L2System sys = Title();
+        string next;
+        sys.setFlagData(3, 30, 10);
+        Line(sys, "[@setf,3,30,+,5][@setf,3,31,-,2][@setf,3,32,=,9]", out next);
+        Assert.Equal(10, Flag(sys, 3, 30));
+        Assert.Equal(0, Flag(sys, 3, 32));
+        sys.runToMojiScFlagQ();
+        Assert.Equal(15, Flag(sys, 3, 30));
+        Assert.Equal(-2, Flag(sys, 3, 31));
+        Assert.Equal(9, Flag(sys, 3, 32));
+
+        Line(sys, "[@setf,3,33,=,1][@setf,3,33,=,2]", out next);
+        sys.runToMojiScFlagQ();
+        Assert.Equal(1, Flag(sys, 3, 33));
+
+        Line(sys, "[@setfd,3,34,+,4][@setfd,3,34,+,4]", out next);
+        Assert.Equal(8, Flag(sys, 3, 34));
+
+        string sheet = "s0", id = "i0";
+        sys.runScriptLineFirst("[@setfd,3,35,=,1][@iff,3,34,=,8,talk00,x]", 0, 0, ref sheet, ref id);
+        Assert.Equal(0, Flag(sys, 3, 35));
+        Assert.Equal("x", id);
+    }
+
+    // sitm, branch2, branch3, p, exit and out hand their arguments to the callbacks in order; take gives the item at
+    // once, or queues it while a storyteller's script runs (KATARIBESCP); a missing number throws.
+    [Fact]
+    public void CommandsHandTheirArgumentsToTheCallbacksAndTakeGivesOrQueues()
+    {
+        L2System sys = Title();
+        string got = "", next;
+        sys.setMojiItemCallBack((tab, name, price, num) => { got += "sitm " + tab + " " + name + " " + (price + 1) + " " + num + ";"; return true; });
+        sys.setBranch2CallBack((s, m1, m2, j1, j2) => { got += "b2 " + string.Join(" ", s, m1, m2, j1, j2) + ";"; return true; });
+        sys.setBranch3CallBack((s, m1, m2, m3, j1, j2, j3) => { got += "b3 " + string.Join(" ", s, m1, m2, m3, j1, j2, j3) + ";"; return true; });
+        sys.setMojiPageCallBack(p => { got += "p " + p + ";"; return true; });
+        sys.setMojiExitCallBack(() => { got += "exit;"; return true; });
+        sys.setOutCallBack(() => { got += "out;"; return true; });
+        sys.setTakeCallBack((item, sheet) => { got += "take " + item + " " + sheet + ";"; return true; });
+
+        Assert.False(Line(sys, "[@sitm,itemText,Lamp,10,2][@branch2,talk00,a1,a2,y,n][@branch3,talk00,a1,a2,a3,j1,j2,j3][@p,t02][@exit][@out]", out next));
+        Assert.Equal("sitm itemText Lamp 11 2;b2 talk00 a1 a2 y n;b3 talk00 a1 a2 a3 j1 j2 j3;p t02;exit;out;", got);
+
+        got = "";
+        Line(sys, "[@take,Lamp,itemText,1]", out next);
+        Assert.Equal("take Lamp itemText;", got);
+        Assert.Equal(1, sys.getItemNum("Lamp"));
+
+        sys.setSysFlag(SYSTEMFLAG.KATARIBESCP);
+        Line(sys, "[@take,Vessel,itemText,1]", out next);
+        sys.delSysFlag(SYSTEMFLAG.KATARIBESCP);
+        Assert.Equal(0, sys.getItemNum("Vessel"));
+        sys.runToMojiScFlagQ();
+        Assert.Equal(1, sys.getItemNum("Vessel"));
+
+        Assert.Throws<System.FormatException>(() => Line(sys, "[@sitm,itemText,Egg]", out next));
+    }
+}
