@@ -131,8 +131,9 @@ namespace UnityEngine
         List<GameObject> Tree(bool includeInactive)
         {
             var list = new List<GameObject>();
-            // As in Unity, the object asked is searched even when inactive; its inactive children only with includeInactive.
-            if (includeInactive || activeInHierarchy) Collect(list, includeInactive); else list.Add(this);
+            // As in Unity, the object asked is searched even when inactive (its hierarchy hidden); below it, a child that is
+            // inactive itself (activeSelf false) is searched, with its subtree, only with includeInactive.
+            Collect(list, includeInactive);
             return list;
         }
 

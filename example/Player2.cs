@@ -1,0 +1,40 @@
+// The player's second host part: `item=<name>` in a key script gives the player an item the way a pickup hands it to
+// the game (L2System.setItem(name, 1)), e.g. `item=Shuriken` owns the shuriken with its first ammo; and the report of
+// what the status bar shows, the sub weapons in flight and the ammo.
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+public static partial class GameHost
+{
+    static bool PlayerToken(string token)
+    {
+        if (!token.StartsWith("item=")) return false;
+        Object.FindObjectOfType<L2Base.L2System>().setItem(token.Substring(5), 1);
+        return true;
+    }
+
+    // The status bar (weapon icons, sub weapon count digits, use item icon), the sub weapon ammo and the thrown weapons.
+    static void ReportPlayer2(StringBuilder sb)
+    {
+        L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
+        if (sys == null || sys.getPlayer() == null) return;
+        short pepper = 0;
+        sys.getFlag(0, "Pepper-b", ref pepper);
+        sb.AppendLine("sub ammo: " + sys.getSubWeaponNum(sys.getSubWeaponBullet()) + ", Pepper-b " + pepper);
+        GameObject bar = GameObject.Find("statusCanvas");
+        if (bar != null && bar.activeInHierarchy)
+        {
+            Transform items = bar.transform.Find("status_Item base");
+            string Icon(string path) { SpriteRenderer r = items.Find(path).GetComponent<SpriteRenderer>(); return r.enabled && r.sprite != null ? r.sprite.name : "-"; }
+            Transform count = items.Find("status_sub Base");
+            string digits = count.gameObject.activeInHierarchy
+                ? string.Concat(count.GetComponentsInChildren<SpriteRenderer>().Where(r => r.enabled && r.sprite != null).Select(r => r.sprite.name.Replace("number_10", "/").Replace("number_", "")))
+                : "";
+            string use = string.Join(",", items.Find("status_item").GetComponentsInChildren<SpriteRenderer>().Where(r => r.enabled).Select(r => r.name));
+            sb.AppendLine("status bar: main " + Icon("status_weapon") + ", sub " + Icon("status_subweapon") + " " + digits + ", use " + (use == "" ? "-" : use));
+        }
+        foreach (SubWeaponBase w in Object.FindObjectsOfType<SubWeaponBase>())
+            sb.AppendLine("thrown " + w.name + ": x " + w.transform.position.x.ToString("0.#") + ", y " + w.transform.position.y.ToString("0.#"));
+    }
+}
