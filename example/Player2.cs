@@ -34,6 +34,12 @@ public static partial class GameHost
             string use = string.Join(",", items.Find("status_item").GetComponentsInChildren<SpriteRenderer>().Where(r => r.enabled).Select(r => r.name));
             sb.AppendLine("status bar: main " + Icon("status_weapon") + ", sub " + Icon("status_subweapon") + " " + digits + ", use " + (use == "" ? "-" : use));
         }
+        GameObject gameOver = GameObject.Find("GameoverCanvas(Clone)");
+        if (gameOver != null && gameOver.activeInHierarchy)
+        {
+            TMPro.TMP_Text cont = gameOver.transform.Find("GameOverAnime/texts/continueText").GetComponent<TMPro.TMP_Text>();
+            sb.AppendLine("game over: " + (cont.color == new Color(0.5f, 0.5f, 0.5f, 1f) ? "continue greyed (no memory save)" : "continue offered"));
+        }
         foreach (SubWeaponBase w in Object.FindObjectsOfType<SubWeaponBase>())
             sb.AppendLine("thrown " + w.name + ": x " + w.transform.position.x.ToString("0.#") + ", y " + w.transform.position.y.ToString("0.#"));
     }

@@ -162,8 +162,17 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
         InformationPlay play = ListInformationPlay[AnimationNo];
         foreach (UserDataKey key in play.UserData)
             if (key.Frame >= from && key.Frame <= to)
-                FunctionUserData(gameObject, gameObject, key.PartsName, null, AnimationNo, play.FrameStart + key.Frame,
+                FunctionUserData(gameObject, Part(key.PartsName), key.PartsName, null, AnimationNo, play.FrameStart + key.Frame,
                     play.FrameStart + key.Frame, key.Data, false);
+    }
+
+    // The part that carries the user data (as SpriteStudio passes it: its hit boxes take the part's position and scale);
+    // the root when the animation names no part object of this root.
+    private GameObject Part(string name)
+    {
+        foreach (Transform t in GetComponentsInChildren<Transform>(true))
+            if (t.name == name) return t.gameObject;
+        return gameObject;
     }
 
     private void Update()
