@@ -14,6 +14,7 @@ public static partial class GameHost
     static readonly Dictionary<int, string> FieldScenes = new Dictionary<int, string>
     {
         { 32, "field01" },
+        { 2, "field02" }, // the gate test field (player2)
     };
 
     // What a field scene holds: the objects the code finds there by name or as Camera.main.

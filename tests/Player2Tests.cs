@@ -107,4 +107,25 @@ public class Player2Tests : GameTest
         GameHost.Run(new[] { "Z", "200" });
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
     }
+
+    // Job (gate): up in a door gate (AnchorGateZ, field 2, anchor 1) loads field02 through L2SystemCore.setJumpPosition
+    // and changeFieldSceane, and the player stands at that field's anchor 1 ("Door", x 150) on its floor.
+    [Fact]
+    public void UpInAnAnchorGateLoadsTheNextFieldAtItsAnchor()
+    {
+        NewGame("place=Player2/AnchorGate@60,100", "2", "Right:20", "5", "Up", "200");
+        Assert.Equal("field02", SceneManager.GetActiveScene().name);
+        NewPlayer player = sys.getPlayer();
+        Assert.Equal(150f, player.transform.position.x, 3);
+        Assert.Equal(100f, player.transform.position.y, 3);
+        Assert.Equal("Hall", Object.FindObjectOfType<BGScrollSystem>().getCurrentView().DebugViewName);
+    }
+
+    // Rule: standing in the gate without pressing up, or pressing up beside it, stays in the field.
+    [Fact]
+    public void TheGateNeedsUpInsideIt()
+    {
+        NewGame("place=Player2/AnchorGate@60,100", "2", "Right:20", "60", "Left:20", "Up", "100");
+        Assert.Equal("field01", SceneManager.GetActiveScene().name);
+    }
 }
