@@ -162,6 +162,7 @@ public static partial class GameHost
             if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
         ReportTitle(sb);
         ReportPlayer(sb);
+        ReportSave(sb);
         return sb.ToString();
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using L2Base;
@@ -8,13 +9,14 @@ using Xunit;
 
 // Save and load (L2IO.L2SaveAndLoad): slot files under Save/, the memory slot 15, the system files under System/ and
 // Config/, the error paths, the present-key check. Each test starts on a fresh persistent data folder (GameTest); a
-// "second run" is a second GameHost.Boot on the same folder. Until a field scene is hosted, the player that a field
-// would hold is an inactive NewPlayer placed at a position (memSave reads its z), and the holy tablet is a
-// HolyTabretScript on an object at the tablet's position.
+// "second run" is a second GameHost.Boot on the same folder. The game is played as the start command plays it: New
+// game into field01, a holy tablet (Resources/Save/HolyTablet) placed 100 to the west of the player, a walk into its
+// area, Up for the save menu.
 public class SaveTests : GameTest
 {
     static L2System Sys => GameObject.Find("GameSystem").GetComponent<L2System>();
     static string Data => Application.persistentDataPath;
+    static string Slot0 => Path.Combine(Data, "Save", "Lamulana2_0.dat");
 
     static L2System BootToTitle()
     {
@@ -23,29 +25,32 @@ public class SaveTests : GameTest
         return Sys;
     }
 
-    static void PlacePlayer(L2System sys, Vector3 pos)
+    // New game from the title (the player lands at x 0 on the floor), and the field's holy tablet at x -100.
+    static L2System NewGameWithTablet()
     {
-        GameObject go = new GameObject("Player");
-        go.SetActive(false);
-        go.transform.position = pos;
-        sys.setPLayer(go.AddComponent<NewPlayer>());
+        GameHost.Run(new[] { "Z", "300", "place=Save/HolyTablet@-100,120" });
+        return Sys;
     }
 
-    static HolyTabretScript Tablet(L2System sys, Vector3 pos, int warpPointNo)
+    // Walks left into the tablet's area, presses Up (ScanSymbolScript opens the save menu through HolyTabretScript)
+    // and, once the menu's frame has opened, OK saves to the selected (first empty) slot.
+    static void SaveAtTablet()
     {
-        GameObject go = new GameObject("HolyTablet");
-        go.transform.position = pos;
-        HolyTabretScript tablet = go.AddComponent<HolyTabretScript>();
-        tablet.warpPointNo = warpPointNo;
-        tablet.setL2System(sys);
-        return tablet;
+        GameHost.Run(new[] { "Left:25", "Up", "80", "Z", "30" });
     }
 
-    // The save menu opened at a tablet: its frame animation plays, then OK saves to the selected (first empty) slot.
-    static void SaveAtTablet(L2System sys, Vector3 pos, int warpPointNo)
+    static L2System MakeSlot0()
     {
-        Tablet(sys, pos, warpPointNo).openSaveMenu();
-        GameHost.Run(new[] { "80", "Z", "10" });
+        BootToTitle();
+        L2System sys = NewGameWithTablet();
+        SaveAtTablet();
+        return sys;
+    }
+
+    // The title's Load (its cursor starts there when a slot file exists): slot 0, "yes" to loading it.
+    static void LoadSlot0FromTheTitle()
+    {
+        GameHost.Run(new[] { "Z", "80", "Z", "10", "Left", "Z", "10" });
     }
 
     static short Flag(L2System sys, string sheet, string name)
@@ -55,63 +60,106 @@ public class SaveTests : GameTest
         return v;
     }
 
-    // Job: saving at a holy tablet writes the slot file: the mark, the version, the key seed, then the body encrypted
-    // with Angoukun under that seed; the menu says it saved and lists the slot with the tablet's place.
+    // Job: a save at the holy tablet in one run is loaded from the title's Load in a second run: the slot file holds
+    // the mark, the version and the key seed, then the body encrypted with Angoukun under that seed; the game comes
+    // back in field01 with the player at the tablet, and with the flags, items, HP and play time of the save.
     [Fact]
-    public void SaveAtAHolyTabletWritesTheSlotFileEncryptedUnderItsHeaderSeed()
+    public void ASaveAtTheTabletLoadedInASecondRunBringsBackScenePositionAndFlags()
     {
-        L2System sys = BootToTitle();
-        PlacePlayer(sys, new Vector3(640, 360, 0));
-        SaveAtTablet(sys, new Vector3(640, 360, 0), 4);
+        BootToTitle();
+        L2System sys = NewGameWithTablet();
+        sys.setFlagData("00system", "guardians", 3);
+        sys.setFlagData("02Items", "Holy Grail", 1);
+        sys.setPLayerHP(-7);
+        sys.setPlayTimes(new PLAYTIMES { playtime = 83, playtime_h = 1, playtime_m = 23, playtime_s = 45 }, 0);
+        int hp = sys.getSaveHpData();
+        SaveAtTablet();
+        Assert.Contains("text OneLineMes: <color=#ffffffff>Saved.</color>", GameHost.Report());
+        Assert.Equal(0, sys.getDataTitles()[0].data_location_No); // the tablet's warp point: field01
 
-        string path = Path.Combine(Data, "Save", "Lamulana2_0.dat");
-        Assert.True(File.Exists(path));
-        byte[] file = File.ReadAllBytes(path);
+        byte[] file = File.ReadAllBytes(Slot0);
         byte[] mark = System.Text.Encoding.Unicode.GetBytes(HeadMark.BriretixL2VerMark);
         Assert.Equal(mark, file.Take(mark.Length).ToArray());
         Assert.Equal(HeadMark.BriretixL2VerMark_version, BitConverter.ToInt32(file, mark.Length));
-        long seed = BitConverter.ToInt64(file, mark.Length + 4);
         Angoukun angou = new Angoukun();
-        angou.createAngouKey(seed);
+        angou.createAngouKey(BitConverter.ToInt64(file, mark.Length + 4));
         byte[] body = angou.hukugou(file.Skip(mark.Length + 12).ToArray());
-        Assert.NotNull(body);
         Assert.Equal(320000, body.Length);
         Assert.Equal(1, body[0]); // the slot header starts with isData = true
 
-        string report = GameHost.Report();
-        Assert.Contains("text OneLineMes: <color=#ffffffff>Saved.</color>", report);
-        Assert.True(sys.getDataTitles()[0].isData);
-        Assert.Equal(4, sys.getDataTitles()[0].data_location_No);
-        Assert.True(sys.isFileSaveData());
-    }
-
-    // Job: a save made in one run is loaded from the title's Load in a second run: the flags, items, HP and play
-    // time come back, and the load asks the core to jump to the saved scene with the player at the saved position.
-    [Fact]
-    public void ASaveLoadedFromTheTitleInASecondRunBringsBackFlagsItemsHpAndPlayTime()
-    {
-        L2System sys = BootToTitle();
-        PlacePlayer(sys, new Vector3(640, 360, 0));
-        sys.setFlagData("00system", "guardians", 3);
-        sys.setFlagData("02Items", "Holy Grail", 1);
-        sys.setPlayTimes(new PLAYTIMES { playtime = 83, playtime_h = 1, playtime_m = 23, playtime_s = 45 }, 0);
-        int hp = sys.getSaveHpData();
-        SaveAtTablet(sys, new Vector3(640, 360, 0), 4);
-        Assert.True(File.Exists(Path.Combine(Data, "Save", "Lamulana2_0.dat")));
-
         sys = BootToTitle();
         Assert.Equal(0, Flag(sys, "00system", "guardians"));
-        Assert.True(sys.isFileSaveData()); // the title's cursor starts on Load
-        GameHost.Run(new[] { "Z", "80", "Z", "10", "Left", "Z", "10" });
+        Assert.True(sys.isFileSaveData());
+        LoadSlot0FromTheTitle();
         Assert.Contains("text OneLineMes: <color=#ffffffff>Loaded.</color>", GameHost.Report());
         GameHost.Run(new[] { "Z", "60" });
 
+        Assert.Equal("field01", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Vector3 p = sys.getPlayer().transform.position;
+        Assert.Equal(-100f, p.x, 3);
+        Assert.Equal(100f, p.y, 3);
         Assert.Equal(3, Flag(sys, "00system", "guardians"));
         Assert.Equal(1, sys.getItemNum("Holy Grail"));
         Assert.Equal(hp, sys.getSaveHpData());
         Assert.Equal(1, sys.getPlayTImes().playtime_h);
         Assert.Equal(23, sys.getPlayTImes().playtime_m);
-        Assert.Equal(-3, sys.getL2SystemCore().AnchorNo); // the player goes exactly to the loaded position
+    }
+
+    // Rule: the slot file holds the flags bucket by bucket of their names' hash, so a slot saved by the start command
+    // in a process of its own loads here only if that hash is the same in every run; the flag the new game sets
+    // (00system no. 42) and the play time come back.
+    [Fact]
+    public void ASlotSavedByTheStartCommandInAnotherProcessLoads()
+    {
+        ProcessStartInfo start = new ProcessStartInfo("dotnet") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardOutput = true };
+        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
+        foreach (string token in "600 Z 300 place=Save/HolyTablet@-100,120 Left:25 Up 80 Z 30".Split(' ')) start.ArgumentList.Add(token);
+        start.Environment["PERSISTENT_DATA_PATH"] = Data;
+        using (Process run1 = Process.Start(start))
+        {
+            Assert.Contains("Saved.", run1.StandardOutput.ReadToEnd());
+            run1.WaitForExit();
+        }
+
+        L2System sys = BootToTitle();
+        short flag = -1;
+        Assert.True(sys.getFlag(0, 42, ref flag));
+        Assert.Equal(0, flag);
+        L2Menu.DataTitle slot = sys.getDataTitles()[0];
+        LoadSlot0FromTheTitle();
+        Assert.True(sys.getFlag(0, 42, ref flag));
+        Assert.Equal(1, flag);
+        Assert.Equal(slot.seconds, sys.getPlayTImes().playtime_s);
+        GameHost.Run(new[] { "Z", "60" });
+        Assert.Equal("field01", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    // Job: with the Holy Grail and the tablet's flag (HollyA0) the tablet memory-saves as the player stands in its
+    // area (without the Grail it refuses); back at the title (L2System.reInitSystem), Continue takes
+    // the memory save back: field01, the tablet's position and the flags as they were there.
+    [Fact]
+    public void AMemorySaveAtTheTabletIsTakenBackByTheTitlesContinue()
+    {
+        BootToTitle();
+        L2System sys = NewGameWithTablet();
+        GameHost.Run(new[] { "Left:25" });
+        Assert.False(sys.isMemSave()); // no Holy Grail yet
+
+        sys.setFlagData("02Items", "Holy Grail", 1);
+        sys.setFlagData("00system", "HollyA0", 1);
+        sys.setFlagData("00system", "guardians", 2);
+        GameHost.Run(new[] { "2" });
+        Assert.True(sys.isMemSave());
+        Assert.False(File.Exists(Path.Combine(Data, "Save", "Lamulana2_15.dat"))); // slot 15 lives in memory only
+
+        sys.setFlagData("00system", "guardians", 7);
+        sys.reInitSystem(true); // back to the title, as the game-over screen's "title" choice goes there
+        GameHost.Run(new[] { "200" });
+        Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        GameHost.Run(new[] { "Z", "100" }); // with a memory save the title's cursor starts on Continue
+        Assert.Equal("field01", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(-100f, sys.getPlayer().transform.position.x, 3);
+        Assert.Equal(2, Flag(sys, "00system", "guardians"));
     }
 
     // Runs frames one by one (no dialog is answered) until the report shows the text; returns whether it did.
@@ -130,35 +178,6 @@ public class SaveTests : GameTest
         byte[] b = File.ReadAllBytes(path);
         b[b.Length - offsetFromEnd] ^= 0x40;
         File.WriteAllBytes(path, b);
-    }
-
-    // Job: a memory save at a holy tablet (with the Holy Grail and the tablet's flag set) is taken back by the title's
-    // Continue: the flags as they were at the tablet return. Without the Holy Grail the tablet refuses.
-    [Fact]
-    public void MemorySaveAtATabletIsTakenBackByTheTitlesContinue()
-    {
-        L2System sys = BootToTitle();
-        PlacePlayer(sys, new Vector3(640, 360, 0));
-        HolyTabretScript tablet = Tablet(sys, new Vector3(640, 360, 0), 4);
-        tablet.memsaveParticle = tablet.gameObject.AddComponent<ParticleSystem>();
-        tablet.sheetNo = sys.SeetNametoNo("00system");
-        tablet.flagNo = 0; // "playtimeH" stands for the tablet's memory-save flag
-        sys.setFlagData("00system", "playtimeH", 1);
-
-        Assert.False(tablet.memorySave()); // no Holy Grail yet
-        Assert.False(sys.isMemSave());
-
-        sys.setFlagData("02Items", "Holy Grail", 1);
-        sys.setFlagData("00system", "guardians", 2);
-        Assert.True(tablet.memorySave());
-        Assert.True(sys.isMemSave());
-        Assert.False(File.Exists(Path.Combine(Data, "Save", "Lamulana2_15.dat"))); // slot 15 lives in memory only
-
-        sys.setFlagData("00system", "guardians", 7);
-        UnityEngine.Object.Destroy(sys.getPlayer().gameObject); // back at the title, no player is left
-        GameHost.Run(new[] { "Down", "Z", "30" }); // the title's cursor: Start -> Continue
-        Assert.Equal(2, Flag(sys, "00system", "guardians"));
-        Assert.Equal(-3, sys.getL2SystemCore().AnchorNo);
     }
 
     // Job: the system files are written when changed and read at the next start: book bits (system1), options
@@ -200,13 +219,11 @@ public class SaveTests : GameTest
     [Fact]
     public void LoadingASlotWhoseFileIsMissingShowsErr5()
     {
-        L2System sys = BootToTitle();
-        PlacePlayer(sys, new Vector3(640, 360, 0));
-        SaveAtTablet(sys, new Vector3(640, 360, 0), 4);
+        L2System sys = MakeSlot0();
 
         sys = BootToTitle();
-        File.Delete(Path.Combine(Data, "Save", "Lamulana2_0.dat"));
-        GameHost.Run(new[] { "Z", "80", "Z", "10", "Left", "Z", "10" });
+        File.Delete(Slot0);
+        LoadSlot0FromTheTitle();
         Assert.Equal(L2IOERR.FileNotFoundException, sys.getSaveLoadErrCode());
         Assert.Contains("Error err5.", GameHost.Report());
         Assert.False(sys.isLoadBuffinData());
@@ -217,10 +234,8 @@ public class SaveTests : GameTest
     [Fact]
     public void ATamperedSlotFileIsListedAsEmpty()
     {
-        L2System sys = BootToTitle();
-        PlacePlayer(sys, new Vector3(640, 360, 0));
-        SaveAtTablet(sys, new Vector3(640, 360, 0), 4);
-        string path = Path.Combine(Data, "Save", "Lamulana2_0.dat");
+        L2System sys = MakeSlot0();
+        string path = Slot0;
         Tamper(path, 1000);
         byte[] file = File.ReadAllBytes(path);
         int header = System.Text.Encoding.Unicode.GetByteCount(HeadMark.BriretixL2VerMark) + 4;
@@ -257,10 +272,8 @@ public class SaveTests : GameTest
     [Fact]
     public void ASlotFileWithAWrongHeaderIsRefusedWithErr11()
     {
-        L2System sys = BootToTitle();
-        PlacePlayer(sys, new Vector3(640, 360, 0));
-        SaveAtTablet(sys, new Vector3(640, 360, 0), 4);
-        string path = Path.Combine(Data, "Save", "Lamulana2_0.dat");
+        L2System sys = MakeSlot0();
+        string path = Slot0;
         byte[] file = File.ReadAllBytes(path);
         int markLength = System.Text.Encoding.Unicode.GetByteCount(HeadMark.BriretixL2VerMark);
         BitConverter.GetBytes(3).CopyTo(file, markLength);
@@ -268,14 +281,14 @@ public class SaveTests : GameTest
 
         sys = BootToTitle();
         Assert.True(sys.getDataTitles()[0].isData);
-        GameHost.Run(new[] { "Z", "80", "Z", "10", "Left", "Z", "10" });
+        LoadSlot0FromTheTitle();
         Assert.Equal(L2IOERR.unknown, sys.getSaveLoadErrCode());
         Assert.Contains("Error err11.", GameHost.Report());
         Assert.False(sys.isLoadBuffinData());
     }
 
     // Error path: answering "no" to the first run's config question, then "yes" to giving up saving, puts the game in
-    // no-save mode (errC15): no config or system file is written, and a save at a tablet shows errC13, writing nothing.
+    // no-save mode (errC15): no config or system file is written, and a save at the tablet in the field shows errC13, writing nothing.
     [Fact]
     public void NoSaveModeWritesNoFileAndTheSaveMenuShowsErrC13()
     {
@@ -289,8 +302,8 @@ public class SaveTests : GameTest
         L2System sys = Sys;
         Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
-        PlacePlayer(sys, new Vector3(640, 360, 0));
-        SaveAtTablet(sys, new Vector3(640, 360, 0), 4);
+        NewGameWithTablet();
+        SaveAtTablet();
         Assert.Contains("Error errC13.", GameHost.Report());
         Assert.Empty(Directory.GetFiles(Data, "*", SearchOption.AllDirectories));
     }

@@ -184,7 +184,7 @@ namespace Briretix
         {
             // Lookups hash the name the same way as getMyHash, which the bucket match assumes. A
             // null name throws.
-            int hashcode = ((object)name).GetHashCode();
+            int hashcode = L2FlagBase.nameHash(name);
             int headNo = (hashcode >> 24) & 0xFF;
 
             if(header[headNo] != null)
@@ -213,7 +213,7 @@ namespace Briretix
 
         public bool getData(string name, ref short flagdata)
         {
-            int hashcode = ((object)name).GetHashCode();
+            int hashcode = L2FlagBase.nameHash(name);
             int headNo = (hashcode >> 24) & 0xFF;            
 
             if(header[headNo] != null)
@@ -243,7 +243,7 @@ namespace Briretix
 
         public bool setFlagData(string name, short data)
         {
-            int hashcode = ((object)name).GetHashCode();
+            int hashcode = L2FlagBase.nameHash(name);
             int headNo = (hashcode >> 24) & 0xFF;
 
             if (bfcb != null)
@@ -278,7 +278,7 @@ namespace Briretix
 
         public bool reSetFlagData(string name)
         {
-            int hashcode = ((object)name).GetHashCode();
+            int hashcode = L2FlagBase.nameHash(name);
             int headNo = (hashcode >> 24) & 0xFF;
 
             if (header[headNo] != null)
@@ -308,7 +308,7 @@ namespace Briretix
 
         public int getDataNo(string name)
         {
-            int hashcode = ((object)name).GetHashCode();
+            int hashcode = L2FlagBase.nameHash(name);
             int headNo = (hashcode >> 24) & 0xFF;
 
             if (header[headNo] != null)

@@ -42,7 +42,7 @@ namespace L2Flag
 			// run and the else branch sets the name and hash.
 			if (this.flagName != null)
 			{
-				myHash = flagName.GetHashCode();
+				myHash = nameHash(flagName);
 			}
 			else
 			{
@@ -67,10 +67,23 @@ namespace L2Flag
 		/// <param name="name"></param>
 		public void setFlagName(string name)
 		{
-			// The hash comes from string.GetHashCode, which can differ between runtimes, so it
-			// should not be written to save data.
-			myHash = name.GetHashCode();
+			// The hash picks the flag's bucket, and the save data is written bucket by bucket, so it
+			// must be the same in every run (nameHash).
+			myHash = nameHash(name);
 			this.flagName = name;
+		}
+		/// <summary>
+		/// The name's hash as Mono's string.GetHashCode gave it, the same in every run (on .NET the
+		/// string hash changes from run to run, and the save file's flag buckets follow the hash).
+		/// </summary>
+		public static int nameHash(string name)
+		{
+			int h = 0;
+			for (int i = 0; i < name.Length; i++)
+			{
+				h = (h << 5) - h + name[i];
+			}
+			return h;
 		}
 	}
 

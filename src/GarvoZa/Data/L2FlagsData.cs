@@ -3,7 +3,7 @@
 namespace GarvoZa {
 	public partial class L2FlagsData : GarvoZaBaseClass {
 		public L2FlagsData() {
-			seetName = new string[] { "00system", "01View", "02Items", "03event", "04", "05", "06", "07", "08", "09", "10", "11map", "12", "13", "14", "15", "16", "17", "18", "19", "20book", "21itempot", "22", "23", "24record", "25clear" };
+			seetName = new string[] { "00system", "01View", "02Items", "03event", "04", "05", "06", "07", "08", "09", "10", "11map", "12", "13", "14", "15", "16", "17", "18", "19tablet", "20book", "21itempot", "22", "23", "24record", "25clear" };
 			seetNum = seetName.Length;
 			cellData = new string[][][][] {
 				new string[][][] {
@@ -487,6 +487,7 @@ namespace GarvoZa {
 				},
 				new string[][][] {
 					new[] { new[] { "Name" }, new[] { "Value" }, new[] { "Memo" } },
+					new[] { new[] { "dummy1" }, new[] { "0" }, new[] { "" } },
 				},
 				new string[][][] {
 					new[] { new[] { "Name" }, new[] { "Value" }, new[] { "Memo" } },
