@@ -165,6 +165,7 @@ public static partial class GameHost
         ReportPlayer(sb);
         ReportPlayer2(sb);
         ReportShopTalk(sb);
+        ReportSave(sb);
         return sb.ToString();
     }
 }

@@ -487,6 +487,7 @@ namespace GarvoZa {
 				},
 				new string[][][] {
 					new[] { new[] { "Name" }, new[] { "Value" }, new[] { "Memo" } },
+					new[] { new[] { "dummy1" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "tablet00" }, new[] { "0" }, new[] { "" } },
 				},
 				new string[][][] {
