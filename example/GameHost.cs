@@ -103,6 +103,7 @@ public static partial class GameHost
             if (WaitSeconds(token)) continue;
             int frames;
             if (RestToken(token)) continue;
+            if (MenuToken(token)) continue;
             if (Hold(token)) continue;
             if (!int.TryParse(token, out frames)) { Press(ParseKey(token)); continue; }
             for (int i = 0; i < frames && !Application.quitRequested; i++)
@@ -162,6 +163,7 @@ public static partial class GameHost
             if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
         ReportTitle(sb);
         ReportPlayer(sb);
+        ReportMenus(sb);
         return sb.ToString();
     }
 }
