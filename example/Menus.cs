@@ -35,5 +35,14 @@ public static partial class GameHost
             if (item.isEquipableItem() && sys.isEquipItem(item.getItemId())) equipped.Append(equipped.Length > 0 ? ", " : "").Append(item.getItemId());
         }
         if (equipped.Length > 0) sb.AppendLine("equipped: " + equipped);
+        for (int set = 0; set < 3; set++) // the software sets (L2System.setSoftLive), the active one marked
+        {
+            bool[] live = sys.getSoftLive(set);
+            StringBuilder softs = new StringBuilder();
+            for (int i = 0; i < live.Length; i++)
+                if (live[i]) softs.Append(softs.Length > 0 ? ", " : "").Append(L2SystemCore.getItemData((ItemDatabaseSystem.ItemNames)(77 + i)).getItemId());
+            if (softs.Length > 0 || set == sys.isNowSoftSet())
+                sb.AppendLine("soft set " + set + (set == sys.isNowSoftSet() ? " (active)" : "") + ": " + softs);
+        }
     }
 }

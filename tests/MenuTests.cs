@@ -58,4 +58,26 @@ public class MenuTests : GameTest
             "Right", "5", "Right", "5", "Right", "5", "Right", "5", "Right", "5", "Right", "5", "Z", "10");
         Assert.False(sys.isEquipItem("Feather"));
     }
+
+    // Job (software): on the App page Z installs the software under the cursor into the active set within the
+    // 1000 memory of the MSX (L2System.setSoftLive); La-Mulana (400) no longer fits beside La-Mulana2 (700) and is
+    // refused; up to the set tabs, right to set 1, and there it fits and is worn while set 1 is active.
+    [Fact]
+    public void SoftwareGoesIntoTheActiveSetWithinTheMemoryAndWhatDoesNotFitIsRefused()
+    {
+        L2System sys = Field("item=Xelputter", "item=La-Mulana", "item=La-Mulana2", "F2", "120", "S", "40",
+            "Down", "5", "Down", "5", "Down", "5", "Left", "5", "Z", "30");
+        string report = GameHost.Report();
+        Assert.Contains("text menu_text0: 720", report);
+        Assert.Contains("soft set 0 (active): Xelputter, La-Mulana2", report);
+        GameHost.Run(new[] { "Left", "5", "Z", "30" });
+        Assert.Contains("text menu_text3: <color=#ffffffff>Software: La-Mulana.</color>", GameHost.Report());
+        Assert.False(sys.isSoftLive(0, ItemDatabaseSystem.ItemNames.LaMulana));
+        GameHost.Run(new[] { "Up", "5", "Up", "5", "Up", "5", "Up", "5", "Right", "5", "Down", "5", "Down", "5", "Down", "5",
+            "Down", "5", "Z", "30", "X", "80" });
+        Assert.Equal(1, sys.isNowSoftSet());
+        Assert.True(sys.isSoftLive(1, ItemDatabaseSystem.ItemNames.LaMulana));
+        Assert.True(sys.isEquipItem("La-Mulana"));
+        Assert.False(sys.isEquipItem("La-Mulana2"));
+    }
 }

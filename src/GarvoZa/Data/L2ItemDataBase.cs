@@ -241,6 +241,7 @@ namespace GarvoZa {
 					new[] { new[] { "Future DC" }, new[] { "" }, new[] { C, "Software: Future DC.", E }, new[] { C, "Software: Future DC.", E }, new[] { C, "Software: Future DC.", E } },
 					new[] { new[] { "La-Mulana" }, new[] { "" }, new[] { C, "Software: La-Mulana.", E }, new[] { C, "Software: La-Mulana.", E }, new[] { C, "Software: La-Mulana.", E } },
 					new[] { new[] { "La-Mulana2" }, new[] { "" }, new[] { C, "Software: La-Mulana2.", E }, new[] { C, "Software: La-Mulana2.", E }, new[] { C, "Software: La-Mulana2.", E } },
+					new[] { new[] { "Xelputter" }, new[] { "" }, new[] { C, "Software: Xelputter.", E }, new[] { C, "Software: Xelputter.", E }, new[] { C, "Software: Xelputter.", E } },
 				},
 				new string[][][] {
 					new[] { new[] { "ID" }, new[] { "Script" }, new[] { "", "jpn", "" }, new[] { "", "eng", "" }, new[] { "", "chi", "" } },

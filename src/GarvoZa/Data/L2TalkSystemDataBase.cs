@@ -165,6 +165,10 @@ namespace GarvoZa {
 					new[] { new[] { "titleBook" }, new[] { "" }, new[] { C, "Book", E }, new[] { C, "Book", E }, new[] { C, "Book", E } },
 					new[] { new[] { "titleExit" }, new[] { "" }, new[] { C, "Exit", E }, new[] { C, "Exit", E }, new[] { C, "Exit", E } },
 					new[] { new[] { "titleSystem" }, new[] { "" }, new[] { C, "System", E }, new[] { C, "System", E }, new[] { C, "System", E } },
+					new[] { new[] { "softType1" }, new[] { "" }, new[] { C, "Type: tool", E }, new[] { C, "Type: tool", E }, new[] { C, "Type: tool", E } },
+					new[] { new[] { "softType2" }, new[] { "" }, new[] { C, "Type: reader", E }, new[] { C, "Type: reader", E }, new[] { C, "Type: reader", E } },
+					new[] { new[] { "softType3" }, new[] { "" }, new[] { C, "Type: guide", E }, new[] { C, "Type: guide", E }, new[] { C, "Type: guide", E } },
+					new[] { new[] { "softType4" }, new[] { "" }, new[] { C, "Type: game", E }, new[] { C, "Type: game", E }, new[] { C, "Type: game", E } },
 				},
 				new string[][][] {
 					new[] { new[] { "ID" }, new[] { "Script" }, new[] { "", "jpn", "" }, new[] { "", "eng", "" }, new[] { "", "chi", "" } },
