@@ -8,8 +8,17 @@ public static partial class GameHost
 {
     // `item=<id>` or `item=<id>*<n>` gives n (default 1) of an item by its item id (e.g. `item=Feather`,
     // `item=Xelputter`, `item=Gold*50`), as picking it up would.
+    // `read=<sheet>/<id>` reads a stone tablet's text (sheet and row of the tablet text database, e.g.
+    // `read=tablet00/t01`) as a scanned tablet opens it (L2System.setSekihiMenu); V there transcribes it with TextTrax.
     static bool MenuToken(string token)
     {
+        if (token.StartsWith("read="))
+        {
+            string[] at = token.Substring(5).Split('/');
+            L2Base.L2System l2 = Object.FindObjectOfType<L2Base.L2System>();
+            l2.setSekihiMenu(true, at[0], at[1], l2.getNowLangage(), 0, 0, null);
+            return true;
+        }
         if (!token.StartsWith("item=")) return false;
         string[] parts = token.Substring(5).Split('*');
         L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
@@ -35,6 +44,13 @@ public static partial class GameHost
             if (item.isEquipableItem() && sys.isEquipItem(item.getItemId())) equipped.Append(equipped.Length > 0 ? ", " : "").Append(item.getItemId());
         }
         if (equipped.Length > 0) sb.AppendLine("equipped: " + equipped);
+        int records = 0; // the transcribed records (BUNSYOEMON), walked along their chain as the record pages do
+        for (int no = sys.getStartBunsyouemon(); no != -1; )
+        {
+            L2Menu.BUNSYOEMON b;
+            if (sys.getBunsyouemon(ref no, out b)) records++;
+        }
+        if (records > 0) sb.AppendLine("records: " + records);
         for (int set = 0; set < 3; set++) // the software sets (L2System.setSoftLive), the active one marked
         {
             bool[] live = sys.getSoftLive(set);

@@ -80,4 +80,35 @@ public class MenuTests : GameTest
         Assert.True(sys.isEquipItem("La-Mulana"));
         Assert.False(sys.isEquipItem("La-Mulana2"));
     }
+
+    // Job (records): with TextTrax installed, V at a read tablet opens the record writer (RecordWriteMenu) and Z writes
+    // the tablet's text as a record; the Text page (RecordReadMenu) lists it with its place, Z reads it, and right
+    // (delete), Z, left (yes), Z deletes it.
+    [Fact]
+    public void ATabletsTextIsWrittenAsARecordThenReadAndDeletedOnTheTextPage()
+    {
+        string[] install = { "item=TextTrax", "F2", "120", "S", "40", "Z", "30", "X", "80" };
+        Field(install);
+        GameHost.Run(new[] { "read=tablet00/t01", "120", "V", "60", "Z", "30", "Z", "30", "X", "60", "F2", "120", "S", "40", "S", "40" });
+        string report = GameHost.Report();
+        Assert.Contains("menu: open, page text", report);
+        Assert.Contains("records: 1", report);
+        Assert.Contains("text PlaceText: Area field01:West room Tablet", report);
+        GameHost.Run(new[] { "Z", "30" });
+        report = GameHost.Report();
+        Assert.Contains("text MainText: <color=#ffffffff>Words carved in stone (t01).</color>", report);
+        Assert.DoesNotContain("PlaceText", report);
+        GameHost.Run(new[] { "Z", "30", "Right", "5", "Z", "30", "Left", "5", "Z", "30" });
+        Assert.DoesNotContain("records:", GameHost.Report());
+    }
+
+    // Rule: without TextTrax, V at a tablet writes nothing.
+    [Fact]
+    public void WithoutTextTraxATabletCannotBeTranscribed()
+    {
+        Field("read=tablet00/t01", "120", "V", "60", "Z", "30");
+        string report = GameHost.Report();
+        Assert.DoesNotContain("records:", report);
+        Assert.DoesNotContain("text OpenText: Write", report);
+    }
 }

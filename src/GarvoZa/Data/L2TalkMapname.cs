@@ -4,7 +4,7 @@ namespace GarvoZa {
 		private const string C = "<color=#ffffffff>";
 		private const string E = "</color>";
 		public L2TalkMapname() {
-			seetName = new string[] { "field", "fieldname" };
+			seetName = new string[] { "field", "fieldname", "field01" };
 			seetNum = seetName.Length;
 			cellData = new string[][][][] {
 				new string[][][] {
@@ -82,6 +82,11 @@ namespace GarvoZa {
 					new[] { new[] { "fieldBoss" }, new[] { "" }, new[] { C, "Area fieldBoss", E }, new[] { C, "Area fieldBoss", E }, new[] { C, "Area fieldBoss", E } },
 					new[] { new[] { "fieldBossL" }, new[] { "" }, new[] { C, "Area fieldBossL", E }, new[] { C, "Area fieldBossL", E }, new[] { C, "Area fieldBossL", E } },
 					new[] { new[] { "Title" }, new[] { "" }, new[] { C, "Area Title", E }, new[] { C, "Area Title", E }, new[] { C, "Area Title", E } },
+				},
+				new string[][][] {
+					new[] { new[] { "ID" }, new[] { "Script" }, new[] { "", "jpn", "" }, new[] { "", "eng", "" }, new[] { "", "chi", "" } },
+					new[] { new[] { "rName0" }, new[] { "" }, new[] { C, "West room", E }, new[] { C, "West room", E }, new[] { C, "West room", E } },
+					new[] { new[] { "rName1" }, new[] { "" }, new[] { C, "East room", E }, new[] { C, "East room", E }, new[] { C, "East room", E } },
 				},
 			};
 			rawNum = new int[seetNum];
