@@ -51,13 +51,13 @@ public static partial class GameHost
             if (sys.getBunsyouemon(ref no, out b)) records++;
         }
         if (records > 0) sb.AppendLine("records: " + records);
-        for (int set = 0; set < 3; set++) // the software sets (L2System.setSoftLive), the active one marked
+        for (int set = 0; set < 3; set++) // the software sets holding software (L2System.setSoftLive), the active one marked
         {
             bool[] live = sys.getSoftLive(set);
             StringBuilder softs = new StringBuilder();
             for (int i = 0; i < live.Length; i++)
                 if (live[i]) softs.Append(softs.Length > 0 ? ", " : "").Append(L2SystemCore.getItemData((ItemDatabaseSystem.ItemNames)(77 + i)).getItemId());
-            if (softs.Length > 0 || set == sys.isNowSoftSet())
+            if (softs.Length > 0)
                 sb.AppendLine("soft set " + set + (set == sys.isNowSoftSet() ? " (active)" : "") + ": " + softs);
         }
     }

@@ -111,4 +111,33 @@ public class MenuTests : GameTest
         Assert.DoesNotContain("records:", report);
         Assert.DoesNotContain("text OpenText: Write", report);
     }
+
+    // Job (pause): F1 opens the pause screen (L2Menu.PauseMenu) with the field's name; X closes it and the player
+    // walks again.
+    [Fact]
+    public void F1OpensThePauseScreenWithTheFieldNameAndXClosesIt()
+    {
+        L2System sys = Field("F1", "120");
+        string report = GameHost.Report();
+        Assert.Contains("pause: open", report);
+        Assert.Contains("text FieldText: Area field01", report);
+        GameHost.Run(new[] { "X", "80" });
+        Assert.Equal(OPENMENU.close, sys.isOpenPause());
+        Assert.Equal(NewPlayer.PLAYER_MST.WALK, sys.getPlayer().getSta());
+    }
+
+    // Job (pages): with R Book, Mantra, Research, Enga Musica and Skull installed, S slides through every page they
+    // make live, in the tab order, and back round to the item page.
+    [Fact]
+    public void InstalledSoftwareMakesItsPagesLiveInTheTabOrder()
+    {
+        Field("item=R Book", "item=Mantra", "item=Research", "item=Enga Musica", "item=Skull", "F2", "120", "S", "40",
+            "Z", "20", "Right", "5", "Z", "20", "Down", "5", "Left", "5", "Left", "5", "Left", "5", "Z", "20", "Left", "5", "Z", "20",
+            "Down", "5", "Left", "5", "Z", "20");
+        foreach (string page in new[] { "mantra", "music", "book", "report", "skull", "config", "item" })
+        {
+            GameHost.Run(new[] { "S", "40" });
+            Assert.Contains("menu: open, page " + page, GameHost.Report());
+        }
+    }
 }
