@@ -103,7 +103,7 @@ public static partial class GameHost
             if (WaitSeconds(token)) continue;
             int frames;
             if (RestToken(token)) continue;
-            if (PlayerToken(token)) continue;
+            if (MenuToken(token)) continue;
             if (Hold(token)) continue;
             if (!int.TryParse(token, out frames)) { Press(ParseKey(token)); continue; }
             for (int i = 0; i < frames && !Application.quitRequested; i++)
@@ -166,6 +166,7 @@ public static partial class GameHost
         ReportPlayer2(sb);
         ReportShopTalk(sb);
         ReportSave(sb);
+        ReportMenus(sb);
         return sb.ToString();
     }
 }

@@ -1,19 +1,11 @@
-// The player's second host part: `item=<name>` in a key script gives the player an item the way a pickup hands it to
-// the game (L2System.setItem(name, 1)), e.g. `item=Shuriken` owns the shuriken with its first ammo; and the report of
-// what the status bar shows, the sub weapons in flight and the ammo.
+// The player's second host part: the report of what the status bar shows, the sub weapons in flight and the ammo
+// (`item=Shuriken` in a key script, example/Menus.cs, owns the shuriken with its first ammo).
 using System.Linq;
 using System.Text;
 using UnityEngine;
 
 public static partial class GameHost
 {
-    static bool PlayerToken(string token)
-    {
-        if (!token.StartsWith("item=")) return false;
-        Object.FindObjectOfType<L2Base.L2System>().setItem(token.Substring(5), 1);
-        return true;
-    }
-
     // The status bar (weapon icons, sub weapon count digits, use item icon), the sub weapon ammo and the thrown weapons.
     static void ReportPlayer2(StringBuilder sb)
     {
