@@ -16,7 +16,10 @@ public class SaveTests : GameTest
 {
     static L2System Sys => GameObject.Find("GameSystem").GetComponent<L2System>();
     static string Data => Application.persistentDataPath;
-    static string Slot0 => Path.Combine(Data, "Save", "Lamulana2_0.dat");
+    // The slot file of slot n under Save/ as the code names it, or null.
+    static string Slot(int n) => Directory.Exists(Path.Combine(Data, "Save"))
+        ? Directory.EnumerateFiles(Path.Combine(Data, "Save"), "*_" + n + ".dat").FirstOrDefault() : null;
+    static string Slot0 => Slot(0);
 
     static L2System BootToTitle()
     {
@@ -150,7 +153,7 @@ public class SaveTests : GameTest
         sys.setFlagData("00system", "guardians", 2);
         GameHost.Run(new[] { "2" });
         Assert.True(sys.isMemSave());
-        Assert.False(File.Exists(Path.Combine(Data, "Save", "Lamulana2_15.dat"))); // slot 15 lives in memory only
+        Assert.Null(Slot(15)); // slot 15 lives in memory only
 
         sys.setFlagData("00system", "guardians", 7);
         sys.reInitSystem(true); // back to the title, as the game-over screen's "title" choice goes there

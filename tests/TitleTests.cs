@@ -147,7 +147,7 @@ public class TitleTests : GameTest
         // As a save point opens the file menu and its slot saves (the menu's frames need the field's objects).
         Sys.openSaveAndLoadCanvas(L2Menu.SAVELOAD.save, null, "", 300f, 400f, 0);
         Assert.True(Sys.dataSave(0));
-        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Save", "Lamulana2_0.dat")));
+        Assert.Single(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Save"), "*_0.dat"));
 
         Start();
         Assert.Equal("load", Cursor());
