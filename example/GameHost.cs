@@ -167,6 +167,7 @@ public static partial class GameHost
         ReportShopTalk(sb);
         ReportSave(sb);
         ReportMenus(sb);
+        ReportRest2(sb);
         return sb.ToString();
     }
 }

@@ -132,7 +132,21 @@ namespace UnityEngine
                     foreach (var x in l) nl.Add(Remap(x, null, map));
                     return nl;
             }
+            if (v.GetType().IsSerializable && !v.GetType().IsValueType && v.GetType().GetConstructor(Type.EmptyTypes) != null)
+                return CopySerializable(v, map);
             return v.GetType().IsValueType ? v : own ?? v;
+        }
+
+        // As Unity serializes a [Serializable] class held in a component: the copy is a new instance (its own field
+        // initializers run) holding copies of the serialized fields (public or [SerializeField]); the rest start fresh.
+        static object CopySerializable(object v, Dictionary<Object, Object> map)
+        {
+            object copy = Activator.CreateInstance(v.GetType());
+            for (Type t = v.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsNotSerialized)
+                        f.SetValue(copy, Remap(f.GetValue(v), f.GetValue(copy), map));
+            return copy;
         }
 
         static void ForEachIndex(Array a, Func<object, object> f)
