@@ -126,3 +126,35 @@ public class Rest2Tests : GameTest
         Assert.DoesNotContain("You found something.", GameHost.Report());
     }
 }
+
+public class GameOverContinueTests : GameTest
+{
+    // Job (game over): after a memory save at the holy tablet (Holy Grail and HollyA0 held), the player walks off and
+    // dies; the game over menu offers Continue first: OK fades out, loads the memory save (L2System.memLoad) and
+    // puts the player back into field01 at the tablet with full HP and the flags as they were at the save.
+    [Fact]
+    public void ContinueAfterGameOverTakesTheMemorySaveBack()
+    {
+        GameHost.Boot();
+        GameHost.Run(new[] { "600", "Z", "300", "place=Save/HolyTablet@-100,120" });
+        L2System sys = Object.FindObjectOfType<L2System>();
+        sys.setFlagData("02Items", "Holy Grail", 1);
+        sys.setFlagData("00system", "HollyA0", 1);
+        sys.setFlagData(3, 40, 3);
+        GameHost.Run(new[] { "Left:25", "2" });
+        Assert.True(sys.isMemSave());
+        sys.setFlagData(3, 40, 9);
+        GameHost.Run(new[] { "place=Player2/DeadlyArea@60,110", "2", "Right:60", "300" });
+        Assert.Equal(NewPlayer.PLAYER_MST.DEAD, sys.getPlayer().getSta());
+        Assert.Contains("GAME OVER", GameHost.Report());
+        GameHost.Run(new[] { "Z", "200" });
+        Assert.Equal("field01", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        NewPlayer player = sys.getPlayer();
+        Assert.Equal(-100f, player.transform.position.x, 3);
+        Assert.NotEqual(NewPlayer.PLAYER_MST.DEAD, player.getSta());
+        Assert.Equal(32, sys.getPlayerHP()); // full: 32 display units of 3200
+        short v = -1;
+        Assert.True(sys.getFlag(3, 40, ref v));
+        Assert.Equal(3, v);
+    }
+}
