@@ -42,7 +42,7 @@ public static partial class GameHost
         flashMask.AddComponent<MeshRenderer>();
         GameObject warpScreen = NewObject("WarpMenuScreen", camera.transform);
         foreach (string name in new[] { "maskT", "maskB" }) NewObject(name, camera.transform);
-        NewObject("DropItemGenerator", systemMain.transform).AddComponent<DropItemGeneratorScript>();
+        AddDropItemGenerator(systemMain.transform);
         GameObject gameSystem = NewObject("GameSystem", systemMain.transform); // kept across scene loads with SystemMain
 
         core = AddCore(systemMain);
@@ -162,6 +162,7 @@ public static partial class GameHost
             if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
         ReportTitle(sb);
         ReportPlayer(sb);
+        ReportEnemies(sb);
         return sb.ToString();
     }
 }

@@ -47,7 +47,7 @@ public static partial class GameHost
 
     public static GameObject Place(string prefabPath, Vector3 position)
     {
-        GameObject prefab = Resources.Load<GameObject>(prefabPath);
+        GameObject prefab = LoadPlaceable(prefabPath);
         if (prefab == null) throw new ArgumentException("no prefab Resources/" + prefabPath);
         prefab.SetActive(false);
         GameObject go = UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity);

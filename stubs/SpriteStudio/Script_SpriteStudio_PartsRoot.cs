@@ -162,8 +162,17 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
         InformationPlay play = ListInformationPlay[AnimationNo];
         foreach (UserDataKey key in play.UserData)
             if (key.Frame >= from && key.Frame <= to)
-                FunctionUserData(gameObject, gameObject, key.PartsName, null, AnimationNo, play.FrameStart + key.Frame,
+                FunctionUserData(gameObject, Part(key.PartsName), key.PartsName, null, AnimationNo, play.FrameStart + key.Frame,
                     play.FrameStart + key.Frame, key.Data, false);
+    }
+
+    // The part object that carries a user data key: the part of that name under the root, else the root.
+    private GameObject Part(string name)
+    {
+        if (name != "")
+            foreach (Transform t in GetComponentsInChildren<Transform>(true))
+                if (t.name == name) return t.gameObject;
+        return gameObject;
     }
 
     private void Update()
