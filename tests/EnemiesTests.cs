@@ -95,4 +95,149 @@ public class EnemiesTests : GameTest
         Assert.Contains("enemy Skelton: ", report);
         Assert.Contains("(dead)", report);
     }
+
+    static short Flag(int sheet, int no)
+    {
+        short v = 0;
+        UnityEngine.Object.FindObjectOfType<L2Base.L2System>().getFlag(sheet, no, ref v);
+        return v;
+    }
+
+    // Job (chest): a closed chest (event flag 3/10 not set) takes the whip's hit, opens (state 7), sets its open flag
+    // and puts out its item, which the player walks over and gets.
+    [Fact]
+    public void AWhippedChestOpensSetsItsFlagAndGivesItsItem()
+    {
+        PlayerSide side = NewGame();
+        GameHost.Run(new[] { "place=Enemies/Gimmicks/Chest@40,100", "10" });
+        TreasureBoxScript chest = UnityEngine.Object.FindObjectOfType<TreasureBoxScript>();
+        L2Base.L2System sys = UnityEngine.Object.FindObjectOfType<L2Base.L2System>();
+        Assert.Equal(2, GameHost.EnemyState(chest));                       // unlocked, closed
+        Assert.Equal(0, Flag(3, 10));
+        side.area = Around(chest);
+        side.strike = true;
+        Host.Frame();
+        side.strike = false;
+        Frames(30);
+        Assert.Equal(7, GameHost.EnemyState(chest));
+        Assert.Equal(1, Flag(3, 10));
+        DropItemScript item = UnityEngine.Object.FindObjectsOfType<DropItemScript>().Single();
+        Assert.Equal("Weight", item.itemLabel);
+        int before = sys.getItemNum("Weight");
+        GameHost.Run(new[] { "Right:60" });
+        Assert.Equal(before + 5, sys.getItemNum("Weight"));
+        Assert.Equal(1, Flag(3, 11));                                      // the item's taken flag
+    }
+
+    // Job (drop picked up): the coins a killed skeleton drops lie on the floor; walking over them adds their value.
+    [Fact]
+    public void WalkingOverADropAddsItsValue()
+    {
+        PlayerSide side = NewGame();
+        GameHost.Run(new[] { "place=Skelton@40,100", "30" });
+        Skelton sk = UnityEngine.Object.FindObjectOfType<Skelton>();
+        L2Base.L2System sys = UnityEngine.Object.FindObjectOfType<L2Base.L2System>();
+        for (int i = 0; i < 4 && sk.NowHitPoint > 0; i++)
+        {
+            side.area = Around(sk);
+            side.strike = true;
+            Host.Frame();
+            side.strike = false;
+            Frames(40);
+        }
+        AbstractItemBase[] drops = UnityEngine.Object.FindObjectsOfType<AbstractItemBase>();
+        Assert.NotEmpty(drops);
+        Dictionary<string, int> before = drops.Select(d => d.itemLabel).Distinct().ToDictionary(l => l, l => sys.getItemNum(l));
+        int gold = drops.Where(d => d.itemLabel == "Gold").Sum(d => d.itemValue);
+        GameHost.Run(new[] { "Right:60" });
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<AbstractItemBase>());   // a drop taken ends its task
+        if (gold > 0) Assert.Equal(before["Gold"] + gold, sys.getItemNum("Gold"));
+        foreach (string label in before.Keys) Assert.True(sys.getItemNum(label) > before[label], label);
+    }
+
+    // What one class did in its run: whether its state machine ran and whether it took part in hit detection.
+    public class Run
+    {
+        public string Class;
+        public bool Ran;
+        public bool Hits;
+        public string Error;
+        public override string ToString() => Class + (Error != null ? ": " + Error : (Ran ? "" : ": state and position never changed") + (Hits ? "" : ": no hit box met"));
+    }
+
+    // The tasks that the system's and the scene's task lists hold.
+    static IEnumerable<L2Task.L2TaskSystemBase> Tasks(L2Base.L2System sys)
+    {
+        foreach (L2Base.TASKSYSNAME n in new[] { L2Base.TASKSYSNAME.SYSTEM, L2Base.TASKSYSNAME.SCENE })
+            foreach (L2Task.TASKDATA d in sys.getTaskSystem(n).AllBuffer)
+                if (d.live && d.obj != null) yield return d.obj;
+    }
+
+    static string Where(Exception e)
+    {
+        string frame = (e.StackTrace ?? "").Split('\n').FirstOrDefault(l => l.Contains("/src/")) ?? "";
+        int i = frame.IndexOf("/src/");
+        return e.GetType().Name + " " + e.Message.Split('\n')[0] + (i >= 0 ? " at " + frame.Substring(i + 5).Trim() : "");
+    }
+
+    // Places one class beside the player and runs it for `frames` frames: the player's side strikes it every 30
+    // frames; then everything it brought into the world is taken out again through the task system.
+    static Run RunClass(PlayerSide side, string name, int frames)
+    {
+        L2Base.L2System sys = UnityEngine.Object.FindObjectOfType<L2Base.L2System>();
+        HashSet<L2Task.L2TaskSystemBase> before = new HashSet<L2Task.L2TaskSystemBase>(Tasks(sys).Concat(UnityEngine.Object.FindObjectsOfType<L2Task.L2TaskSystemBase>()));
+        Run run = new Run { Class = name };
+        side.struck.Clear();
+        side.landed.Clear();
+        MoveCharacterBase me = null;
+        try
+        {
+            GameObject go = GameHost.Place(name, new Vector3(40, 100, 0));
+            me = go.GetComponent<MoveCharacterBase>();
+            Host.Frame();
+            int state0 = GameHost.EnemyState(me);
+            Vector3 pos0 = me.transform.position;
+            for (int f = 1; f < frames; f++)
+            {
+                side.area = Around(me, 80);
+                side.strike = f % 30 == 0;
+                Host.Frame();
+                if (me == null) { run.Ran = true; break; }                // it ended itself
+                if (GameHost.EnemyState(me) != state0 || me.transform.position != pos0) run.Ran = true;
+            }
+        }
+        catch (Exception e) { run.Error = Where(e); if (Environment.GetEnvironmentVariable("SWEEP_ONLY") != null) { foreach (uint el in new[] { HITELEMENT.PLAYER | HITELEMENT.HIT, HITELEMENT.ENEMY | HITELEMENT.ATTACK }) { var b = UnityEngine.Object.FindObjectOfType<L2Base.L2System>().getHitDatas(el); for (int k = 0; k < b.count; k++) Console.WriteLine("BUF " + el + " " + b.data[k].go?.name + " cb " + b.data[k].callback?.Target?.GetType().Name + " " + (b.data[k].callback?.Target as Component)?.gameObject.name + " flag " + b.data[k].flag); } } }
+        side.strike = false;
+        GameObject mine = me == null ? null : me.gameObject;
+        run.Hits = side.struck.Any(r => r.go != null && (r.go == mine || !before.Contains(r.go.GetComponent<L2Task.L2TaskSystemBase>())))
+            || side.landed.Any(r => r.go != null && (r.go == mine || !before.Contains(r.go.GetComponent<L2Task.L2TaskSystemBase>())));
+        foreach (L2Task.L2TaskSystemBase t in Tasks(sys).Concat(UnityEngine.Object.FindObjectsOfType<L2Task.L2TaskSystemBase>()).Distinct().ToList())
+        {
+            if (before.Contains(t) || t == null) continue;
+            if (t.getTaskData().live)
+            {
+                try { sys.delTask(t); }
+                catch (Exception) { sys.getTaskSystem(t.getTaskSystemName()).killTask(t); }   // its Final failed: unlink it
+            }
+            if (t != null) UnityEngine.Object.Destroy(t.gameObject);
+        }
+        sys.clearBuffer();                                                  // a frame an exception broke off left its boxes
+        try { Host.Frame(); } catch (Exception) { }
+        return run;
+    }
+
+    [Fact]
+    public void Sweep()
+    {
+        PlayerSide side = NewGame();
+        string[] classes = System.IO.File.ReadAllLines("Resources/Enemies/classes.txt").Where(l => l != "").ToArray();
+        foreach (string c in classes)
+        {
+            string only = Environment.GetEnvironmentVariable("SWEEP_ONLY");
+            if (only != null && !only.Split(',').Contains(c)) continue;
+            if (typeof(SubWeaponBase).IsAssignableFrom(Type.GetType(c + ", Assembly-CSharp"))) continue;
+            Run r = RunClass(side, c, 120);
+            output.WriteLine("RUN " + r);
+        }
+    }
 }

@@ -133,7 +133,7 @@ namespace UnityEngine
             return go;
         }
 
-        // Unity's serializer never leaves a serialized array or List field of a prefab's component null: unwritten, it is empty.
+        // Unity's serializer never leaves a serialized array, List or string field of a prefab's component null: unwritten, it is empty.
         static void EmptySerializedLists(Component comp)
         {
             const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly;
@@ -143,6 +143,7 @@ namespace UnityEngine
                     if (fi.GetValue(comp) != null || (fi.Attributes & FieldAttributes.NotSerialized) != 0 || fi.IsInitOnly) continue;
                     if (!fi.IsPublic && fi.GetCustomAttribute<SerializeField>() == null) continue;
                     if (fi.FieldType.IsArray) fi.SetValue(comp, Array.CreateInstance(fi.FieldType.GetElementType(), 0));
+                    else if (fi.FieldType == typeof(string)) fi.SetValue(comp, "");
                     else if (fi.FieldType.IsGenericType && fi.FieldType.GetGenericTypeDefinition() == typeof(List<>))
                         fi.SetValue(comp, Activator.CreateInstance(fi.FieldType));
                 }
