@@ -155,6 +155,34 @@ public class EnemiesTests : GameTest
         foreach (string label in before.Keys) Assert.True(sys.getItemNum(label) > before[label], label);
     }
 
+    // Job (guardian's finisher): with the guardian dead (BossDead), the finisher sets BossEnd, the guardian's flag and the
+    // count of guardians, shows the victory message, plays the fanfare, fades out and jumps to the field and anchor it
+    // names (here the field it stands in, so the code places the player at the anchor without a load), then hands the
+    // input back.
+    [Fact]
+    public void AGuardiansFinisherSetsItsFlagsAndJumpsBackToTheField()
+    {
+        NewGame();
+        L2Base.L2System sys = UnityEngine.Object.FindObjectOfType<L2Base.L2System>();
+        NewPlayer player = sys.getPlayer();
+        GameHost.Run(new[] { "place=Enemies/Gimmicks/GuardianFinisher@0,100", "Right:40", "10" });
+        float walked = player.transform.position.x;
+        Assert.True(walked > 50f, "x " + walked);
+        Assert.Equal(0, Flag(0, 31));
+        sys.setFlagData(0, 30, 1);                                         // the guardian died
+        Frames(2);
+        Assert.Equal(1, Flag(0, 31));                                      // BossEnd
+        Assert.Equal(1, Flag(20, 0));                                      // Guardian00
+        Assert.Equal(1, Flag(0, 20));                                      // guardians beaten
+        Assert.NotEqual(0, sys.getSysFlag(L2Base.SYSTEMFLAG.DUMMYINPUT));  // the fanfare plays the player
+        Assert.Contains("text Congratulation: ", GameHost.Report());
+        Frames(300);
+        Assert.Equal(0, sys.getSysFlag(L2Base.SYSTEMFLAG.DUMMYINPUT));
+        Assert.Equal(0, sys.getSysFlag(L2Base.SYSTEMFLAG.ONGURDIAN));
+        Assert.Equal("field01", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(0f, player.transform.position.x, 1);                  // at the anchor "Start"
+    }
+
     // What one class did in its run: whether its state machine ran and whether it took part in hit detection.
     public class Run
     {
