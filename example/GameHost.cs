@@ -42,7 +42,7 @@ public static partial class GameHost
         flashMask.AddComponent<MeshRenderer>();
         GameObject warpScreen = NewObject("WarpMenuScreen", camera.transform);
         foreach (string name in new[] { "maskT", "maskB" }) NewObject(name, camera.transform);
-        NewObject("DropItemGenerator", systemMain.transform).AddComponent<DropItemGeneratorScript>();
+        AddDropItemGenerator(systemMain.transform);
         GameObject gameSystem = NewObject("GameSystem", systemMain.transform); // kept across scene loads with SystemMain
 
         core = AddCore(systemMain);
@@ -168,6 +168,7 @@ public static partial class GameHost
         ReportSave(sb);
         ReportMenus(sb);
         ReportRest2(sb);
+        ReportEnemies(sb);
         return sb.ToString();
     }
 }

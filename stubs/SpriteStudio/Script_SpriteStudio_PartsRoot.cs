@@ -166,12 +166,12 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
                     play.FrameStart + key.Frame, key.Data, false);
     }
 
-    // The part that carries the user data (as SpriteStudio passes it: its hit boxes take the part's position and scale);
-    // the root when the animation names no part object of this root.
+    // The part object that carries a user data key: the part of that name under the root, else the root.
     private GameObject Part(string name)
     {
-        foreach (Transform t in GetComponentsInChildren<Transform>(true))
-            if (t.name == name) return t.gameObject;
+        if (name != "")
+            foreach (Transform t in GetComponentsInChildren<Transform>(true))
+                if (t.name == name) return t.gameObject;
         return gameObject;
     }
 
