@@ -104,6 +104,7 @@ public static partial class GameHost
             int frames;
             if (RestToken(token)) continue;
             if (MenuToken(token)) continue;
+            if (Menu2Token(token)) continue;
             if (Hold(token)) continue;
             if (!int.TryParse(token, out frames)) { Press(ParseKey(token)); continue; }
             for (int i = 0; i < frames && !Application.quitRequested; i++)
@@ -167,6 +168,7 @@ public static partial class GameHost
         ReportShopTalk(sb);
         ReportSave(sb);
         ReportMenus(sb);
+        ReportMenus2(sb);
         return sb.ToString();
     }
 }

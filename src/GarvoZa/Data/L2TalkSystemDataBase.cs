@@ -4,7 +4,7 @@ namespace GarvoZa {
 		private const string C = "<color=#ffffffff>";
 		private const string E = "</color>";
 		public L2TalkSystemDataBase() {
-			seetName = new string[] { "system", "menu", "KeyConfigList", "error", "menuTexts", "Version" };
+			seetName = new string[] { "system", "menu", "KeyConfigList", "error", "menuTexts", "Version", "Music" };
 			seetNum = seetName.Length;
 			cellData = new string[][][][] {
 				new string[][][] {
@@ -310,16 +310,42 @@ namespace GarvoZa {
 				},
 				new string[][][] {
 					new[] { new[] { "ID" }, new[] { "Script" }, new[] { "", "jpn", "" }, new[] { "", "eng", "" }, new[] { "", "chi", "" } },
-					new[] { new[] { "reportText1" }, new[] { "" }, new[] { C, "Report", E }, new[] { C, "Report", E }, new[] { C, "Report", E } },
-					new[] { new[] { "reportText2" }, new[] { "" }, new[] { C, "Report", E }, new[] { C, "Report", E }, new[] { C, "Report", E } },
-					new[] { new[] { "reportText3" }, new[] { "" }, new[] { C, "Report", E }, new[] { C, "Report", E }, new[] { C, "Report", E } },
-					new[] { new[] { "reportText4" }, new[] { "" }, new[] { C, "Report", E }, new[] { C, "Report", E }, new[] { C, "Report", E } },
-					new[] { new[] { "reportText5" }, new[] { "" }, new[] { C, "Report", E }, new[] { C, "Report", E }, new[] { C, "Report", E } },
-					new[] { new[] { "reportText6" }, new[] { "" }, new[] { C, "Report", E }, new[] { C, "Report", E }, new[] { C, "Report", E } },
-					new[] { new[] { "reportText7" }, new[] { "" }, new[] { C, "Report", E }, new[] { C, "Report", E }, new[] { C, "Report", E } },
-					new[] { new[] { "reportText8" }, new[] { "" }, new[] { C, "Report", E }, new[] { C, "Report", E }, new[] { C, "Report", E } },
-					new[] { new[] { "reportText9" }, new[] { "" }, new[] { C, "Report", E }, new[] { C, "Report", E }, new[] { C, "Report", E } },
-					new[] { new[] { "reportText10" }, new[] { "" }, new[] { C, "Report", E }, new[] { C, "Report", E }, new[] { C, "Report", E } },
+					new[] { new[] { "reportText1" }, new[] { "" }, new[] { C, "Report 1.", E }, new[] { C, "Report 1.", E }, new[] { C, "Report 1.", E } },
+					new[] { new[] { "reportText2" }, new[] { "" }, new[] { C, "Report 2.", E }, new[] { C, "Report 2.", E }, new[] { C, "Report 2.", E } },
+					new[] { new[] { "reportText3" }, new[] { "" }, new[] { C, "Report 3.", E }, new[] { C, "Report 3.", E }, new[] { C, "Report 3.", E } },
+					new[] { new[] { "reportText4" }, new[] { "" }, new[] { C, "Report 4.", E }, new[] { C, "Report 4.", E }, new[] { C, "Report 4.", E } },
+					new[] { new[] { "reportText5" }, new[] { "" }, new[] { C, "Report 5.", E }, new[] { C, "Report 5.", E }, new[] { C, "Report 5.", E } },
+					new[] { new[] { "reportText6" }, new[] { "" }, new[] { C, "Report 6.", E }, new[] { C, "Report 6.", E }, new[] { C, "Report 6.", E } },
+					new[] { new[] { "reportText7" }, new[] { "" }, new[] { C, "Report 7.", E }, new[] { C, "Report 7.", E }, new[] { C, "Report 7.", E } },
+					new[] { new[] { "reportText8" }, new[] { "" }, new[] { C, "Report 8.", E }, new[] { C, "Report 8.", E }, new[] { C, "Report 8.", E } },
+					new[] { new[] { "reportText9" }, new[] { "" }, new[] { C, "Report 9.", E }, new[] { C, "Report 9.", E }, new[] { C, "Report 9.", E } },
+					new[] { new[] { "reportText10" }, new[] { "" }, new[] { C, "Report 10.", E }, new[] { C, "Report 10.", E }, new[] { C, "Report 10.", E } },
+					new[] { new[] { "reportText11" }, new[] { "" }, new[] { C, "Report 11.", E }, new[] { C, "Report 11.", E }, new[] { C, "Report 11.", E } },
+					new[] { new[] { "reportText12" }, new[] { "" }, new[] { C, "Report 12.", E }, new[] { C, "Report 12.", E }, new[] { C, "Report 12.", E } },
+					new[] { new[] { "skullList1" }, new[] { "" }, new[] { C, "Skull 1", E }, new[] { C, "Skull 1", E }, new[] { C, "Skull 1", E } },
+					new[] { new[] { "skullText1" }, new[] { "" }, new[] { C, "What skull 1 says.", E }, new[] { C, "What skull 1 says.", E }, new[] { C, "What skull 1 says.", E } },
+					new[] { new[] { "skullList2" }, new[] { "" }, new[] { C, "Skull 2", E }, new[] { C, "Skull 2", E }, new[] { C, "Skull 2", E } },
+					new[] { new[] { "skullText2" }, new[] { "" }, new[] { C, "What skull 2 says.", E }, new[] { C, "What skull 2 says.", E }, new[] { C, "What skull 2 says.", E } },
+					new[] { new[] { "skullList3" }, new[] { "" }, new[] { C, "Skull 3", E }, new[] { C, "Skull 3", E }, new[] { C, "Skull 3", E } },
+					new[] { new[] { "skullText3" }, new[] { "" }, new[] { C, "What skull 3 says.", E }, new[] { C, "What skull 3 says.", E }, new[] { C, "What skull 3 says.", E } },
+					new[] { new[] { "skullList4" }, new[] { "" }, new[] { C, "Skull 4", E }, new[] { C, "Skull 4", E }, new[] { C, "Skull 4", E } },
+					new[] { new[] { "skullText4" }, new[] { "" }, new[] { C, "What skull 4 says.", E }, new[] { C, "What skull 4 says.", E }, new[] { C, "What skull 4 says.", E } },
+					new[] { new[] { "skullList5" }, new[] { "" }, new[] { C, "Skull 5", E }, new[] { C, "Skull 5", E }, new[] { C, "Skull 5", E } },
+					new[] { new[] { "skullText5" }, new[] { "" }, new[] { C, "What skull 5 says.", E }, new[] { C, "What skull 5 says.", E }, new[] { C, "What skull 5 says.", E } },
+					new[] { new[] { "skullList6" }, new[] { "" }, new[] { C, "Skull 6", E }, new[] { C, "Skull 6", E }, new[] { C, "Skull 6", E } },
+					new[] { new[] { "skullText6" }, new[] { "" }, new[] { C, "What skull 6 says.", E }, new[] { C, "What skull 6 says.", E }, new[] { C, "What skull 6 says.", E } },
+					new[] { new[] { "skullList7" }, new[] { "" }, new[] { C, "Skull 7", E }, new[] { C, "Skull 7", E }, new[] { C, "Skull 7", E } },
+					new[] { new[] { "skullText7" }, new[] { "" }, new[] { C, "What skull 7 says.", E }, new[] { C, "What skull 7 says.", E }, new[] { C, "What skull 7 says.", E } },
+					new[] { new[] { "skullList8" }, new[] { "" }, new[] { C, "Skull 8", E }, new[] { C, "Skull 8", E }, new[] { C, "Skull 8", E } },
+					new[] { new[] { "skullText8" }, new[] { "" }, new[] { C, "What skull 8 says.", E }, new[] { C, "What skull 8 says.", E }, new[] { C, "What skull 8 says.", E } },
+					new[] { new[] { "skullList9" }, new[] { "" }, new[] { C, "Skull 9", E }, new[] { C, "Skull 9", E }, new[] { C, "Skull 9", E } },
+					new[] { new[] { "skullText9" }, new[] { "" }, new[] { C, "What skull 9 says.", E }, new[] { C, "What skull 9 says.", E }, new[] { C, "What skull 9 says.", E } },
+					new[] { new[] { "skullList10" }, new[] { "" }, new[] { C, "Skull 10", E }, new[] { C, "Skull 10", E }, new[] { C, "Skull 10", E } },
+					new[] { new[] { "skullText10" }, new[] { "" }, new[] { C, "What skull 10 says.", E }, new[] { C, "What skull 10 says.", E }, new[] { C, "What skull 10 says.", E } },
+					new[] { new[] { "skullList11" }, new[] { "" }, new[] { C, "Skull 11", E }, new[] { C, "Skull 11", E }, new[] { C, "Skull 11", E } },
+					new[] { new[] { "skullText11" }, new[] { "" }, new[] { C, "What skull 11 says.", E }, new[] { C, "What skull 11 says.", E }, new[] { C, "What skull 11 says.", E } },
+					new[] { new[] { "skullList12" }, new[] { "" }, new[] { C, "Skull 12", E }, new[] { C, "Skull 12", E }, new[] { C, "Skull 12", E } },
+					new[] { new[] { "skullText12" }, new[] { "" }, new[] { C, "What skull 12 says.", E }, new[] { C, "What skull 12 says.", E }, new[] { C, "What skull 12 says.", E } },
 				},
 				new string[][][] {
 					new[] { new[] { "ID" }, new[] { "Script" }, new[] { "", "jpn", "" }, new[] { "", "eng", "" }, new[] { "", "chi", "" } },
@@ -327,6 +353,12 @@ namespace GarvoZa {
 					new[] { new[] { "System" }, new[] { "" }, new[] { C, "0", E }, new[] { C, "0", E }, new[] { C, "0", E } },
 					new[] { new[] { "Release" }, new[] { "" }, new[] { C, "0", E }, new[] { C, "0", E }, new[] { C, "0", E } },
 					new[] { new[] { "STEAM" }, new[] { "" }, new[] { C, "0", E }, new[] { C, "0", E }, new[] { C, "0", E } },
+				},
+				new string[][][] {
+					new[] { new[] { "ID" }, new[] { "Script" }, new[] { "", "jpn", "" }, new[] { "", "eng", "" }, new[] { "", "chi", "" } },
+					new[] { new[] { "0" }, new[] { "[@meta,data,1]" }, new[] { C, "First track", E }, new[] { C, "First track", E }, new[] { C, "First track", E } },
+					new[] { new[] { "1" }, new[] { "[@meta,data,2]" }, new[] { C, "Second track", E }, new[] { C, "Second track", E }, new[] { C, "Second track", E } },
+					new[] { new[] { "2" }, new[] { "[@meta,data,3]" }, new[] { C, "Third track", E }, new[] { C, "Third track", E }, new[] { C, "Third track", E } },
 				},
 			};
 			rawNum = new int[seetNum];

@@ -1,0 +1,37 @@
+// The host's part for the menu pages that software makes live (Mantra, Musica, Book, Report, Skull) and the other
+// screens of the menus: the `flag=<sheet>/<name>=<value>` token of a key script, which sets a flag as a game event
+// would (L2System.setFlagData), and the pages' part of the report.
+using System.Text;
+using UnityEngine;
+
+public static partial class GameHost
+{
+    // `flag=<sheet>/<name>=<value>` sets a flag of the flag database, e.g. `flag=02Items/Mantra1=1` (a mantra learned)
+    // or `flag=00system/report-b=2` (two reports received).
+    static bool Menu2Token(string token)
+    {
+        if (!token.StartsWith("flag=")) return false;
+        string[] at = token.Substring(5).Split('/', 2);
+        string[] nv = at[1].Split('=');
+        Object.FindObjectOfType<L2Base.L2System>().setFlagData(at[0], nv[0], short.Parse(nv[1]));
+        return true;
+    }
+
+    // What the pages show that is not a text: the mantra rows shown (with their second meaning) and checked.
+    static void ReportMenus2(StringBuilder sb)
+    {
+        MantraMenuController mantra = Object.FindObjectOfType<MantraMenuController>();
+        if (mantra != null && mantra.gameObject.activeInHierarchy)
+        {
+            StringBuilder rows = new StringBuilder();
+            for (int i = 0; i < mantra.MantraContents.Length; i++)
+            {
+                if (!mantra.MantraContents[i].gameObject.activeSelf) continue;
+                rows.Append(rows.Length > 0 ? ", " : "").Append(i + 1);
+                if (mantra.MantraMeaning2[i].gameObject.activeSelf) rows.Append(" meaning");
+                if (mantra.MantraCheck[i].gameObject.activeSelf) rows.Append(" checked");
+            }
+            sb.AppendLine("mantras: " + (rows.Length > 0 ? rows.ToString() : "none") + (mantra.cursol.gameObject.activeSelf ? "" : ", no cursor"));
+        }
+    }
+}
