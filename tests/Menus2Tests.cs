@@ -104,4 +104,23 @@ public class Menus2Tests : GameTest
         Assert.Contains("text HeaderText: Skull 2", report);
         Assert.Contains("text PanelText: What skull 2 says.", report);
     }
+
+    // Job (book): the Book page lists, per area, the entries whose 20book flag is set (the rest as "????", found but
+    // unread in cyan); Z opens the entry under the cursor with its text from the monster library and marks it read.
+    [Fact]
+    public void TheBookPageListsTheEntriesFoundAndZOpensOneAndMarksItRead()
+    {
+        L2System sys = Field(OpenPage("item=R Book", "flag=20book/enemyC0=1", "flag=20book/enemyC3=1"));
+        GameHost.Run(new[] { "40" });
+        string report = GameHost.Report();
+        Assert.Contains("text FieldName: Records of 01field00", report);
+        Assert.Contains("text ListText: <color=#00ffffff>001:Entry f00-1\n<color=#00ffffff>002:Entry f00-2\n<color=#00ffffff>  ????", report.Replace("\r", ""));
+        GameHost.Run(new[] { "Down", "5", "Z", "30" });
+        report = GameHost.Report();
+        Assert.Contains("text HeaderText: 002:Entry f00-2", report);
+        Assert.Contains("text PanelText: Notes for f00-t2", report);
+        short read = 0;
+        sys.getFlag("20book", "enemyC3", ref read);
+        Assert.Equal(2, read);
+    }
 }
