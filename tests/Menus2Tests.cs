@@ -123,4 +123,78 @@ public class Menus2Tests : GameTest
         sys.getFlag("20book", "enemyC3", ref read);
         Assert.Equal(2, read);
     }
+
+    static readonly string[] ConfigPage = { "F2", "120", "S", "40", "S", "40" };
+
+    static string[] Then(string[] first, params string[] more)
+    {
+        string[] all = new string[first.Length + more.Length];
+        first.CopyTo(all, 0);
+        more.CopyTo(all, first.Length);
+        return all;
+    }
+
+    // Job (config, key remap): on the Config page Z opens the key list, Z on its first row (the whip) waits for a key,
+    // Q binds it; up to "apply", Z and yes saves it to keyconfig.xml; back in the field Q swings the whip and X
+    // no longer does.
+    [Fact]
+    public void AKeyRemappedOnTheConfigPageIsUsedInTheField()
+    {
+        L2System sys = Field(Then(ConfigPage, "Z", "10", "Z", "10", "Q", "10", "Up", "5", "Up", "5", "Z", "10", "Left", "5", "Z", "10"));
+        Assert.Contains("<keycode1>Q</keycode1>", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "Config", "keyconfig.xml")));
+        GameHost.Run(new[] { "X", "20", "X", "80", "X", "3" });
+        Assert.Equal(OPENMENU.close, sys.isOpenMenu());
+        Assert.DoesNotContain("player animation: whipR", GameHost.Report());
+        GameHost.Run(new[] { "20", "Q", "3" });
+        Assert.Contains("player animation: whipR", GameHost.Report());
+    }
+
+    // Job (config, volumes): on the sound row Z, left three times lowers the BGM from 100 to 97 at once (the mixer
+    // follows); closing the menu writes it to system2 (byte 13).
+    [Fact]
+    public void TheBgmVolumeSetOnTheConfigPageIsAppliedAndSavedWhenTheMenuCloses()
+    {
+        L2System sys = Field(Then(ConfigPage, "Down", "5", "Z", "10", "Left", "5", "Left", "5", "Left", "5", "Z", "10"));
+        Assert.Contains("text M_Text6: 97", GameHost.Report());
+        Assert.Contains("mixer MusicMasterVolume: -1.8 dB", GameHost.SoundReport());
+        GameHost.Run(new[] { "X", "80" });
+        Assert.Equal(97, sys.readSystem2Data(13));
+    }
+
+    // Job (config, resolution, quality, language): right on each row picks the next value, Z asks, yes applies it.
+    [Fact]
+    public void ResolutionQualityAndLanguageAreAppliedAfterYes()
+    {
+        L2System sys = Field(Then(ConfigPage, "Down", "5", "Down", "5", "Right", "5", "Z", "10", "Left", "5", "Z", "10",
+            "Down", "5", "Right", "5", "Z", "10", "Left", "5", "Z", "10", "Down", "5", "Right", "5", "Z", "10", "Left", "5", "Z", "10"));
+        string report = GameHost.Report();
+        Assert.Contains("text M_Text2: con Window 2", report);
+        Assert.Contains("text M_Text3: con Quolity 2", report);
+        Assert.Contains("text M_Text4: Chinese", report);
+        Assert.Equal(1920, Screen.width);
+        Assert.Equal(1, QualitySettings.GetQualityLevel());
+        Assert.Equal(2, sys.getNowLangageNo());
+        GameHost.Run(new[] { "X", "80" });
+        Assert.Equal(L2RESOLUTION.res1920x1080, sys.getL2Resolution()); // saved to system2 when the menu closes
+    }
+
+    // Rule: "no" in the confirmation keeps the resolution as it was, and leaving the row shows it again.
+    [Fact]
+    public void NoKeepsTheResolution()
+    {
+        L2System sys = Field(Then(ConfigPage, "Down", "5", "Down", "5", "Right", "5", "Z", "10", "Right", "5", "Z", "10", "Down", "5"));
+        Assert.Contains("text M_Text2: con Window 1", GameHost.Report());
+        GameHost.Run(new[] { "X", "80" });
+        Assert.Equal(L2RESOLUTION.fullscreen, sys.getL2Resolution());
+    }
+
+    // Job (config, back to title): up to the last row, Z, yes: L2System.menuToTitle fades out and loads the title.
+    [Fact]
+    public void TheLastConfigRowGoesBackToTheTitle()
+    {
+        Field(Then(ConfigPage, "Up", "5", "Z", "20"));
+        Assert.Contains("text ChoiceMes: <color=#ffffffff>Back to the title?</color>", GameHost.Report());
+        GameHost.Run(new[] { "Left", "5", "Z", "200" });
+        Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
 }

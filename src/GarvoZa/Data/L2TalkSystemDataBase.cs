@@ -70,7 +70,7 @@ namespace GarvoZa {
 					new[] { new[] { "sysConfig1" }, new[] { "" }, new[] { C, "Settings", E }, new[] { C, "Settings", E }, new[] { C, "Settings", E } },
 					new[] { new[] { "sysConfig2" }, new[] { "" }, new[] { C, "Settings", E }, new[] { C, "Settings", E }, new[] { C, "Settings", E } },
 					new[] { new[] { "sysConfig3" }, new[] { "" }, new[] { C, "Settings", E }, new[] { C, "Settings", E }, new[] { C, "Settings", E } },
-					new[] { new[] { "sysConfig4" }, new[] { "" }, new[] { C, "Settings", E }, new[] { C, "Settings", E }, new[] { C, "Settings", E } },
+					new[] { new[] { "sysConfig4" }, new[] { "" }, new[] { C, "Back to the title?", E }, new[] { C, "Back to the title?", E }, new[] { C, "Back to the title?", E } },
 					new[] { new[] { "sysConfig5" }, new[] { "" }, new[] { C, "Settings", E }, new[] { C, "Settings", E }, new[] { C, "Settings", E } },
 				},
 				new string[][][] {
