@@ -33,5 +33,33 @@ public static partial class GameHost
             }
             sb.AppendLine("mantras: " + (rows.Length > 0 ? rows.ToString() : "none") + (mantra.cursol.gameObject.activeSelf ? "" : ", no cursor"));
         }
+        ReportPauseMap(sb);
+    }
+
+    // The pause screen's minimap: the rooms drawn (column,row of the 9x11 grid, with the base sprite's name) and the
+    // player's mark while it shows.
+    static void ReportPauseMap(StringBuilder sb)
+    {
+        foreach (Transform t in Object.FindObjectsOfType<Transform>())
+        {
+            if (t.name != "map" || t.parent == null || t.parent.name != "moveobj" || !t.gameObject.activeInHierarchy) continue;
+            StringBuilder rooms = new StringBuilder();
+            string player = null;
+            for (int row = 0; row < t.childCount; row++)
+            {
+                Transform line = t.GetChild(row);
+                for (int col = 0; col < line.childCount; col++)
+                {
+                    Transform view = line.GetChild(col);
+                    UnityEngine.UI.Image image = view.GetComponent<UnityEngine.UI.Image>();
+                    if (!view.gameObject.activeSelf || image == null || !image.enabled) continue;
+                    rooms.Append(rooms.Length > 0 ? ", " : "").Append(col).Append(',').Append(row)
+                        .Append(image.sprite != null ? " " + image.sprite.name : "");
+                    Transform mark = view.Find("chc_" + row + "_" + col);
+                    if (mark != null && mark.gameObject.activeSelf) player = col + "," + row;
+                }
+            }
+            if (rooms.Length > 0) sb.AppendLine("pause map: " + rooms + (player != null ? "; player " + player : ""));
+        }
     }
 }

@@ -18,10 +18,7 @@ public class Menus2Tests : GameTest
     // Opens the menu, installs the one software owned (the App page's cursor starts on it) and slides to its page.
     static string[] OpenPage(params string[] before)
     {
-        string[] keys = new string[before.Length + 7];
-        before.CopyTo(keys, 0);
-        new[] { "F2", "120", "S", "40", "Z", "20", "S", "40" }.AsSpan(0, 7).CopyTo(keys.AsSpan(before.Length));
-        return keys;
+        return Then(before, "F2", "120", "S", "40", "Z", "20", "S", "40");
     }
 
     // Job (mantra): the Mantra page shows the rows of the mantras learned (flag 02Items/MantraN: 1 learned, 2 with
@@ -196,5 +193,30 @@ public class Menus2Tests : GameTest
         Assert.Contains("text ChoiceMes: <color=#ffffffff>Back to the title?</color>", GameHost.Report());
         GameHost.Run(new[] { "Left", "5", "Z", "200" });
         Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    // Into field02 through the door gate of Resources/Player2 (field01 is a scene with no map of its own).
+    static readonly string[] ToField02 = { "place=Player2/AnchorGate@60,100", "2", "Right:20", "5", "Up", "200" };
+
+    // Job (pause map): with G Map installed and field02's map (flag 02Items/Map2) owned, F1 draws the minimap of
+    // field02's rooms (one hall, centred in the 9x11 grid) with the player's blinking mark on it.
+    [Fact]
+    public void ThePauseScreenDrawsTheMapOfTheFieldWithThePlayersMark()
+    {
+        Field(Then(Then(OpenPage("item=G Map", "flag=02Items/Map2=1"), "X", "80"), Then(ToField02, "F1", "70")));
+        string report = GameHost.Report();
+        Assert.Contains("scene: field02", report);
+        Assert.Contains("pause map: 4,5 base; player 4,5", report);
+        Assert.DoesNotContain("MapText", report);
+    }
+
+    // Rule: with the map software but without the field's map the pause screen says there is no map.
+    [Fact]
+    public void WithoutTheFieldsMapThePauseScreenSaysSo()
+    {
+        Field(Then(Then(OpenPage("item=G Map"), "X", "80"), Then(ToField02, "F1", "70")));
+        string report = GameHost.Report();
+        Assert.Contains("text MapText: <color=#ffffffff>No map for this area.</color>", report);
+        Assert.DoesNotContain("pause map:", report);
     }
 }
