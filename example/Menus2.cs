@@ -34,6 +34,8 @@ public static partial class GameHost
             sb.AppendLine("mantras: " + (rows.Length > 0 ? rows.ToString() : "none") + (mantra.cursol.gameObject.activeSelf ? "" : ", no cursor"));
         }
         ReportPauseMap(sb);
+        L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
+        if (sys != null && sys.checkSysFlag(L2Base.SYSTEMFLAG.SEIHAIMON) != 0) sb.AppendLine("grail menu: open");
     }
 
     // The pause screen's minimap: the rooms drawn (column,row of the 9x11 grid, with the base sprite's name) and the

@@ -219,4 +219,30 @@ public class Menus2Tests : GameTest
         Assert.Contains("text MapText: <color=#ffffffff>No map for this area.</color>", report);
         Assert.DoesNotContain("pause map:", report);
     }
+
+    // Job (grail warp): with the Holy Grail and the grail point of field02 (flag 00system/HollyA2) the pause screen's
+    // A opens the grail menu (SeihaiMenu) with the point's field name; Z jumps through L2System.setJump to the
+    // ShortCuts target of that point (Resources/Jumpkeys: field02, anchor "Door").
+    [Fact]
+    public void TheGrailWarpsToTheFieldOfTheChosenPoint()
+    {
+        Field("item=Holy Grail", "flag=00system/HollyA2=1", "F1", "120", "A", "80");
+        string report = GameHost.Report();
+        Assert.Contains("grail menu: open", report);
+        Assert.Contains("text FieldText: Area field02", report);
+        GameHost.Run(new[] { "Z", "300" });
+        report = GameHost.Report();
+        Assert.Contains("scene: field02", report);
+        Assert.Contains("player: x 150, y 100, state WALK", report);
+    }
+
+    // Rule: without the Holy Grail itself, A on the pause screen opens no grail menu.
+    [Fact]
+    public void WithoutTheHolyGrailThePauseScreenOpensNoGrailMenu()
+    {
+        Field("flag=00system/HollyA2=1", "F1", "120", "A", "80", "Z", "100");
+        string report = GameHost.Report();
+        Assert.DoesNotContain("grail menu", report);
+        Assert.Contains("scene: field01", report);
+    }
 }
