@@ -36,6 +36,7 @@ public static partial class GameHost
         ReportPauseMap(sb);
         L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
         if (sys != null && sys.checkSysFlag(L2Base.SYSTEMFLAG.SEIHAIMON) != 0) sb.AppendLine("grail menu: open");
+        if (sys != null && sys.getXeleptterStuckCount() > 0) sb.AppendLine("xelputter posts: " + sys.getXeleptterStuckCount());
     }
 
     // The pause screen's minimap: the rooms drawn (column,row of the 9x11 grid, with the base sprite's name) and the

@@ -245,4 +245,32 @@ public class Menus2Tests : GameTest
         Assert.DoesNotContain("grail menu", report);
         Assert.Contains("scene: field01", report);
     }
+
+    // Job (Xelputter feed, pop-up notice): a XeleputterSetterScript (Resources/Menus2/XelputterSetter, sheet news01,
+    // 10 frames) posts through L2System.setXeleptterData; when its wait runs out the post is stored and, with the
+    // Xelputter (installed on pickup) in the set, the floating notice (PopUpDialog, popDialog0) pops up. On the pause
+    // screen S slides the Xelputter in: the post with its time, its poster (index sheet) and its text.
+    [Fact]
+    public void APostReachesTheXelputterWithANoticeAndShowsOnThePauseScreen()
+    {
+        Field("item=Xelputter", "place=Menus2/XelputterSetter@0,0", "15");
+        string report = GameHost.Report();
+        Assert.Contains("xelputter posts: 1", report);
+        Assert.Contains("text Text: <color=#ffffffff>You found something.</color>", report);
+        GameHost.Run(new[] { "45", "F1", "120", "S", "60" });
+        report = GameHost.Report();
+        Assert.Contains("text NameText: <color=#ffffffff>A guide</color>", report);
+        Assert.Contains("text MainText: <color=#ffffffff>A ladder stands in the east room.</color>", report);
+        Assert.Contains("text StampText: 00:00:05", report);
+    }
+
+    // Rule: without the Xelputter the post is stored all the same, but no notice pops up.
+    [Fact]
+    public void WithoutTheXelputterAPostGivesNoNotice()
+    {
+        Field("place=Menus2/XelputterSetter@0,0", "15");
+        string report = GameHost.Report();
+        Assert.Contains("xelputter posts: 1", report);
+        Assert.DoesNotContain("You found something.", report);
+    }
 }
