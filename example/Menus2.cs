@@ -1,6 +1,8 @@
 // The host's part for the menu pages that software makes live (Mantra, Musica, Book, Report, Skull) and the other
 // screens of the menus: the `flag=<sheet>/<name>=<value>` token of a key script, which sets a flag as a game event
 // would (L2System.setFlagData), and the pages' part of the report.
+using System.Globalization;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -34,6 +36,7 @@ public static partial class GameHost
             sb.AppendLine("mantras: " + (rows.Length > 0 ? rows.ToString() : "none") + (mantra.cursol.gameObject.activeSelf ? "" : ", no cursor"));
         }
         ReportPauseMap(sb);
+        ReportStatusBar(sb);
         L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
         if (sys != null && sys.checkSysFlag(L2Base.SYSTEMFLAG.SEIHAIMON) != 0) sb.AppendLine("grail menu: open");
         if (sys != null && sys.getXeleptterStuckCount() > 0) sb.AppendLine("xelputter posts: " + sys.getXeleptterStuckCount());
@@ -64,5 +67,21 @@ public static partial class GameHost
             }
             if (rooms.Length > 0) sb.AppendLine("pause map: " + rooms + (player != null ? "; player " + player : ""));
         }
+    }
+
+    // The status bar's gauges and counters as drawn: HP and EXP bar widths (scale), the coin and weight digits, the
+    // whether the boss HP gauge is drawn.
+    static void ReportStatusBar(StringBuilder sb)
+    {
+        StatusBarIF bar = Object.FindObjectOfType<StatusBarIF>();
+        if (bar == null || !bar.gameObject.activeInHierarchy) return;
+        string Digits(SpriteNumberCounter c) => c == null ? "-" : string.Concat(c.GetComponentsInChildren<SpriteRenderer>()
+            .Where(r => r.enabled && r.sprite != null).Select(r => r.sprite.name.Replace("number_", "")));
+        Transform hp = bar.transform.Find("StatusHP");
+        sb.Append("status: HP bar ").Append(hp.Find("status_HP bar").localScale.x.ToString("0.###", CultureInfo.InvariantCulture))
+          .Append(", EXP bar ").Append(hp.Find("status_Soul bar").localScale.x.ToString("0.###", CultureInfo.InvariantCulture))
+          .Append(", coins ").Append(Digits(bar.goldNum)).Append(", weights ").Append(Digits(bar.weightNum)).AppendLine();
+        L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
+        if (sys.getDrawBossHPFlag()) sb.AppendLine("boss HP gauge: on");
     }
 }

@@ -273,4 +273,33 @@ public class Menus2Tests : GameTest
         Assert.Contains("xelputter posts: 1", report);
         Assert.DoesNotContain("You found something.", report);
     }
+
+    // Job (banners): a SubTitleScript (Resources/Menus2/FieldName, BossName) shows the field's name banner
+    // (FieldeNameObject, mapname sheet "field") and a boss's name banner (BossNameObject, the monster library entry of
+    // its book index); both go away again.
+    [Fact]
+    public void FieldAndBossNameBannersShowTheirNamesAndGoAway()
+    {
+        Field("place=Menus2/FieldName@0,0", "10");
+        Assert.Contains("text fieldNameSub: Area field01", GameHost.Report());
+        GameHost.Run(new[] { "120" });
+        Assert.DoesNotContain("fieldNameSub", GameHost.Report());
+        GameHost.Run(new[] { "place=Menus2/BossName@0,0", "10" });
+        Assert.Contains("text bossName: Entry f00-1", GameHost.Report());
+        GameHost.Run(new[] { "200" });
+        Assert.DoesNotContain("bossName", GameHost.Report());
+    }
+
+    // Job (status bar): the HP bar is drawn to scale (32 of 352 units) and shrinks with a hit of 8; coins and EXP
+    // picked up (Gold, Soul) show on the coin counter and the EXP bar.
+    [Fact]
+    public void TheStatusBarDrawsHpExpAndCoins()
+    {
+        Field("2");
+        Assert.Contains("status: HP bar 0.091, EXP bar 0, coins 000", GameHost.Report());
+        GameHost.Run(new[] { "item=Gold*50", "item=Soul*30", "place=Player2/DamageArea@60,110", "2", "Right:20", "60" });
+        string report = GameHost.Report();
+        Assert.Contains("HP 24/3200", report);
+        Assert.Contains("status: HP bar 0.068, EXP bar 0.06, coins 050", report);
+    }
 }
