@@ -19,7 +19,8 @@ public static partial class GameHost
         return true;
     }
 
-    // What the pages show that is not a text: the mantra rows shown (with their second meaning) and checked.
+    // What the menus show that is not a text: the mantra rows shown (with their second meaning) and checked, the pause
+    // map, the status bar, the grail menu, the Xelputter posts stored.
     static void ReportMenus2(StringBuilder sb)
     {
         MantraMenuController mantra = Object.FindObjectOfType<MantraMenuController>();
@@ -36,10 +37,11 @@ public static partial class GameHost
             sb.AppendLine("mantras: " + (rows.Length > 0 ? rows.ToString() : "none") + (mantra.cursol.gameObject.activeSelf ? "" : ", no cursor"));
         }
         ReportPauseMap(sb);
-        ReportStatusBar(sb);
         L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
-        if (sys != null && sys.checkSysFlag(L2Base.SYSTEMFLAG.SEIHAIMON) != 0) sb.AppendLine("grail menu: open");
-        if (sys != null && sys.getXeleptterStuckCount() > 0) sb.AppendLine("xelputter posts: " + sys.getXeleptterStuckCount());
+        if (sys == null || sys.getPlayer() == null) return; // the rest is the field's
+        ReportStatusBar(sb);
+        if (sys.checkSysFlag(L2Base.SYSTEMFLAG.SEIHAIMON) != 0) sb.AppendLine("grail menu: open");
+        if (sys.getXeleptterStuckCount() > 0) sb.AppendLine("xelputter posts: " + sys.getXeleptterStuckCount());
     }
 
     // The pause screen's minimap: the rooms drawn (column,row of the 9x11 grid, with the base sprite's name) and the
