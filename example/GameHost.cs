@@ -103,6 +103,7 @@ public static partial class GameHost
             if (WaitSeconds(token)) continue;
             int frames;
             if (RestToken(token)) continue;
+            if (Rest3Token(token)) continue;
             if (MenuToken(token)) continue;
             if (Hold(token)) continue;
             if (!int.TryParse(token, out frames)) { Press(ParseKey(token)); continue; }
@@ -169,6 +170,7 @@ public static partial class GameHost
         ReportMenus(sb);
         ReportRest2(sb);
         ReportEnemies(sb);
+        ReportRest3(sb);
         return sb.ToString();
     }
 }
