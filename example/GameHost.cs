@@ -103,6 +103,7 @@ public static partial class GameHost
             if (WaitSeconds(token)) continue;
             int frames;
             if (RestToken(token)) continue;
+            if (Rest3Token(token)) continue;
             if (MenuToken(token)) continue;
             if (Menu2Token(token)) continue;
             if (Hold(token)) continue;
@@ -171,6 +172,7 @@ public static partial class GameHost
         ReportRest2(sb);
         ReportEnemies(sb);
         ReportMenus2(sb);
+        ReportRest3(sb);
         return sb.ToString();
     }
 }
