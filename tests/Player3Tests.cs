@@ -48,4 +48,48 @@ public class Player3Tests : GameTest
         Assert.Equal(100f, player.transform.position.y, 3);
         Assert.Equal("Hall", Object.FindObjectOfType<BGScrollSystem>().getCurrentView().DebugViewName);
     }
+
+    // Jumps left from x 0 at the block west of the start (its east face at x -180) and, at the top of the jump, holds
+    // up and left toward it; returns the player's states frame by frame while held.
+    static List<NewPlayer.PLAYER_MST> JumpAtTheBlockHoldingUpLeft(string item, int frames)
+    {
+        NewPlayer player = NewGame(item, "2", "Left:28", "Z+Left:18");
+        List<NewPlayer.PLAYER_MST> states = new List<NewPlayer.PLAYER_MST>();
+        Input.SetKey(KeyCode.UpArrow, true);
+        Input.SetKey(KeyCode.LeftArrow, true);
+        for (int i = 0; i < frames; i++) { Host.Frame(); states.Add(player.getSta()); }
+        return states;
+    }
+
+    // Job (grab): with the G Claw (equipped as it is picked up), falling against a wall while holding up toward it
+    // (NewPlayer.isKagitume, glapCheckLeft) clings to it: state GLAP, the fall stops; letting go of up drops the player
+    // to the floor.
+    [Fact]
+    public void TheClawClingsToAWallWhileUpIsHeld()
+    {
+        List<NewPlayer.PLAYER_MST> states = JumpAtTheBlockHoldingUpLeft("item=G Claw", 20);
+        NewPlayer player = sys.getPlayer();
+        Assert.Equal(NewPlayer.PLAYER_MST.GLAP, states[states.Count - 1]);
+        float y = player.transform.position.y;
+        Assert.True(y > 140f, "y " + y);
+        Assert.Equal(-177f, player.transform.position.x, 3);
+        Host.Frame();
+        Assert.Equal(y, player.transform.position.y, 3);                    // hanging, not falling
+        Input.SetKey(KeyCode.UpArrow, false);
+        GameHost.Run(new[] { "40" });
+        Assert.Equal(NewPlayer.PLAYER_MST.WALK, player.getSta());
+        Assert.Equal(100f, player.transform.position.y, 3);
+        Input.SetKey(KeyCode.LeftArrow, false);
+    }
+
+    // Rule: without the claw the same jump only slides down the wall to the floor.
+    [Fact]
+    public void WithoutTheClawTheWallIsNotGripped()
+    {
+        List<NewPlayer.PLAYER_MST> states = JumpAtTheBlockHoldingUpLeft("item=Feather", 40);
+        Input.SetKey(KeyCode.UpArrow, false);
+        Input.SetKey(KeyCode.LeftArrow, false);
+        Assert.DoesNotContain(NewPlayer.PLAYER_MST.GLAP, states);
+        Assert.Equal(100f, sys.getPlayer().transform.position.y, 3);
+    }
 }
