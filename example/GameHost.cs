@@ -65,6 +65,7 @@ public static partial class GameHost
         core.DemoTexture = Resources.Load<Texture>("SystemMain/DemoTexture");
         L2Base.L2System l2sys = gameSystem.GetComponent<L2Base.L2System>(); // the field scenes by scene number, as the code names them
         core.fieldNameList = Enumerable.Range(0, 44).Select(l2sys.SceenNoToFieldID).ToList();
+        NameBossScenes(core);
         core.firstSceane = 0; // as released: L2SystemInitializer drives the start-up, then "Opening"
         // Scene objects wake once their fields are wired, as when Unity loads a scene.
         Host.Place(systemMain);
@@ -169,6 +170,7 @@ public static partial class GameHost
         ReportMenus(sb);
         ReportRest2(sb);
         ReportEnemies(sb);
+        ReportBosses(sb);
         return sb.ToString();
     }
 }

@@ -72,10 +72,25 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { hash = stateHash, time = normalizedTime };
 
-        // There are no transitions, so there is never a next state.
+        // Transitions take no time, so there is never a next state.
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
 
-        void Update() => normalizedTime += Time.deltaTime * speed / StateLength;
+        // The controller's exit-time transitions, "From>To": a state that has played through moves on to the next.
+        public string[] transitions;
+
+        void Update()
+        {
+            normalizedTime += Time.deltaTime * speed / StateLength;
+            if (normalizedTime < 1f || transitions == null) return;
+            foreach (string t in transitions)
+            {
+                string[] ft = t.Split('>');
+                if (StringToHash(ft[0]) != stateHash) continue;
+                stateHash = StringToHash(ft[1]);
+                normalizedTime = 0f;
+                return;
+            }
+        }
 
         void Set(string name, AnimatorControllerParameterType type, object value)
         {

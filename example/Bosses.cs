@@ -1,0 +1,39 @@
+// The guardians' host part: the boss scenes this host holds (Resources/Scenes/<fieldXXBoss>/: the field's objects plus
+// the guardian with its HP gauge and the guardian's finisher), named in L2SystemCore.fieldNameList at the scene numbers
+// the code loads them by, and the guardian starters that a key script places into a field (`place=Bosses/<Guardian>Starter`).
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+public static partial class GameHost
+{
+    // The boss scenes by scene number: the guardians' scenes follow the other fields, 33 + the guardian's number in
+    // L2SystemCore.getGurdianMapNoAndSetLoadAnime (field13Boss is guardian 7, Echidna). The system scene's own list names
+    // these scenes "fieldBoss" (SceenNoToFieldID gives the area name that the map shows), so the host names them.
+    static readonly Dictionary<int, string> BossScenes = new Dictionary<int, string>
+    {
+        { 40, "field13Boss" },
+    };
+
+    // What a boss scene holds: a field's objects, the guardian's stage (the guardian and its HP gauge) and its finisher.
+    static readonly string[] BossSceneObjects = { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss", "GuardianFinisher" };
+
+    static void NameBossScenes(L2SystemCore core)
+    {
+        foreach (KeyValuePair<int, string> scene in BossScenes) core.fieldNameList[scene.Key] = scene.Value;
+    }
+
+    static readonly System.Reflection.FieldInfo drawBossHP = typeof(L2Base.L2System).GetField("draw_bossHP_flag", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+    static readonly System.Reflection.FieldInfo barBossHP = typeof(StatusBarIF).GetField("boss_hp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+    // The boss's HP bar on the status bar while the code shows it (L2System.setDrawBossHPFlag), with the HP that the
+    // boss's gauge hands it (L2System.setBossHP). The bar's fill is drawn only with the Pandora Box (getDrawBossHPFlag).
+    static void ReportBosses(StringBuilder sb)
+    {
+        L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
+        StatusBarIF bar = Object.FindObjectOfType<StatusBarIF>();
+        GameObject shown = GameObject.Find("statusBoss");
+        if (sys == null || bar == null || shown == null || !shown.activeInHierarchy || !(bool)drawBossHP.GetValue(sys)) return;
+        sb.AppendLine("boss HP bar: shown, HP " + (float)barBossHP.GetValue(bar));
+    }
+}
