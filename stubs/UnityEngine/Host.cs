@@ -61,6 +61,7 @@ namespace UnityEngine
             serial = 0;
             SceneManager.Reset();
             Time.Reset();
+            Physics.Reset();
             Script_SpriteStudio_PartsRoot.setFrameAddMillSecs(16f); // the player's frame step, as at a fresh start
             Input.Reset();
             Application.quitRequested = false;

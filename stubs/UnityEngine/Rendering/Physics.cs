@@ -80,10 +80,23 @@ namespace UnityEngine
         static float[] A(Vector3 v) => new[] { v.x, v.y, v.z };
         static Vector3 V(float[] a) => new Vector3(a[0], a[1], a[2]);
 
+        // The colliders of the scene, gathered once a frame (again when components were added since): a frame's many
+        // casts then don't each walk every object.
+        static BoxCollider[] colliders;
+        static int collidersFrame = -1, collidersCount = -1;
+
+        internal static void Reset() => colliders = null;
+
         static System.Collections.Generic.IEnumerable<BoxCollider> Candidates(int layerMask)
         {
-            foreach (BoxCollider c in Object.FindObjectsOfType<BoxCollider>())
-                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0) yield return c;
+            if (colliders == null || collidersFrame != Time.frameCount || collidersCount != Host.all.Count)
+            {
+                colliders = Object.FindObjectsOfType<BoxCollider>();
+                collidersFrame = Time.frameCount;
+                collidersCount = Host.all.Count;
+            }
+            foreach (BoxCollider c in colliders)
+                if (c != null && c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0) yield return c;
         }
 
         // Sweeps a box of the given half extents (zero for a ray) by testing its centre's ray against each
