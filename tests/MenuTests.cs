@@ -60,25 +60,25 @@ public class MenuTests : GameTest
     }
 
     // Job (software): on the App page Z installs the software under the cursor into the active set within the
-    // 1000 memory of the MSX (L2System.setSoftLive); La-Mulana (400) no longer fits beside La-Mulana2 (700) and is
+    // 1000 memory of the MSX (L2System.setSoftLive); Guild (400) no longer fits beside Research (700) and is
     // refused; up to the set tabs, right to set 1, and there it fits and is worn while set 1 is active.
+    // (Guild and Research sit side by side on the second row of the page, under Xelputter.)
     [Fact]
     public void SoftwareGoesIntoTheActiveSetWithinTheMemoryAndWhatDoesNotFitIsRefused()
     {
-        L2System sys = Field("item=Xelputter", "item=La-Mulana", "item=La-Mulana2", "F2", "120", "S", "40",
-            "Down", "5", "Down", "5", "Down", "5", "Left", "5", "Z", "30");
+        L2System sys = Field("item=Xelputter", "item=Guild", "item=Research", "F2", "120", "S", "40",
+            "Down", "5", "Right", "5", "Z", "30");
         string report = GameHost.Report();
         Assert.Contains("text menu_text0: 720", report);
-        Assert.Contains("soft set 0 (active): Xelputter, La-Mulana2", report);
+        Assert.Contains("soft set 0 (active): Xelputter, Research", report);
         GameHost.Run(new[] { "Left", "5", "Z", "30" });
-        Assert.Contains("text menu_text3: <color=#ffffffff>Software: La-Mulana.</color>", GameHost.Report());
-        Assert.False(sys.isSoftLive(0, ItemDatabaseSystem.ItemNames.LaMulana));
-        GameHost.Run(new[] { "Up", "5", "Up", "5", "Up", "5", "Up", "5", "Right", "5", "Down", "5", "Down", "5", "Down", "5",
-            "Down", "5", "Z", "30", "X", "80" });
+        Assert.Contains("text menu_text3: <color=#ffffffff>Software: Guild.</color>", GameHost.Report());
+        Assert.False(sys.isSoftLive(0, ItemDatabaseSystem.ItemNames.Guild));
+        GameHost.Run(new[] { "Up", "5", "Up", "5", "Right", "5", "Down", "5", "Down", "5", "Z", "30", "X", "80" });
         Assert.Equal(1, sys.isNowSoftSet());
-        Assert.True(sys.isSoftLive(1, ItemDatabaseSystem.ItemNames.LaMulana));
-        Assert.True(sys.isEquipItem("La-Mulana"));
-        Assert.False(sys.isEquipItem("La-Mulana2"));
+        Assert.True(sys.isSoftLive(1, ItemDatabaseSystem.ItemNames.Guild));
+        Assert.True(sys.isEquipItem("Guild"));
+        Assert.False(sys.isEquipItem("Research"));
     }
 
     // Job (records): with TextTrax installed, V at a read tablet opens the record writer (RecordWriteMenu) and Z writes
