@@ -1,5 +1,6 @@
 // Data half of L2FlagsData (flag sheets: name, start value, memo), written for this project. Sheet "NNname" stands at
-// index NN, where the code reaches it by number; sheets the code names by number only hold numbered rows.
+// index NN, where the code reaches it by number; sheets the code names by number only hold numbered rows, and so do
+// the rows of "00system" that the code reaches by number (sysNN).
 namespace GarvoZa {
 	public partial class L2FlagsData : GarvoZaBaseClass {
 		public L2FlagsData() {
@@ -11,13 +12,14 @@ namespace GarvoZa {
 					new[] { new[] { "playtimeH" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "playtimeM" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "playtimeS" }, new[] { "0" }, new[] { "" } },
+					new[] { new[] { "sys03" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "pistolBox" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "Pepper-b" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "Playtime" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "Gold" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "weight" }, new[] { "0" }, new[] { "" } },
-					new[] { new[] { "Orbs" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "G_Difficulty" }, new[] { "0" }, new[] { "" } },
+					new[] { new[] { "Orbs" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "Shuriken-b" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "R-Shuriken-b" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "E-Spear-b" }, new[] { "0" }, new[] { "" } },
@@ -47,8 +49,15 @@ namespace GarvoZa {
 					new[] { new[] { "HollyA2" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "HollyA3" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "HollyA4" }, new[] { "0" }, new[] { "" } },
+					new[] { new[] { "sys40" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "HollyA5" }, new[] { "0" }, new[] { "" } },
+					new[] { new[] { "sys42" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "HollyA6" }, new[] { "0" }, new[] { "" } },
+					new[] { new[] { "sys44" }, new[] { "0" }, new[] { "" } },
+					new[] { new[] { "sys45" }, new[] { "0" }, new[] { "" } },
+					new[] { new[] { "sys46" }, new[] { "0" }, new[] { "" } },
+					new[] { new[] { "sys47" }, new[] { "0" }, new[] { "" } },
+					new[] { new[] { "sys48" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "HollyA7" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "HollyA8" }, new[] { "0" }, new[] { "" } },
 					new[] { new[] { "HollyA9" }, new[] { "0" }, new[] { "" } },
