@@ -1,7 +1,6 @@
 // The field scenes' host part: the names the system scene lists in L2SystemCore.fieldNameList, the objects a field
 // scene holds (Resources/Scenes/<field>/: the BGScrollSystemBase with its room setter, views, rooms, layers and
-// anchors, the Main Camera with BGScrollCamera, and the layout of box colliders), a call that places a prefab into the
-// loaded field, and the player's part of the report.
+// anchors, the Main Camera with BGScrollCamera, and the layout of box colliders), and the player's part of the report.
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
@@ -26,21 +25,6 @@ public static partial class GameHost
         if (SceneObjects.TryGetValue(scene, out names)) return names;
         if (BossScenes.ContainsValue(scene)) return BossSceneObjects;
         return FieldScenes.ContainsValue(scene) ? FieldObjects : null;
-    }
-
-    // Places a prefab (a Resources path) into the loaded scene at a position, as if the scene had held it:
-    // it wakes once placed. Other parts put enemies, chests, shops and tablets into a field with it.
-    public static GameObject PlaceObject(string prefabPath, Vector3 position)
-    {
-        GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        if (prefab == null) throw new System.ArgumentException("no prefab Resources/" + prefabPath);
-        bool active = prefab.activeSelf;
-        prefab.SetActive(false);
-        GameObject go = Object.Instantiate(prefab, position, Quaternion.identity);
-        prefab.SetActive(active);
-        go.name = prefab.name;
-        if (active) Host.Place(go);
-        return go;
     }
 
     // A held key in a key script: "KEY:N" holds KEY for N frames, "KEY1+KEY2:N" holds both (e.g. "Right+Z:20" jumps to

@@ -62,13 +62,6 @@ namespace UnityEngine
                 if (!type.IsInstanceOfType(transform)) ReplaceTransform(type);
                 return transform;
             }
-            foreach (var a in type.GetCustomAttributes(true))
-                if (a.GetType().Name == "RequireComponent")
-                    foreach (var m in a.GetType().GetMembers())
-                    {
-                        object v = m is FieldInfo f ? f.GetValue(a) : m is PropertyInfo p && p.GetIndexParameters().Length == 0 ? p.GetValue(a) : null;
-                        if (v is Type r && GetComponent(r) == null) AddComponent(r);
-                    }
             var c = (Component)Activator.CreateInstance(type, true);
             AddInternal(c);
             Host.Reconcile(c);
@@ -182,6 +175,5 @@ namespace UnityEngine
         }
 
         public static GameObject FindWithTag(string tag) => Host.LiveObjects(typeof(GameObject)).Cast<GameObject>().FirstOrDefault(g => g.tag == tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
     }
 }

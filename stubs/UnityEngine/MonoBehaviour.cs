@@ -27,7 +27,6 @@ namespace UnityEngine
         }
         public void StopCoroutine(string methodName) => Host.StopCoroutines(this, methodName);
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() => Host.StopCoroutines(this, null);
         public static void print(object message) => Debug.Log(message);
     }
 

@@ -18,7 +18,6 @@ namespace UnityEngine
         public string name { get => GetName(); set => SetName(value); }
         internal virtual string GetName() => objName;
         internal virtual void SetName(string value) => objName = value;
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         static bool Dead(Object o) => o is null || o.destroyed;
@@ -28,7 +27,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0f) { if (!Dead(obj)) Host.QueueDestroy(obj, t); }
         public static void DestroyObject(Object obj, float t = 0f) => Destroy(obj, t);
-        public static void DestroyImmediate(Object obj) { if (!Dead(obj)) Host.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {

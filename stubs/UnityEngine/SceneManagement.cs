@@ -30,8 +30,6 @@ namespace UnityEngine.SceneManagement
         internal readonly SceneData data;
         internal Scene(SceneData data) { this.data = data; }
         public string name => data?.name;
-        public int buildIndex => data?.index ?? -1;
-        public bool isLoaded => data != null && data.loaded;
         public GameObject[] GetRootGameObjects() => data == null ? new GameObject[0] : data.roots.ToArray();
     }
 

@@ -16,7 +16,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Quaternion localRotation { get => lr; set => lr = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Vector3 position
         {
             get => parentT == null ? lp : parentT.TransformPoint(lp);
@@ -50,7 +49,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(lr) * ((parentT == null ? p : parentT.InverseTransformPoint(p)) - lp);
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
         static float Div(float a, float s) => s == 0f ? 0f : a / s;
 
         public void Translate(Vector3 translation) => position += rotation * translation;
@@ -108,9 +106,6 @@ namespace UnityEngine
             return false;
         }
 
-        public int GetSiblingIndex() => parentT != null ? parentT.children.IndexOf(this) : go.ownScene?.roots.IndexOf(go) ?? 0;
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public void SetSiblingIndex(int index)
         {
             if (parentT != null) Move(parentT.children, this, index);

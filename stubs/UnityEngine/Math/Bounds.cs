@@ -21,11 +21,6 @@ namespace UnityEngine
             return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
         }
 
-        public bool Intersects(Bounds o)
-        {
-            Vector3 a = min, b = max, c = o.min, d = o.max;
-            return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
-        }
 
         public override string ToString() => "Center: " + center + ", Extents: " + extents;
     }

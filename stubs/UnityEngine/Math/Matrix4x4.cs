@@ -33,10 +33,6 @@ namespace UnityEngine
             return w == 1f || w == 0f ? r : r / w;
         }
 
-        public Vector3 MultiplyVector(Vector3 v) => new Vector3(
-            m00 * v.x + m01 * v.y + m02 * v.z,
-            m10 * v.x + m11 * v.y + m12 * v.z,
-            m20 * v.x + m21 * v.y + m22 * v.z);
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) => new Matrix4x4
         {

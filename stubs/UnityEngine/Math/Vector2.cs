@@ -11,7 +11,6 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
         public static Vector2 zero => new Vector2(0f, 0f);
-        public static Vector2 one => new Vector2(1f, 1f);
         public static Vector2 up => new Vector2(0f, 1f);
         public static Vector2 down => new Vector2(0f, -1f);
         public static Vector2 left => new Vector2(-1f, 0f);
@@ -31,31 +30,10 @@ namespace UnityEngine
 
         public void Normalize() { this = normalized; }
         public void Set(float newX, float newY) { x = newX; y = newY; }
-        public void Scale(Vector2 s) { x *= s.x; y *= s.y; }
 
-        public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-        public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
 
-        public static float Angle(Vector2 from, Vector2 to)
-        {
-            double d = Math.Sqrt((double)from.sqrMagnitude * to.sqrMagnitude);
-            if (d < 1e-15) return 0f;
-            double c = Math.Clamp(Dot(from, to) / d, -1.0, 1.0);
-            return (float)(Math.Acos(c) * (180.0 / Math.PI));
-        }
 
-        public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) =>
-            new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-        {
-            Vector2 d = target - current;
-            float m = d.magnitude;
-            if (m <= maxDistanceDelta || m == 0f) return target;
-            return current + d / m * maxDistanceDelta;
-        }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);

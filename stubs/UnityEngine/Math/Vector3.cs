@@ -40,7 +40,6 @@ namespace UnityEngine
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 
         public static float Angle(Vector3 from, Vector3 to)
         {
@@ -50,17 +49,7 @@ namespace UnityEngine
             return (float)(Math.Acos(c) * (180.0 / Math.PI));
         }
 
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) =>
-            new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 d = target - current;
-            float m = d.magnitude;
-            if (m <= maxDistanceDelta || m == 0f) return target;
-            return current + d / m * maxDistanceDelta;
-        }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);

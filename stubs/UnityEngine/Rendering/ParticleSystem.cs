@@ -44,7 +44,6 @@ namespace UnityEngine
         public MainModule main => new MainModule(this);
         public bool isPlaying => playing && !paused;
         public bool isPaused => paused;
-        public bool isStopped => !playing && !paused;
         public float time { get; set; }
         public int particleCount => particles.Length;
 

@@ -20,34 +20,22 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), prevKeys = new HashSet<KeyCode>();
-        static readonly HashSet<string> buttons = new HashSet<string>(), prevButtons = new HashSet<string>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static void SetKey(KeyCode key, bool down)
         {
             if (down) keys.Add(key); else keys.Remove(key);
         }
 
-        public static void SetButton(string name, bool down)
-        {
-            if (down) buttons.Add(name); else buttons.Remove(name);
-        }
-
-        public static void SetAxis(string name, float value) { axes[name] = value; }
-
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !prevKeys.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && prevKeys.Contains(key); }
 
-        public static bool GetButton(string name) { return buttons.Contains(name); }
-        public static bool GetButtonDown(string name) { return buttons.Contains(name) && !prevButtons.Contains(name); }
-        public static bool GetButtonUp(string name) { return !buttons.Contains(name) && prevButtons.Contains(name); }
+        // No game pad is connected: its buttons are up and its axes rest at 0.
+        public static bool GetButton(string name) { return false; }
+        public static bool GetButtonDown(string name) { return false; }
+        public static bool GetButtonUp(string name) { return false; }
 
-        public static float GetAxis(string name)
-        {
-            float v;
-            return axes.TryGetValue(name, out v) ? v : 0f;
-        }
+        public static float GetAxis(string name) { return 0f; }
 
         public static float GetAxisRaw(string name) { return GetAxis(name); }
 
@@ -56,7 +44,6 @@ namespace UnityEngine
             get
             {
                 foreach (KeyCode k in keys) if (!prevKeys.Contains(k)) return true;
-                foreach (string b in buttons) if (!prevButtons.Contains(b)) return true;
                 return false;
             }
         }
@@ -65,17 +52,12 @@ namespace UnityEngine
         {
             prevKeys.Clear();
             prevKeys.UnionWith(keys);
-            prevButtons.Clear();
-            prevButtons.UnionWith(buttons);
         }
 
         internal static void Reset()
         {
             keys.Clear();
             prevKeys.Clear();
-            buttons.Clear();
-            prevButtons.Clear();
-            axes.Clear();
         }
     }
 }
