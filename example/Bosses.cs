@@ -13,6 +13,7 @@ public static partial class GameHost
     static readonly Dictionary<int, string> BossScenes = new Dictionary<int, string>
     {
         { 40, "field13Boss" },
+        { 41, "field14Boss" },   // guardian 8, Hel (the code names no guardian by scene: chosen by the game's guardian order)
     };
 
     // What a boss scene holds: a field's objects, the guardian's stage (the guardian and its HP gauge) and its finisher.
