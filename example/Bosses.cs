@@ -13,6 +13,7 @@ public static partial class GameHost
     static readonly Dictionary<int, string> BossScenes = new Dictionary<int, string>
     {
         { 40, "field13Boss" },
+        { 39, "field04Boss" },   // guardian 6, Surtr (likewise chosen by the game's guardian order)
         { 41, "field14Boss" },   // guardian 8, Hel (the code names no guardian by scene: chosen by the game's guardian order)
     };
 

@@ -1,6 +1,7 @@
 // The last guardians' jobs (Hel, Surtr) and the last boss: a starter placed in field01 loads the boss scene, the boss
 // fights through its forms with its HP bar shown, dies, and its finisher sets the flags and jumps back or ends.
 using System.Collections.Generic;
+using System.Linq;
 using L2MobTask;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -56,6 +57,7 @@ public class GuardiansCTests : GameTest
             }
             Host.Frame();
             if (boss == null) continue;
+            if (f % 30 == 0) output.WriteLine(f + ": at " + boss.transform.position + ", HP " + boss.NowHitPoint);
             int now = GameHost.EnemyState(boss);
             if (now != states[states.Count - 1])
             {
@@ -87,6 +89,31 @@ public class GuardiansCTests : GameTest
         Host.Frame();
         Assert.Equal(1, Flag(sys, 0, 31));
         Assert.Equal(1, Flag(sys, 20, 8));
+        for (int f = 0; f < 1500 && sys.getSysFlag(L2Base.SYSTEMFLAG.ONGURDIAN) != 0; f++) Host.Frame();
+        for (int f = 0; f < 60 && SceneManager.GetActiveScene().name != "field01"; f++) Host.Frame();
+        Assert.Equal("field01", SceneManager.GetActiveScene().name);
+    }
+
+    // Job (Surtr, guardian 6, field04Boss): the starter loads field04Boss; Surtr rises from below the view, his HP
+    // gauge shows the boss HP bar, he attacks with his arms, drool and punches, turns mad below his mad share, dies;
+    // his shadow sets BossDead and the finisher sets BossEnd, Guardian06 and the guardians count and jumps back.
+    [Fact]
+    public void SurtrFightsDiesAndTheFinisherJumpsBack()
+    {
+        L2Base.L2System sys = EnterBossScene("SurtrStarter", "field04Boss");
+        Surtr surtr = Object.FindObjectOfType<Surtr>();
+        ShowsTheBossBar();
+        for (int f = 0; f < 400 && GameHost.EnemyState(surtr) == 0; f++) Host.Frame();   // rises from below the view
+        Assert.Equal(160f, surtr.transform.position.y, 1);
+        List<int> states = Strike(surtr, () => Flag(sys, 0, 30) != 0, 3000);
+        Assert.Equal(1, Flag(sys, 0, 30));
+        Assert.Contains(3, states);                                         // the arms' slam
+        Assert.Contains(2, states.Skip(states.IndexOf(3)));                 // back to choosing after it
+        Assert.Contains(1024, states);
+        Host.Frame();
+        Host.Frame();
+        Assert.Equal(1, Flag(sys, 0, 31));
+        Assert.Equal(1, Flag(sys, 20, 6));
         for (int f = 0; f < 1500 && sys.getSysFlag(L2Base.SYSTEMFLAG.ONGURDIAN) != 0; f++) Host.Frame();
         for (int f = 0; f < 60 && SceneManager.GetActiveScene().name != "field01"; f++) Host.Frame();
         Assert.Equal("field01", SceneManager.GetActiveScene().name);
