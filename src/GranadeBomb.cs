@@ -204,7 +204,7 @@ public class GranadeBomb : SubWeaponBase {
 		envCheck = true;
 		int actionEvent = sys.getPlayerEvent().actionEvent;
 		explosive = true;	// 爆弾
-		locMode = preLocMode = LocationMode.FLY;
+		locMode = preLocMode = LocationMode.JUMP;
 		if (((actionEvent) & (int)L2Base.PLAYERACTION.fly) == 0) {
 			if ((actionEvent & (int)(L2Base.PLAYERACTION.stand | L2Base.PLAYERACTION.ladder)) == 0) {
 				locMode = preLocMode = LocationMode.AIR;

@@ -235,7 +235,7 @@ public class Makibishi : SubWeaponBase {
 		vSpeed = 0f;
 		hSpeed = 0f;
 		ga = 0;
-		locMode = preLocMode = L2MobTask.MoveCharacterBase.LocationMode.THROW;
+		locMode = preLocMode = L2MobTask.MoveCharacterBase.LocationMode.JUMP;
 		pldmgOn = true;
 		flyCount = 0;
 		switch(subLevel){
