@@ -12,6 +12,7 @@ public static partial class GameHost
     // these scenes "fieldBoss" (SceenNoToFieldID gives the area name that the map shows), so the host names them.
     static readonly Dictionary<int, string> BossScenes = new Dictionary<int, string>
     {
+        { 36, "field11Boss" },
         { 40, "field13Boss" },
     };
 

@@ -116,10 +116,12 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
         return true;
     }
 
-    // Blends into animation no over mixFrames frames, holding its startFrame meanwhile, then plays it with the last loop setting.
+    // Blends into animation no over mixFrames frames, holding its startFrame meanwhile, then plays it once and reports its end
+    // (the callers wait for the end of a blended damage, death or turn pose, e.g. AtenLa's states 10 and 1025).
     public bool AnimationCompletionPlay(int no, int startFrame, int mixFrames, float speed)
     {
         if (no < 0 || no >= ListInformationPlay.Length) return false;
+        timesPlay = 1;
         Begin(no, startFrame, speed);
         this.mixFrames = mixFrames;
         mixFrame = 0f;
