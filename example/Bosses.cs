@@ -13,15 +13,24 @@ public static partial class GameHost
     static readonly Dictionary<int, string> BossScenes = new Dictionary<int, string>
     {
         { 36, "field11Boss" },
+        { 37, "field12Boss" },
         { 40, "field13Boss" },
     };
 
     // What a boss scene holds: a field's objects, the guardian's stage (the guardian and its HP gauge) and its finisher.
     static readonly string[] BossSceneObjects = { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss", "GuardianFinisher" };
 
+    // A boss scene whose stage is wired to the guardian and to the finisher (Anu's scroll controller) holds them all in
+    // its "Boss" object, as the scene's references join them.
+    static readonly Dictionary<string, string[]> BossSceneOwnObjects = new Dictionary<string, string[]>
+    {
+        { "field12Boss", new[] { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss" } },
+    };
+
     static void NameBossScenes(L2SystemCore core)
     {
         foreach (KeyValuePair<int, string> scene in BossScenes) core.fieldNameList[scene.Key] = scene.Value;
+        foreach (KeyValuePair<string, string[]> scene in BossSceneOwnObjects) SceneObjects[scene.Key] = scene.Value;
     }
 
     static readonly System.Reflection.FieldInfo drawBossHP = typeof(L2Base.L2System).GetField("draw_bossHP_flag", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);

@@ -62,13 +62,14 @@ public class GuardiansBTests : GameTest
     {
         Assert.Equal(1, Flag(sys, 0, 30));                                  // BossDead, from the guardian's shadow
         int f = 0;
-        for (; f < 10 && Flag(sys, 0, 31) == 0; f++) Host.Frame();
+        for (; f < 1500 && Flag(sys, 0, 31) == 0; f++) Host.Frame();            // after the finisher's fanfare
         Assert.Equal(1, Flag(sys, 0, 31));                                  // BossEnd
         Assert.Equal(1, Flag(sys, 20, guardian));                           // Guardian0N
         Assert.Equal(1, Flag(sys, 0, 20));                                  // guardians beaten
         Assert.Contains("text Congratulation: ", GameHost.Report());
         for (f = 0; f < 2000 && sys.getSysFlag(L2Base.SYSTEMFLAG.ONGURDIAN) != 0; f++) Host.Frame();
         for (f = 0; f < 60 && SceneManager.GetActiveScene().name != "field01"; f++) Host.Frame();
+        Host.Frame();                                                        // the new scene places the player
         output.WriteLine(GameHost.Report());
         Assert.Equal("field01", SceneManager.GetActiveScene().name);
         Assert.Equal(0f, sys.getPlayer().transform.position.x, 1);          // at the anchor "Start"
@@ -91,5 +92,28 @@ public class GuardiansBTests : GameTest
         Assert.Equal(4, states.FindAll(s => s == 9).Count);                 // four of its five HP stages end in the reaction
         Assert.Equal(4, states.FindAll(s => s == 1).Count - 1);             // and each time it fights again
         FinisherJumpsBack(sys, 3);
+    }
+
+    // Job (Anu, guardian 5): the starter loads field12Boss; the scroll controller lays out its tube of frames and puts the
+    // player on the tube's floor; Anu plays its entry, comes in along the tube (100, 102) and floats (0); struck to
+    // death, its shadow sets BossDead; the finisher sets BossEnd, Guardian05 and the count, and jumps back to field01.
+    [Fact]
+    public void AnuStarterLoadsField12BossAnuComesInAlongTheTubeDiesAndTheFinisherJumpsBack()
+    {
+        L2Base.L2System sys = EnterBossScene("Anu", "field12Boss");
+        Anu boss = UnityEngine.Object.FindObjectOfType<Anu>();
+        var entry = new System.Collections.Generic.List<int> { GameHost.EnemyState(boss) };
+        for (int f = 0; f < 600 && GameHost.EnemyState(boss) != 0; f++)
+        {
+            Host.Frame();
+            if (GameHost.EnemyState(boss) != entry[entry.Count - 1]) entry.Add(GameHost.EnemyState(boss));
+        }
+        output.WriteLine(GameHost.Report());
+        Assert.Equal(new[] { 101, 100, 102, 0 }, entry.GetRange(entry.Count - 4, 4));   // entry anime, along the tube, in, float
+        Assert.InRange(sys.getPlayer().transform.position.y, -243f, -200f);            // on the tube's floor
+        var states = StrikeToDeath(sys, boss, 3000, 100, 2);
+        output.WriteLine(string.Join(",", states));
+        Assert.Contains(1027, states);                                      // the final effect, then out
+        FinisherJumpsBack(sys, 5);
     }
 }
