@@ -12,6 +12,9 @@ public static partial class GameHost
     // these scenes "fieldBoss" (SceenNoToFieldID gives the area name that the map shows), so the host names them.
     static readonly Dictionary<int, string> BossScenes = new Dictionary<int, string>
     {
+        { 33, "field00Boss" }, // Fafnir, guardian 0
+        { 34, "field10Boss" }, // Vritra, guardian 1
+        { 35, "field02Boss" }, // Kujyata, guardian 2
         { 40, "field13Boss" },
     };
 

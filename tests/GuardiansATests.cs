@@ -1,0 +1,82 @@
+// The guardians Fafnir, Vritra and Kujyata: each one's starter placed in field01 loads its boss scene, the guardian
+// fights with its HP bar shown, dies (its shadow sets BossDead) and its finisher sets BossEnd and its guardian flag and
+// jumps back to field01.
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Xunit.Abstractions;
+
+public class GuardiansATests : GameTest
+{
+    readonly ITestOutputHelper output;
+    public GuardiansATests(ITestOutputHelper output) { this.output = output; }
+
+    static short Flag(L2Base.L2System sys, int sheet, int no)
+    {
+        short v = 0;
+        sys.getFlag(sheet, no, ref v);
+        return v;
+    }
+
+    // Starts a new game, places the guardian's starter in field01 and waits for its boss scene with the HP bar shown.
+    static L2Base.L2System Enter(string guardian, string scene, params string[] before)
+    {
+        GameHost.Boot();
+        GameHost.Run(new[] { "600", "Z", "300" });
+        GameHost.Run(before);
+        L2Base.L2System sys = UnityEngine.Object.FindObjectOfType<L2Base.L2System>();
+        GameHost.Run(new[] { "place=Bosses/" + guardian + "Starter@0,100" });
+        Host.Frame();
+        Assert.NotEqual(0, sys.getSysFlag(L2Base.SYSTEMFLAG.ONGURDIAN));
+        for (int f = 0; f < 300 && SceneManager.GetActiveScene().name != scene; f++) Host.Frame();
+        Assert.Equal(scene, SceneManager.GetActiveScene().name);
+        string report = "";
+        for (int f = 0; f < 30 && !report.Contains("boss HP bar: shown"); f++) { Host.Frame(); report = GameHost.Report(); }
+        Assert.Contains("boss HP bar: shown", report);
+        return sys;
+    }
+
+    // The finisher's part after BossDead: BossEnd, the guardian's flag, the count, the message, then back in field01.
+    void Finish(L2Base.L2System sys, int guardian)
+    {
+        for (int f = 0; f < 3 && Flag(sys, 0, 31) == 0; f++) Host.Frame();
+        Assert.Equal(1, Flag(sys, 0, 31));                                  // BossEnd
+        Assert.Equal(1, Flag(sys, 20, guardian));                           // GuardianNN
+        Assert.Equal(1, Flag(sys, 0, 20));                                  // guardians beaten
+        Assert.Contains("text Congratulation: ", GameHost.Report());
+        for (int f = 0; f < 3000 && sys.getSysFlag(L2Base.SYSTEMFLAG.ONGURDIAN) != 0; f++) Host.Frame();
+        for (int f = 0; f < 60 && SceneManager.GetActiveScene().name != "field01"; f++) Host.Frame();
+        output.WriteLine(GameHost.Report());
+        Assert.Equal("field01", SceneManager.GetActiveScene().name);
+    }
+
+    // Strikes the target (the guardian or the part that takes its hits) every 30 frames until BossDead is set.
+    int Fight(L2Base.L2System sys, EnemiesTests.PlayerSide side, Func<Component> target, Func<bool> alive, int frames)
+    {
+        int f = 0;
+        for (; f < frames && Flag(sys, 0, 30) == 0; f++)
+        {
+            Component t = target();
+            if (t != null) side.area = new Rect(t.transform.position.x - 40, t.transform.position.y - 40, 80, 80);
+            side.strike = t != null && f % 30 == 0 && alive();
+            Host.Frame();
+            if (f % 60 == 0) output.WriteLine(f + ": " + (t == null ? "-" : t.name + " " + t.transform.position + " state " + GameHost.EnemyState((L2MobTask.MoveCharacterBase)t) + " HP " + ((L2MobTask.GroundCharacter)t).NowHitPoint) + " ev " + ((L2MobTask.MoveCharacterBase)t)._EventActiveFlag + " landed " + side.landed.Count);
+        }
+        output.WriteLine("BossDead after " + f + " frames");
+        return f;
+    }
+
+    // Job (Fafnir, guardian 0): field00Boss; Fafnir walks its passes with its HP bar shown, dies under the strikes,
+    // and its finisher jumps back.
+    [Fact]
+    public void FafnirFightsDiesAndItsFinisherJumpsBack()
+    {
+        L2Base.L2System sys = Enter("Fafnir", "field00Boss");
+        Fafnir boss = UnityEngine.Object.FindObjectOfType<Fafnir>();
+        EnemiesTests.PlayerSide side = new GameObject("PlayerSide").AddComponent<EnemiesTests.PlayerSide>();
+        Fight(sys, side, () => boss, () => boss.NowHitPoint > 0, 1200);
+        Assert.Equal(1, Flag(sys, 0, 30));
+        Finish(sys, 0);
+    }
+}
