@@ -61,7 +61,7 @@ public class GuardiansATests : GameTest
             if (t != null) side.area = new Rect(t.transform.position.x - 40, t.transform.position.y - 40, 80, 80);
             side.strike = t != null && f % 30 == 0 && alive();
             Host.Frame();
-            if (f % 60 == 0) output.WriteLine(f + ": " + (t == null ? "-" : t.name + " " + t.transform.position + " state " + GameHost.EnemyState((L2MobTask.MoveCharacterBase)t) + " HP " + ((L2MobTask.GroundCharacter)t).NowHitPoint) + " ev " + ((L2MobTask.MoveCharacterBase)t)._EventActiveFlag + " landed " + side.landed.Count);
+            if (f % 60 == 0 || f < 60 && f % 5 == 0) output.WriteLine(f + ": " + (t == null ? "-" : t.name + " " + t.transform.position + " state " + GameHost.EnemyState((L2MobTask.MoveCharacterBase)t) + " HP " + ((L2MobTask.GroundCharacter)t).NowHitPoint) + " ev " + ((L2MobTask.MoveCharacterBase)t)._EventActiveFlag + " landed " + side.landed.Count + " player " + sys.getPlayer().transform.position + " floor " + (GameObject.Find("VritraFloor08") == null ? "" : GameObject.Find("VritraFloor08").transform.position + " " + GameObject.Find("VritraFloor08").GetComponent<BoxCollider>().enabled));
         }
         output.WriteLine("BossDead after " + f + " frames");
         return f;
@@ -78,5 +78,18 @@ public class GuardiansATests : GameTest
         Fight(sys, side, () => boss, () => boss.NowHitPoint > 0, 1200);
         Assert.Equal(1, Flag(sys, 0, 30));
         Finish(sys, 0);
+    }
+
+    // Job (Vritra, guardian 1): field10Boss; the bridge scrolls under Vritra's walk (VritraScrollController hands the
+    // step to the floor and background pieces), Vritra dies under the strikes, and its finisher jumps back.
+    [Fact]
+    public void VritraFightsOnTheScrollingBridgeDiesAndItsFinisherJumpsBack()
+    {
+        L2Base.L2System sys = Enter("Vritra", "field10Boss");
+        Vritra boss = UnityEngine.Object.FindObjectOfType<Vritra>();
+        EnemiesTests.PlayerSide side = new GameObject("PlayerSide").AddComponent<EnemiesTests.PlayerSide>();
+        Fight(sys, side, () => boss, () => boss.NowHitPoint > 0, 1500);
+        Assert.Equal(1, Flag(sys, 0, 30));
+        Finish(sys, 1);
     }
 }
