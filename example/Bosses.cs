@@ -21,6 +21,12 @@ public static partial class GameHost
     // What a boss scene holds: a field's objects, the guardian's stage (the guardian and its HP gauge) and its finisher.
     static readonly string[] BossSceneObjects = { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss", "GuardianFinisher" };
 
+    // Kujyata's finisher and stage controller point at each other and at the guardian, so field02Boss holds them all in
+    // its "Boss" object and has no separate finisher object.
+    static readonly string[] StageFinisherSceneObjects = { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss" };
+
+    static string[] BossSceneObjectsOf(string scene) => scene == "field02Boss" ? StageFinisherSceneObjects : BossSceneObjects;
+
     static void NameBossScenes(L2SystemCore core)
     {
         foreach (KeyValuePair<int, string> scene in BossScenes) core.fieldNameList[scene.Key] = scene.Value;

@@ -23,7 +23,7 @@ public static partial class GameHost
     {
         string[] names;
         if (SceneObjects.TryGetValue(scene, out names)) return names;
-        if (BossScenes.ContainsValue(scene)) return BossSceneObjects;
+        if (BossScenes.ContainsValue(scene)) return BossSceneObjectsOf(scene);
         return FieldScenes.ContainsValue(scene) ? FieldObjects : null;
     }
 

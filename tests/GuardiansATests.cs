@@ -61,7 +61,7 @@ public class GuardiansATests : GameTest
             if (t != null) side.area = new Rect(t.transform.position.x - 40, t.transform.position.y - 40, 80, 80);
             side.strike = t != null && f % 30 == 0 && alive();
             Host.Frame();
-            if (f % 60 == 0 || f < 60 && f % 5 == 0) output.WriteLine(f + ": " + (t == null ? "-" : t.name + " " + t.transform.position + " state " + GameHost.EnemyState((L2MobTask.MoveCharacterBase)t) + " HP " + ((L2MobTask.GroundCharacter)t).NowHitPoint) + " ev " + ((L2MobTask.MoveCharacterBase)t)._EventActiveFlag + " landed " + side.landed.Count + " player " + sys.getPlayer().transform.position + " floor " + (GameObject.Find("VritraFloor08") == null ? "" : GameObject.Find("VritraFloor08").transform.position + " " + GameObject.Find("VritraFloor08").GetComponent<BoxCollider>().enabled));
+            if (f % 60 == 0) output.WriteLine(f + ": " + (t == null ? "-" : t.name + " state " + GameHost.EnemyState((L2MobTask.MoveCharacterBase)t)) + ", landed " + side.landed.Count);
         }
         output.WriteLine("BossDead after " + f + " frames");
         return f;
@@ -91,5 +91,23 @@ public class GuardiansATests : GameTest
         Fight(sys, side, () => boss, () => boss.NowHitPoint > 0, 1500);
         Assert.Equal(1, Flag(sys, 0, 30));
         Finish(sys, 1);
+    }
+
+    // Job (Kujyata, guardian 2): field02Boss, with the flying ship ("F Ship"): the player stands on the ship's deck in the
+    // sky; Kujyata's HP (the bar's) is the sum of its five weak points' HP. (The stage does not yet move on: the ship
+    // does not see the player aboard, see the report.)
+    [Fact]
+    public void KujyataWaitsBesideTheShipWithItsWeakPointsHP()
+    {
+        L2Base.L2System sys = Enter("Kujyata", "field02Boss", "item=F Ship");
+        Kujyata boss = UnityEngine.Object.FindObjectOfType<Kujyata>();
+        KujyataWeakPoint[] weak = UnityEngine.Object.FindObjectsOfType<KujyataWeakPoint>();
+        Assert.Equal(5, weak.Length);
+        for (int f = 0; f < 120; f++) Host.Frame();
+        int sum = 0;
+        foreach (KujyataWeakPoint w in weak) sum += w.NowHitPoint;
+        Assert.Equal(sum, boss.NowHitPoint);
+        Assert.Contains("boss HP bar: shown, HP " + sum, GameHost.Report());
+        Assert.InRange(sys.getPlayer().transform.position.y, -100f, -90f);   // on the deck, not falling
     }
 }
