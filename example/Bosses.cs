@@ -8,24 +8,30 @@ using UnityEngine;
 public static partial class GameHost
 {
     // The boss scenes by scene number: the guardians' scenes follow the other fields, 33 + the guardian's number in
-    // L2SystemCore.getGurdianMapNoAndSetLoadAnime (field13Boss is guardian 7, Echidna). The system scene's own list names
-    // these scenes "fieldBoss" (SceenNoToFieldID gives the area name that the map shows), so the host names them.
+    // L2SystemCore.getGurdianMapNoAndSetLoadAnime. The guardians' order is that of NewPlayer's achievement ids (ACH_ID:
+    // Fafnir, Vritra, Kujata, AtenLa, Jormungand, Anu, Surtr, Echidna, Hel), the order GuardianFinisher's message ids
+    // follow. The system scene's own list names these scenes "fieldBoss" (SceenNoToFieldID gives the area name that the
+    // map shows), so the host names them.
     static readonly Dictionary<int, string> BossScenes = new Dictionary<int, string>
     {
+        { 33, "field00Boss" },
+        { 34, "field10Boss" },
+        { 35, "field02Boss" },
         { 36, "field11Boss" },
         { 37, "field12Boss" },
+        { 39, "field04Boss" },
         { 40, "field13Boss" },
-        { 39, "field04Boss" },   // guardian 6, Surtr (likewise chosen by the game's guardian order)
-        { 41, "field14Boss" },   // guardian 8, Hel (the code names no guardian by scene: chosen by the game's guardian order)
+        { 41, "field14Boss" },
     };
 
     // What a boss scene holds: a field's objects, the guardian's stage (the guardian and its HP gauge) and its finisher.
     static readonly string[] BossSceneObjects = { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss", "GuardianFinisher" };
 
-    // A boss scene whose stage is wired to the guardian and to the finisher (Anu's scroll controller) holds them all in
-    // its "Boss" object, as the scene's references join them.
+    // A boss scene whose stage is wired to the guardian and to the finisher (Kujyata's and Anu's stage controllers) holds
+    // them all in its "Boss" object, as the scene's references join them.
     static readonly Dictionary<string, string[]> BossSceneOwnObjects = new Dictionary<string, string[]>
     {
+        { "field02Boss", new[] { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss" } },
         { "field12Boss", new[] { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss" } },
     };
 
