@@ -13,7 +13,20 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
 
-        // The box in world space, kept axis-aligned: rotation is not applied to its extents.
+        // A box whose transform is turned is tested as the turned box it is (Physics: Turned, Axes, Half); an unturned
+        // box keeps the axis-aligned tests of WorldBox.
+        internal bool Turned { get { Quaternion r = transform.rotation; return r.x != 0f || r.y != 0f || r.z != 0f; } }
+        internal Vector3[] Axes { get { Quaternion r = transform.rotation; return new[] { r * Vector3.right, r * Vector3.up, r * Vector3.forward }; } }
+        internal Vector3 Half
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)) * 0.5f;
+            }
+        }
+
+        // The box in world space, axis-aligned: rotation is not applied to its extents (used for unturned boxes).
         internal Bounds WorldBox
         {
             get
@@ -43,8 +56,9 @@ namespace UnityEngine
         public Transform transform => hitCollider == null ? null : hitCollider.transform;
     }
 
-    // Casts and overlaps test the enabled BoxColliders on active objects of the loaded scenes, as axis-aligned
-    // boxes. Orientation arguments are not applied. A cast that starts inside a box does not hit that box.
+    // Casts and overlaps test the enabled BoxColliders on active objects of the loaded scenes: unturned ones as
+    // axis-aligned boxes, turned ones (a slope, a stair) as the turned boxes they are. The cast or checked box itself
+    // stays axis-aligned: orientation arguments are not applied. A cast that starts inside a box does not hit that box.
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
@@ -67,6 +81,11 @@ namespace UnityEngine
             float[] c0 = A(center - halfExtents), c1 = A(center + halfExtents);
             foreach (BoxCollider c in Candidates(layerMask))
             {
+                if (c.Turned)
+                {
+                    if (TurnedSweep(c, center, halfExtents, Vector3.zero, out _, out _, out _)) return true;
+                    continue;
+                }
                 Bounds b = c.WorldBox;
                 float[] lo = A(b.min), hi = A(b.max);
                 bool overlap = true;
@@ -108,6 +127,18 @@ namespace UnityEngine
             float best = float.PositiveInfinity;
             foreach (BoxCollider c in Candidates(layerMask))
             {
+                if (c.Turned)
+                {
+                    float t;
+                    Vector3 tn, tp;
+                    if (TurnedSweep(c, origin, half, direction.normalized, out t, out tn, out tp)
+                        && t >= 0f && t <= maxDistance && t < best)
+                    {
+                        best = t;
+                        hit = new RaycastHit { hitCollider = c, point = tp, normal = tn, distance = t };
+                    }
+                    continue;
+                }
                 Bounds box = c.WorldBox;
                 float[] lo = A(box.min - half), hi = A(box.max + half);
                 float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
@@ -132,5 +163,56 @@ namespace UnityEngine
             }
             return best < float.PositiveInfinity;
         }
+
+        // A turned box against the axis-aligned box (half extents, zero for a ray) moving from origin along the unit
+        // direction d (zero: an overlap test). Separating axes: the world axes and the turned box's own; on each the
+        // moving box's projection overlaps the turned box's for a span of distances, and the latest entry is the first
+        // touch, its axis the normal. The contact is the moving box's corner against a face of the turned box (for a
+        // ray, the ray's point), or the turned box's corner against a face of the moving box.
+        static bool TurnedSweep(BoxCollider c, Vector3 origin, Vector3 half, Vector3 d, out float enter, out Vector3 normal, out Vector3 point)
+        {
+            Vector3 cc = c.transform.TransformPoint(c.center), h = c.Half;
+            Vector3[] a = c.Axes;
+            float[] ha = A(h);
+            Vector3[] axes = { a[0], a[1], a[2], Vector3.right, Vector3.up, Vector3.forward };
+            enter = float.NegativeInfinity;
+            float exit = float.PositiveInfinity;
+            normal = Vector3.zero;
+            point = Vector3.zero;
+            int axisNo = -1;
+            for (int k = 0; k < axes.Length; k++)
+            {
+                Vector3 n = axes[k];
+                float r = Math.Abs(n.x) * half.x + Math.Abs(n.y) * half.y + Math.Abs(n.z) * half.z;
+                for (int i = 0; i < 3; i++) r += ha[i] * Math.Abs(Vector3.Dot(a[i], n));
+                float gap = Vector3.Dot(cc - origin, n), vn = Vector3.Dot(d, n);
+                if (Math.Abs(vn) < 1e-6f)
+                {
+                    if (Math.Abs(gap) >= r) return false;
+                    continue;
+                }
+                float t1 = (gap - r) / vn, t2 = (gap + r) / vn;
+                if (t1 > t2) (t1, t2) = (t2, t1);
+                if (t1 > enter) { enter = t1; axisNo = k; normal = vn > 0f ? -n : n; }
+                exit = Math.Min(exit, t2);
+            }
+            if (axisNo < 0) return true; // no motion: the boxes overlap
+            if (enter > exit) return false;
+            Vector3 at = origin + d * enter;
+            if (half == Vector3.zero) point = at;
+            else if (axisNo < 3)
+                point = at - new Vector3(Sign(normal.x) * half.x, Sign(normal.y) * half.y, Sign(normal.z) * half.z);
+            else
+            {
+                point = cc;
+                for (int i = 0; i < 3; i++) point += a[i] * (ha[i] * Sign(Vector3.Dot(a[i], normal)));
+                float[] p = A(point), ac = A(at), hh = A(half), nn = A(normal);
+                for (int i = 0; i < 3; i++) if (nn[i] == 0f) p[i] = Math.Clamp(p[i], ac[i] - hh[i], ac[i] + hh[i]);
+                point = V(p);
+            }
+            return true;
+        }
+
+        static float Sign(float f) => Math.Abs(f) < 1e-6f ? 0f : Math.Sign(f);
     }
 }
