@@ -11,6 +11,7 @@ namespace GarvoZa {
 					new[] { new[] { "ID" }, new[] { "Script" }, new[] { "", "jpn", "" }, new[] { "", "eng", "" }, new[] { "", "chi", "" } },
 					new[] { new[] { "t01" }, new[] { "" }, new[] { C, "Words carved in stone (t01).", E }, new[] { C, "Words carved in stone (t01).", E }, new[] { C, "Words carved in stone (t01).", E } },
 					new[] { new[] { "t02" }, new[] { "" }, new[] { C, "Words carved in stone (t02).", E }, new[] { C, "Words carved in stone (t02).", E }, new[] { C, "Words carved in stone (t02).", E } },
+					new[] { new[] { "snap01" }, new[] { "" }, new[] { C, "Words seen in a snapshot (snap01).", E }, new[] { C, "Words seen in a snapshot (snap01).", E }, new[] { C, "Words seen in a snapshot (snap01).", E } },
 				},
 			};
 			rawNum = new int[seetNum];
