@@ -255,6 +255,7 @@ public class EnemiesTests : GameTest
         sys.clearBuffer();                                                  // a frame an exception broke off left its boxes
         foreach (SYSTEMFLAG f in Enum.GetValues<SYSTEMFLAG>())                // and the stops and events it left standing
             if (flagsBefore.Contains(f)) sys.setSysFlag(f); else if (sys.getSysFlag(f) != 0) sys.delSysFlag(f);
+        sys.getL2SystemCore().setGameFps(60);                               // and a slow motion it broke off (BossCrashEfx)
         try { Host.Frame(); } catch (Exception) { }
         return run;
     }
@@ -281,6 +282,7 @@ public class EnemiesTests : GameTest
         Boss2EyeBeam: NullReferenceException at Last_BossEnemies.cs:line 1243
         Boss2Pipe: NullReferenceException at Boss2Pipe.cs:line 123
         Cerberus: NullReferenceException at CerberusNeck.cs:line 157
+        CerberusBress: runs after Cerberus, whose left-over neck (its Cerberus run broke off) throws in the same frames: NullReferenceException at CerberusNeck.cs:line 58
         CerberusNeck: NullReferenceException at CerberusNeck.cs:line 58
         Cetus: stays in its first state in 120 frames (waits for a trigger the plain field does not give)
         Chimera: NullReferenceException at ChimeraHead.cs:line 256
@@ -343,6 +345,7 @@ public class EnemiesTests : GameTest
         Sphinx: stays in its first state in 120 frames (waits for a trigger the plain field does not give)
         SpriteStudioObject: stays in its first state in 120 frames (waits for a trigger the plain field does not give): no box of it meets the player's side in 120 frames
         StepAnimationController: IndexOutOfRangeException at StepAnimationController.cs:line 365
+        SrutrRock: a rock that only its owner SrutrBG creates (setParameter hands it its bgController): NullReferenceException at SrutrRock.cs:line 136
         Surtr: NullReferenceException at Surtr.cs:line 1372
         Tezcatlipoca: IndexOutOfRangeException at Tezcatlipoca.cs:line 678
         The9ThChild: IndexOutOfRangeException at LastBoss2.cs:line 95
