@@ -15,10 +15,18 @@ public static partial class GameHost
         { 40, "field13Boss" },
         { 39, "field04Boss" },   // guardian 6, Surtr (likewise chosen by the game's guardian order)
         { 41, "field14Boss" },   // guardian 8, Hel (the code names no guardian by scene: chosen by the game's guardian order)
+        { 42, "lastBoss" },      // guardian 9, the last boss (getGurdianMapNoAndSetLoadAnime names it "lastBoss")
     };
 
     // What a boss scene holds: a field's objects, the guardian's stage (the guardian and its HP gauge) and its finisher.
     static readonly string[] BossSceneObjects = { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss", "GuardianFinisher" };
+
+    // The last boss's scene: its stage controller resizes the scroll system's boss view (BossViewProperty2), so the boss
+    // (The9ThChild with its forms and stage controller) stands inside the scene's BGScrollSystemBase, beside that view.
+    static readonly Dictionary<string, string[]> BossSceneOwnObjects = new Dictionary<string, string[]>
+    {
+        { "lastBoss", new[] { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "FinishTarget", "GuardianFinisher" } },
+    };
 
     static void NameBossScenes(L2SystemCore core)
     {

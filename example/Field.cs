@@ -23,6 +23,7 @@ public static partial class GameHost
     {
         string[] names;
         if (SceneObjects.TryGetValue(scene, out names)) return names;
+        if (BossSceneOwnObjects.TryGetValue(scene, out names)) return names;
         if (BossScenes.ContainsValue(scene)) return BossSceneObjects;
         return FieldScenes.ContainsValue(scene) ? FieldObjects : null;
     }
