@@ -22,23 +22,26 @@ public static partial class GameHost
         { 39, "field04Boss" },
         { 40, "field13Boss" },
         { 41, "field14Boss" },
+        { 42, "lastBoss" },
     };
 
     // What a boss scene holds: a field's objects, the guardian's stage (the guardian and its HP gauge) and its finisher.
     static readonly string[] BossSceneObjects = { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss", "GuardianFinisher" };
 
     // A boss scene whose stage is wired to the guardian and to the finisher (Kujyata's and Anu's stage controllers) holds
-    // them all in its "Boss" object, as the scene's references join them.
+    // them all in its "Boss" object, as the scene's references join them. The last boss's stage controller resizes the
+    // scroll system's boss view (BossViewProperty2), so the boss (The9ThChild with its forms and stage controller) stands
+    // inside the scene's BGScrollSystemBase, beside that view.
     static readonly Dictionary<string, string[]> BossSceneOwnObjects = new Dictionary<string, string[]>
     {
         { "field02Boss", new[] { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss" } },
         { "field12Boss", new[] { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss" } },
+        { "lastBoss", new[] { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "FinishTarget", "GuardianFinisher" } },
     };
 
     static void NameBossScenes(L2SystemCore core)
     {
         foreach (KeyValuePair<int, string> scene in BossScenes) core.fieldNameList[scene.Key] = scene.Value;
-        foreach (KeyValuePair<string, string[]> scene in BossSceneOwnObjects) SceneObjects[scene.Key] = scene.Value;
     }
 
     static readonly System.Reflection.FieldInfo drawBossHP = typeof(L2Base.L2System).GetField("draw_bossHP_flag", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
