@@ -13,7 +13,8 @@ public static partial class GameHost
     static readonly Dictionary<int, string> BossScenes = new Dictionary<int, string>
     {
         { 36, "field11Boss" },
-        { 37, "field12Boss" },
+        { 37, "field03Boss" },   // guardian 4, Jormungand
+        { 38, "field12Boss" },   // guardian 5, Anu (33 + 5; it stood at 37, guardian 4's number)
         { 40, "field13Boss" },
         { 39, "field04Boss" },   // guardian 6, Surtr (likewise chosen by the game's guardian order)
         { 41, "field14Boss" },   // guardian 8, Hel (the code names no guardian by scene: chosen by the game's guardian order)
@@ -27,6 +28,7 @@ public static partial class GameHost
     static readonly Dictionary<string, string[]> BossSceneOwnObjects = new Dictionary<string, string[]>
     {
         { "field12Boss", new[] { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss" } },
+        { "field03Boss", new[] { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss" } },
     };
 
     static void NameBossScenes(L2SystemCore core)

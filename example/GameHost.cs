@@ -175,6 +175,7 @@ public static partial class GameHost
         ReportMenus2(sb);
         ReportRest3(sb);
         ReportBosses(sb);
+        ReportJormungand(sb);
         return sb.ToString();
     }
 }
