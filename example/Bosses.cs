@@ -18,7 +18,8 @@ public static partial class GameHost
         { 34, "field10Boss" },
         { 35, "field02Boss" },
         { 36, "field11Boss" },
-        { 37, "field12Boss" },
+        { 37, "field03Boss" },
+        { 38, "field12Boss" },
         { 39, "field04Boss" },
         { 40, "field13Boss" },
         { 41, "field14Boss" },
@@ -28,14 +29,15 @@ public static partial class GameHost
     // What a boss scene holds: a field's objects, the guardian's stage (the guardian and its HP gauge) and its finisher.
     static readonly string[] BossSceneObjects = { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss", "GuardianFinisher" };
 
-    // A boss scene whose stage is wired to the guardian and to the finisher (Kujyata's and Anu's stage controllers) holds
-    // them all in its "Boss" object, as the scene's references join them. The last boss's stage controller resizes the
+    // A boss scene whose stage is wired to the guardian and to the finisher (Kujyata's, Jormungand's and Anu's stage
+    // controllers) holds them all in its "Boss" object, as the scene's references join them. The last boss's stage controller resizes the
     // scroll system's boss view (BossViewProperty2), so the boss (The9ThChild with its forms and stage controller) stands
     // inside the scene's BGScrollSystemBase, beside that view.
     static readonly Dictionary<string, string[]> BossSceneOwnObjects = new Dictionary<string, string[]>
     {
         { "field02Boss", new[] { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss" } },
         { "field12Boss", new[] { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss" } },
+        { "field03Boss", new[] { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "Boss" } },
         { "lastBoss", new[] { "BGScrollSystemBase", "Main Camera", "Layout", "BaseBGM", "FinishTarget", "GuardianFinisher" } },
     };
 

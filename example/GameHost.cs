@@ -176,6 +176,7 @@ public static partial class GameHost
         ReportRest3(sb);
         ReportBosses(sb);
         ReportSnap(sb);
+        ReportJormungand(sb);
         return sb.ToString();
     }
 }
