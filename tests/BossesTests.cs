@@ -42,7 +42,7 @@ public class BossesTests : GameTest
         for (f = 0; f < 10 && !report.Contains("boss HP bar: shown"); f++) { Host.Frame(); report = GameHost.Report(); }
         Assert.Contains("boss HP bar: shown", report);
         int forms = 0, state = GameHost.EnemyState(boss);
-        for (f = 0; f < 600 && Flag(sys, 0, 30) == 0; f++)
+        for (f = 0; f < 600 && Flag(sys, 0, 31) == 0; f++)
         {
             side.area = new Rect(boss.transform.position.x - 40, boss.transform.position.y - 40, 80, 80);
             side.strike = f % 30 == 0 && boss.NowHitPoint > 0;
@@ -53,13 +53,13 @@ public class BossesTests : GameTest
             state = now;
         }
         output.WriteLine("dead after " + f + " frames, " + forms + " form changes");
-        Assert.Equal(1, Flag(sys, 0, 30));                                  // BossDead, from the guardian's death
+        Assert.Equal(1, Flag(sys, 0, 31));                                  // BossDead, from the guardian's death
         Assert.True(forms >= 1);
         Host.Frame();
         Host.Frame();
-        Assert.Equal(1, Flag(sys, 0, 31));                                  // BossEnd
+        Assert.Equal(1, Flag(sys, 0, 32));                                  // BossEnd
         Assert.Equal(1, Flag(sys, 20, 7));                                  // Guardian07
-        Assert.Equal(1, Flag(sys, 0, 20));                                  // guardians beaten
+        Assert.Equal(1, Flag(sys, 0, 21));                                  // guardians beaten
         Assert.Contains("text Congratulation: ", GameHost.Report());
         for (f = 0; f < 1500 && sys.getSysFlag(L2Base.SYSTEMFLAG.ONGURDIAN) != 0; f++) Host.Frame();
         for (f = 0; f < 60 && SceneManager.GetActiveScene().name != "field01"; f++) Host.Frame();

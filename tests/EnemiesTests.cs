@@ -169,12 +169,12 @@ public class EnemiesTests : GameTest
         GameHost.Run(new[] { "place=Enemies/Gimmicks/GuardianFinisher@0,100", "Right:40", "10" });
         float walked = player.transform.position.x;
         Assert.True(walked > 50f, "x " + walked);
-        Assert.Equal(0, Flag(0, 31));
-        sys.setFlagData(0, 30, 1);                                         // the guardian died
+        Assert.Equal(0, Flag(0, 32));
+        sys.setFlagData(0, 31, 1);                                         // the guardian died
         Frames(2);
-        Assert.Equal(1, Flag(0, 31));                                      // BossEnd
+        Assert.Equal(1, Flag(0, 32));                                      // BossEnd
         Assert.Equal(1, Flag(20, 0));                                      // Guardian00
-        Assert.Equal(1, Flag(0, 20));                                      // guardians beaten
+        Assert.Equal(1, Flag(0, 21));                                      // guardians beaten
         Assert.NotEqual(0, sys.getSysFlag(L2Base.SYSTEMFLAG.DUMMYINPUT));  // the fanfare plays the player
         Assert.Contains("text Congratulation: ", GameHost.Report());
         for (int i = 0; i < 1200 && sys.getSysFlag(L2Base.SYSTEMFLAG.DUMMYINPUT) != 0; i++) Host.Frame();

@@ -52,7 +52,7 @@ public class GuardianJormungandTests : GameTest
         side.damage = 2;
         var states = new List<int> { GameHost.EnemyState(boss) };
         int n = 0;
-        for (; n < 2000 && Flag(sys, 0, 30) == 0; n++)
+        for (; n < 2000 && Flag(sys, 0, 31) == 0; n++)
         {
             side.area = new Rect(boss.transform.position.x - 60, boss.transform.position.y - 60, 120, 120);
             side.strike = n % 60 == 0 && boss.NowHitPoint > 0;
@@ -62,13 +62,13 @@ public class GuardianJormungandTests : GameTest
         Object.Destroy(side.gameObject);
         output.WriteLine("dead after " + n + " frames: " + string.Join(",", states));
         Assert.Equal(new[] { 1024, 1025, 1026, 1027, 1028, 1029 }, states.GetRange(states.Count - 6, 6));
-        Assert.Equal(1, Flag(sys, 0, 30));                                  // BossDead, from the guardian's shadow
+        Assert.Equal(1, Flag(sys, 0, 31));                                  // BossDead, from the guardian's shadow
 
         int f2 = 0;
-        for (; f2 < 1500 && Flag(sys, 0, 31) == 0; f2++) Host.Frame();     // after the finisher's fanfare
-        Assert.Equal(1, Flag(sys, 0, 31));                                  // BossEnd
+        for (; f2 < 1500 && Flag(sys, 0, 32) == 0; f2++) Host.Frame();     // after the finisher's fanfare
+        Assert.Equal(1, Flag(sys, 0, 32));                                  // BossEnd
         Assert.Equal(1, Flag(sys, 20, 4));                                  // Guardian04
-        Assert.Equal(1, Flag(sys, 0, 20));                                  // guardians beaten
+        Assert.Equal(1, Flag(sys, 0, 21));                                  // guardians beaten
         Assert.Contains("text Congratulation: ", GameHost.Report());
         Assert.Equal(3, GameHost.EnemyState(stage.bike));                   // the end charge
         for (f2 = 0; f2 < 600 && GameHost.EnemyState(stage.bike) == 3; f2++) Host.Frame();

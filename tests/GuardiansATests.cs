@@ -40,10 +40,10 @@ public class GuardiansATests : GameTest
     // The finisher's part after BossDead: BossEnd, the guardian's flag, the count, the message, then back in field01.
     void Finish(L2Base.L2System sys, int guardian)
     {
-        for (int f = 0; f < 3 && Flag(sys, 0, 31) == 0; f++) Host.Frame();
-        Assert.Equal(1, Flag(sys, 0, 31));                                  // BossEnd
+        for (int f = 0; f < 3 && Flag(sys, 0, 32) == 0; f++) Host.Frame();
+        Assert.Equal(1, Flag(sys, 0, 32));                                  // BossEnd
         Assert.Equal(1, Flag(sys, 20, guardian));                           // GuardianNN
-        Assert.Equal(1, Flag(sys, 0, 20));                                  // guardians beaten
+        Assert.Equal(1, Flag(sys, 0, 21));                                  // guardians beaten
         Assert.Contains("text Congratulation: ", GameHost.Report());
         for (int f = 0; f < 3000 && sys.getSysFlag(L2Base.SYSTEMFLAG.ONGURDIAN) != 0; f++) Host.Frame();
         for (int f = 0; f < 60 && SceneManager.GetActiveScene().name != "field01"; f++) Host.Frame();
@@ -55,7 +55,7 @@ public class GuardiansATests : GameTest
     int Fight(L2Base.L2System sys, EnemiesTests.PlayerSide side, Func<Component> target, Func<bool> alive, int frames)
     {
         int f = 0;
-        for (; f < frames && Flag(sys, 0, 30) == 0; f++)
+        for (; f < frames && Flag(sys, 0, 31) == 0; f++)
         {
             Component t = target();
             if (t != null) side.area = new Rect(t.transform.position.x - 40, t.transform.position.y - 40, 80, 80);
@@ -76,7 +76,7 @@ public class GuardiansATests : GameTest
         Fafnir boss = UnityEngine.Object.FindObjectOfType<Fafnir>();
         EnemiesTests.PlayerSide side = new GameObject("PlayerSide").AddComponent<EnemiesTests.PlayerSide>();
         Fight(sys, side, () => boss, () => boss.NowHitPoint > 0, 1200);
-        Assert.Equal(1, Flag(sys, 0, 30));
+        Assert.Equal(1, Flag(sys, 0, 31));
         Finish(sys, 0);
     }
 
@@ -89,7 +89,7 @@ public class GuardiansATests : GameTest
         Vritra boss = UnityEngine.Object.FindObjectOfType<Vritra>();
         EnemiesTests.PlayerSide side = new GameObject("PlayerSide").AddComponent<EnemiesTests.PlayerSide>();
         Fight(sys, side, () => boss, () => boss.NowHitPoint > 0, 1500);
-        Assert.Equal(1, Flag(sys, 0, 30));
+        Assert.Equal(1, Flag(sys, 0, 31));
         Finish(sys, 1);
     }
 

@@ -44,7 +44,7 @@ public class GuardiansBTests : GameTest
         Assert.Contains("boss HP bar: shown", report);
         var states = new System.Collections.Generic.List<int> { GameHost.EnemyState(boss) };
         int n = 0;
-        for (; n < frames && Flag(sys, 0, 30) == 0; n++)
+        for (; n < frames && Flag(sys, 0, 31) == 0; n++)
         {
             side.area = area != null ? area() : new Rect(boss.transform.position.x - 60, boss.transform.position.y - 60, 120, 120);
             side.strike = n % every == 0 && boss != null && boss.NowHitPoint > 0;
@@ -60,12 +60,12 @@ public class GuardiansBTests : GameTest
 
     void FinisherJumpsBack(L2Base.L2System sys, int guardian)
     {
-        Assert.Equal(1, Flag(sys, 0, 30));                                  // BossDead, from the guardian's shadow
+        Assert.Equal(1, Flag(sys, 0, 31));                                  // BossDead, from the guardian's shadow
         int f = 0;
-        for (; f < 1500 && Flag(sys, 0, 31) == 0; f++) Host.Frame();            // after the finisher's fanfare
-        Assert.Equal(1, Flag(sys, 0, 31));                                  // BossEnd
+        for (; f < 1500 && Flag(sys, 0, 32) == 0; f++) Host.Frame();            // after the finisher's fanfare
+        Assert.Equal(1, Flag(sys, 0, 32));                                  // BossEnd
         Assert.Equal(1, Flag(sys, 20, guardian));                           // Guardian0N
-        Assert.Equal(1, Flag(sys, 0, 20));                                  // guardians beaten
+        Assert.Equal(1, Flag(sys, 0, 21));                                  // guardians beaten
         Assert.Contains("text Congratulation: ", GameHost.Report());
         for (f = 0; f < 2000 && sys.getSysFlag(L2Base.SYSTEMFLAG.ONGURDIAN) != 0; f++) Host.Frame();
         for (f = 0; f < 60 && SceneManager.GetActiveScene().name != "field01"; f++) Host.Frame();

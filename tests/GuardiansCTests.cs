@@ -80,14 +80,14 @@ public class GuardiansCTests : GameTest
         L2Base.L2System sys = EnterBossScene("HelStarter", "field14Boss");
         Hel hel = Object.FindObjectOfType<Hel>();
         ShowsTheBossBar();
-        List<int> states = Strike(hel, () => Flag(sys, 0, 30) != 0, 3000);
-        Assert.Equal(1, Flag(sys, 0, 30));
+        List<int> states = Strike(hel, () => Flag(sys, 0, 31) != 0, 3000);
+        Assert.Equal(1, Flag(sys, 0, 31));
         Assert.Contains(1, states);
         Assert.Contains(5, states);
         Assert.Contains(10, states);                                     // the last form
         Host.Frame();
         Host.Frame();
-        Assert.Equal(1, Flag(sys, 0, 31));
+        Assert.Equal(1, Flag(sys, 0, 32));
         Assert.Equal(1, Flag(sys, 20, 8));
         for (int f = 0; f < 1500 && sys.getSysFlag(L2Base.SYSTEMFLAG.ONGURDIAN) != 0; f++) Host.Frame();
         for (int f = 0; f < 60 && SceneManager.GetActiveScene().name != "field01"; f++) Host.Frame();
@@ -105,14 +105,14 @@ public class GuardiansCTests : GameTest
         ShowsTheBossBar();
         for (int f = 0; f < 400 && GameHost.EnemyState(surtr) == 0; f++) Host.Frame();   // rises from below the view
         Assert.Equal(160f, surtr.transform.position.y, 1);
-        List<int> states = Strike(surtr, () => Flag(sys, 0, 30) != 0, 3000);
-        Assert.Equal(1, Flag(sys, 0, 30));
+        List<int> states = Strike(surtr, () => Flag(sys, 0, 31) != 0, 3000);
+        Assert.Equal(1, Flag(sys, 0, 31));
         Assert.Contains(3, states);                                         // the arms' slam
         Assert.Contains(2, states.Skip(states.IndexOf(3)));                 // back to choosing after it
         Assert.Contains(1024, states);
         Host.Frame();
         Host.Frame();
-        Assert.Equal(1, Flag(sys, 0, 31));
+        Assert.Equal(1, Flag(sys, 0, 32));
         Assert.Equal(1, Flag(sys, 20, 6));
         for (int f = 0; f < 1500 && sys.getSysFlag(L2Base.SYSTEMFLAG.ONGURDIAN) != 0; f++) Host.Frame();
         for (int f = 0; f < 60 && SceneManager.GetActiveScene().name != "field01"; f++) Host.Frame();
