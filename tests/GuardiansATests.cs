@@ -40,7 +40,7 @@ public class GuardiansATests : GameTest
     // The finisher's part after BossDead: BossEnd, the guardian's flag, the count, the message, then back in field01.
     void Finish(L2Base.L2System sys, int guardian)
     {
-        for (int f = 0; f < 3 && Flag(sys, 0, 31) == 0; f++) Host.Frame();
+        for (int f = 0; f < 600 && Flag(sys, 0, 31) == 0; f++) Host.Frame();
         Assert.Equal(1, Flag(sys, 0, 31));                                  // BossEnd
         Assert.Equal(1, Flag(sys, 20, guardian));                           // GuardianNN
         Assert.Equal(1, Flag(sys, 0, 20));                                  // guardians beaten
@@ -93,21 +93,49 @@ public class GuardiansATests : GameTest
         Finish(sys, 1);
     }
 
-    // Job (Kujyata, guardian 2): field02Boss, with the flying ship ("F Ship"): the player stands on the ship's deck in the
-    // sky; Kujyata's HP (the bar's) is the sum of its five weak points' HP. (The stage does not yet move on: the ship
-    // does not see the player aboard, see the report.)
+    // Job (Kujyata, guardian 2): field02Boss, with the flying ship ("F Ship"): the player boards the ship's deck (the ship
+    // sees it as the player's moving floor) and the stage moves on: Kujyata passes far, comes near with its first weak
+    // point, erupts, passes far with its escorts (KujyataVimana), comes near with three weak points, lands and shows the
+    // last; its HP (the bar's) is the sum of its weak points' HP. The player's side strikes the weak point awake on the
+    // screen (its body box stays on the player between strikes); Kujyata dies, the ship's end drops the player and the
+    // finisher jumps back.
     [Fact]
-    public void KujyataWaitsBesideTheShipWithItsWeakPointsHP()
+    public void KujyataFightsFromTheShipThroughItsWeakPointsDiesAndItsFinisherJumpsBack()
     {
         L2Base.L2System sys = Enter("Kujyata", "field02Boss", "item=F Ship");
         Kujyata boss = UnityEngine.Object.FindObjectOfType<Kujyata>();
+        KujyataShip ship = UnityEngine.Object.FindObjectOfType<KujyataShip>();
         KujyataWeakPoint[] weak = UnityEngine.Object.FindObjectsOfType<KujyataWeakPoint>();
+        KujyataVimana[] escorts = UnityEngine.Object.FindObjectsOfType<KujyataVimana>();
         Assert.Equal(5, weak.Length);
-        for (int f = 0; f < 120; f++) Host.Frame();
-        int sum = 0;
-        foreach (KujyataWeakPoint w in weak) sum += w.NowHitPoint;
-        Assert.Equal(sum, boss.NowHitPoint);
-        Assert.Contains("boss HP bar: shown, HP " + sum, GameHost.Report());
-        Assert.InRange(sys.getPlayer().transform.position.y, -100f, -90f);   // on the deck, not falling
+        Assert.Contains("boss HP bar: shown, HP 15", GameHost.Report());
+        EnemiesTests.PlayerSide side = new GameObject("PlayerSide").AddComponent<EnemiesTests.PlayerSide>();
+        var states = new System.Collections.Generic.List<int> { 0 };
+        int escorting = 0, f = 0;
+        for (; f < 7000 && Flag(sys, 0, 30) == 0; f++)
+        {
+            KujyataWeakPoint t = Array.Find(weak, w =>
+            {
+                Vector3 p = w.transform.position;
+                int st = GameHost.EnemyState(w);
+                return st > 0 && st < 1024 && sys.getL2SystemCore().ScrollSystem.isInCamera(ref p);
+            });
+            Vector3 pl = sys.getPlayer().transform.position;
+            side.strike = t != null && f % 30 == 0;
+            side.area = side.strike ? new Rect(t.transform.position.x - 40, t.transform.position.y - 40, 80, 80) : new Rect(pl.x - 8, pl.y, 16, 40);
+            Host.Frame();
+            escorting = Math.Max(escorting, Array.FindAll(escorts, v => v.isVimanaActive()).Length);
+            int now = GameHost.EnemyState(boss);
+            if (now == states[states.Count - 1]) continue;
+            states.Add(now);
+            output.WriteLine(f + ": state " + now + ", HP " + boss.NowHitPoint + ", player y " + pl.y);
+            if (now == 1) Assert.Equal(ship.collisionParts.transform, sys.getPlayer().getMoveYukaTransform());   // aboard
+        }
+        output.WriteLine("BossDead after " + f + " frames, states " + string.Join(",", states));
+        Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 1024, 1025, 1026 }, states);
+        Assert.Equal(3, escorting);                                         // the escorts flew beside it
+        Assert.All(weak, w => Assert.Equal(0, w.NowHitPoint));
+        Assert.Equal(1, Flag(sys, 0, 30));                                  // BossDead
+        Finish(sys, 2);
     }
 }

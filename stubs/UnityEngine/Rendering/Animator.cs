@@ -64,7 +64,25 @@ namespace UnityEngine
             // Without a time, replaying the current state leaves it where it is; a new state starts at 0.
             if (!float.IsNegativeInfinity(normalizedTime)) this.normalizedTime = normalizedTime;
             else if (stateNameHash != stateHash) this.normalizedTime = 0f;
+            if (stateNameHash != stateHash) ApplyActiveKeys(stateNameHash);
             stateHash = stateNameHash;
+        }
+
+        // The clips' keyed active states, "State>child/path=0|1": a clip that keys m_IsActive of an object below the
+        // animator's object at its start switches it off (0) or on (1) when the state starts.
+        public string[] activeKeys;
+
+        void ApplyActiveKeys(int state)
+        {
+            if (activeKeys == null) return;
+            foreach (string k in activeKeys)
+            {
+                string[] sk = k.Split('>');
+                string[] pv = sk[1].Split('=');
+                if (StringToHash(sk[0]) != state) continue;
+                Transform t = transform.Find(pv[0]);
+                if (t != null) t.gameObject.SetActive(pv[1] == "1");
+            }
         }
 
         public void StopPlayback() { }
