@@ -175,6 +175,7 @@ public static partial class GameHost
         ReportMenus2(sb);
         ReportRest3(sb);
         ReportBosses(sb);
+        ReportFlagObjects(sb);
         return sb.ToString();
     }
 }

@@ -1,0 +1,43 @@
+// The host's part for the flag-driven field objects placed from Resources/FlagObjects/ (flag rotaters, step animation
+// controllers, SpriteStudio objects, item pots, fairy spots, tablets): the report of the step, animation and state each shows,
+// the item pot flags written, the fairies out and a tablet's unread glow.
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static partial class GameHost
+{
+    static readonly FieldInfo rotaterPhase = typeof(FlagRotaterScript).GetField("phaseNo", BindingFlags.NonPublic | BindingFlags.Instance);
+    static readonly FieldInfo stepNow = typeof(StepAnimationController).GetField("nowAnime", BindingFlags.NonPublic | BindingFlags.Instance);
+
+    static void ReportFlagObjects(StringBuilder sb)
+    {
+        L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
+        if (sys == null || sys.getPlayer() == null) return;
+        foreach (FlagRotaterScript r in Object.FindObjectsOfType<FlagRotaterScript>())
+            sb.AppendLine("rotater: state " + EnemyState(r) + ", phase " + rotaterPhase.GetValue(r));
+        foreach (StepAnimationController s in Object.FindObjectsOfType<StepAnimationController>())
+        {
+            IEnumerable<string> names = s.animeSteps.SelectMany(a => new[] { a.waitingState, a.nextAnimeState, a.backAnimeState }).Where(n => n != "");
+            sb.AppendLine("step animation: step " + stepNow.GetValue(s) + ", state " + EnemyState(s) + ", animation "
+                + AnimationName(s.GetComponentInChildren<Animator>(), names.Distinct().ToArray()));
+        }
+        foreach (SpriteStudioObject o in Object.FindObjectsOfType<SpriteStudioObject>())
+        {
+            Script_SpriteStudio_PartsRoot root = o.GetComponentInChildren<Script_SpriteStudio_PartsRoot>();
+            bool named = root != null && root.AnimationNo < root.ListInformationPlay.Length;
+            sb.AppendLine("sprite object: state " + EnemyState(o) + (named ? ", animation " + root.ListInformationPlay[root.AnimationNo].Name : ""));
+        }
+        foreach (ScanSymbolScript t in Object.FindObjectsOfType<ScanSymbolScript>())
+            if (t.lightParticle != null) sb.AppendLine("tablet " + t.name + ": glow " + (t.lightParticle.gameObject.activeSelf ? "on" : "off"));
+        List<L2Flag.L2FlagBase> pots;
+        if (sys.getFlagSys().getSheetData("21itempot", out pots) >= 0 && pots.Any(f => f.flagValue != 0))
+            sb.AppendLine("pot flags: " + string.Join(", ", pots.Where(f => f.flagValue != 0).Select(f => f.flagName + " " + f.flagValue)));
+        foreach (FairyBaseScript f in Object.FindObjectsOfType<FairyBaseScript>())
+            sb.AppendLine("fairy: " + f.GetType().Name);
+        if (Object.FindObjectOfType<FairyStarScript>() != null)
+            sb.AppendLine("fairy star: " + (sys.getL2SystemCore().isFairyStarActive() ? "active" : "resting"));
+    }
+}
