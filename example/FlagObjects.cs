@@ -1,6 +1,7 @@
 // The host's part for the flag-driven field objects placed from Resources/FlagObjects/ (flag rotaters, step animation
-// controllers, SpriteStudio objects, item pots, fairy spots, tablets): the report of the step, animation and state each shows,
-// the item pot flags written, the fairies out and a tablet's unread glow.
+// controllers, SpriteStudio objects, item pots, fairy spots, tablets, scroll mode changers): the report of the step, animation and state each shows,
+// the item pot flags written, the fairies out a tablet's unread glow and
+// the rooms' scroll modes.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -32,6 +33,8 @@ public static partial class GameHost
         }
         foreach (ScanSymbolScript t in Object.FindObjectsOfType<ScanSymbolScript>())
             if (t.lightParticle != null) sb.AppendLine("tablet " + t.name + ": glow " + (t.lightParticle.gameObject.activeSelf ? "on" : "off"));
+        if (Object.FindObjectOfType<ScrollingModeChangerScript>() != null)
+            sb.AppendLine("rooms: " + string.Join(", ", Object.FindObjectsOfType<RoomProperty>().Select(r => r.name + " " + (r.Scrolling ? "scrolling" : "fixed"))));
         List<L2Flag.L2FlagBase> pots;
         if (sys.getFlagSys().getSheetData("21itempot", out pots) >= 0 && pots.Any(f => f.flagValue != 0))
             sb.AppendLine("pot flags: " + string.Join(", ", pots.Where(f => f.flagValue != 0).Select(f => f.flagName + " " + f.flagValue)));

@@ -1,0 +1,176 @@
+// The flag-driven field objects placed from the start command (Resources/FlagObjects/): each waits for its flag boxes
+// (here the Lamp held, 02Items flag 5, unless said otherwise), does what its code says and writes its flags.
+using System.Linq;
+using L2Base;
+using UnityEngine;
+using Xunit;
+
+public class FlagObjectsTests : GameTest
+{
+    static L2System Sys => Object.FindObjectOfType<L2System>();
+
+    // New game into field01, then the key script.
+    static string Field(params string[] script)
+    {
+        GameHost.Boot();
+        GameHost.Run(new[] { "600", "Z", "300" }.Concat(script));
+        return GameHost.Report();
+    }
+
+    static string Sound() => GameHost.SoundReport();
+
+    static short Flag(int sheet, int no)
+    {
+        short v = -1;
+        Assert.True(Sys.getFlag(sheet, no, ref v));
+        return v;
+    }
+
+    // Job: a flag rotater runs its phases in turn: each phase's wait flags held longer than its wait frames apply its
+    // action flags (ev50 1, then 2), and after the last one its final flags (ev51) and its task ends (state 255).
+    [Fact]
+    public void AFlagRotaterRunsItsPhasesAndSetsItsFinalFlags()
+    {
+        Field("place=FlagObjects/FlagRotaterScript@0,100", "10", "item=Lamp", "12");
+        Assert.Equal(1, Flag(3, 50));
+        Assert.Equal(0, Flag(3, 51));
+        string report = GameHost.Report();
+        Assert.Contains("rotater: state 1, phase 1", report);
+        GameHost.Run(new[] { "25" });
+        Assert.Equal(2, Flag(3, 50));
+        Assert.Equal(1, Flag(3, 51));
+        Assert.Contains("rotater: state 255, phase 2", GameHost.Report());
+    }
+
+    // Job: a step animation controller plays its next transition when the step's next flag holds, then waits in the next
+    // step and sets the step's flag (ev52); when the new step's state flag drops it plays the back transition, returns
+    // to step 0 and resets the flag.
+    [Fact]
+    public void AStepAnimationGoesForwardOnItsFlagAndBackWhenItDrops()
+    {
+        string report = Field("place=FlagObjects/StepAnimationController@0,100", "10");
+        Assert.Contains("step animation: step 0, state 0, animation Closed", report);
+        GameHost.Run(new[] { "item=Lamp", "30" });
+        Assert.Contains("step animation: step 0, state 1, animation Opening", GameHost.Report());
+        GameHost.Run(new[] { "50" });
+        Assert.Contains("step animation: step 1, state 0, animation Open", GameHost.Report());
+        Assert.Equal(1, Flag(3, 52));
+        GameHost.Run(new[] { "flag=02Items/Lamp=0", "80" });
+        Assert.Contains("step animation: step 0, state 0, animation Closed", GameHost.Report());
+        Assert.Equal(0, Flag(3, 52));
+    }
+
+    // Job: a SpriteStudio object plays its action animation when its check flags hold, sets its action flags (ev53)
+    // when it ends and shows its finished pose; when the flags drop it plays its reset animation back to the start.
+    [Fact]
+    public void ASpriteStudioObjectPlaysItsActionSetsItsFlagsAndResets()
+    {
+        Field("place=FlagObjects/SpriteStudioObject@0,100", "10", "item=Lamp", "10");
+        Assert.Contains("sprite object: state 2, animation action", GameHost.Report());
+        Assert.Equal(0, Flag(3, 53));
+        GameHost.Run(new[] { "30" });
+        Assert.Contains("sprite object: state 3, animation finished", GameHost.Report());
+        Assert.Equal(1, Flag(3, 53));
+        GameHost.Run(new[] { "flag=02Items/Lamp=0", "5" });
+        Assert.Contains("sprite object: state 5, animation reset", GameHost.Report());
+        GameHost.Run(new[] { "20" });
+        Assert.Contains("sprite object: state 0, animation start", GameHost.Report());
+    }
+
+    // Job: an item pot breaks under three lashes of the whip, puts out its one-time item (the Lamp) and records it in
+    // its pot flag (21itempot/pot00); the player walks over the item and gets it.
+    [Fact]
+    public void AWhippedPotBreaksGivesItsItemOnceAndRecordsIt()
+    {
+        string report = Field("place=FlagObjects/ItemPotScript@30,100", "30", "X", "30", "X", "30", "X", "30");
+        Assert.Contains("enemy ItemPotScript: x 30, y 100, state 1025, HP 0 (dead)", report);
+        Assert.Contains("item EventItemScript 1:", report);
+        Assert.Equal(1, Flag(21, 0));
+        Assert.Contains("pot flags: pot00 1", report);
+        GameHost.Run(new[] { "Right:40", "10" });
+        Assert.Equal(1, Sys.getItemNum("Lamp"));
+        Assert.Equal(1, Flag(3, 30));                                      // the item's own get flag
+    }
+
+    // While its unbreakable flag holds a pot posts no hit box and takes no lash; a pot whose item was given already
+    // (its pot flag set) drops the common loot (coins here) instead of the item.
+    [Fact]
+    public void AnUnbreakablePotTakesNoHitAndAGivenPotDropsLoot()
+    {
+        string report = Field("flag=03event/ev54=1", "place=FlagObjects/ItemPotScript@30,100", "30", "X", "30", "X", "30", "X", "30");
+        Assert.Contains("enemy ItemPotScript: x 30, y 100, state 0, HP 3", report);
+        Sys.setFlagData(3, 54, 0);
+        Sys.setFlagData(21, 0, 1);
+        GameHost.Run(new[] { "X", "30", "X", "30", "X", "30" });
+        report = GameHost.Report();
+        Assert.Contains("(dead)", report);
+        Assert.DoesNotContain("item EventItemScript", report);
+        Assert.Contains("item CoinScript", report);
+    }
+
+    // Job: a fairy spot shows only while its awake flags hold and the fairy star is active; touched, it puts out its
+    // fairy light, which plays the fairy music (54), then brings out the life fairy and starts the fairy star's rest.
+    [Fact]
+    public void ATouchedFairySpotBringsOutTheFairyWithItsMusic()
+    {
+        string report = Field("place=FlagObjects/FairyStarScript@40,100", "10", "Right:30", "10");
+        Assert.DoesNotContain("fairy", report);
+        Assert.DoesNotContain("music 54", Sound());
+        GameHost.Run(new[] { "Left:30", "item=Lamp", "10", "Right:30", "10" });
+        report = GameHost.Report();
+        Assert.Contains("music 54: bgm54 volume 1", Sound());
+        Assert.NotNull(Object.FindObjectOfType<FairyStarBoxScript>());
+        GameHost.Run(new[] { "60" });
+        report = GameHost.Report();
+        Assert.Contains("fairy: LifeFairyScript", report);
+        Assert.Contains("fairy star: resting", report);
+    }
+
+    // Job: a tablet whose awake flags don't hold lies dormant (no glow, scanning does nothing); with them it glows
+    // unread, and scanning it with the hand scanner sets its flags (ev55), marks it read and opens its text.
+    [Fact]
+    public void ATabletAwakesOnItsFlagsAndScanningSetsThem()
+    {
+        string report = Field("place=FlagObjects/ScanSymbolScript@100,100", "item=H Scanner", "10", "Right:25", "20", "V", "100");
+        Assert.Contains("tablet ScanSymbolScript: glow off", report);
+        Assert.Equal(0, Flag(3, 55));
+        Assert.Equal(0, Flag(19, 1));
+        GameHost.Run(new[] { "item=Lamp", "5" });
+        Assert.Contains("tablet ScanSymbolScript: glow on", GameHost.Report());
+        GameHost.Run(new[] { "V", "100" });
+        report = GameHost.Report();
+        Assert.Contains("Words carved in stone (t01).", report);
+        Assert.Equal(1, Flag(3, 55));
+        Assert.Equal(1, Flag(19, 1));
+        Assert.Contains("tablet ScanSymbolScript: glow off", report);
+    }
+
+    // Job: a scroll mode changer turns its room (the west room it stands in) to scrolling while its awake flags hold and
+    // back when they drop.
+    [Fact]
+    public void AScrollModeChangerSwitchesItsRoomWhileItsFlagsHold()
+    {
+        string report = Field("place=FlagObjects/ScrollingModeChangerScript@0,100", "10");
+        Assert.Contains("rooms: RoomWest fixed, RoomEast fixed", report);
+        GameHost.Run(new[] { "item=Lamp", "5" });
+        Assert.Contains("rooms: RoomWest scrolling, RoomEast fixed", GameHost.Report());
+        GameHost.Run(new[] { "flag=02Items/Lamp=0", "5" });
+        Assert.Contains("rooms: RoomWest fixed, RoomEast fixed", GameHost.Report());
+    }
+
+    // Job: a base track changer whose shadow's start flags hold starts base track 0 (music 2) and fades it to its target
+    // volume over its fade frames; when the flags drop, the shadow hides it and the track fades back to the volume it had.
+    // (The blank clips last one second and the field's base track does not loop: the fades are kept short.)
+    [Fact]
+    public void ABaseTrackChangerFadesItsTrackWhileItsShadowShowsIt()
+    {
+        Field("place=FlagObjects/BaseTrackChangeScript@0,100", "10");
+        Assert.DoesNotContain("music 2:", Sound());
+        GameHost.Run(new[] { "item=Lamp", "5" });
+        Assert.Contains("music 2: bgm02 volume 0.75", Sound());
+        GameHost.Run(new[] { "10" });
+        Assert.Contains("music 2: bgm02 volume 0.5", Sound());
+        GameHost.Run(new[] { "flag=02Items/Lamp=0", "12" });
+        Assert.Contains("music 2: bgm02 volume 1", Sound());
+    }
+}
