@@ -1,7 +1,7 @@
 // The host's part for the flag-driven field objects placed from Resources/FlagObjects/ (flag rotaters, step animation
-// controllers, SpriteStudio objects, item pots, fairy spots, tablets, scroll mode changers): the report of the step, animation and state each shows,
-// the item pot flags written, the fairies out a tablet's unread glow and
-// the rooms' scroll modes.
+// controllers, animator controllers, floor switches, SpriteStudio objects, item pots, fairy spots, tablets, scroll mode
+// changers, grail cancellers): the report of the step, animation and state each shows, the item pot flags written, the
+// fairies out, a tablet's unread glow, the rooms' scroll modes and whether the grail is cancelled.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -25,6 +25,12 @@ public static partial class GameHost
             sb.AppendLine("step animation: step " + stepNow.GetValue(s) + ", state " + EnemyState(s) + ", animation "
                 + AnimationName(s.GetComponentInChildren<Animator>(), names.Distinct().ToArray()));
         }
+        foreach (AnimatorController a in Object.FindObjectsOfType<AnimatorController>())
+            if (a.GetComponent<Animator>() != null)
+                sb.AppendLine("animator " + a.name + ": state " + EnemyState(a) + ", animation "
+                    + AnimationName(a.GetComponent<Animator>(), new[] { a.startState, a.actionState, a.finishedState, a.resetState }.Where(n => n != "").ToArray()));
+        foreach (FloorSwitch f in Object.FindObjectsOfType<FloorSwitch>())
+            sb.AppendLine("floor switch: " + AnimationName(f.GetComponent<Animator>(), "InitState", "FloorSwitchDown", "ActivatedState", "FloorSwitchUp"));
         foreach (SpriteStudioObject o in Object.FindObjectsOfType<SpriteStudioObject>())
         {
             Script_SpriteStudio_PartsRoot root = o.GetComponentInChildren<Script_SpriteStudio_PartsRoot>();
@@ -33,6 +39,7 @@ public static partial class GameHost
         }
         foreach (ScanSymbolScript t in Object.FindObjectsOfType<ScanSymbolScript>())
             if (t.lightParticle != null) sb.AppendLine("tablet " + t.name + ": glow " + (t.lightParticle.gameObject.activeSelf ? "on" : "off"));
+        if (!sys.getHolyLive()) sb.AppendLine("grail: cancelled");
         if (Object.FindObjectOfType<ScrollingModeChangerScript>() != null)
             sb.AppendLine("rooms: " + string.Join(", ", Object.FindObjectsOfType<RoomProperty>().Select(r => r.name + " " + (r.Scrolling ? "scrolling" : "fixed"))));
         List<L2Flag.L2FlagBase> pots;

@@ -173,4 +173,65 @@ public class FlagObjectsTests : GameTest
         GameHost.Run(new[] { "flag=02Items/Lamp=0", "12" });
         Assert.Contains("music 2: bgm02 volume 1", Sound());
     }
+
+    // Job: an animator controller waits in its start state, plays its action when its check flags hold, adds its action
+    // flags (ev56) when the action has played and holds the finished pose; when the flags drop it plays its reset and
+    // adds its reset flags (ev57, also added once by the total reset on placing).
+    [Fact]
+    public void AnAnimatorControllerActsOnItsFlagsAndResets()
+    {
+        string report = Field("place=FlagObjects/AnimatorController@0,100", "10");
+        Assert.Contains("animator AnimatorController: state 0, animation Shut", report);
+        Assert.Contains("flags: 03event/ev57 1", report);
+        GameHost.Run(new[] { "item=Lamp", "70" });
+        report = GameHost.Report();
+        Assert.Contains("animator AnimatorController: state 3, animation Opened", report);
+        Assert.Contains("flags: 03event/ev56 1, 03event/ev57 1", report);
+        GameHost.Run(new[] { "flag=02Items/Lamp=0", "70" });
+        report = GameHost.Report();
+        Assert.Contains("animator AnimatorController: state 0, animation Shut", report);
+        Assert.Contains("03event/ev57 2", report);
+    }
+
+    // With its flags already holding when it is placed, it goes straight to the finished pose (autoFinish) without
+    // playing the action or setting the action flags.
+    [Fact]
+    public void AnAnimatorControllerWhoseFlagsHoldAtStartShowsItsFinishedPose()
+    {
+        string report = Field("item=Lamp", "place=FlagObjects/AnimatorController@0,100", "10");
+        Assert.Contains("animator AnimatorController: state 3, animation Opened", report);
+        Assert.DoesNotContain("ev56", report);
+    }
+
+    // Job: the player steps onto a floor switch: it goes down, sets its action flag (ev58) and stays down while its
+    // awake flags fail; when the flag is cleared it rises and adds its reset flag (ev59).
+    [Fact]
+    public void AFloorSwitchGoesDownUnderThePlayerAndRisesWhenItsFlagClears()
+    {
+        string report = Field("place=FlagObjects/FloorSwitch@40,100", "10", "Right:14", "5");
+        Assert.Contains("floor switch: FloorSwitchDown", report);
+        GameHost.Run(new[] { "65" });
+        report = GameHost.Report();
+        Assert.Contains("floor switch: ActivatedState", report);
+        Assert.Contains("flags: 03event/ev58 1", report);
+        GameHost.Run(new[] { "Left:20", "flag=03event/ev58=0", "70" });
+        report = GameHost.Report();
+        Assert.Contains("floor switch: InitState", report);
+        Assert.Contains("flags: 03event/ev59 1", report);
+    }
+
+    // Job: while a grail canceller's awake flags hold the grail can't be used (the pause screen's warp is refused, the
+    // player stays in field01); when they drop it can again (the warp takes the player to field02).
+    [Fact]
+    public void AGrailCancellerBlocksTheGrailWhileItsFlagsHold()
+    {
+        string report = Field("item=Holy Grail", "flag=00system/HollyA2=1", "place=FlagObjects/HolyGrailCancellerScript@0,100", "10",
+            "item=Lamp", "10", "F1", "120", "A", "80", "Z", "200");
+        Assert.Contains("grail: cancelled", report);
+        Assert.Equal("field01", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        GameHost.Run(new[] { "F1", "60", "flag=02Items/Lamp=0", "10" });
+        Assert.DoesNotContain("grail: cancelled", GameHost.Report());
+        GameHost.Run(new[] { "F1", "120", "A", "80", "Z", "300" });
+        Assert.Equal("field02", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
 }
