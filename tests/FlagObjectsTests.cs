@@ -234,4 +234,18 @@ public class FlagObjectsTests : GameTest
         GameHost.Run(new[] { "F1", "120", "A", "80", "Z", "300" });
         Assert.Equal("field02", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
+
+    // Job: when a punishment checker's flags hold (ev60), each of its eyes arms and, after its wait, sends a thunder bolt
+    // at the player (a hit of 8: HP 32 -> 24, the trap invincibility keeps the bolt's later boxes off); the checker's
+    // after flags clear ev60 at once.
+    [Fact]
+    public void APunishmentCheckerSendsItsEyesThunderAtThePlayer()
+    {
+        Field("place=FlagObjects/PanishChecker@0,200", "10", "flag=03event/ev60=1", "3");
+        Assert.Equal(0, Flag(3, 60));
+        Assert.Contains("HP 32/3200", GameHost.Report());
+        GameHost.Run(new[] { "20" });
+        Assert.Contains("HP 24/3200", GameHost.Report());
+        Assert.Empty(Object.FindObjectsOfType<PanishThunder>());
+    }
 }
