@@ -248,4 +248,31 @@ public class FlagObjectsTests : GameTest
         Assert.Contains("HP 24/3200", GameHost.Report());
         Assert.Empty(Object.FindObjectsOfType<PanishThunder>());
     }
+
+    // Job: an equipment seal (awake while the Lamp is held) seals one step for each rise of its sheet flag (ev61): the
+    // first step takes the grail from a player who holds it (grail cancelled, seal level 1); its complete flags (ev63)
+    // lift every seal and set its complete effect flag (ev64).
+    [Fact]
+    public void AnEquipmentSealSealsOnItsFlagAndLiftsOnCompletion()
+    {
+        string report = Field("item=Holy Grail", "item=Lamp", "place=FlagObjects/EternalPrisonEquipSealScript@0,100", "10",
+            "flag=03event/ev61=1", "10");
+        Assert.Contains("equipment seal: level 1", report);
+        Assert.Contains("grail: cancelled", report);
+        GameHost.Run(new[] { "flag=03event/ev63=1", "10" });
+        report = GameHost.Report();
+        Assert.DoesNotContain("equipment seal", report);
+        Assert.DoesNotContain("grail: cancelled", report);
+        Assert.Equal(1, Flag(3, 64));
+    }
+
+    // A player with nothing left to seal (no grail) fails the curse: the hit of 0xFFFF kills, and the seal limit flags
+    // (ev62) are set.
+    [Fact]
+    public void AnEquipmentSealWithNothingToSealKillsThePlayer()
+    {
+        string report = Field("item=Lamp", "place=FlagObjects/EternalPrisonEquipSealScript@0,100", "10", "flag=03event/ev61=1", "60");
+        Assert.Contains("state DEAD, HP 0/3200", report);
+        Assert.Equal(1, Flag(3, 62));
+    }
 }
