@@ -275,4 +275,17 @@ public class FlagObjectsTests : GameTest
         Assert.Contains("state DEAD, HP 0/3200", report);
         Assert.Equal(1, Flag(3, 62));
     }
+
+    // Job: a view checker in the east room, awake while the Lamp is held, sets its effect flags (ev65) the first time the
+    // player is seen in its view; asleep (no Lamp) it sets nothing, wherever the player goes.
+    [Fact]
+    public void AViewCheckerSetsItsFlagsWhenThePlayerComesIntoItsView()
+    {
+        Field("place=FlagObjects/ViewOutChecker@700,100", "10", "Right:100", "40");
+        Assert.Equal(0, Flag(3, 65));
+        GameHost.Run(new[] { "Left:100", "40", "item=Lamp", "10" });
+        Assert.Equal(0, Flag(3, 65));
+        GameHost.Run(new[] { "Right:100", "40" });
+        Assert.Equal(1, Flag(3, 65));
+    }
 }
