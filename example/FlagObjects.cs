@@ -1,8 +1,8 @@
 // The host's part for the flag-driven field objects placed from Resources/FlagObjects/ (flag rotaters, step animation
 // controllers, animator controllers, floor switches, SpriteStudio objects, item pots, fairy spots, tablets, scroll mode
-// changers, grail cancellers, equipment seals): the report of the step, animation and state each shows, the item pot flags written, the
-// fairies out, a tablet's unread glow, the rooms' scroll modes, whether the grail is cancelled and
-// the equipment seal level.
+// changers, grail cancellers, equipment seals, ambient sounds): the report of the step, animation and state each shows,
+// the item pot flags written, the fairies out, a tablet's unread glow, the rooms' scroll modes, whether the grail is
+// cancelled, the equipment seal level and what the ambient sound players play.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -40,6 +40,11 @@ public static partial class GameHost
         }
         foreach (ScanSymbolScript t in Object.FindObjectsOfType<ScanSymbolScript>())
             if (t.lightParticle != null) sb.AppendLine("tablet " + t.name + ": glow " + (t.lightParticle.gameObject.activeSelf ? "on" : "off"));
+        foreach (EnvSEPlayer e in Object.FindObjectsOfType<EnvSEPlayer>())
+        {
+            AudioSource source = e.GetComponent<AudioSource>();
+            if (source.clip != null) sb.AppendLine("env se " + e.name + ": " + (source.isPlaying ? "playing " + source.clip.name + (source.loop ? ", loop" : "") : "silent"));
+        }
         if (!sys.getHolyLive()) sb.AppendLine("grail: cancelled");
         if (sys.getPlayer().getEquipmentSealLevel() > 0) sb.AppendLine("equipment seal: level " + sys.getPlayer().getEquipmentSealLevel());
         if (Object.FindObjectOfType<ScrollingModeChangerScript>() != null)

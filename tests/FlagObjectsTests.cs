@@ -288,4 +288,19 @@ public class FlagObjectsTests : GameTest
         GameHost.Run(new[] { "Right:100", "40" });
         Assert.Equal(1, Flag(3, 65));
     }
+
+    // Job: an ambient sound player loops its sound while its awake flags hold; when they drop it lets the sound end its
+    // pass without the loop and falls silent.
+    [Fact]
+    public void AnAmbientSoundLoopsWhileItsFlagsHold()
+    {
+        string report = Field("place=FlagObjects/EnvSEPlayer@0,100", "10");
+        Assert.Contains("env se EnvSEPlayer: silent", report);
+        GameHost.Run(new[] { "item=Lamp", "200" });
+        Assert.Contains("env se EnvSEPlayer: playing se001, loop", GameHost.Report());
+        GameHost.Run(new[] { "flag=02Items/Lamp=0", "5" });
+        Assert.Contains("env se EnvSEPlayer: playing se001\n", GameHost.Report().Replace("\r", ""));
+        GameHost.Run(new[] { "65" });
+        Assert.Contains("env se EnvSEPlayer: silent", GameHost.Report());
+    }
 }
