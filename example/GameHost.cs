@@ -177,6 +177,7 @@ public static partial class GameHost
         ReportBosses(sb);
         ReportSnap(sb);
         ReportJormungand(sb);
+        ReportFlagObjects(sb);
         return sb.ToString();
     }
 }

@@ -1,0 +1,60 @@
+// The host's part for the flag-driven field objects placed from Resources/FlagObjects/ (flag rotaters, step animation
+// controllers, animator controllers, floor switches, SpriteStudio objects, item pots, fairy spots, tablets, scroll mode
+// changers, grail cancellers, equipment seals, ambient sounds): the report of the step, animation and state each shows,
+// the item pot flags written, the fairies out, a tablet's unread glow, the rooms' scroll modes, whether the grail is
+// cancelled, the equipment seal level and what the ambient sound players play.
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static partial class GameHost
+{
+    static readonly FieldInfo rotaterPhase = typeof(FlagRotaterScript).GetField("phaseNo", BindingFlags.NonPublic | BindingFlags.Instance);
+    static readonly FieldInfo stepNow = typeof(StepAnimationController).GetField("nowAnime", BindingFlags.NonPublic | BindingFlags.Instance);
+
+    static void ReportFlagObjects(StringBuilder sb)
+    {
+        L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
+        if (sys == null || sys.getPlayer() == null) return;
+        foreach (FlagRotaterScript r in Object.FindObjectsOfType<FlagRotaterScript>())
+            sb.AppendLine("rotater: state " + EnemyState(r) + ", phase " + rotaterPhase.GetValue(r));
+        foreach (StepAnimationController s in Object.FindObjectsOfType<StepAnimationController>())
+        {
+            IEnumerable<string> names = s.animeSteps.SelectMany(a => new[] { a.waitingState, a.nextAnimeState, a.backAnimeState }).Where(n => n != "");
+            sb.AppendLine("step animation: step " + stepNow.GetValue(s) + ", state " + EnemyState(s) + ", animation "
+                + AnimationName(s.GetComponentInChildren<Animator>(), names.Distinct().ToArray()));
+        }
+        foreach (AnimatorController a in Object.FindObjectsOfType<AnimatorController>())
+            if (a.GetComponent<Animator>() != null)
+                sb.AppendLine("animator " + a.name + ": state " + EnemyState(a) + ", animation "
+                    + AnimationName(a.GetComponent<Animator>(), new[] { a.startState, a.actionState, a.finishedState, a.resetState }.Where(n => n != "").ToArray()));
+        foreach (FloorSwitch f in Object.FindObjectsOfType<FloorSwitch>())
+            sb.AppendLine("floor switch: " + AnimationName(f.GetComponent<Animator>(), "InitState", "FloorSwitchDown", "ActivatedState", "FloorSwitchUp"));
+        foreach (SpriteStudioObject o in Object.FindObjectsOfType<SpriteStudioObject>())
+        {
+            Script_SpriteStudio_PartsRoot root = o.GetComponentInChildren<Script_SpriteStudio_PartsRoot>();
+            bool named = root != null && root.AnimationNo < root.ListInformationPlay.Length;
+            sb.AppendLine("sprite object: state " + EnemyState(o) + (named ? ", animation " + root.ListInformationPlay[root.AnimationNo].Name : ""));
+        }
+        foreach (ScanSymbolScript t in Object.FindObjectsOfType<ScanSymbolScript>())
+            if (t.lightParticle != null) sb.AppendLine("tablet " + t.name + ": glow " + (t.lightParticle.gameObject.activeSelf ? "on" : "off"));
+        foreach (EnvSEPlayer e in Object.FindObjectsOfType<EnvSEPlayer>())
+        {
+            AudioSource source = e.GetComponent<AudioSource>();
+            if (source.clip != null) sb.AppendLine("env se " + e.name + ": " + (source.isPlaying ? "playing " + source.clip.name + (source.loop ? ", loop" : "") : "silent"));
+        }
+        if (!sys.getHolyLive()) sb.AppendLine("grail: cancelled");
+        if (sys.getPlayer().getEquipmentSealLevel() > 0) sb.AppendLine("equipment seal: level " + sys.getPlayer().getEquipmentSealLevel());
+        if (Object.FindObjectOfType<ScrollingModeChangerScript>() != null)
+            sb.AppendLine("rooms: " + string.Join(", ", Object.FindObjectsOfType<RoomProperty>().Select(r => r.name + " " + (r.Scrolling ? "scrolling" : "fixed"))));
+        List<L2Flag.L2FlagBase> pots;
+        if (sys.getFlagSys().getSheetData("21itempot", out pots) >= 0 && pots.Any(f => f.flagValue != 0))
+            sb.AppendLine("pot flags: " + string.Join(", ", pots.Where(f => f.flagValue != 0).Select(f => f.flagName + " " + f.flagValue)));
+        foreach (FairyBaseScript f in Object.FindObjectsOfType<FairyBaseScript>())
+            sb.AppendLine("fairy: " + f.GetType().Name);
+        if (Object.FindObjectOfType<FairyStarScript>() != null)
+            sb.AppendLine("fairy star: " + (sys.getL2SystemCore().isFairyStarActive() ? "active" : "resting"));
+    }
+}
