@@ -38,7 +38,21 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : Collider { }
+    // A mesh collider stands in as the faces of its mesh that the scripts rely on: each a flat quad standing upright in
+    // the collider's x-y plane between the corners a and b (x, y) and reaching from z a.z to b.z, with the normal the
+    // mesh gives it. The project's physics setting "queries hit backfaces" is on: a ray hits a face from either side and
+    // reports the face's own normal. Box casts and overlaps don't test mesh faces.
+    public class MeshCollider : Collider
+    {
+        public struct Face
+        {
+            public Vector3 a;
+            public Vector3 b;
+            public Vector3 normal;
+        }
+
+        public Face[] faces { get; set; } = new Face[0];
+    }
 
     public class Collider2D : Behaviour
     {
@@ -59,6 +73,7 @@ namespace UnityEngine
     // Casts and overlaps test the enabled BoxColliders on active objects of the loaded scenes: unturned ones as
     // axis-aligned boxes, turned ones (a slope, a stair) as the turned boxes they are. The cast or checked box itself
     // stays axis-aligned: orientation arguments are not applied. A cast that starts inside a box does not hit that box.
+    // Ray casts also test the faces of enabled MeshColliders (MeshCollider, above).
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
@@ -101,20 +116,53 @@ namespace UnityEngine
         // The colliders of the scene, gathered once a frame (again when components were added since): a frame's many
         // casts then don't each walk every object.
         static BoxCollider[] colliders;
+        static MeshCollider[] meshes;
         static int collidersFrame = -1, collidersCount = -1;
 
         internal static void Reset() => colliders = null;
 
-        static System.Collections.Generic.IEnumerable<BoxCollider> Candidates(int layerMask)
+        static void Gather()
         {
             if (colliders == null || collidersFrame != Time.frameCount || collidersCount != Host.all.Count)
             {
                 colliders = Object.FindObjectsOfType<BoxCollider>();
+                meshes = Object.FindObjectsOfType<MeshCollider>();
                 collidersFrame = Time.frameCount;
                 collidersCount = Host.all.Count;
             }
+        }
+
+        static System.Collections.Generic.IEnumerable<BoxCollider> Candidates(int layerMask)
+        {
+            Gather();
             foreach (BoxCollider c in colliders)
                 if (c != null && c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0) yield return c;
+        }
+
+        // The nearest face of the masked mesh colliders that the ray from o along the unit direction d crosses within
+        // maxDistance, from either side; a ray in a face's plane misses it.
+        static void FaceHits(Vector3 o, Vector3 d, float maxDistance, int layerMask, ref float best, ref RaycastHit hit)
+        {
+            Gather();
+            foreach (MeshCollider m in meshes)
+            {
+                if (m == null || !m.enabled || !m.gameObject.activeInHierarchy || (layerMask & (1 << m.gameObject.layer)) == 0) continue;
+                Transform tf = m.transform;
+                foreach (MeshCollider.Face f in m.faces)
+                {
+                    Vector3 p0 = tf.TransformPoint(f.a), u = tf.TransformPoint(new Vector3(f.b.x, f.b.y, f.a.z)) - p0,
+                        v = tf.TransformPoint(new Vector3(f.a.x, f.a.y, f.b.z)) - p0, n = Vector3.Cross(u, v);
+                    float vn = Vector3.Dot(d, n);
+                    if (Math.Abs(vn) < 1e-6f * n.magnitude) continue;
+                    float t = Vector3.Dot(p0 - o, n) / vn;
+                    if (t < 0f || t > maxDistance || t >= best) continue;
+                    Vector3 p = o + d * t, q = p - p0;
+                    float s = Vector3.Dot(q, u) / u.sqrMagnitude, r = Vector3.Dot(q, v) / v.sqrMagnitude;
+                    if (s < 0f || s > 1f || r < 0f || r > 1f) continue;
+                    best = t;
+                    hit = new RaycastHit { hitCollider = m, point = p, normal = (tf.rotation * f.normal).normalized, distance = t };
+                }
+            }
         }
 
         // Sweeps a box of the given half extents (zero for a ray) by testing its centre's ray against each
@@ -161,6 +209,7 @@ namespace UnityEngine
                     p[i] = i == axis ? (n[i] < 0f ? bl[i] : bh[i]) : Math.Clamp(o[i] + d[i] * enter, bl[i], bh[i]);
                 hit = new RaycastHit { hitCollider = c, point = V(p), normal = V(n), distance = enter };
             }
+            if (half == Vector3.zero) FaceHits(origin, direction.normalized, maxDistance, layerMask, ref best, ref hit);
             return best < float.PositiveInfinity;
         }
 
