@@ -61,6 +61,7 @@ public class BossesTests : GameTest
         Assert.Equal(1, Flag(sys, 20, 7));                                  // Guardian07
         Assert.Equal(1, Flag(sys, 0, 21));                                  // guardians beaten
         Assert.Contains("text Congratulation: ", GameHost.Report());
+        Assert.DoesNotContain("boss HP bar", GameHost.Report());            // the gauge's flags (BossDead 0) no longer hold
         for (f = 0; f < 1500 && sys.getSysFlag(L2Base.SYSTEMFLAG.ONGURDIAN) != 0; f++) Host.Frame();
         for (f = 0; f < 60 && SceneManager.GetActiveScene().name != "field01"; f++) Host.Frame();
         report = GameHost.Report();
