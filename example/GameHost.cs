@@ -28,6 +28,7 @@ public static partial class GameHost
         Host.Reset();
         answered = null;
         SceneManager.buildScenes = BuildScenes;
+        SetScriptExecutionOrder();
         SceneManager.LoadScene(1);
         Host.Frame();
         SceneManager.sceneLoaded += OnSceneLoaded;

@@ -21,14 +21,19 @@ namespace UnityEngine
         static readonly Dictionary<Type, Msgs> msgCache = new Dictionary<Type, Msgs>();
         internal static int serial;
 
+        // Unity's Script Execution Order (a project setting, which the host gives): the Start of a class set lower here
+        // runs before the others' in the same frame; classes not set are at 0.
+        public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
+
         public static void Frame()
         {
             serial++;
-            for (int i = 0; i < all.Count; i++)
-            {
-                Component c = all[i];
-                if (!c.started && c.onEnabled) { c.started = true; Call(c, c.msgs.Start); }
-            }
+            foreach (int order in StartOrders())
+                for (int i = 0; i < all.Count; i++)
+                {
+                    Component c = all[i];
+                    if (!c.started && c.onEnabled && OrderOf(c) == order) { c.started = true; Call(c, c.msgs.Start); }
+                }
             Run(m => m.Update);
             for (int i = 0, n = coroutines.Count; i < n; i++)
             {
@@ -51,6 +56,10 @@ namespace UnityEngine
             Time.Advance();
             Input.EndFrame();
         }
+
+        static int OrderOf(Component c) => ExecutionOrder.TryGetValue(c.GetType(), out int o) ? o : 0;
+
+        static IEnumerable<int> StartOrders() => new SortedSet<int>(ExecutionOrder.Values) { 0 };
 
         public static void Reset()
         {
