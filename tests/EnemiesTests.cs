@@ -255,6 +255,7 @@ public class EnemiesTests : GameTest
         sys.clearBuffer();                                                  // a frame an exception broke off left its boxes
         foreach (SYSTEMFLAG f in Enum.GetValues<SYSTEMFLAG>())                // and the stops and events it left standing
             if (flagsBefore.Contains(f)) sys.setSysFlag(f); else if (sys.getSysFlag(f) != 0) sys.delSysFlag(f);
+        sys.getL2SystemCore().setGameFps(60);                                 // and the frame rate a slow-motion effect left
         try { Host.Frame(); } catch (Exception) { }
         return run;
     }
