@@ -1,0 +1,64 @@
+// The field bosses' jobs: the multi-part bosses and the field bosses that are not guardians, placed into the field from
+// the start command, fight with their parts; the player caught on Ixtab's rope hangs (PLAYER_MST.HANGMAN).
+using System.Linq;
+using L2MobTask;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+public class FieldBossesTests : GameTest
+{
+    readonly ITestOutputHelper output;
+    public FieldBossesTests(ITestOutputHelper output) { this.output = output; }
+
+    static EnemiesTests.PlayerSide NewGame()
+    {
+        GameHost.Boot();
+        GameHost.Run(new[] { "600", "Z", "300" });
+        return new GameObject("PlayerSide").AddComponent<EnemiesTests.PlayerSide>();
+    }
+
+    static void Frames(int n) { for (int i = 0; i < n; i++) Host.Frame(); }
+
+    // Job (Ixtab's rope, PLAYER_MST.HANGMAN): a hit on Ixtab lowers its first rope over the player (rope state 2); the
+    // player jumping into the fish's mouth is caught (rope state 3, setActionOder hangman) and hangs below the rope's joint
+    // losing HP; struggling left and right spends the hang power, the player drops free (wait) and the rope, seeing the
+    // escape, breaks off and rises (state 5).
+    [Fact]
+    public void ThePlayerCaughtOnIxtabsRopeHangsLosesHPAndStrugglesFree()
+    {
+        EnemiesTests.PlayerSide side = NewGame();
+        L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
+        NewPlayer player = sys.getPlayer();
+        GameHost.Run(new[] { "place=Ixtab@120,150", "10" });
+        Ixtab ixtab = Object.FindObjectOfType<Ixtab>();
+        IxtabRopeScript rope = Object.FindObjectsOfType<IxtabRopeScript>().OrderBy(r => r.transform.position.x).First();
+        Assert.Equal(0, GameHost.EnemyState(rope));
+        side.area = new Rect(ixtab.transform.position.x - 40, ixtab.transform.position.y - 40, 80, 80);
+        side.strike = true;
+        Host.Frame();
+        side.strike = false;
+        for (int f = 0; f < 120 && GameHost.EnemyState(rope) != 2; f++) Host.Frame();
+        Assert.Equal(2, GameHost.EnemyState(rope));                          // hangs over the player, fishing
+        Assert.Equal(player.transform.position.x, rope.transform.position.x, 1);
+
+        int hp = sys.getPlayerHP();
+        Input.SetKey(KeyCode.Z, true);                                      // jumps up into the fish's mouth
+        for (int f = 0; f < 40 && player.getSta() != NewPlayer.PLAYER_MST.HANGMAN; f++) Host.Frame();
+        Input.SetKey(KeyCode.Z, false);
+        Assert.Equal(NewPlayer.PLAYER_MST.HANGMAN, player.getSta());
+        Assert.Equal(3, GameHost.EnemyState(rope));
+        Assert.True(player.transform.position.y > 120f, "y " + player.transform.position.y);   // held up off the floor
+        Frames(10);
+        Assert.Equal(NewPlayer.PLAYER_MST.HANGMAN, player.getSta());
+        Assert.True(sys.getPlayerHP() < hp, "HP " + sys.getPlayerHP() + " of " + hp);
+
+        for (int i = 0; i < 30 && player.getSta() == NewPlayer.PLAYER_MST.HANGMAN; i++)   // each new direction costs 5 of 100
+            GameHost.Run(new[] { (i % 2 == 0 ? "Right" : "Left") + ":1" });
+        Assert.True(sys.getPlayerHP() > 0);
+        Assert.NotEqual(NewPlayer.PLAYER_MST.HANGMAN, player.getSta());
+        Host.Frame();
+        Assert.Equal(5, GameHost.EnemyState(rope));                          // broke off: rises out of the view
+        output.WriteLine(GameHost.Report());
+    }
+}
