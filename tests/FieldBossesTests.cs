@@ -61,4 +61,40 @@ public class FieldBossesTests : GameTest
         Assert.Equal(5, GameHost.EnemyState(rope));                          // broke off: rises out of the view
         output.WriteLine(GameHost.Report());
     }
+
+    // Job (a multi-headed boss): Cerberus's three necks take the whip while its body waits (state 1, no HP yet); when the
+    // last neck is down the body rises (states 2-3) with its HP filled and shown on the boss HP bar, takes the whip in
+    // state 4, and at 0 HP dies (1024..): the field's SpriteStudio camera fades the body out, the necks are finished
+    // and the body's task ends dead and out.
+    [Fact]
+    public void CerberusLosesItsNecksThenItsBodyRisesAndDies()
+    {
+        EnemiesTests.PlayerSide side = NewGame();
+        L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
+        GameHost.Run(new[] { "place=Cerberus@40,100", "10" });
+        Cerberus boss = Object.FindObjectOfType<Cerberus>();
+        CerberusNeck[] necks = Object.FindObjectsOfType<CerberusNeck>();
+        Assert.Equal(3, necks.Length);
+        Camera ssCamera = sys.getL2SystemCore().ScrollSystem.ssCamera;
+        bool necksDownFirst = false, rose = false, cameraOn = false;
+        int f = 0;
+        for (; f < 600 && (boss._EventActiveFlag & 2) == 0; f++)                 // EVENT_FLG_OUT
+        {
+            side.area = new Rect(boss.transform.position.x - 40, boss.transform.position.y - 40, 80, 80);
+            side.strike = f % 20 == 0;
+            Host.Frame();
+            int state = GameHost.EnemyState(boss);
+            if (necks.All(n => n.NowHitPoint == 0) && state == 1 && boss.NowHitPoint == 0) necksDownFirst = true;
+            if (state == 4 && boss.NowHitPoint > 0) rose = true;
+            if (state >= 1024) cameraOn |= ssCamera.enabled;
+        }
+        side.strike = false;
+        Assert.True(necksDownFirst);
+        Assert.True(rose);
+        Assert.True(cameraOn);
+        Assert.False(ssCamera.enabled);                                             // switched off again at the end
+        Assert.True((boss._EventActiveFlag & 8) != 0, "flags " + boss._EventActiveFlag);   // EVENT_FLG_DEAD
+        Assert.All(necks, n => Assert.True(GameHost.EnemyState(n) >= 1024));
+        output.WriteLine("out after " + f + " frames");
+    }
 }

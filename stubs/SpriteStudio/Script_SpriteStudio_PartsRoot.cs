@@ -116,7 +116,8 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
         return true;
     }
 
-    // Blends into animation no over mixFrames frames, holding its startFrame meanwhile, then plays it with the last loop setting.
+    // Blends into animation no over mixFrames frames, holding its startFrame meanwhile, reports the end of the blend, then plays it
+    // with the last loop setting.
     public bool AnimationCompletionPlay(int no, int startFrame, int mixFrames, float speed)
     {
         if (no < 0 || no >= ListInformationPlay.Length) return false;
@@ -182,7 +183,9 @@ public class Script_SpriteStudio_PartsRoot : MonoBehaviour
         if (MotionMixMode)
         {
             mixFrame += step;
-            if (mixFrame >= mixFrames) MotionMixMode = false;
+            if (mixFrame < mixFrames) return;
+            MotionMixMode = false;
+            if (FunctionPlayEnd != null) FunctionPlayEnd(gameObject); // the blend is complete
             return;
         }
         int before = (int)Mathf.Floor(frame);
