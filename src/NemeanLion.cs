@@ -189,6 +189,8 @@ public class NemeanLion : GroundCharacter
                 len = 0.0f;
                 target_hSpd = 0.0f;
                 target_vSpd = 4.0f;
+                downJumpFlg = true;
+                jumpBorderY = jumpTarget.y + height;
                 return;
             }
             else

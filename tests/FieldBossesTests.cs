@@ -97,4 +97,27 @@ public class FieldBossesTests : GameTest
         Assert.All(necks, n => Assert.True(GameHost.EnemyState(n) >= 1024));
         output.WriteLine("out after " + f + " frames");
     }
+
+    // Job (Nemean lion, its hop with no floor of its room in reach): the lion hops straight up in place and lands back on
+    // the field's floor instead of falling through it (the hop's fall-through ends at its own feet).
+    [Fact]
+    public void TheNemeanLionHopsInPlaceAndLandsOnTheFloor()
+    {
+        NewGame();
+        GameHost.Run(new[] { "place=NemeanLion@40,100", "10" });
+        NemeanLion lion = Object.FindObjectOfType<NemeanLion>();
+        float top = float.MinValue, bottom = float.MaxValue;
+        bool landed = false;
+        for (int f = 0; f < 240; f++)
+        {
+            Host.Frame();
+            float y = lion.transform.position.y;
+            top = System.Math.Max(top, y);
+            bottom = System.Math.Min(bottom, y);
+            landed |= top > 120f && System.Math.Abs(y - 100f) < 0.5f;
+        }
+        Assert.True(top > 120f, "top " + top);                                    // it hopped
+        Assert.True(landed);                                                       // came back down onto the floor
+        Assert.True(bottom > 95f, "bottom " + bottom);                            // and never sank through it
+    }
 }
