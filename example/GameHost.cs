@@ -178,6 +178,7 @@ public static partial class GameHost
         ReportSnap(sb);
         ReportJormungand(sb);
         ReportFlagObjects(sb);
+        ReportFight(sb);
         return sb.ToString();
     }
 }
