@@ -266,100 +266,57 @@ public class EnemiesTests : GameTest
             .ToDictionary(l => l.Substring(0, l.IndexOf(':')), l => l.Substring(l.IndexOf(':') + 1).Trim());
 
     const string PendingClasses = @"
-        Ajisukitakahikone: stays in its first state in 120 frames (waits for a trigger the plain field does not give): no box of it meets the player's side in 120 frames
-        Anu: needs its boss stage (the stage or scroll controller of its fieldXXBoss scene, not written): IndexOutOfRangeException at AnuScrollController.cs:line 591
-        AnuBeam: NullReferenceException at AbstractAnuWeaponBase.cs:line 34
-        AnuBuzSaw: NullReferenceException at AbstractAnuWeaponBase.cs:line 34
-        AnuGranadeBomb: NullReferenceException at SubWeaponBase.cs:line 411
-        AnuMakibishi: NullReferenceException at SubWeaponBase.cs:line 411
-        AnuMissile: NullReferenceException at AbstractAnuWeaponBase.cs:line 34
-        AnuWall: NullReferenceException at AnuWall.cs:line 49
-        AnuWheelShuriken: NullReferenceException at SubWeaponBase.cs:line 411
-        AtenArm: NullReferenceException at L2MobTask/SpriteStudioContainer.cs:line 845
-        AtenChargeEfxScript: NullReferenceException at AtenChargeEfxScript.cs:line 34
-        AtenLa: NullReferenceException at AtenArm.cs:line 334
-        BadhabhCath: NullReferenceException at BadhabhCath.cs:line 586
-        Boss2EyeBeam: NullReferenceException at Last_BossEnemies.cs:line 1243
-        Boss2Pipe: NullReferenceException at Boss2Pipe.cs:line 123
-        Cerberus: NullReferenceException at CerberusNeck.cs:line 157
-        CerberusBress: runs after Cerberus, whose left-over neck (its Cerberus run broke off) throws in the same frames: NullReferenceException at CerberusNeck.cs:line 58
-        CerberusNeck: NullReferenceException at CerberusNeck.cs:line 58
-        Cetus: stays in its first state in 120 frames (waits for a trigger the plain field does not give)
-        Chimera: NullReferenceException at ChimeraHead.cs:line 256
-        ColchianDragon: needs the scroll system's SpriteStudio camera that its boss scene sets: NullReferenceException at Cloister2/BGScrollSystem.cs:line 629
-        Delphyne: NullReferenceException at Delphyne.cs:line 78
-        EchidnaPod: NullReferenceException at EchidnaPod.cs:line 195
-        Einherjar: no box of it meets the player's side in 120 frames
-        ElBalGate: NullReferenceException at ElBal.2.cs:line 101
-        Fachan: stays in its first state in 120 frames (waits for a trigger the plain field does not give)
-        Fafnir: IndexOutOfRangeException at Fafnir.cs:line 118
-        FairyStarBoxScript: IndexOutOfRangeException at MusicManager.cs:line 787
-        Fenrir: NullReferenceException at Fenrir.cs:line 331
-        FlagRotaterScript: IndexOutOfRangeException at FlagRotaterScript.cs:line 67
-        FuginAndMuninController: NullReferenceException at FuginAndMuninController.cs:line 60
-        GlasyaLabolas: stays in its first state in 120 frames (waits for a trigger the plain field does not give): no box of it meets the player's side in 120 frames
-        HeimdallPillar: no box of it meets the player's side in 120 frames
-        HeimdallWave: no box of it meets the player's side in 120 frames
-        HelRoot: stays in its first state in 120 frames (waits for a trigger the plain field does not give): no box of it meets the player's side in 120 frames
-        Hydra: IndexOutOfRangeException at Hydra.cs:line 463
-        ItemPotScript: NullReferenceException at ItemPotScript.cs:line 254
-        Ixtab: NullReferenceException at IxtabRopeScript.cs:line 199
-        IxtabRopeScript: NullReferenceException at IxtabRopeScript.cs:line 199
-        JalandharaWeapon: NullReferenceException at JalandharaWeapon.cs:line 98
-        Jormungand: needs its boss stage (the stage or scroll controller of its fieldXXBoss scene, not written): NullReferenceException at JormungandStageController.cs:line 47
-        JormungandBGScript: NullReferenceException at JormungandBGScript.cs:line 83
-        JormungandBikeAttack: no box of it meets the player's side in 120 frames
-        JormungandWallHitEfx: NullReferenceException at JormungandWallHitEfx.cs:line 18
-        Jyarandara: stays in its first state in 120 frames (waits for a trigger the plain field does not give)
-        Kabandha: no box of it meets the player's side in 120 frames
-        Kudagitsune: stays in its first state in 120 frames (waits for a trigger the plain field does not give): no box of it meets the player's side in 120 frames
-        Kujyata: needs its boss stage (the stage or scroll controller of its fieldXXBoss scene, not written): NullReferenceException at KujyataStageController.cs:line 237
-        KujyataVimana: NullReferenceException at KujyataVimana.cs:line 334
-        KujyataWeakPoint: no box of it meets the player's side in 120 frames
-        Ladon: NullReferenceException at LadonSnake.cs:line 64
-        LadonSnake: stays in its first state in 120 frames (waits for a trigger the plain field does not give): no box of it meets the player's side in 120 frames
-        LaserBaseScript: NullReferenceException at LaserBaseScript.cs:line 39
-        LastBoss0: no box of it meets the player's side in 120 frames
-        LastBoss1: NullReferenceException at LastBoss1.cs:line 193
-        LastBoss2: stays in its first state in 120 frames (waits for a trigger the plain field does not give): no box of it meets the player's side in 120 frames
-        LastBoss3: no box of it meets the player's side in 120 frames
-        LilithBird: NullReferenceException at LilithBird.cs:line 111
-        LindwormFire: NullReferenceException at LindwormFire.cs:line 26
-        LindwormIce: NullReferenceException at LindwormIce.cs:line 67
-        LucifaAllow: NullReferenceException at LucifaAllow.cs:line 145
-        Macha: NullReferenceException at AbstractBadhabhSisters.cs:line 437
-        MiniLabolas: no box of it meets the player's side in 120 frames
-        Mokumokuren: stays in its first state in 120 frames (waits for a trigger the plain field does not give): no box of it meets the player's side in 120 frames
-        Morigan: NullReferenceException at AbstractBadhabhSisters.cs:line 437
-        Nemain: NullReferenceException at AbstractBadhabhSisters.cs:line 437
-        NemeanLion: falls through the field's floor since the player and flag-object parts were merged (not yet looked into)
-        Nidhogg: needs the scroll system's SpriteStudio camera that its boss scene sets: NullReferenceException at Cloister2/BGScrollSystem.cs:line 629
-        Orthrus: NullReferenceException at OrthrusHead.cs:line 103
-        OrthrusBeam: NullReferenceException at MultiBossTask.cs:line 763
-        PhaiaBoa: no box of it meets the player's side in 120 frames
-        PhaiaMoon: no box of it meets the player's side in 120 frames
-        Raijin: NullReferenceException at AbstractFuRaiBase.cs:line 47
-        Ratatosk: no box of it meets the player's side in 120 frames
-        RatatoskFire: NullReferenceException at RatatoskFire.cs:line 77
-        ScanSymbolScript: IndexOutOfRangeException at L2Flag/L2FlagBase.cs:line 604
-        Sphinx: stays in its first state in 120 frames (waits for a trigger the plain field does not give)
-        SpriteStudioObject: stays in its first state in 120 frames (waits for a trigger the plain field does not give): no box of it meets the player's side in 120 frames
-        StepAnimationController: IndexOutOfRangeException at StepAnimationController.cs:line 365
-        SrutrRock: a rock that only its owner SrutrBG creates (setParameter hands it its bgController): NullReferenceException at SrutrRock.cs:line 136
-        Surtr: NullReferenceException at Surtr.cs:line 1372
-        Tezcatlipoca: IndexOutOfRangeException at Tezcatlipoca.cs:line 678
-        The9ThChild: IndexOutOfRangeException at LastBoss2.cs:line 95
-        Tog: stays in its first state in 120 frames (waits for a trigger the plain field does not give): no box of it meets the player's side in 120 frames
-        VedzrfernirMain: NullReferenceException at VedzrfernirMain.cs:line 122
-        Vimana: NullReferenceException at Vimana.cs:line 279
-        Vodianoi: stays in its first state in 120 frames (waits for a trigger the plain field does not give)
-        Vritra: needs its boss stage (the stage or scroll controller of its fieldXXBoss scene, not written): NullReferenceException at VritraScrollController.cs:line 116
-        VritraBG: NullReferenceException at VritraBG.cs:line 119
-        VritraEnemy: no box of it meets the player's side in 120 frames
-        VritraGyonin: no box of it meets the player's side in 120 frames
-        VritraSpread: NullReferenceException at VritraSpread.cs:line 21
-        VritraSpreadCore: NullReferenceException at VritraSpreadCore.cs:line 49
-        VukubCaquix: needs the scroll system's SpriteStudio camera that its boss scene sets: NullReferenceException at Cloister2/BGScrollSystem.cs:line 629
+        Ajisukitakahikone: stays in state 0 while alive (its boss gauge mirrors the player's HP); only thunder hits damage it: state and position never changed
+        Anu: needs its boss stage (runs in field12Boss, GuardiansBTests): IndexOutOfRangeException at AnuScrollController.cs:line 591
+        AnuBeam: a weapon of Anu, which hands it its owner (runs in field12Boss): NullReferenceException at AbstractAnuWeaponBase.cs:line 34
+        AnuBuzSaw: a weapon of Anu, which hands it its owner (runs in field12Boss): NullReferenceException at AbstractAnuWeaponBase.cs:line 34
+        AnuMissile: a weapon of Anu, which hands it its owner (runs in field12Boss): NullReferenceException at AbstractAnuWeaponBase.cs:line 34
+        AnuWall: a wall of Anu's tube stage (runs in field12Boss): NullReferenceException at AnuWall.cs:line 49
+        AtenArm: an arm of Aten-Ra (runs in field11Boss, GuardiansBTests): NullReferenceException at L2MobTask/SpriteStudioContainer.cs:line 845
+        AtenChargeEfxScript: an effect of Aten-Ra (runs in field11Boss): NullReferenceException at AtenChargeEfxScript.cs:line 34
+        AtenLa: needs its arms as its boss scene holds them (runs in field11Boss, GuardiansBTests): NullReferenceException at AtenArm.cs:line 334
+        BadhabhCath: stays in state 1 until its three sisters are out, longer than the sweep's 120 frames: state and position never changed: no hit box met
+        Boss2EyeBeam: a part whose joint LastBoss2 sets (runs in the lastBoss scene, LastBossTests): NullReferenceException at Last_BossEnemies.cs:line 1243
+        Boss2Pipe: a part whose joint LastBoss2 sets (runs in the lastBoss scene, LastBossTests): NullReferenceException at Boss2Pipe.cs:line 123
+        EchidnaPod: a pod that Echidna instantiates and hands its joint (setPodParameter): NullReferenceException at EchidnaPod.cs:line 195
+        Fafnir: needs its four part sets as its boss scene holds them (runs in field00Boss, GuardiansATests): IndexOutOfRangeException at Fafnir.cs:line 118
+        GlasyaLabolas: its state machine runs only in LocationMode.MOVE, which nothing sets: state and position never changed: no hit box met
+        HeimdallPillar: a part that only Heimdall creates (setBulletParameters): no hit box met
+        HeimdallWave: a part that only Heimdall creates (setBulletParameters): no hit box met
+        HelRoot: a part of Hel (Hel.rootObj; runs in field14Boss, GuardiansCTests): state and position never changed: no hit box met
+        JalandharaWeapon: a part that only Jyarandara creates (setParentObject): NullReferenceException at JalandharaWeapon.cs:line 98
+        JormungandBGScript: a tile of its stage's background scroller, which hands it the scroller (runs in field03Boss): NullReferenceException at JormungandBGScript.cs:line 83
+        JormungandBikeAttack: made by Jormungand at its death with the stage controller (runs in field03Boss, GuardianJormungandTests): no hit box met
+        JormungandWallHitEfx: made by a Jormungand bullet that hits a wall, which hands it the stage controller: NullReferenceException at JormungandWallHitEfx.cs:line 18
+        Kabandha: not yet looked into: no hit box met
+        Kujyata: needs its boss stage (runs in field02Boss, GuardiansATests): NullReferenceException at KujyataStageController.cs:line 237
+        KujyataVimana: an escort of Kujyata, a child of it in field02Boss (runs there, GuardiansATests): NullReferenceException at KujyataVimana.cs:line 334
+        KujyataWeakPoint: sleeps until Kujyata wakes it in field02Boss (runs there, GuardiansATests): state and position never changed: no hit box met
+        LaserBaseScript: a part: its owner (Echidna, EchidnaPod, Balor, Tezcatlipoca, LastBoss3) hands it the joint it follows (setLaserParameter): NullReferenceException at LaserBaseScript.cs:line 39
+        LastBoss0: a form of The9ThChild (runs in the lastBoss scene, LastBossTests): no hit box met
+        LastBoss1: a form that needs its parent The9ThChild (runs in the lastBoss scene, LastBossTests): NullReferenceException at LastBoss1.cs:line 193
+        LastBoss2: a form that The9ThChild starts (runs in the lastBoss scene, LastBossTests): state and position never changed: no hit box met
+        LastBoss3: a form that The9ThChild starts (runs in the lastBoss scene, LastBossTests): state and position never changed: no hit box met
+        LilithBird: a part that only Lilith creates: NullReferenceException at LilithBird.cs:line 111
+        LindwormFire: a bullet that only Lindworm creates (setBulletParameter sets its mainSS): NullReferenceException at LindwormFire.cs:line 26
+        LindwormIce: a bullet that only Lindworm creates (setBulletParameter sets its mainSS): NullReferenceException at LindwormIce.cs:line 67
+        LucifaAllow: an arrow that only Lucifer creates (its parent): NullReferenceException at LucifaAllow.cs:line 145
+        Macha: a sister that BadhabhCath instantiates and gives its master (setMaster): NullReferenceException at AbstractBadhabhSisters.cs:line 437
+        MiniLabolas: a part that only GlasyaLabolas/LabolasMagicCircle creates (startMini): no hit box met
+        Mokumokuren: stationary, nothing but its death sequence; its animation stays off, so it posts no hit box: state and position never changed: no hit box met
+        Morigan: a sister that BadhabhCath instantiates and gives its master (setMaster): NullReferenceException at AbstractBadhabhSisters.cs:line 437
+        Nemain: a sister that BadhabhCath instantiates and gives its master (setMaster): NullReferenceException at AbstractBadhabhSisters.cs:line 437
+        OrthrusBeam: the beam that Orthrus's first head instantiates and aims (setBulletParameter hands it its joint): NullReferenceException at MultiBossTask.cs:line 763
+        PhaiaBoa: a part of Phaia (Phaia.boa): state and position never changed: no hit box met
+        PhaiaMoon: a part that only Phaia creates: no hit box met
+        The9ThChild: the last boss, whose forms take the hits (runs in the lastBoss scene, LastBossTests): no hit box met
+        Tog: a part that only TogBase creates (initTog): state and position never changed: no hit box met
+        Vritra: needs its boss stage (runs in field10Boss, GuardiansATests): NullReferenceException at VritraScrollController.cs:line 116
+        VritraBG: runs under the VritraBGScroller of field10Boss: NullReferenceException at VritraBG.cs:line 119
+        VritraEnemy: not yet looked into: no hit box met
+        VritraGyonin: not yet looked into: no hit box met
+        VritraSpread: not yet looked into: NullReferenceException at VritraSpread.cs:line 21
+        VritraSpreadCore: not yet looked into: NullReferenceException at VritraSpreadCore.cs:line 49
 ";
 
     // Job (every class): on one boot, each MoveCharacterBase class of src/ is placed beside the player in turn and runs for
