@@ -11,13 +11,6 @@ public class BossesTests : GameTest
     readonly ITestOutputHelper output;
     public BossesTests(ITestOutputHelper output) { this.output = output; }
 
-    static short Flag(L2Base.L2System sys, int sheet, int no)
-    {
-        short v = 0;
-        sys.getFlag(sheet, no, ref v);
-        return v;
-    }
-
     // Job (one guardian end to end, Echidna): the starter placed in field01's view starts the guardian fight
     // (ONGURDIAN), plays its white-out and loads field13Boss asynchronously; there Echidna's HP gauge shows the boss HP
     // bar; the player's side strikes it through its forms (each threshold hit changes its form, state 3) to death

@@ -13,13 +13,6 @@ public class GuardianJormungandTests : GameTest
     readonly ITestOutputHelper output;
     public GuardianJormungandTests(ITestOutputHelper output) { this.output = output; }
 
-    static short Flag(L2Base.L2System sys, int sheet, int no)
-    {
-        short v = 0;
-        sys.getFlag(sheet, no, ref v);
-        return v;
-    }
-
     // Job (Jormungand, guardian 4): the starter loads field03Boss; the stage waits (state 100, no scroll) until the
     // player uses the P Key; then the bike rides (state 2), the stage scrolls left and the background scroller carries
     // its tiles; Jormungand fights with its HP bar shown; struck to death (1024..), its wrecked bike runs out and its

@@ -12,13 +12,6 @@ public class GuardiansATests : GameTest
     readonly ITestOutputHelper output;
     public GuardiansATests(ITestOutputHelper output) { this.output = output; }
 
-    static short Flag(L2Base.L2System sys, int sheet, int no)
-    {
-        short v = 0;
-        sys.getFlag(sheet, no, ref v);
-        return v;
-    }
-
     // Starts a new game, places the guardian's starter in field01 and waits for its boss scene with the HP bar shown.
     static L2Base.L2System Enter(string guardian, string scene, params string[] before)
     {

@@ -12,13 +12,6 @@ public class GuardiansBTests : GameTest
     readonly ITestOutputHelper output;
     public GuardiansBTests(ITestOutputHelper output) { this.output = output; }
 
-    static short Flag(L2Base.L2System sys, int sheet, int no)
-    {
-        short v = 0;
-        sys.getFlag(sheet, no, ref v);
-        return v;
-    }
-
     // Starts a new game, places the guardian's starter into field01's view and runs until its boss scene is active.
     static L2Base.L2System EnterBossScene(string guardian, string scene)
     {

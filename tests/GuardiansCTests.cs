@@ -13,13 +13,6 @@ public class GuardiansCTests : GameTest
     readonly ITestOutputHelper output;
     public GuardiansCTests(ITestOutputHelper output) { this.output = output; }
 
-    static short Flag(L2Base.L2System sys, int sheet, int no)
-    {
-        short v = 0;
-        sys.getFlag(sheet, no, ref v);
-        return v;
-    }
-
     // A new game in field01, the starter placed in the player's view; returns once the boss scene is active.
     static L2Base.L2System EnterBossScene(string starter, string scene)
     {

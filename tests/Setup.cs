@@ -14,4 +14,11 @@ public abstract class GameTest
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
         UnityEngine.Host.Reset();
     }
+
+    protected static short Flag(L2Base.L2System sys, int sheet, int no)
+    {
+        short v = 0;
+        sys.getFlag(sheet, no, ref v);
+        return v;
+    }
 }
