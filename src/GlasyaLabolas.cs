@@ -223,9 +223,9 @@ public class GlasyaLabolas : GroundCharacter {
 		}
 
 		switch (locMode) {
-		case LocationMode.MOVE:
+		case LocationMode.GROUND:
 			switch (preLocMode) {
-			case LocationMode.MOVE:
+			case LocationMode.GROUND:
 				float diff;
 
 				switch (fz) {

@@ -1809,7 +1809,7 @@ public class LastBoss3 : GroundCharacter {
 				hSpeed *= Speed;
 				playSE(156, 0.7f, 1.4f);
 				subSta = 1;
-				locMode = preLocMode = LocationMode.SCENE;
+				locMode = preLocMode = LocationMode.THREWFALL;
 			}
 			break;
 		case 1:
@@ -2180,7 +2180,7 @@ public class LastBoss3 : GroundCharacter {
 				// A push of 0.5 toward the fall side, scaled to 40%, with light gravity for a slow
 				// fall.
 				hSpeed *= 0.4f;
-				locMode = preLocMode = LocationMode.SCENE;
+				locMode = preLocMode = LocationMode.THREWFALL;
 				gravity = 0.025f;
 				fz++;
 				break;
