@@ -1,6 +1,7 @@
 // The last boss's job: a starter placed in field01 loads the last boss's scene (scene 42, "lastBoss"); The9ThChild runs
 // its forms one after the other (each form's death sets the stage flag BossStart, the stage controller resizes the
-// boss view and starts the next form), shows each form's HP on the boss HP bar, and the last form's death ends the fight.
+// boss view and starts the next form), shows each form's HP on the boss HP bar, and the last form's death ends the fight:
+// it falls and lands, the finishing item (the Beherit) gives the last blow, and LastBossFinisher jumps back to field01.
 using System.Collections.Generic;
 using L2MobTask;
 using UnityEngine;
@@ -23,7 +24,9 @@ public class LastBossTests : GameTest
     // Job (the last boss, guardian 9, lastBoss): the starter loads the scene; the first form (LastBoss0) fights with the
     // boss HP bar shown; struck to death, each form sets BossStart (1, 3, 5), the stage controller answers with the next
     // stage (the boss view 640x224, 416x448, 416x224) and The9ThChild starts the next form: Boss1 (its head takes the
-    // blows), Boss2, Boss3; Boss3's death takes The9ThChild to its end (1024) and hides the bar.
+    // blows), Boss2, Boss3; Boss3's death takes The9ThChild to its end (1024) and hides the bar; Boss3 falls and lands
+    // (BossStart 7), the Beherit used at the finishing target (BossStart 8) gives the last blow, The9ThChild's shadow
+    // sets BossDead and LastBossFinisher sets BossEnd and Guardian09 and jumps back to field01.
     [Fact]
     public void TheFormsFollowOneAnotherAndTheLastOnesDeathEndsTheFight()
     {
@@ -58,5 +61,36 @@ public class LastBossTests : GameTest
                              "1024 6 416x224" }, steps);                       // Boss3 dies: the fight's end
         Assert.True(GameHost.EnemyState(boss.Boss3) >= 1024);
         Assert.DoesNotContain("boss HP bar: shown", GameHost.Report());
+
+        // Boss3 falls from where it died (its death mode THREWFALL gives gravity; the class lands itself at groundY, the
+        // floor below), plays its landing and sets BossStart 7: the finishing-item target opens.
+        side.strike = false;
+        LastBoss3 b3 = boss.Boss3;
+        float diedAt = b3.transform.position.y;
+        int n = 0;
+        for (; n < 400 && Flag(sys, 0, 30) != 7; n++) Host.Frame();
+        output.WriteLine("landed after " + n + " frames, y " + diedAt + " -> " + b3.transform.position.y);
+        Assert.Equal(7, Flag(sys, 0, 30));
+        Assert.Equal(1026, GameHost.EnemyState(b3));                         // waits for the finishing blow
+        Assert.True(b3.transform.position.y < diedAt - 40);
+        GameHost.Run(new[] { "30" });
+        Assert.Equal(1026, GameHost.EnemyState(b3));                         // nothing ends it but the item
+
+        // The player uses the Beherit at the target: BossStart 8; Boss3 takes the finishing blow (1027), brightens out
+        // and hands on to The9ThChild (bossFinish: 1025), whose shadow sets BossDead; LastBossFinisher then sets BossEnd
+        // and Guardian09, shows the victory message and jumps back to field01.
+        GameHost.Run(new[] { "item=Beherit", "V", "4" });
+        Assert.Equal(8, Flag(sys, 0, 30));
+        Host.Frame();
+        Assert.Equal(1027, GameHost.EnemyState(b3));
+        for (n = 0; n < 400 && Flag(sys, 0, 31) == 0; n++) Host.Frame();
+        Assert.Equal(1, Flag(sys, 0, 31));                                   // BossDead
+        Assert.True(GameHost.EnemyState(boss) >= 1025);
+        Host.Frame();
+        Assert.Equal(1, Flag(sys, 0, 32));                                   // BossEnd
+        Assert.Equal(1, Flag(sys, 20, 9));                                   // Guardian09
+        Assert.Contains("text Congratulation: ", GameHost.Report());
+        for (n = 0; n < 400 && SceneManager.GetActiveScene().name != "field01"; n++) Host.Frame();
+        Assert.Equal("field01", SceneManager.GetActiveScene().name);
     }
 }
