@@ -254,7 +254,7 @@ public class ElBalSeeker: ElBal
 		// Gate-spawned ElBals skip the wait/fall choice because the gate decides when they leave.
 		if(!gateMode) {
 			switch (locMode) {
-			case LocationMode.ON_GROUND: // 地上にいるので待機
+			case LocationMode.GROUND: // 地上にいるので待機
 				startWaiting ();
 				break;
 			default: // 地上以外なので落下
@@ -307,7 +307,7 @@ public class ElBalSeeker: ElBal
 		}
 
 		switch ( locMode ) {
-		case LocationMode.ON_GROUND:
+		case LocationMode.GROUND:
 			if (actionMode == 0)
 				switch (localSta) {
 				case 0:
