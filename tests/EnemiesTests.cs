@@ -280,7 +280,6 @@ public class EnemiesTests : GameTest
         Boss2Pipe: a part whose joint LastBoss2 sets (runs in the lastBoss scene, LastBossTests): NullReferenceException at Boss2Pipe.cs:line 123
         EchidnaPod: a pod that Echidna instantiates and hands its joint (setPodParameter): NullReferenceException at EchidnaPod.cs:line 195
         Fafnir: needs its four part sets as its boss scene holds them (runs in field00Boss, GuardiansATests): IndexOutOfRangeException at Fafnir.cs:line 118
-        GlasyaLabolas: its state machine runs only in LocationMode.MOVE, which nothing sets: state and position never changed: no hit box met
         HeimdallPillar: a part that only Heimdall creates (setBulletParameters): no hit box met
         HeimdallWave: a part that only Heimdall creates (setBulletParameters): no hit box met
         HelRoot: a part of Hel (Hel.rootObj; runs in field14Boss, GuardiansCTests): state and position never changed: no hit box met

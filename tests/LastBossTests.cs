@@ -14,13 +14,6 @@ public class LastBossTests : GameTest
     readonly ITestOutputHelper output;
     public LastBossTests(ITestOutputHelper output) { this.output = output; }
 
-    static short Flag(L2Base.L2System sys, int sheet, int no)
-    {
-        short v = 0;
-        sys.getFlag(sheet, no, ref v);
-        return v;
-    }
-
     // Job (the last boss, guardian 9, lastBoss): the starter loads the scene; the first form (LastBoss0) fights with the
     // boss HP bar shown; struck to death, each form sets BossStart (1, 3, 5), the stage controller answers with the next
     // stage (the boss view 640x224, 416x448, 416x224) and The9ThChild starts the next form: Boss1 (its head takes the
