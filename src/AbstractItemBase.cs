@@ -241,8 +241,8 @@ public abstract class AbstractItemBase : L2MobTask.GroundCharacter
 			break;
 		case PositionType.GRAVITY:
 			switch ( locMode ) {
-			case LocationMode.LAND:
-				// landingAction runs only on the frame the item goes from FALL to LAND.
+			case LocationMode.GROUND:
+				// landingAction runs only on the frame the item goes from FALL to GROUND.
 				switch ( preLocMode ) {
 				case LocationMode.FALL:
 					landingAction();

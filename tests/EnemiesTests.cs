@@ -97,6 +97,25 @@ public class EnemiesTests : GameTest
         Assert.Contains("(dead)", report);
     }
 
+    // Rule (item landing): a dropped coin falls, and on the frame it lands (FALL -> GROUND) its landing action throws it
+    // up again at three quarters of its speed.
+    [Fact]
+    public void ADroppedCoinBouncesWhereItLands()
+    {
+        NewGame();
+        GameHost.Run(new[] { "place=Enemies/Drops/Coin2@40,140" });
+        CoinScript coin = UnityEngine.Object.FindObjectOfType<CoinScript>();
+        float low = 140, after = 0;
+        for (int f = 0; f < 40; f++)
+        {
+            Host.Frame();
+            float y = coin.transform.position.y;
+            if (y < low) low = y; else if (low < 106) after = Math.Max(after, y);
+        }
+        Assert.InRange(low, 100, 106);                                     // on the floor
+        Assert.True(after > low + 10, "bounced to " + after);
+    }
+
     static short Flag(int sheet, int no)
     {
         short v = 0;
