@@ -45,6 +45,9 @@ public static partial class GameHost
             AudioSource source = e.GetComponent<AudioSource>();
             if (source.clip != null) sb.AppendLine("env se " + e.name + ": " + (source.isPlaying ? "playing " + source.clip.name + (source.loop ? ", loop" : "") : "silent"));
         }
+        foreach (FogBoxControllerScript f in Object.FindObjectsOfType<FogBoxControllerScript>())
+            if (f.FogColorController != null)
+                sb.AppendLine("fog " + f.name + ": " + (f.isFogActive() ? "on" : "off") + ", colour " + f.FogColorController.mixColor);
         if (!sys.getHolyLive()) sb.AppendLine("grail: cancelled");
         if (sys.getPlayer().getEquipmentSealLevel() > 0) sb.AppendLine("equipment seal: level " + sys.getPlayer().getEquipmentSealLevel());
         if (Object.FindObjectOfType<ScrollingModeChangerScript>() != null)
