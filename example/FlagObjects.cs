@@ -4,6 +4,7 @@
 // the item pot flags written, the fairies out, a tablet's unread glow, the rooms' scroll modes, whether the grail is
 // cancelled, the equipment seal level and what the ambient sound players play.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -48,6 +49,9 @@ public static partial class GameHost
         foreach (FogBoxControllerScript f in Object.FindObjectsOfType<FogBoxControllerScript>())
             if (f.FogColorController != null)
                 sb.AppendLine("fog " + f.name + ": " + (f.isFogActive() ? "on" : "off") + ", colour " + f.FogColorController.mixColor);
+        foreach (NageyarikunScript n in Object.FindObjectsOfType<NageyarikunScript>())
+            sb.AppendLine("spear thrower: state " + EnemyState(n) + ", shots out " + string.Join(", ", Object.FindObjectsOfType<StraightParticleBullet>()
+                .Select(b => "x " + b.transform.position.x.ToString("0.#", CultureInfo.InvariantCulture))));
         if (!sys.getHolyLive()) sb.AppendLine("grail: cancelled");
         if (sys.getPlayer().getEquipmentSealLevel() > 0) sb.AppendLine("equipment seal: level " + sys.getPlayer().getEquipmentSealLevel());
         if (Object.FindObjectOfType<ScrollingModeChangerScript>() != null)
