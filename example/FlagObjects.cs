@@ -52,6 +52,9 @@ public static partial class GameHost
         foreach (NageyarikunScript n in Object.FindObjectsOfType<NageyarikunScript>())
             sb.AppendLine("spear thrower: state " + EnemyState(n) + ", shots out " + string.Join(", ", Object.FindObjectsOfType<StraightParticleBullet>()
                 .Select(b => "x " + b.transform.position.x.ToString("0.#", CultureInfo.InvariantCulture))));
+        ExplodeGusScript[] clouds = Object.FindObjectsOfType<ExplodeGusScript>();
+        if (clouds.Length > 0)
+            sb.AppendLine("gas clouds: " + string.Join(", ", clouds.Select(c => "state " + EnemyState(c))));
         if (!sys.getHolyLive()) sb.AppendLine("grail: cancelled");
         if (sys.getPlayer().getEquipmentSealLevel() > 0) sb.AppendLine("equipment seal: level " + sys.getPlayer().getEquipmentSealLevel());
         if (Object.FindObjectOfType<ScrollingModeChangerScript>() != null)
