@@ -303,4 +303,71 @@ public class FlagObjectsTests : GameTest
         GameHost.Run(new[] { "65" });
         Assert.Contains("env se EnvSEPlayer: silent", GameHost.Report());
     }
+
+    // Job: a guild beeper chimes (sound 70) and sets its effect flags (ev66 +1) once when the Guild software is worn and
+    // its awake flags hold; it stays quiet until one of them drops, then chimes again when both hold once more.
+    [Fact]
+    public void AGuildBeeperChimesOnceWhenTheGuildSoftwareIsWornAndItsFlagsHold()
+    {
+        string report = Field("place=FlagObjects/GuildBeepScript@0,100", "item=Guild", "item=Lamp", "10");
+        Assert.Equal(0, Flag(3, 66));
+        GameHost.Run(new[] { "F2", "120", "S", "40", "Z", "20", "X", "80", "10" });
+        report = GameHost.Report();
+        Assert.Equal(1, Flag(3, 66));
+        Assert.Contains("se070", Sound());
+        GameHost.Run(new[] { "20" });
+        Assert.Equal(1, Flag(3, 66));
+        GameHost.Run(new[] { "flag=02Items/Lamp=0", "5", "flag=02Items/Lamp=1", "5" });
+        Assert.Equal(2, Flag(3, 66));
+    }
+
+    // Job: a fog box controller fades its fog box's colour to its target colour over its frames (10: eight steps, then
+    // the target) when its check flags hold, turning the fog on as it starts.
+    [Fact]
+    public void AFogControllerFadesItsFogToTheTargetColourOnItsFlags()
+    {
+        string report = Field("place=FlagObjects/FogBoxControllObject@0,100", "10");
+        Assert.Contains("fog FogBoxControllObject: off, colour RGBA(0.000, 0.000, 0.000, 0.000)", report);
+        GameHost.Run(new[] { "item=Lamp", "5" });
+        Assert.Contains("fog FogBoxControllObject: on, colour RGBA(0.200, 0.100, 0.400, 0.400)", GameHost.Report());
+        GameHost.Run(new[] { "10" });
+        Assert.Contains("fog FogBoxControllObject: on, colour RGBA(0.500, 0.250, 1.000, 1.000)", GameHost.Report());
+    }
+
+    // With its flags already holding when it starts, the fog takes the target colour at once, with no fade.
+    [Fact]
+    public void AFogControllerWhoseFlagsHoldAtStartSetsTheColourAtOnce()
+    {
+        string report = Field("item=Lamp", "place=FlagObjects/FogBoxControllObject@0,100", "2");
+        Assert.Contains("fog FogBoxControllObject: on, colour RGBA(0.500, 0.250, 1.000, 1.000)", report);
+    }
+
+    // Job: a spear thrower, awake while the Lamp is held, throws its first shot at once and one more after its interval
+    // (11 frames), then rests (maxShots 1); the shots fly left and strike the player; with the flags dropped it stops.
+    [Fact]
+    public void ASpearThrowerThrowsItsShotsWhileItsFlagsHoldAndTheyStrikeThePlayer()
+    {
+        string report = Field("place=FlagObjects/NageyarikunScript@200,110", "10");
+        Assert.Contains("spear thrower: state 0, shots out \n", report.Replace("\r", ""));
+        GameHost.Run(new[] { "item=Lamp", "40" });
+        Assert.Contains("spear thrower: state 2, shots out x 161, x 172", GameHost.Report());
+        GameHost.Run(new[] { "flag=02Items/Lamp=0", "180" });
+        report = GameHost.Report();
+        Assert.Contains("spear thrower: state 0", report);
+        Assert.Contains("HP 31/3200", report);
+    }
+
+    // Job: an explosive gas field lays its clouds (a 40 x 20 area: two) inactive until its awake flags hold; the flare
+    // bursting in a cloud (fire) blows it up (state 5: burnt out) and sets the field's effect flags (ev67).
+    [Fact]
+    public void TheFlaresFireBlowsUpTheGasAndSetsItsFlags()
+    {
+        string report = Field("place=FlagObjects/ExplodeGusGenerator@10,318", "10");
+        Assert.Contains("gas clouds: state 0, state 0", report);
+        GameHost.Run(new[] { "item=Lamp", "5" });
+        Assert.Contains("gas clouds: state 1, state 1", GameHost.Report());
+        GameHost.Run(new[] { "item=Flare Gun", "2", "C", "60" });
+        Assert.Contains("gas clouds: state 5, state 1", GameHost.Report());
+        Assert.Equal(1, Flag(3, 67));
+    }
 }
