@@ -33,6 +33,9 @@ public static partial class GameHost
                     + AnimationName(a.GetComponent<Animator>(), new[] { a.startState, a.actionState, a.finishedState, a.resetState }.Where(n => n != "").ToArray()));
         foreach (FloorSwitch f in Object.FindObjectsOfType<FloorSwitch>())
             sb.AppendLine("floor switch: " + AnimationName(f.GetComponent<Animator>(), "InitState", "FloorSwitchDown", "ActivatedState", "FloorSwitchUp"));
+        foreach (TrapFloor t in Object.FindObjectsOfType<TrapFloor>())
+            sb.AppendLine("trap floor: " + AnimationName(t.GetComponent<Animator>(), t.initStateName, t.openStateName, t.closeStateName,
+                t.endStateName, t.offStateName, t.onStateName, t.disableStateName));
         foreach (SpriteStudioObject o in Object.FindObjectsOfType<SpriteStudioObject>())
         {
             Script_SpriteStudio_PartsRoot root = o.GetComponentInChildren<Script_SpriteStudio_PartsRoot>();
