@@ -370,4 +370,24 @@ public class FlagObjectsTests : GameTest
         Assert.Contains("gas clouds: state 5, state 1", GameHost.Report());
         Assert.Equal(1, Flag(3, 67));
     }
+
+    // Job: a trap floor, armed while the Lamp is held, opens after the player has stood on it its action frames (30),
+    // sets its action flags (ev68) when open, closes its recovery time (60) later with its recovery flags (ev69), and
+    // with its awake flags still holding plays its close back to the armed pose and adds its reset flags (ev70).
+    [Fact]
+    public void ATrapFloorOpensUnderThePlayerAndRecoversOnItsTime()
+    {
+        string report = Field("item=Lamp", "place=FlagObjects/TrapFloor@40,100", "10", "Right:14", "40");
+        Assert.Contains("trap floor: trap floor_open", report);
+        Assert.Equal(0, Flag(3, 68));
+        GameHost.Run(new[] { "30" });
+        Assert.Contains("trap floor: trap floor_end", GameHost.Report());
+        Assert.Equal(1, Flag(3, 68));
+        GameHost.Run(new[] { "70" });
+        Assert.Contains("trap floor: trap floor_close", GameHost.Report());
+        Assert.Equal(1, Flag(3, 69));
+        Assert.Equal(0, Flag(3, 70));
+        GameHost.Run(new[] { "60" });
+        Assert.Equal(1, Flag(3, 70));
+    }
 }
