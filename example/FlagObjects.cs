@@ -36,6 +36,14 @@ public static partial class GameHost
         foreach (TrapFloor t in Object.FindObjectsOfType<TrapFloor>())
             sb.AppendLine("trap floor: " + AnimationName(t.GetComponent<Animator>(), t.initStateName, t.openStateName, t.closeStateName,
                 t.endStateName, t.offStateName, t.onStateName, t.disableStateName));
+        foreach (CameraEffectAnimator c in Object.FindObjectsOfType<CameraEffectAnimator>())
+        {
+            UnityStandardAssets.ImageEffects.BloomOptimized bloom = c.GetComponent<UnityStandardAssets.ImageEffects.BloomOptimized>();
+            sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "camera effect: bloom threshold {0:0.###}, intensity {1:0.###}, blur {2:0.###} x{3}; tone {4}; ext camera {5}",
+                bloom.threshold, bloom.intensity, bloom.blurSize, bloom.blurIterations,
+                string.Join(" ", c.targetLayer.extCamera.GetComponent<UnityStandardAssets.ImageEffects.Tonemapping>().remapCurve.keys.Select(k => k.value.ToString("0.###", CultureInfo.InvariantCulture))),
+                c.targetLayer.isExtCameraActive() ? "on" : "off"));
+        }
         foreach (SpriteStudioObject o in Object.FindObjectsOfType<SpriteStudioObject>())
         {
             Script_SpriteStudio_PartsRoot root = o.GetComponentInChildren<Script_SpriteStudio_PartsRoot>();

@@ -390,4 +390,24 @@ public class FlagObjectsTests : GameTest
         GameHost.Run(new[] { "60" });
         Assert.Equal(1, Flag(3, 70));
     }
+
+    // Job: a camera effect animator fades its bloom and its layer's tone curve (0 -> 0.8 of the curve's keys) to their
+    // targets over its action frames (10) with the layer's extra camera on, turns the camera off and sets its action
+    // flags (ev72); when its flags drop it fades back over its reset frames (20) and adds its reset flags (ev73).
+    [Fact]
+    public void ACameraEffectFadesItsBloomAndToneOnItsFlagsAndBack()
+    {
+        string report = Field("place=FlagObjects/CameraEffectAnimator@0,100", "10");
+        Assert.Contains("camera effect: bloom threshold 0.5, intensity 0.5, blur 1 x1; tone 0 0; ext camera off", report);
+        GameHost.Run(new[] { "item=Lamp", "5" });
+        Assert.Contains("camera effect: bloom threshold 0.4, intensity 0.9, blur 1.8 x2; tone 0 0.32; ext camera on", GameHost.Report());
+        GameHost.Run(new[] { "10" });
+        report = GameHost.Report();
+        Assert.Contains("camera effect: bloom threshold 0.25, intensity 1.5, blur 3 x2; tone 0 0.8; ext camera off", report);
+        Assert.Equal(1, Flag(3, 72));
+        GameHost.Run(new[] { "flag=02Items/Lamp=0", "25" });
+        report = GameHost.Report();
+        Assert.Contains("camera effect: bloom threshold 0.5, intensity 0.5, blur 1 x1; tone 0 0; ext camera off", report);
+        Assert.Equal(1, Flag(3, 73));
+    }
 }

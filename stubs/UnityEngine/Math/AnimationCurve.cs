@@ -8,10 +8,12 @@ namespace UnityEngine
         public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
+    [System.Serializable]
     public class AnimationCurve
     {
-        private Keyframe[] k;
+        [SerializeField] private Keyframe[] k;
 
+        public AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { k = (Keyframe[])keys.Clone(); }
 
         // A copy both ways, as in Unity: editing the returned array alone does not change the curve.
