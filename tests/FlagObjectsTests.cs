@@ -410,4 +410,21 @@ public class FlagObjectsTests : GameTest
         Assert.Contains("camera effect: bloom threshold 0.5, intensity 0.5, blur 1 x1; tone 0 0; ext camera off", report);
         Assert.Equal(1, Flag(3, 73));
     }
+
+    // Job: an event camera, started by its flags, takes the camera from its section's start (x 0, start flags ev74) to
+    // its end (x 300, speeding up from 2 to 6 a frame; end flags ev75) and holds it there until its finish flags (ev76)
+    // hold; then it sets its finish effect flags (ev77) and gives the camera back to the player's view.
+    [Fact]
+    public void AnEventCameraRunsItsSectionAndHoldsUntilItsFinishFlags()
+    {
+        Field("place=FlagObjects/EventCameraModeChangeScript@0,100", "10", "item=Lamp", "5");
+        Assert.Contains("view: West, camera x 12", GameHost.Report());
+        Assert.Equal(1, Flag(3, 74));
+        GameHost.Run(new[] { "75" });
+        Assert.Contains("view: West, camera x 300", GameHost.Report());
+        Assert.Equal(1, Flag(3, 75));
+        GameHost.Run(new[] { "flag=03event/ev76=1", "5" });
+        Assert.Contains("view: West, camera x 0", GameHost.Report());
+        Assert.Equal(1, Flag(3, 77));
+    }
 }
