@@ -44,6 +44,9 @@ public static partial class GameHost
                 string.Join(" ", c.targetLayer.extCamera.GetComponent<UnityStandardAssets.ImageEffects.Tonemapping>().remapCurve.keys.Select(k => k.value.ToString("0.###", CultureInfo.InvariantCulture))),
                 c.targetLayer.isExtCameraActive() ? "on" : "off"));
         }
+        foreach (SpindleSwitchScript t in Object.FindObjectsOfType<SpindleSwitchScript>())
+            sb.AppendLine("spindle switch: " + AnimationName(t.GetComponent<Animator>(), "InitState", "SpindleSwitchDown", "SpindleSwitchExDown",
+                "ActivatedState", "SpindleSwitchUp") + ", weight " + (t.spindleMeshes.Any(m => m.enabled) ? "shown" : "hidden"));
         foreach (SpriteStudioObject o in Object.FindObjectsOfType<SpriteStudioObject>())
         {
             Script_SpriteStudio_PartsRoot root = o.GetComponentInChildren<Script_SpriteStudio_PartsRoot>();

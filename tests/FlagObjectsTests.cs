@@ -427,4 +427,27 @@ public class FlagObjectsTests : GameTest
         Assert.Contains("view: West, camera x 0", GameHost.Report());
         Assert.Equal(1, Flag(3, 77));
     }
+
+    // Job: on an armed spindle switch (Lamp held) the player presses down with a weight in hand: with none nothing
+    // happens; with one the player sets it (state WEIGHT, one weight spent), the switch goes down showing the weight,
+    // sets its action flags (ev78) and hides it; a second (recoverySec 1) later its recovery flags (ev79) are set and,
+    // the awake flags holding, it rises back and adds its reset flags (ev80).
+    [Fact]
+    public void APlayerSetsAWeightOnASpindleSwitchAndItGoesDownAndRecovers()
+    {
+        string report = Field("item=Lamp", "place=FlagObjects/SpindleSwitchScript@40,100", "10", "Right:14", "5", "Down", "5");
+        Assert.Contains("spindle switch: InitState, weight hidden", report);
+        GameHost.Run(new[] { "item=Weight", "Down", "5" });
+        report = GameHost.Report();
+        Assert.Contains("state WEIGHT", report);
+        Assert.Contains("spindle switch: SpindleSwitchDown, weight shown", report);
+        Assert.Equal(0, Sys.getItemNum("Weight"));
+        GameHost.Run(new[] { "35" });
+        Assert.Contains("spindle switch: ActivatedState, weight hidden", GameHost.Report());
+        Assert.Equal(1, Flag(3, 78));
+        GameHost.Run(new[] { "110" });
+        Assert.Contains("spindle switch: InitState", GameHost.Report());
+        Assert.Equal(1, Flag(3, 79));
+        Assert.Equal(1, Flag(3, 80));
+    }
 }
