@@ -450,4 +450,23 @@ public class FlagObjectsTests : GameTest
         Assert.Equal(1, Flag(3, 79));
         Assert.Equal(1, Flag(3, 80));
     }
+
+    // Job: the player walks into a push block (weight 1, no glove needed) and keeps pushing: after 30 frames of pushing
+    // it starts to move, half a pixel a frame with its scrape sound (41) every 12 pixels, the player following it.
+    [Fact]
+    public void APushBlockMovesAheadOfThePlayerPushingIt()
+    {
+        string report = Field("place=FlagObjects/PushObjectScript@60,100", "10", "Right:100");
+        Assert.Contains("player: x 76, y 100", report);
+        Assert.Contains("enemy PushObjectScript: x 87, y 100", report);
+        Assert.Contains("se041", Sound());
+    }
+
+    // A push block whose finish flags hold when it is placed starts at its finished position.
+    [Fact]
+    public void APushBlockWhoseFinishFlagsHoldStartsAtItsFinishedPosition()
+    {
+        string report = Field("item=Lamp", "place=FlagObjects/PushObjectScript@60,100", "10");
+        Assert.Contains("enemy PushObjectScript: x 120, y 100", report);
+    }
 }
