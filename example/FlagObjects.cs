@@ -69,6 +69,12 @@ public static partial class GameHost
         ExplodeGusScript[] clouds = Object.FindObjectsOfType<ExplodeGusScript>();
         if (clouds.Length > 0)
             sb.AppendLine("gas clouds: " + string.Join(", ", clouds.Select(c => "state " + EnemyState(c))));
+        if (Object.FindObjectOfType<F07ReverseGate>() != null)
+        {
+            BGScrollSystem scroll = sys.getL2SystemCore().ScrollSystem;
+            sb.AppendLine("reverse gate: field " + (scroll.roomSetter.VFlip ? "flipped" : "upright") + ", camera turned "
+                + scroll.mainLayer.myCamera.transform.localRotation.eulerAngles.x.ToString("0.#", CultureInfo.InvariantCulture));
+        }
         if (!sys.getHolyLive()) sb.AppendLine("grail: cancelled");
         if (sys.getPlayer().getEquipmentSealLevel() > 0) sb.AppendLine("equipment seal: level " + sys.getPlayer().getEquipmentSealLevel());
         if (Object.FindObjectOfType<ScrollingModeChangerScript>() != null)

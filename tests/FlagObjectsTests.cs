@@ -469,4 +469,23 @@ public class FlagObjectsTests : GameTest
         string report = Field("item=Lamp", "place=FlagObjects/PushObjectScript@60,100", "10");
         Assert.Contains("enemy PushObjectScript: x 120, y 100", report);
     }
+
+    // Job: the player steps into a reverse gate and presses up: the player enters the gate (state GATE), the main
+    // layer's camera turns over the fade, then the field is flipped, the player set back at the gate and its gate flags
+    // (ev71 +1) added; entering again turns the field upright.
+    [Fact]
+    public void AReverseGateFlipsTheFieldAndBack()
+    {
+        string report = Field("place=FlagObjects/F07ReverseGate@40,100", "10", "Right:14", "5", "Up", "30");
+        Assert.Contains("state GATE", report);
+        Assert.Contains("reverse gate: field upright, camera turned 5.2", report);
+        GameHost.Run(new[] { "40" });
+        report = GameHost.Report();
+        Assert.Contains("reverse gate: field flipped, camera turned 0", report);
+        Assert.Contains("player: x 40, y 100, state WALK", report);
+        Assert.Equal(1, Flag(3, 71));
+        GameHost.Run(new[] { "Up", "100" });
+        Assert.Contains("reverse gate: field upright", GameHost.Report());
+        Assert.Equal(2, Flag(3, 71));
+    }
 }
