@@ -1,8 +1,10 @@
 // The host's part for the flag-driven field objects placed from Resources/FlagObjects/ (flag rotaters, step animation
 // controllers, animator controllers, floor switches, SpriteStudio objects, item pots, fairy spots, tablets, scroll mode
-// changers, grail cancellers, equipment seals, ambient sounds): the report of the step, animation and state each shows,
-// the item pot flags written, the fairies out, a tablet's unread glow, the rooms' scroll modes, whether the grail is
-// cancelled, the equipment seal level and what the ambient sound players play.
+// changers, grail cancellers, equipment seals, ambient sounds, fog controllers, spear throwers, gas fields, trap floors,
+// camera effects, spindle switches, reverse gates): the report of the step, animation and state each shows, the item
+// pot flags written, the fairies out, a tablet's unread glow, the rooms' scroll modes, whether the grail is cancelled,
+// the equipment seal level, what the ambient sound players play, the fog's colour, the thrown shots, the gas clouds'
+// states, the bloom and tone of a camera effect and whether the field is flipped.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
