@@ -303,4 +303,189 @@ public class FlagObjectsTests : GameTest
         GameHost.Run(new[] { "65" });
         Assert.Contains("env se EnvSEPlayer: silent", GameHost.Report());
     }
+
+    // Job: a guild beeper chimes (sound 70) and sets its effect flags (ev66 +1) once when the Guild software is worn and
+    // its awake flags hold; it stays quiet until one of them drops, then chimes again when both hold once more.
+    [Fact]
+    public void AGuildBeeperChimesOnceWhenTheGuildSoftwareIsWornAndItsFlagsHold()
+    {
+        string report = Field("place=FlagObjects/GuildBeepScript@0,100", "item=Guild", "item=Lamp", "10");
+        Assert.Equal(0, Flag(3, 66));
+        GameHost.Run(new[] { "F2", "120", "S", "40", "Z", "20", "X", "80", "10" });
+        report = GameHost.Report();
+        Assert.Equal(1, Flag(3, 66));
+        Assert.Contains("se070", Sound());
+        GameHost.Run(new[] { "20" });
+        Assert.Equal(1, Flag(3, 66));
+        GameHost.Run(new[] { "flag=02Items/Lamp=0", "5", "flag=02Items/Lamp=1", "5" });
+        Assert.Equal(2, Flag(3, 66));
+    }
+
+    // Job: a fog box controller fades its fog box's colour to its target colour over its frames (10: eight steps, then
+    // the target) when its check flags hold, turning the fog on as it starts.
+    [Fact]
+    public void AFogControllerFadesItsFogToTheTargetColourOnItsFlags()
+    {
+        string report = Field("place=FlagObjects/FogBoxControllObject@0,100", "10");
+        Assert.Contains("fog FogBoxControllObject: off, colour RGBA(0.000, 0.000, 0.000, 0.000)", report);
+        GameHost.Run(new[] { "item=Lamp", "5" });
+        Assert.Contains("fog FogBoxControllObject: on, colour RGBA(0.200, 0.100, 0.400, 0.400)", GameHost.Report());
+        GameHost.Run(new[] { "10" });
+        Assert.Contains("fog FogBoxControllObject: on, colour RGBA(0.500, 0.250, 1.000, 1.000)", GameHost.Report());
+    }
+
+    // With its flags already holding when it starts, the fog takes the target colour at once, with no fade.
+    [Fact]
+    public void AFogControllerWhoseFlagsHoldAtStartSetsTheColourAtOnce()
+    {
+        string report = Field("item=Lamp", "place=FlagObjects/FogBoxControllObject@0,100", "2");
+        Assert.Contains("fog FogBoxControllObject: on, colour RGBA(0.500, 0.250, 1.000, 1.000)", report);
+    }
+
+    // Job: a spear thrower, awake while the Lamp is held, throws its first shot at once and one more after its interval
+    // (11 frames), then rests (maxShots 1); the shots fly left and strike the player; with the flags dropped it stops.
+    [Fact]
+    public void ASpearThrowerThrowsItsShotsWhileItsFlagsHoldAndTheyStrikeThePlayer()
+    {
+        string report = Field("place=FlagObjects/NageyarikunScript@200,110", "10");
+        Assert.Contains("spear thrower: state 0, shots out \n", report.Replace("\r", ""));
+        GameHost.Run(new[] { "item=Lamp", "40" });
+        Assert.Contains("spear thrower: state 2, shots out x 161, x 172", GameHost.Report());
+        GameHost.Run(new[] { "flag=02Items/Lamp=0", "180" });
+        report = GameHost.Report();
+        Assert.Contains("spear thrower: state 0", report);
+        Assert.Contains("HP 31/3200", report);
+    }
+
+    // Job: an explosive gas field lays its clouds (a 40 x 20 area: two) inactive until its awake flags hold; the flare
+    // bursting in a cloud (fire) blows it up (state 5: burnt out) and sets the field's effect flags (ev67).
+    [Fact]
+    public void TheFlaresFireBlowsUpTheGasAndSetsItsFlags()
+    {
+        string report = Field("place=FlagObjects/ExplodeGusGenerator@10,318", "10");
+        Assert.Contains("gas clouds: state 0, state 0", report);
+        GameHost.Run(new[] { "item=Lamp", "5" });
+        Assert.Contains("gas clouds: state 1, state 1", GameHost.Report());
+        GameHost.Run(new[] { "item=Flare Gun", "2", "C", "60" });
+        Assert.Contains("gas clouds: state 5, state 1", GameHost.Report());
+        Assert.Equal(1, Flag(3, 67));
+    }
+
+    // Job: a trap floor, armed while the Lamp is held, opens after the player has stood on it its action frames (30),
+    // sets its action flags (ev68) when open, closes its recovery time (60) later with its recovery flags (ev69), and
+    // with its awake flags still holding plays its close back to the armed pose and adds its reset flags (ev70).
+    [Fact]
+    public void ATrapFloorOpensUnderThePlayerAndRecoversOnItsTime()
+    {
+        string report = Field("item=Lamp", "place=FlagObjects/TrapFloor@40,100", "10", "Right:14", "40");
+        Assert.Contains("trap floor: trap floor_open", report);
+        Assert.Equal(0, Flag(3, 68));
+        GameHost.Run(new[] { "30" });
+        Assert.Contains("trap floor: trap floor_end", GameHost.Report());
+        Assert.Equal(1, Flag(3, 68));
+        GameHost.Run(new[] { "70" });
+        Assert.Contains("trap floor: trap floor_close", GameHost.Report());
+        Assert.Equal(1, Flag(3, 69));
+        Assert.Equal(0, Flag(3, 70));
+        GameHost.Run(new[] { "60" });
+        Assert.Equal(1, Flag(3, 70));
+    }
+
+    // Job: a camera effect animator fades its bloom and its layer's tone curve (0 -> 0.8 of the curve's keys) to their
+    // targets over its action frames (10) with the layer's extra camera on, turns the camera off and sets its action
+    // flags (ev72); when its flags drop it fades back over its reset frames (20) and adds its reset flags (ev73).
+    [Fact]
+    public void ACameraEffectFadesItsBloomAndToneOnItsFlagsAndBack()
+    {
+        string report = Field("place=FlagObjects/CameraEffectAnimator@0,100", "10");
+        Assert.Contains("camera effect: bloom threshold 0.5, intensity 0.5, blur 1 x1; tone 0 0; ext camera off", report);
+        GameHost.Run(new[] { "item=Lamp", "5" });
+        Assert.Contains("camera effect: bloom threshold 0.4, intensity 0.9, blur 1.8 x2; tone 0 0.32; ext camera on", GameHost.Report());
+        GameHost.Run(new[] { "10" });
+        report = GameHost.Report();
+        Assert.Contains("camera effect: bloom threshold 0.25, intensity 1.5, blur 3 x2; tone 0 0.8; ext camera off", report);
+        Assert.Equal(1, Flag(3, 72));
+        GameHost.Run(new[] { "flag=02Items/Lamp=0", "25" });
+        report = GameHost.Report();
+        Assert.Contains("camera effect: bloom threshold 0.5, intensity 0.5, blur 1 x1; tone 0 0; ext camera off", report);
+        Assert.Equal(1, Flag(3, 73));
+    }
+
+    // Job: an event camera, started by its flags, takes the camera from its section's start (x 0, start flags ev74) to
+    // its end (x 300, speeding up from 2 to 6 a frame; end flags ev75) and holds it there until its finish flags (ev76)
+    // hold; then it sets its finish effect flags (ev77) and gives the camera back to the player's view.
+    [Fact]
+    public void AnEventCameraRunsItsSectionAndHoldsUntilItsFinishFlags()
+    {
+        Field("place=FlagObjects/EventCameraModeChangeScript@0,100", "10", "item=Lamp", "5");
+        Assert.Contains("view: West, camera x 12", GameHost.Report());
+        Assert.Equal(1, Flag(3, 74));
+        GameHost.Run(new[] { "75" });
+        Assert.Contains("view: West, camera x 300", GameHost.Report());
+        Assert.Equal(1, Flag(3, 75));
+        GameHost.Run(new[] { "flag=03event/ev76=1", "5" });
+        Assert.Contains("view: West, camera x 0", GameHost.Report());
+        Assert.Equal(1, Flag(3, 77));
+    }
+
+    // Job: on an armed spindle switch (Lamp held) the player presses down with a weight in hand: with none nothing
+    // happens; with one the player sets it (state WEIGHT, one weight spent), the switch goes down showing the weight,
+    // sets its action flags (ev78) and hides it; a second (recoverySec 1) later its recovery flags (ev79) are set and,
+    // the awake flags holding, it rises back and adds its reset flags (ev80).
+    [Fact]
+    public void APlayerSetsAWeightOnASpindleSwitchAndItGoesDownAndRecovers()
+    {
+        string report = Field("item=Lamp", "place=FlagObjects/SpindleSwitchScript@40,100", "10", "Right:14", "5", "Down", "5");
+        Assert.Contains("spindle switch: InitState, weight hidden", report);
+        GameHost.Run(new[] { "item=Weight", "Down", "5" });
+        report = GameHost.Report();
+        Assert.Contains("state WEIGHT", report);
+        Assert.Contains("spindle switch: SpindleSwitchDown, weight shown", report);
+        Assert.Equal(0, Sys.getItemNum("Weight"));
+        GameHost.Run(new[] { "35" });
+        Assert.Contains("spindle switch: ActivatedState, weight hidden", GameHost.Report());
+        Assert.Equal(1, Flag(3, 78));
+        GameHost.Run(new[] { "110" });
+        Assert.Contains("spindle switch: InitState", GameHost.Report());
+        Assert.Equal(1, Flag(3, 79));
+        Assert.Equal(1, Flag(3, 80));
+    }
+
+    // Job: the player walks into a push block (weight 1, no glove needed) and keeps pushing: after 30 frames of pushing
+    // it starts to move, half a pixel a frame with its scrape sound (41) every 12 pixels, the player following it.
+    [Fact]
+    public void APushBlockMovesAheadOfThePlayerPushingIt()
+    {
+        string report = Field("place=FlagObjects/PushObjectScript@60,100", "10", "Right:100");
+        Assert.Contains("player: x 76, y 100", report);
+        Assert.Contains("enemy PushObjectScript: x 87, y 100", report);
+        Assert.Contains("se041", Sound());
+    }
+
+    // A push block whose finish flags hold when it is placed starts at its finished position.
+    [Fact]
+    public void APushBlockWhoseFinishFlagsHoldStartsAtItsFinishedPosition()
+    {
+        string report = Field("item=Lamp", "place=FlagObjects/PushObjectScript@60,100", "10");
+        Assert.Contains("enemy PushObjectScript: x 120, y 100", report);
+    }
+
+    // Job: the player steps into a reverse gate and presses up: the player enters the gate (state GATE), the main
+    // layer's camera turns over the fade, then the field is flipped, the player set back at the gate and its gate flags
+    // (ev71 +1) added; entering again turns the field upright.
+    [Fact]
+    public void AReverseGateFlipsTheFieldAndBack()
+    {
+        string report = Field("place=FlagObjects/F07ReverseGate@40,100", "10", "Right:14", "5", "Up", "30");
+        Assert.Contains("state GATE", report);
+        Assert.Contains("reverse gate: field upright, camera turned 5.2", report);
+        GameHost.Run(new[] { "40" });
+        report = GameHost.Report();
+        Assert.Contains("reverse gate: field flipped, camera turned 0", report);
+        Assert.Contains("player: x 40, y 100, state WALK", report);
+        Assert.Equal(1, Flag(3, 71));
+        GameHost.Run(new[] { "Up", "100" });
+        Assert.Contains("reverse gate: field upright", GameHost.Report());
+        Assert.Equal(2, Flag(3, 71));
+    }
 }
