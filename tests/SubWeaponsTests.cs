@@ -149,6 +149,49 @@ public class SubWeaponsTests : GameTest
         Assert.Contains("enemy Skelton: x 59, y 100, state 3,", GameHost.Report());
     }
 
+    // Job (pistol reload): with the 6 loaded rounds spent and a box of rounds owned (`item=pistolBox`, as the shop
+    // grants it), C plays the reload (gunRe) instead of a shot: the box is spent and 6 rounds are loaded, the pistol
+    // stays equipped. With no box left, C on an empty pistol does nothing.
+    [Fact]
+    public void AnEmptyPistolReloadsFromABoxOfRounds()
+    {
+        string[] sixShots = { "C", "20", "C", "20", "C", "20", "C", "20", "C", "20", "C", "20" };
+        NewGame(new[] { "item=Pistol", "item=pistolBox", "2" }.Concat(sixShots).ToArray());
+        short box = 0;
+        Assert.True(sys.getFlag(0, "pistolBox", ref box));
+        Assert.Equal(1, box);
+        Assert.Equal(0, Ammo());
+        GameHost.Run(new[] { "C", "5" });
+        Assert.Contains("player animation: gunReR", GameHost.Report());
+        Assert.Equal(L2Hit.SUBWEAPON.SUB_GUN, sys.getSubWeapon());
+        Assert.Equal(6, Ammo());
+        sys.getFlag(0, "pistolBox", ref box);
+        Assert.Equal(0, box);
+
+        GameHost.Run(new[] { "15" }.Concat(sixShots).Concat(new[] { "C", "5" }));
+        Assert.Equal(0, Ammo());
+        Assert.Equal(L2Hit.SUBWEAPON.SUB_GUN, sys.getSubWeapon());
+        Assert.DoesNotContain("gunRe", GameHost.Report());
+    }
+
+    // Rule (the bomb's start, GranadeBomb.SubWeaponInit): thrown in mid-air (the player flies) it is lobbed as when
+    // standing; thrown crouching (neither standing nor flying) it starts in the base's AIR mode, which has no gravity: it
+    // rolls level from the hand (y 108, 4 above where a landed bomb lies) until it stops, then explodes.
+    [Fact]
+    public void TheBombIsLobbedInMidAirAndRolledLevelFromACrouch()
+    {
+        NewGame("item=Bomb", "2", "Z:10", "C", "4");
+        List<Vector3> path = Flight<GranadeBomb>(200);
+        Assert.True(path.Max(p => p.y) > path[0].y + 10f, "lobbed: " + path[0].y + " to " + path.Max(p => p.y));
+        Assert.Equal(104f, path.Last().y, 1);
+
+        NewGame("item=Bomb", "2", "Down+C:10");
+        path = Flight<GranadeBomb>(200);
+        Assert.All(path, p => Assert.Equal(108f, p.y, 1));
+        Assert.True(path.Last().x > 100f, "x " + path.Last().x);
+        Assert.InRange(path.Count, 120, 150);
+    }
+
     // Rule: the bomb's explosion strikes what it touches: a skeleton standing in the bomb's path is destroyed.
     [Fact]
     public void TheBombDestroysASkeletonInItsPath()
