@@ -261,7 +261,7 @@ public abstract class AbstractBadhabhSisters : GroundCharacter {
 				recoverEnemyDamageColor();
 				
 				switch( locMode ){
-					case LocationMode.NORMAL:
+					case LocationMode.GROUND:
 						landingParticle.Play();
 
 						switch( MoveDirection ){

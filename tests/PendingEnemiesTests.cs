@@ -1,0 +1,60 @@
+// Enemies whose landing or entry the game reads under the location mode the base sets (GROUND on landing), and the
+// Badhabh sisters' fight: each test starts a new game and places the class into field01 as the start command does.
+using System;
+using System.Linq;
+using L2MobTask;
+using UnityEngine;
+using Xunit;
+
+public class PendingEnemiesTests : GameTest
+{
+    static EnemiesTests.PlayerSide NewGame()
+    {
+        GameHost.Boot();
+        GameHost.Run(new[] { "600", "Z", "300" });
+        return new GameObject("PlayerSide").AddComponent<EnemiesTests.PlayerSide>();
+    }
+
+    static void Frames(int n) { for (int i = 0; i < n; i++) Host.Frame(); }
+
+    static Rect Around(Component c, float size = 40f) =>
+        new Rect(c.transform.position.x - size / 2, c.transform.position.y - size / 2, size, size);
+
+    // Job (Badhabh Cath): the three sisters close in and circle the Cath; each one shot down falls to the floor and, on
+    // the frame it lands, signs out to the Cath (state 1025 -> 1026); when all three are out the Cath waits and calls
+    // them in to dock (state 1 -> 2 -> 3).
+    [Fact]
+    public void TheBadhabhSistersShotDownLandAndTheCathCallsThemToDock()
+    {
+        EnemiesTests.PlayerSide side = NewGame();
+        GameHost.Run(new[] { "place=BadhabhCath@0,150" });
+        BadhabhCath cath = UnityEngine.Object.FindObjectOfType<BadhabhCath>();
+        Host.Frame();
+        AbstractBadhabhSisters[] sisters = UnityEngine.Object.FindObjectsOfType<AbstractBadhabhSisters>();
+        Assert.Equal(3, sisters.Length);
+        Frames(200);
+        Assert.All(sisters, s => Assert.Equal(2, GameHost.EnemyState(s)));     // circling the Cath
+        Assert.Equal(1, GameHost.EnemyState(cath));
+
+        foreach (AbstractBadhabhSisters s in sisters)
+            for (int f = 0; f < 400 && s.NowHitPoint > 0; f++)
+            {
+                side.area = Around(s);
+                side.strike = f % 10 == 0 && s.transform.position.y > 120;    // above the field's floor
+                Host.Frame();
+            }
+        side.strike = false;
+        side.area = new Rect(0, 0, 0, 0);
+        Assert.All(sisters, s => Assert.Equal(0, s.NowHitPoint));
+        bool[] landed = new bool[3];
+        for (int f = 0; f < 200 && GameHost.EnemyState(cath) != 3; f++)
+        {
+            Host.Frame();
+            for (int i = 0; i < 3; i++)
+                if (GameHost.EnemyState(sisters[i]) == 1026 && sisters[i].transform.position.y < 110) landed[i] = true;
+        }
+        Assert.Equal(new[] { true, true, true }, landed);                         // each landed and signed out
+        Assert.Equal(3, GameHost.EnemyState(cath));                               // then the Cath called them to dock
+        Assert.All(sisters, s => Assert.Equal(1027, GameHost.EnemyState(s)));    // docking begins
+    }
+}
