@@ -910,11 +910,11 @@ public class Balor : L2MobTask.GroundCharacter
 
 
 
-		if(locMode == MoveCharacterBase.LocationMode.IN_CAM)
+		if(locMode == MoveCharacterBase.LocationMode.GROUND)
 		{
 
 
-			if(preLocMode != MoveCharacterBase.LocationMode.IN_CAM)
+			if(preLocMode != MoveCharacterBase.LocationMode.GROUND)
 			{
 				playSE(201, 1, 1);
 				fz = 0;
@@ -1602,9 +1602,9 @@ public class Balor : L2MobTask.GroundCharacter
 				hSpeed = 0;
 				vSpeed = 0;
 
-				// Starting as BACKWARD makes the first IN_CAM frame differ from preLocMode, which
+				// Starting as FALL makes the first GROUND frame (the landing) differ from preLocMode, which
 				// triggers the entry shake and landing effects in groundFirst.
-				locMode = preLocMode = MoveCharacterBase.LocationMode.BACKWARD;
+				locMode = preLocMode = MoveCharacterBase.LocationMode.FALL;
 				actionPosition.y = myView.LimitTop + 10f;
 				setAnime(startId, 1, 0, 1f);
 				beamBase.setLaserParameter(10, laserPow, false, beamJoint);

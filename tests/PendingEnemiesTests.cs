@@ -57,4 +57,19 @@ public class PendingEnemiesTests : GameTest
         Assert.Equal(3, GameHost.EnemyState(cath));                               // then the Cath called them to dock
         Assert.All(sisters, s => Assert.Equal(1027, GameHost.EnemyState(s)));    // docking begins
     }
+
+    // Job (Balor's entry): Balor starts above the top of the view, falls, and on the frame it lands (FALL -> GROUND) plays
+    // its entry, then walks its steps (state 0 -> 1 -> 2 ...).
+    [Fact]
+    public void BalorDropsInLandsAndStartsWalking()
+    {
+        NewGame();
+        GameHost.Run(new[] { "place=Balor@60,100", "1" });
+        Balor balor = UnityEngine.Object.FindObjectOfType<Balor>();
+        Assert.True(balor.transform.position.y > 300, "starts above the view: " + balor.transform.position.y);
+        int state = 0;
+        for (int f = 0; f < 150 && state < 2; f++) { Host.Frame(); state = GameHost.EnemyState(balor); }
+        Assert.Equal(100f, balor.transform.position.y, 1);                    // on the floor
+        Assert.True(state >= 2, "state " + state);
+    }
 }
