@@ -159,7 +159,7 @@ public class ScarabSoul : GroundCharacter
         mainSS.MyObject.transform.rotation = Quaternion.AngleAxis(ballDeg, Vector3.back);
         // The rolling sound plays once per 36 degrees of accumulated spin, and only while a
         // non-soul ball is on the ground.
-        if ((!isSoul) && (locMode == LocationMode.NORMAL) && (seDist > 36.0f))
+        if ((!isSoul) && (locMode == LocationMode.GROUND) && (seDist > 36.0f))
         {
             seDist -= 36.0f;
             playSE(236, 1.0f, 1.0f);
@@ -412,9 +412,9 @@ public class ScarabSoul : GroundCharacter
                     }
                 }
 
-                if (locMode == LocationMode.NORMAL)
+                if (locMode == LocationMode.GROUND)
                 {
-					if (preLocMode == LocationMode.NORMAL)
+					if (preLocMode == LocationMode.GROUND)
 					{
 						// A solo ball that has come to rest on the ground breaks itself.
 						if (L2Base.L2Math.about(hSpeed, 0.0f, 0.01f))
@@ -486,7 +486,7 @@ public class ScarabSoul : GroundCharacter
 				{
 					// The spin sound counter restarts each time the ball is airborne.
 					seDist = 0.0f;
-					if (preLocMode != LocationMode.NORMAL)
+					if (preLocMode != LocationMode.GROUND)
 					{
 						if (soloMode)
 						{

@@ -72,4 +72,25 @@ public class PendingEnemiesTests : GameTest
         Assert.Equal(100f, balor.transform.position.y, 1);                    // on the floor
         Assert.True(state >= 2, "state " + state);
     }
+
+    // Job (a Scarab's ball): a Scarab on the ledge finds its edge above the player, brings out its ball and pushes it over;
+    // the ball falls to the floor and, from the frame it lands (JUMP -> GROUND), rolls on toward the player.
+    [Fact]
+    public void AScarabsBallRollsOffTheLedgeLandsAndRollsOn()
+    {
+        NewGame();
+        GameHost.Run(new[] { "place=Scarab@200,240" });
+        ScarabSoul ball = null;
+        for (int f = 0; f < 700 && (ball == null || ball.transform.position.y > 120); f++)
+        {
+            Host.Frame();
+            ball = ball ?? UnityEngine.Object.FindObjectOfType<ScarabSoul>();
+        }
+        Assert.NotNull(ball);
+        Assert.InRange(ball.transform.position.y, 100f, 120f);                   // down on the floor
+        Frames(4);
+        float x = ball.transform.position.x;
+        Frames(40);
+        Assert.True(ball.transform.position.x < x - 10, "rolled from " + x + " to " + ball.transform.position.x);
+    }
 }
