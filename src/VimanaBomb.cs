@@ -98,9 +98,9 @@ public class VimanaBomb : SubWeaponBase
 			// On the frame it lands, vertical speed bounces back at a quarter of its value until
 			// it drops below 0.25. The first landing starts the roll at 2.5×Speed, slowing to a
 			// stop over 120 frames.
-			if (this.preLocMode != MoveCharacterBase.LocationMode.SLIDE)
+			if (this.preLocMode != MoveCharacterBase.LocationMode.GROUND)
 			{
-				if (this.locMode == MoveCharacterBase.LocationMode.SLIDE)
+				if (this.locMode == MoveCharacterBase.LocationMode.GROUND)
 				{
 					this.vSpeed *= -0.25f;
 					if (this.vSpeed < 0.25f)

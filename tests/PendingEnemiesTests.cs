@@ -93,4 +93,28 @@ public class PendingEnemiesTests : GameTest
         Frames(40);
         Assert.True(ball.transform.position.x < x - 10, "rolled from " + x + " to " + ball.transform.position.x);
     }
+
+    // Job (a Vimana's bomb): the bomb a Vimana drops falls to the floor and, on the frame it lands (FALL -> GROUND), bounces
+    // and starts rolling; the fuse runs from that first landing and the bomb goes off (state 0 -> 1).
+    [Fact]
+    public void AVimanaBombLandsRollsAndGoesOff()
+    {
+        NewGame();
+        GameHost.Run(new[] { "place=Vimana@0,250" });
+        VimanaBomb bomb = null;
+        for (int f = 0; f < 200 && bomb == null; f++) { Host.Frame(); bomb = UnityEngine.Object.FindObjectOfType<VimanaBomb>(); }
+        Assert.NotNull(bomb);
+        float x0 = bomb.transform.position.x, low = 999, rolled = 0;
+        int state = 0;
+        for (int f = 0; f < 240 && state == 0; f++)
+        {
+            Host.Frame();
+            state = GameHost.EnemyState(bomb);
+            low = Math.Min(low, bomb.transform.position.y);
+            rolled = Math.Max(rolled, Math.Abs(bomb.transform.position.x - x0));
+        }
+        Assert.InRange(low, 100f, 106f);                                          // on the floor
+        Assert.True(rolled > 30, "rolled " + rolled);
+        Assert.Equal(1, state);                                                   // the fuse ran out: it goes off
+    }
 }
