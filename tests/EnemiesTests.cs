@@ -306,7 +306,6 @@ public class EnemiesTests : GameTest
         JormungandBGScript: a tile of its stage's background scroller, which hands it the scroller (runs in field03Boss): NullReferenceException at JormungandBGScript.cs:line 83
         JormungandBikeAttack: made by Jormungand at its death with the stage controller (runs in field03Boss, GuardianJormungandTests): no hit box met
         JormungandWallHitEfx: made by a Jormungand bullet that hits a wall, which hands it the stage controller: NullReferenceException at JormungandWallHitEfx.cs:line 18
-        Kabandha: not yet looked into: no hit box met
         Kujyata: needs its boss stage (runs in field02Boss, GuardiansATests): NullReferenceException at KujyataStageController.cs:line 237
         KujyataVimana: an escort of Kujyata, a child of it in field02Boss (runs there, GuardiansATests): NullReferenceException at KujyataVimana.cs:line 334
         KujyataWeakPoint: sleeps until Kujyata wakes it in field02Boss (runs there, GuardiansATests): state and position never changed: no hit box met
@@ -331,10 +330,9 @@ public class EnemiesTests : GameTest
         Tog: a part that only TogBase creates (initTog): state and position never changed: no hit box met
         Vritra: needs its boss stage (runs in field10Boss, GuardiansATests): NullReferenceException at VritraScrollController.cs:line 116
         VritraBG: runs under the VritraBGScroller of field10Boss: NullReferenceException at VritraBG.cs:line 119
-        VritraEnemy: not yet looked into: no hit box met
-        VritraGyonin: not yet looked into: no hit box met
-        VritraSpread: not yet looked into: NullReferenceException at VritraSpread.cs:line 21
-        VritraSpreadCore: not yet looked into: NullReferenceException at VritraSpreadCore.cs:line 49
+        VritraGyonin: a fish that VritraSplash instantiates and hands Vritra's scroll controller (setScrollController; runs in field10Boss): NullReferenceException at VritraGyonin.cs:line 89
+        VritraSpread: a part that VritraSpreadCore creates and hands the scroll controller (setScrollController; runs in field10Boss): NullReferenceException at VritraSpread.cs:line 21
+        VritraSpreadCore: a part that Vritra creates and hands the scroll controller (setScrollController; runs in field10Boss): NullReferenceException at VritraSpreadCore.cs:line 49
 ";
 
     // Job (every class): on one boot, each MoveCharacterBase class of src/ is placed beside the player in turn and runs for
