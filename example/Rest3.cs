@@ -22,7 +22,8 @@ public static partial class GameHost
         Toggle toggle = target.GetComponent<Toggle>();
         if (input != null) input.text = parts.Length > 1 ? parts[1] : "";
         else if (toggle != null) toggle.isOn = !toggle.isOn;
-        Wired(panel, target, parts[0]);
+        try { Wired(panel, target, parts[0]); }
+        catch (Exception e) { Debug.LogException(e); } // as Unity's event system logs a handler's exception and goes on
         Host.Frame();
         return true;
     }
@@ -109,7 +110,7 @@ public static partial class GameHost
                 + loc.roomName.text + ", view " + loc.viewX.text + "," + loc.viewY.text + " " + loc.viewName.text
                 + ", player cell " + loc.playerCX.text + "," + loc.playerCY.text);
         L2Base.L2System sys = UnityEngine.Object.FindObjectOfType<L2Base.L2System>();
-        if (sys != null && (sys.drawHitBoxFlag || sys.getPandaModeHP() || sys.getPandaModeHit()))
+        if (sys != null && sys.getPlayer() != null && (sys.drawHitBoxFlag || sys.getPandaModeHP() || sys.getPandaModeHit()))
             sb.AppendLine("debug hit boxes " + sys.drawHitBoxFlag + ", panda HP " + sys.getPandaModeHP() + ", panda hit " + sys.getPandaModeHit());
     }
 }

@@ -247,7 +247,7 @@ public class EnemiesTests : GameTest
             Host.Frame();
             int state0 = GameHost.EnemyState(me);
             Vector3 pos0 = me.transform.position;
-            for (int f = 1; f < frames; f++)
+            for (int f = 1; f < frames && Host.LoggedExceptions.Count == 0; f++)   // until an exception breaks its run off
             {
                 side.area = Around(me, 80);
                 side.strike = f % 30 == 0;
@@ -257,6 +257,8 @@ public class EnemiesTests : GameTest
             }
         }
         catch (Exception e) { run.Error = Where(e); }
+        if (run.Error == null && Host.LoggedExceptions.Count > 0) run.Error = Where(Host.LoggedExceptions[0]);
+        Host.LoggedExceptions.Clear();
         side.strike = false;
         GameObject mine = me == null ? null : me.gameObject;
         run.Hits = side.struck.Any(r => r.go != null && (r.go == mine || !before.Contains(r.go.GetComponent<L2Task.L2TaskSystemBase>())))
@@ -275,7 +277,8 @@ public class EnemiesTests : GameTest
         foreach (SYSTEMFLAG f in Enum.GetValues<SYSTEMFLAG>())                // and the stops and events it left standing
             if (flagsBefore.Contains(f)) sys.setSysFlag(f); else if (sys.getSysFlag(f) != 0) sys.delSysFlag(f);
         sys.getL2SystemCore().setGameFps(60);                               // and a slow motion it broke off (BossCrashEfx)
-        try { Host.Frame(); } catch (Exception) { }
+        Host.Frame();
+        Host.LoggedExceptions.Clear();
         return run;
     }
 

@@ -90,6 +90,18 @@ public class DebugFieldTests : GameTest
         Assert.Equal(-296f, Sys.getPlayer().transform.position.x, 1);
         Assert.Equal("field01", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
+
+    // Job: Go with a field left empty throws from the menu's handler; it is logged and the game goes on where it was.
+    [Fact]
+    public void WarpMenuGoWithAnEmptyFieldIsLoggedAndTheGameGoesOn()
+    {
+        OpenInField("ui=ButtonWarp", "ui=WarpMenu/PosX=", "ui=WarpMenu/Go", "10");
+        Assert.IsType<System.FormatException>(Assert.Single(Host.LoggedExceptions));
+        Host.LoggedExceptions.Clear();
+        Assert.Contains("debug menu: open", GameHost.Report());
+        Assert.Equal(0f, Sys.getPlayer().transform.position.x, 1);
+        Assert.Equal(100f, Sys.getPlayer().transform.position.y, 1);
+    }
 }
 
 public class FieldGimmickTests : GameTest

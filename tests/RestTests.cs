@@ -146,7 +146,7 @@ public class DebugAndAchievementTests : GameTest
             GameHost.Run(new[] { "420" });
         }
         finally { GameHost.DebugBuild = false; }
-        Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Contains("scene: Title", GameHost.Report()); // no player yet: no hit box line
         L2DebugCore core = Object.FindObjectOfType<L2DebugCore>();
         Assert.NotNull(core);
         Assert.NotNull(core.musicManager);

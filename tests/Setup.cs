@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
     protected GameTest()
     {
@@ -14,6 +14,9 @@ public abstract class GameTest
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
         UnityEngine.Host.Reset();
     }
+
+    // A run that logged an exception fails the test, unless the test expected it and took it out of the log.
+    public void Dispose() => Assert.Empty(UnityEngine.Host.LoggedExceptions);
 
     protected static short Flag(L2Base.L2System sys, int sheet, int no)
     {

@@ -21,6 +21,9 @@ namespace UnityEngine
         static readonly Dictionary<Type, Msgs> msgCache = new Dictionary<Type, Msgs>();
         internal static int serial;
 
+        // The exceptions that scripts threw and the engine logged (Debug.LogException) before it went on, since Reset.
+        public static readonly List<Exception> LoggedExceptions = new List<Exception>();
+
         // Unity's Script Execution Order (a project setting, which the host gives): the Start of a class set lower here
         // runs before the others' in the same frame; classes not set are at 0.
         public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
@@ -67,6 +70,7 @@ namespace UnityEngine
             all.Clear();
             coroutines.Clear();
             destroyQueue.Clear();
+            LoggedExceptions.Clear();
             serial = 0;
             SceneManager.Reset();
             Time.Reset();
@@ -119,8 +123,10 @@ namespace UnityEngine
         static void Call(Component c, MethodInfo m)
         {
             if (m == null) return;
-            object r = m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, null, null);
-            if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, m.Name);
+            object r;
+            try { r = m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, null, null); }
+            catch (Exception e) { Debug.LogException(e); return; } // logged, and the engine goes on
+            if (r is IEnumerator e2 && c is MonoBehaviour mb) StartCoroutine(mb, e2, m.Name);
         }
 
         // Brings a component's Awake / OnEnable / OnDisable state in line with its object's state.
@@ -232,7 +238,10 @@ namespace UnityEngine
             while (!co.done)
             {
                 IEnumerator e = co.stack.Peek();
-                if (!e.MoveNext())
+                bool more;
+                try { more = e.MoveNext(); }
+                catch (Exception x) { Debug.LogException(x); co.done = true; return; } // logged; the coroutine ends
+                if (!more)
                 {
                     co.stack.Pop();
                     if (co.stack.Count == 0) co.done = true;

@@ -8,5 +8,12 @@ namespace UnityEngine
         public static void Log(object message) { Console.WriteLine(message); }
 
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+
+        // As Unity's log writes an exception that a script's callback threw: its type and message, then its stack.
+        public static void LogException(Exception exception)
+        {
+            Host.LoggedExceptions.Add(exception);
+            Console.WriteLine(exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace);
+        }
     }
 }
