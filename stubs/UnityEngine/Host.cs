@@ -125,8 +125,8 @@ namespace UnityEngine
             if (m == null) return;
             object r;
             try { r = m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, null, null); }
-            catch (Exception e) { Debug.LogException(e); return; } // logged, and the engine goes on
-            if (r is IEnumerator e2 && c is MonoBehaviour mb) StartCoroutine(mb, e2, m.Name);
+            catch (Exception x) { Debug.LogException(x); return; } // logged, and the engine goes on
+            if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, m.Name);
         }
 
         // Brings a component's Awake / OnEnable / OnDisable state in line with its object's state.
