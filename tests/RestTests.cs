@@ -80,13 +80,6 @@ public class FlagObjectTests : GameTest
         return GameObject.Find("GameSystem").GetComponent<L2System>();
     }
 
-    static short Flag(L2System sys, int sheet, int no)
-    {
-        short v = -1;
-        Assert.True(sys.getFlag(sheet, no, ref v));
-        return v;
-    }
-
     // Job: flag boxes drive the scene objects: a BGMOverrideScript placed into the title plays its track as the override,
     // an AnimatorFlagController's effect sets (L2FlagBoxEnd: EQR, ADD) write their flags.
     [Fact]

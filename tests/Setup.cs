@@ -20,8 +20,8 @@ public abstract class GameTest : IDisposable
 
     protected static short Flag(L2Base.L2System sys, int sheet, int no)
     {
-        short v = 0;
-        sys.getFlag(sheet, no, ref v);
+        short v = -1;
+        Assert.True(sys.getFlag(sheet, no, ref v));
         return v;
     }
 }

@@ -201,13 +201,6 @@ public class MojiScriptTests : GameTest
         return jumped;
     }
 
-    static short Flag(L2System sys, int sheet, int no)
-    {
-        short v = -1;
-        Assert.True(sys.getFlag(sheet, no, ref v));
-        return v;
-    }
-
     // iff jumps when the flag compares true (=, &gt;, &lt;), runs on otherwise; an unknown operator or an unreadable
     // flag never jumps; a jump ends the line, so what follows it does not run.
     [Fact]

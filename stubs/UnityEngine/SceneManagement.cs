@@ -103,7 +103,8 @@ namespace UnityEngine.SceneManagement
                 active = new SceneData(name, index);
                 loaded.Add(active);
                 if (op != null) { op.progress = 1f; op.isDone = true; }
-                sceneLoaded?.Invoke(new Scene(active), LoadSceneMode.Single);
+                try { sceneLoaded?.Invoke(new Scene(active), LoadSceneMode.Single); }
+                catch (Exception x) { Debug.LogException(x); } // logged, and the engine goes on
             }
         }
     }
