@@ -181,7 +181,7 @@ public abstract class AbstractBoss1Mouth :L2MobTask.GroundCharacter {
 								attackAction();
 						} else {
 								attackEnd();
-								fz = 0;
+								fz = 1;
 						}
 						break;
 				case 1024:	//死んだどー
