@@ -433,6 +433,11 @@ public class AnchorGateZ : L2Task.L2TaskSystemBase
 						switch (nowGateMode) {
 						case AnchorGateMode.AUTO:
 							if (!sysCore.isWarpLocked) {
+								if (AnchorID<0) {
+									sysCore.setJumpPosition(FieldNo,AnchorName,false,false);
+								} else {
+									sysCore.setJumpPosition(FieldNo,AnchorID,false,false);
+								}
 								setGateEnterEffect();
 								bgmFader();
 							}
