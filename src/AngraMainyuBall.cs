@@ -18,8 +18,8 @@ public class AngraMainyuBall : GroundCharacter{
 	protected override void enemyDownColorChange(){
 		float alpha = mainSS.alpha;
 		if(alpha > 0){
-			// Fades about 3.4% alpha and 8% red a frame; red is clamped at 0, alpha is not reset
-			// once it reaches zero.
+			// Fades about 3.4% alpha and 8% red a frame; red is clamped at 0, and the last step
+			// sets alpha to zero.
 			alpha -= 0.034f;
 			if(alpha > 0){
 				float red = mainSS.red;
@@ -29,6 +29,7 @@ public class AngraMainyuBall : GroundCharacter{
 				}
 				mainSS.setColor(alpha,red,0,0);
 			}
+			else mainSS.setColor(0,mainSS.red,0,0);
 		}
 	}
 
