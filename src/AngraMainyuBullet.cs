@@ -44,6 +44,7 @@ public class AngraMainyuBullet : GroundCharacter{
 				}
 				mainSS.setColor(alpha,red,0,0);
 			}
+			else mainSS.setColor(0,mainSS.red,0,0);
 		}
 	}
 #endregion
