@@ -68,6 +68,7 @@ public class AngraManyuRod : GroundCharacter{
 				}
 				mainSS.setColor(alpha,red,0,0);
 			}
+			else mainSS.setColor(0,mainSS.red,0,0);
 		}
 	}
 #endregion
