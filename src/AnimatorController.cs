@@ -138,7 +138,9 @@ public class AnimatorController : MoveCharacterBase
 	public override void hideSpriteStudio ()
 	{
 		base.hideSpriteStudio ();
-		myAnimator.enabled = false;
+		if (myAnimator != null) {
+			myAnimator.enabled = false;
+		}
 		backUpParticles (true);
 	}
 
@@ -198,12 +200,12 @@ public class AnimatorController : MoveCharacterBase
 				psMain.simulationSpeed = 1.0f;
 				particlesActiveFlg [i].recoverActiveFlag ();
 			}
-			// Uses psMain from the last particle of the first loop for every entry's playOnAwake
-			// test; with ptclCnt of 0 neither loop runs.
+			// Each entry's own playOnAwake setting is tested; with ptclCnt of 0 neither loop
+			// runs.
 			for (int i = 0; i < ptclCnt; i++)
 			{
 				ptcl = mcParticles[i];
-				if (ptcl.gameObject.activeSelf && psMain.playOnAwake && particlesActiveFlg[i].isMasterParticle() && particleDuration[i] != 0.0f)
+				if (ptcl.gameObject.activeSelf && ptcl.main.playOnAwake && particlesActiveFlg[i].isMasterParticle() && particleDuration[i] != 0.0f)
 				{
 					// Fast-forwards by the saved duration so a looping emitter comes back already
 					// filled.
