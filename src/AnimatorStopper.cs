@@ -167,7 +167,7 @@ public class AnimatorStopper : L2TaskSystemBase
 		for (int i = 0; i < ptclCnt; i++)
 		{
 			// Only particles that were playing at the stop are played again.
-			if (ptclFlg[i])
+			if (ptclFlg[i] && myParticle[i] != null)
 			{
 				myParticle[i].Play(true);
 			}
