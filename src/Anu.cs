@@ -697,7 +697,7 @@ public class Anu : L2MobTask.GroundCharacter {
 				// Mad mode is entered once per reset. It raises Speed by 20%, which affects
 				// animations set afterwards. maxDegSpd and pressInterval keep the values computed
 				// at reset.
-				if (!madMode && nowHp <= madModeHp) {
+				if (!madMode && nowHp <= maxHp * madModeHp) {
 					madMode = true;
 					Speed = Speed * 1.2f;
 				}
