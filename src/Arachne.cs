@@ -136,11 +136,11 @@ public class Arachne : GroundCharacter
 
     private void startWalk()
     {
-        // RIGHT plays walkId with a negative hSpeed and any other direction plays walkId + 1 with
+        // LEFT plays walkId with a negative hSpeed and any other direction plays walkId + 1 with
         // a positive one, so the animation after "walkL" must be its mirror.
         switch (this.MoveDirection)
         {
-            case MoveCharacterBase.ObjectDirection.RIGHT:
+            case MoveCharacterBase.ObjectDirection.LEFT:
                 this.setAnime(this.walkId, 1, 0, this.Speed);
                 this.hSpeed = -this.walkSpd;
                 break;
@@ -238,7 +238,7 @@ public class Arachne : GroundCharacter
                         if (num < 40.0f)
                         {
                             // Closer than 40 units it walks away to make room, since a direction
-                            // of RIGHT gives a negative hSpeed in startWalk.
+                            // of RIGHT gives a positive hSpeed in startWalk.
                             this.MoveDirection = MoveCharacterBase.ObjectDirection.RIGHT;
                             this.startWalk();
                             break;
