@@ -515,6 +515,7 @@ public class AtenLa : GroundCharacter
         var num = nowHp / borderHp;
         var num2 = 5 - num;
         var i = 0;
+        var prevMode = attackMode;
         // Only moves forward; a stage never goes back even if HP were to rise.
         if (num2 > attackMode)
         {
@@ -634,9 +635,11 @@ public class AtenLa : GroundCharacter
                 }
 
                 fireSta = 2;
-                // Doubles the soul limit each time this branch runs, which can be more than once
-                // at the last stage.
-                maxSouls *= 2;
+                // Doubles the soul limit once, when the last stages are first reached.
+                if (prevMode < 4)
+                {
+                    maxSouls *= 2;
+                }
                 break;
         }
     }
