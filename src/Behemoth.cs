@@ -310,6 +310,7 @@ public class Behemoth : GroundCharacter
         floorY = actionPosition.y;
         locMode = LocationMode.JUMP;
         jumpMode = 0; //準備モード
+        floatMode = 0;
         floatCnt = 0;
         floatHigh = 0f;
         gravity = 0f; //重力
