@@ -113,7 +113,7 @@ namespace BookMenuCS
 				// from the left, and 1 from the right.
 				switch (scroll) {
 				case 0://L2Menu.MENUSTYLE.TOP:   
-	                BookBase.transform.localPosition = new Vector3(0, -260, 600);
+	                BookBase.transform.localPosition = new Vector3(0, 0, 600);
 					sta = 1;
 					break;
 				case 2://L2Menu.MENUSTYLE.LEFT:   
