@@ -468,7 +468,7 @@ namespace Briretix
                     // keeps the offset aligned.
                     for (int j = 0; j < count; j++)
                     {
-                        if (j < header[head].Count)
+                        if (header[head] != null && j < header[head].Count)
                         {
                             point = L2Math.byteArrayToData(out header[head][j].flagValue, ref databuffer, point);
                         }
@@ -516,7 +516,7 @@ namespace Briretix
                             return point;
                         }
 
-                        if (j < header[head].Count)
+                        if (header[head] != null && j < header[head].Count)
                         {
                             
                             point = L2Math.byteArrayToData(out header[head][j].flagValue, ref databuffer, point);
