@@ -229,7 +229,7 @@ public class CabRock : GroundCharacter {
 						hSpeed = -tmpSpd;
 						break;
 				default:
-					mySS.MyObject.transform.localScale.Set( -1f, 1f, 1f);
+					mySS.MyObject.transform.localScale = new Vector3( -1f, 1f, 1f);
 					tmpVec = pos.x - actionPosition.x;
 					hSpeed = tmpSpd;
 					break;
@@ -246,7 +246,7 @@ public class CabRock : GroundCharacter {
 						hSpeed = -tmpSpd;
 						break;
 				default:
-					mySS.MyObject.transform.localScale.Set( -1f, 1f, 1f);
+					mySS.MyObject.transform.localScale = new Vector3( -1f, 1f, 1f);
 					tmpVec = pos.x - actionPosition.x;
 					hSpeed = tmpSpd;
 					break;
