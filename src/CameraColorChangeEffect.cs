@@ -35,8 +35,7 @@ public class CameraColorChangeEffect : MonoBehaviour {
 
         m_Material.SetColor("_Color", mixColor);
 
-        // The result goes to destTexture, not dest, so whatever is shown from dest is not this
-        // tinted image.
-        Graphics.Blit(src, destTexture, m_Material);
+        // The tinted result goes to dest, the camera output.
+        Graphics.Blit(src, dest, m_Material);
     }
 }
