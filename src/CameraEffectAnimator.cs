@@ -95,6 +95,7 @@ public class CameraEffectAnimator : L2Task.L2TaskSystemBase
 			bloom.threshold = targetBloomThreshhold;
 			bloom.intensity = targetBloomIntensity;
 			bloom.blurSize  = targetBloomBlurSize;
+			bloom.blurIterations = targetBloomBlurIterations;
 			setCurveValue();
 			sys.setEffectFlag(ActionFlags);
 			sta = 2;
