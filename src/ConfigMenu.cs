@@ -317,12 +317,17 @@ public class ConfigMenu : L2Menu.MenuObjBase
                 if (sys.getL2Keys(L2Base.L2KEYS.ok, L2Base.KEYSTATE.DOWN))
                 {
                     // These flags are set on every OK here and cleared on each path back to state
-                    // 1. Rows 4 to 6 with no pending change open nothing, so the flags stay set
-                    // while sta remains 1.
+                    // 1. Rows 4 to 6 with no pending change open nothing, so the flags are
+                    // cleared again at once while sta remains 1.
                     sys.setSysFlag(L2Base.SYSTEMFLAG.MSDNTCANCEL);
                     sys.setSysFlag(L2Base.SYSTEMFLAG.MSLIDEBLOCK);
                     L2Core.seManager.playSE(null, 144);
                     ConfigActionMain();
+                    if (sta == 1)
+                    {
+                        sys.delSysFlag(L2Base.SYSTEMFLAG.MSDNTCANCEL);
+                        sys.delSysFlag(L2Base.SYSTEMFLAG.MSLIDEBLOCK);
+                    }
                 }
 
                 // The cursor is moved only when the row changed this frame.
