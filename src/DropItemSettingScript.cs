@@ -104,8 +104,8 @@ public class DropItemSettingScript : MonoBehaviour {
     public void popDropItem() {
         Vector3 pos = transform.position;
 
-        // Assumes a parent exists. pc is later dereferenced in the log calls even when
-        // GetComponent returns null.
+        // Assumes a parent exists. The log calls use the parent's name, so pc may be
+        // null when GetComponent finds nothing.
         var pc = transform.parent.gameObject.GetComponent<MoveCharacterBase>();
         if (pc != null) {
             // Places the drop 0.1 in front of the owning character's z.
@@ -115,7 +115,7 @@ public class DropItemSettingScript : MonoBehaviour {
         // N-Chip
         if (chipId >= 0) {
             if (sysCore.dropItemGenerator.dropNChip(ref pos, chipId)) {
-                Debug.Log("Drop chip :" + pc.gameObject.name + "/" + chipId);
+                Debug.Log("Drop chip :" + transform.parent.gameObject.name + "/" + chipId);
                 return;
             }
         }
@@ -161,7 +161,7 @@ public class DropItemSettingScript : MonoBehaviour {
                 if ((MoveCharacterBase.getRandom(100) / 99f) < bulletSettings[i].dropRate) {
 
                     if (sysCore.dropItemGenerator.dropSubWeapon(bulletSettings[i].bltType, ref pos, bulletSettings[i].getValue(), val)) {
-                        Debug.Log("Drop sub :" + pc.gameObject.name);
+                        Debug.Log("Drop sub :" + transform.parent.gameObject.name);
                         return;
                     }
                     
@@ -201,15 +201,15 @@ public class DropItemSettingScript : MonoBehaviour {
                     drop = (int)(coinVal * 0.7f);
                     drop += (int)(coinVal * 0.5f * (MoveCharacterBase.getRandom(100) / 99f));
                     sysCore.dropItemGenerator.dropCoins(ref pos, drop);
-                    Debug.Log("Drop coin :" + pc.gameObject.name + "/" + drop);
+                    Debug.Log("Drop coin :" + transform.parent.gameObject.name + "/" + drop);
                 } else if ((MoveCharacterBase.getRandom(100) / 99f) < soulRate) {
                     drop = (int)(soulVal * 0.7f);
                     drop += (int)(soulVal * 0.5f * (MoveCharacterBase.getRandom(100) / 99f));
                     sysCore.dropItemGenerator.dropSoulStorn(ref pos, drop);
-                    Debug.Log("Drop soul :" + pc.gameObject.name + "/" + drop);
+                    Debug.Log("Drop soul :" + transform.parent.gameObject.name + "/" + drop);
                 } else if ((MoveCharacterBase.getRandom(100) / 99f) < weightRate) {
                     sysCore.dropItemGenerator.dropWeight(ref pos, weightVal);
-                    Debug.Log("Drop spindle :" + pc.gameObject.name + "/" + weightVal);
+                    Debug.Log("Drop spindle :" + transform.parent.gameObject.name + "/" + weightVal);
                 }
             }
 
