@@ -125,9 +125,9 @@ public class Edimmu : AbstractAtenEnemyBase
 		if ( ey < myView.LimitBottom ){
 			return false;
 		}
-		// Starts 39 units up, so the first try is just under one level and later tries step down
+		// Starts 39 units down, so the first try is just under one level and later tries step down
 		// in 40-unit levels.
-		ey = actionPosition.y + 40.0f - 1.0f;
+		ey = actionPosition.y - 40.0f + 1.0f;
 
 		switch ( L2MobTask.MoveCharacterBase.getRandom( 10 ) ){
 		  case 0:
@@ -434,7 +434,7 @@ public class Edimmu : AbstractAtenEnemyBase
 				  case L2MobTask.MoveCharacterBase.ObjectDirection.LEFT:
 					// When the swing reverses against the facing, a turn animation plays, and the
 					// sound plays only on the first frame of the turn.
-					if ( xlen < 0 ){
+					if ( xlen < 0 && xRad > 90.0f * Mathf.Deg2Rad ){
 						mainSS.setAnime( flyTurnId, 1, 0, Speed );
 						if ( fz == 0 ){
 							playSE( 157, 0.7f, 1.1f );
@@ -444,7 +444,7 @@ public class Edimmu : AbstractAtenEnemyBase
 					break;
 				  default:
 				  case L2MobTask.MoveCharacterBase.ObjectDirection.RIGHT:
-					if ( xlen > 0 ){
+					if ( xlen > 0 && xRad > 90.0f * Mathf.Deg2Rad ){
 						mainSS.setAnime( flyTurnId + 1, 1, 0, Speed );
 						if ( fz == 0 ){
 							playSE( 157, 0.7f, 1.1f );
