@@ -129,11 +129,10 @@ public class EventCameraModeChangeScript : L2Task.L2TaskSystemBase {
             // brk is negative for a positive target speed, so each brake frame removes brakeRatio
             // of targetSpeed.
             brk = currentAct.targetSpeed * currentAct.brakeRatio * -1;
-            // fm comes out negative here because brk has the opposite sign to targetSpeed; e.g.
-            // target 10, ratio 0.25 gives brk -2.5, fm -4 and brakeDist 10*-4 + 0.5*-2.5*-4*-3 =
-            // -55. Squaring yields 3025, compared below against a squared distance, so the result
-            // is stored squared.
-            int fm = Mathf.RoundToInt(currentAct.targetSpeed / brk);
+            // fm is the number of brake frames; e.g. target 10, ratio 0.25 gives brk -2.5, fm 4
+            // and brakeDist 10*4 + 0.5*-2.5*4*5 = 15. It is compared below against a squared
+            // distance, so the result is stored squared.
+            int fm = Mathf.RoundToInt(currentAct.targetSpeed / -brk);
             brakeDist = currentAct.targetSpeed * fm + 0.5f * brk * fm * (fm + 1);
             brakeDist *= brakeDist;
             if (currentAct.startPos.z == currentAct.endPos.z)
@@ -147,14 +146,19 @@ public class EventCameraModeChangeScript : L2Task.L2TaskSystemBase {
                 {
                     fm = 1;
                 }
-                // zSpd is only computed when brakeRatio is nonzero; with no braking it keeps the
-                // value left by an earlier section.
+                // With braking, z reaches endPos.z over the brake frames.
                 zSpd = (currentAct.endPos.z - currentAct.startPos.z) / fm;
             }
         }
         else {
             brk = 0;
             brakeDist = 0;
+            int fm = Mathf.RoundToInt(Vector2.Distance(currentAct.startPos, currentAct.endPos) / currentAct.targetSpeed);
+            if (fm < 1)
+            {
+                fm = 1;
+            }
+            zSpd = (currentAct.endPos.z - currentAct.startPos.z) / fm;
         }
 
         sys.setEffectFlag(currentAct.eventStartEffectFlags);

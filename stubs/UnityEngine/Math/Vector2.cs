@@ -31,6 +31,8 @@ namespace UnityEngine
         public void Normalize() { this = normalized; }
         public void Set(float newX, float newY) { x = newX; y = newY; }
 
+        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
+
 
 
 
