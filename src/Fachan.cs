@@ -144,7 +144,7 @@ public class Fachan : L2MobTask.GroundCharacter {
 			checkY += 30;
 			while(v.y > checkY && p > 0){
 				if(L2Base.L2Math.MyRayCast(ref v,2,out hit,p)){
-					p -= hit.point.y - v.y + 1;
+					p -= v.y - hit.point.y + 1;
 					v.y = hit.point.y;
 
 					if(checkCharacterSpace(ref v,this,true)){
