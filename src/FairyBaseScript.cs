@@ -497,7 +497,7 @@ public abstract class FairyBaseScript : GroundCharacter {
             vSpeed = 0.25f;
             
             // Skipped during BYE so the bye animation is not replaced.
-            if (fz != (int)ACTIONSTEP.BYE) {
+            if (fz != (int)ACTIONSTEP.BYE && fz != (int)ACTIONSTEP.BYE + 1) {
                 startWait();    // アニメーション入れ替え
             }
         }
