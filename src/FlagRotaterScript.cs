@@ -174,6 +174,7 @@ public class FlagRotaterScript : MoveCharacterBase
           this.phaseNo = 0;
           sys.setEffectFlag(this.resetFlags);
           activated = false;
+          fz = 0;
         }
       }
     }
