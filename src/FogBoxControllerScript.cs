@@ -55,6 +55,9 @@ public class FogBoxControllerScript : L2Task.L2TaskSystemBase {
             Vector3 fogPos = fogCamera.ScreenToWorldPoint(mPos);
             fogPos.z = fogZList[fogId];
             fogMasks[fogId].transform.position = fogPos;
+            Vector3 localPos = fogMasks[fogId].transform.localPosition;
+            localPos.z = fogZList[fogId];
+            fogMasks[fogId].transform.localPosition = localPos;
         }
     }
 
