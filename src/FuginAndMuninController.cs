@@ -47,11 +47,11 @@ public class FuginAndMuninController : MoveCharacterBase {
 
 
     /// <summary>
-    /// Only refills state while fz is not 255. Once both birds are down and fz has run past 0xff, a
+    /// Only refills state while fz is below 255. Once both birds are down and fz has run past 0xff, a
     /// reset keeps the fight finished.
     /// </summary>
     public override void resetActionCharacter(bool total_reset) {
-        if (fz != 255) {
+        if (fz < 255) {
             fz = 100;
             fuginSta = 0;
             muninSta = 0;
@@ -64,10 +64,10 @@ public class FuginAndMuninController : MoveCharacterBase {
 
             //難易度チェック
             int diff = sys.getGameLevel();
-            // The difference is multiplied by the raw level, so it is not divided down to a 0-9
-            // range. For example, base 300, hardest 200 and level 2 give 300 + (-100)*2 = 100
+            // The difference is scaled by level / 9, so level 9 reaches hardestActionFrame.
+            // For example, base 300, hardest 200 and level 9 give 300 + (-100)*9/9 = 200
             // frames.
-            float fw = baseActionFrame + (hardestActionFrame - baseActionFrame) * diff;
+            float fw = baseActionFrame + (hardestActionFrame - baseActionFrame) * diff / 9f;
             flyingTime = (int)Mathf.Round(fw);
             // Waiting uses the same length as flying, so the turns stay symmetric.
             waitingTime = flyingTime;
