@@ -335,7 +335,7 @@ public class GameScreenController : MonoBehaviour {
                 }
                 h_shake += shakeVect.x;
                 if (h_shakeFade < fadeVect.x) {
-                    h_shakeFade = fadeVect.x;
+                    h_shakeFade = fadeVect.x >= 1 ? 0.9f : fadeVect.x;
                 }
             } else {
                 h_shake = shakeVect.x;
@@ -356,7 +356,7 @@ public class GameScreenController : MonoBehaviour {
                 }
                 v_shake += shakeVect.y;
                 if (v_shakeFade < fadeVect.y) {
-                    v_shakeFade = fadeVect.y;
+                    v_shakeFade = fadeVect.y >= 1 ? 0.9f : fadeVect.y;
                 }
             } else {
                 v_shake = shakeVect.y;
