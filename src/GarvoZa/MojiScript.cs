@@ -1100,11 +1100,11 @@ namespace GarvoZa
         /// </summary>
         public void mojiAnalyze(string data, ref int[] analyzebuffer)
         {
-            int buff, length;
+            int buff = 0, length;
             int raw = 0;
             while (true)
             {
-                buff = data.IndexOf("<c", raw);
+                buff = data.IndexOf("<c", buff);
                 if (buff < 0)
                 {
                     //終わり
