@@ -395,7 +395,6 @@ public class Griffin : GroundCharacter
                 if (this.armSS.AnimeEndFlag)
                 {
                     this.shotThunder();
-                    this.thunderCount++;
                     this.armSS.setAnime(this.attackArmWaitId, 1, 0, this.Speed);
                     // A volley ends when the count passes 3, or 4 in hard mode; the count is then
                     // reset for the next volley.
