@@ -1645,9 +1645,9 @@ public class Heimdall : GroundCharacter
 
 					{
 
-						// True here means the first dash never gets a return slash; the double
+						// Cleared here so the first dash can get a return slash; the double
 						// slash only follows from state 20.
-						doubleSlash = true;
+						doubleSlash = false;
 
 						if (MoveDirection == ObjectDirection.LEFT)
 
