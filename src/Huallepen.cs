@@ -576,11 +576,10 @@ public class Huallepen : GroundCharacter {
 			topPosY = myView.LimitTop;
 		}
 
-		// With vSpeed 6 and gravity 0.2 this is 31 frames. localY = 6*31 + 0.1*31*30 = 279. The
-		// step adds gravity instead of subtracting it, so the value is much larger than the real
-		// peak.
+		// With vSpeed 6 and gravity 0.2 this is 31 frames. localY = 6*31 - 0.1*31*30 = 93, close
+		// to the real peak.
 		int jumpFrame = Mathf.FloorToInt(vSpeed / gravity) + 1;
-		float localY = vSpeed * jumpFrame + 0.5f * gravity * jumpFrame * (jumpFrame - 1);
+		float localY = vSpeed * jumpFrame - 0.5f * gravity * jumpFrame * (jumpFrame - 1);
 
 		topPosY = localY + actionPosition.y;
 
@@ -1412,8 +1411,8 @@ public class Huallepen : GroundCharacter {
 			break;
 
 		case LocationMode.JUMP:
-			// The hop reverses on hitting a wall in its travel direction, or when a floor or snow
-			// lies within 15 units ahead, about 10 above the floor below.
+			// The hop reverses on hitting a wall in its travel direction, or when no floor or snow
+			// lies within 15 units below a point ahead, about 10 above the floor below.
 			bool tori = false;
 			if(( (collHitFlag & 8) != 0)&&(hSpeed < 0f)){
 				tori = true;
@@ -1432,7 +1431,7 @@ public class Huallepen : GroundCharacter {
 					else{
 						checkPos.x += width * 0.5f;
 					}
-					if(checkSnowRayCast(ref checkPos,15f,out ssa)){
+					if(!checkSnowRayCast(ref checkPos,15f,out ssa)){
 						tori = true;
 					}
 				}
