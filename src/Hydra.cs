@@ -537,9 +537,9 @@ public class Hydra : GroundCharacter
 			}
 			else
 			{
-				// activeNecks may already be lowered by heads that went down, so only the first
-				// activeNecks heads are hidden here.
-				for (int j = 0; j < activeNecks; j++)
+				// activeNecks may already be lowered by heads that went down, so every head is
+				// hidden here regardless of that count.
+				for (int j = 0; j < necks.Length; j++)
 				{
 					necks[j].hideNeck();
 				}
@@ -548,7 +548,7 @@ public class Hydra : GroundCharacter
 		}
 		else
 		{
-			for (int k = 0; k < activeNecks; k++)
+			for (int k = 0; k < necks.Length; k++)
 			{
 				necks[k].hideNeck();
 			}
