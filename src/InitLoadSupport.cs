@@ -80,9 +80,9 @@ public class InitLOadSupport
 	/// StartMenu初期化時にL2画面解像度を設定する。
 	/// </summary>
 	public void setLoadL2Resolution(){
-		// A saved value of 2 keeps the resolution set in the constructor. Any other byte is cast
-		// straight to L2RESOLUTION and used as an array index.
-		if (ather_data[16] != 2){
+		// A saved value of 2 keeps the resolution set in the constructor. Any other byte within the
+		// table is cast straight to L2RESOLUTION and used as an array index.
+		if (ather_data[16] != 2 && ather_data[16] < reslution_array.Length){
 			setL2Resolution((L2RESOLUTION)ather_data[16]);
 		}
 	}
@@ -157,6 +157,11 @@ public class InitLOadSupport
 				// encrypted body. For example, a 20-byte tag in a 1032-byte file leaves 1000 body
 				// bytes.
 				filesize = (int)(fi.Length - (compara_text_data.Length + ahchack_data.Length + 8));
+				if (filesize < 0)
+				{
+					fs.Close();
+					return ret_flag;
+				}
 				byte[] angousu_data = new byte[filesize];
 				byte[] tag_data = new byte[compara_text_data.Length];
 				byte[] at_flag_data = new byte[8];
