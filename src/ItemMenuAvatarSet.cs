@@ -28,17 +28,17 @@ public class ItemMenuAvatarSet : MonoBehaviour
     }
     
     /// <summary>
-    /// Stores av_no as the displayed character; the loop visits only index 0.
+    /// Stores av_no as the displayed character; the loop visits the two instantiated avatars.
     /// </summary>
     public void AvatarLive3(int av_no)
     {
         play_character = av_no;
-        for (int ii = 0; ii < 1; ii++)
+        for (int ii = 0; ii < 2; ii++)
         {
             if (play_character == ii){
-                AvatarInstance[play_character].SetActive(true);
+                AvatarInstance[ii].SetActive(true);
             }else{
-                AvatarInstance[play_character].SetActive(false);
+                AvatarInstance[ii].SetActive(false);
             }
         }
     }
