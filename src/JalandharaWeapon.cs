@@ -88,7 +88,7 @@ public class JalandharaWeapon : GroundCharacter {
 		// before heading back.
 		maxSpd = 4.0f * Speed;
 		hSpeed = -maxSpd;
-		vSpeed = 4.0f;
+		vSpeed = -4.0f;
 		h_Accel = maxSpd / 60.0f;
 		v_accel = 0.26666668f;
 	}
