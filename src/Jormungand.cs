@@ -148,9 +148,9 @@ public class Jormungand : L2MobTask.GroundCharacter
 			{
 				case 0: id = gun1RId + 1; break;
 				case 1: id = gun2RId + 1; break;
-				default: id = gun2RId + 1; break;
+				default: id = gun3RId + 1; break;
 			}
-			// Facing left, gunMode 2 also unloads with the rifle animation (gun2RId), not gun3RId.
+			// Facing left, gunMode 2 unloads with the launcher animation (gun3RId).
 			mainSS.setAnime(id, 1, 0, Speed);
 			bikeSS.setAnime(id, 1, 0, Speed);
 			break;
@@ -715,7 +715,7 @@ public class Jormungand : L2MobTask.GroundCharacter
 					shotCount = 0;
 					unloadGun();
 				}
-				else switch(gunSta)
+				else switch(gunMode)
 				{
 					case 0: //ハンドガンの撃ち
 					if(hardMode) //ハードならば難易度による攻撃回数を使用
