@@ -795,7 +795,9 @@ public class Karkinos : GroundCharacter
                     armLSS.deleteOverRidePower();
                     legSta = 0;
                     hSpeed = 0f;
-                    // Moves straight to the next attack with no idle step in between.
+                    // Moves straight to the next attack with no idle step in between; a walk
+                    // picked here goes on in the idle state.
+                    fz = 0;
                     attackAction();
                 }
                 else
