@@ -322,7 +322,7 @@ public class KataribeScript : ShopTask
         // A character animation chosen by the script replaces the default entry animation for the
         // character.
         if(fcanim != null){
-            setAnimePlayer("fcanim");
+            setAnimePlayer(fcanim);
         }else{
             setAnimePlayer("shopEnter");
         }
@@ -559,10 +559,11 @@ public class KataribeScript : ShopTask
     {
         if(itemIdBuff_counter > itemIdBuff_counter_end) return false;
 
+        // Passing -1 keeps the return state saved by an earlier call, so states 200 and 205 go
+        // back to wherever the dialog started.
+        if(next_sta > -1)next_sta_no = next_sta;
+
         if(sys.getL2Keys(L2KEYS.ok,KEYSTATE.DOWN) || sys.getL2Keys(L2KEYS.cancel,KEYSTATE.DOWN)){
-            // Passing -1 keeps the return state saved by an earlier call, so states 200 and 205 go
-            // back to wherever the dialog started.
-            if(next_sta > -1)next_sta_no = next_sta;
 
             // Both messages go to the same menu object before StartSwitch: the item name (or a
             // fixed group name) first, then "kataribe".
@@ -710,7 +711,7 @@ public class KataribeScript : ShopTask
                 animp_count--;
                 if(animp_count <= 0){
                     animp_count = 0;
-                    if(anim_next == string.Empty){
+                    if(animp_next == string.Empty){
                         if(endFlag == false && panime_wait_flag == false){
                             if(panime_next_name != null)setAnimePlayer(panime_next_name);
                             else{
