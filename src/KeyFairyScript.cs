@@ -105,8 +105,7 @@ public class KeyFairyScript : FairyBaseScript {
         switch (fz) {
         case (int)ACTIONSTEP.MOVE:
         case (int)ACTIONSTEP.WAIT:
-            // Each active key within 120 units overwrites key in turn, so the last one in list
-            // order wins.
+            // The first active key within 120 units, in list order, is chosen.
             int targetCount = targets.Count;
             for (int i = 0; i < targetCount; ++i) {
                 if (targets[i].isTargetActive()) {
@@ -138,6 +137,7 @@ public class KeyFairyScript : FairyBaseScript {
                             break;
                         }
                         speedControll();
+                        break;
                     }
                 }
             }
