@@ -47,6 +47,7 @@ public class KeySimbolTriggerScript : MoveCharacterBase {
 
 	//アニメーション中かどうかをチェック
 	protected void checkAnimeState(){
+		if (myAnimator == null) return;
 		if (myAnimator.enabled) {
 			if (myAnimator.isInitialized) {
 				// A stateTime of 0 marks a freshly played state.
