@@ -54,13 +54,14 @@ public class KujyataBGLayer : MonoBehaviour
         // are hidden instead.
         scaleRatio = 1 - pos.z * 0.005f;
 
-        // Past 200 the layer is deactivated and its position and scale are no longer written.
+        // Past 200 the layer is deactivated and its scale is no longer written.
         if (pos.z > 200f)
         {
             if (preZ < 200f)
             {
                 gameObject.SetActive(false);
             }
+            transform.position = pos;
         }
         else
         {
