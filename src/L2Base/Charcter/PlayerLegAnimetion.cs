@@ -1426,9 +1426,10 @@ namespace L2Base.Charcter
                             }
                             break;
                         case PLAYERANIME.squatWait:
-                        // This side lists only squatWait and squatWalk. A squatStart that ends
-                        // while facing right reaches default and starts no follow-up.
+                        // As on the left side, squatWait, squatWalk and squatStart all fall back
+                        // into squatWait.
                         case PLAYERANIME.squatWalk:
+                        case PLAYERANIME.squatStart:
                             animetion(PLAYERANIME.squatWait, VECTOR_TYPE.RIGHT, 0, false, nplay.getNormal());
                             break;
                         case PLAYERANIME.getItemStartL:
