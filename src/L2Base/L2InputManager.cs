@@ -1016,11 +1016,12 @@ namespace L2Base
 		}
 
 		/// <summary>
-		/// True if the key bit was set in the slot before the current counter.
+		/// True if the key bit was set in the slot two before the current counter, the frame
+		/// before the one getDummyL2Keys reads.
 		/// </summary>
 		private bool checkDummyKeyBefor( uint key )
 		{
-			int checkbuffer = dummyKeyBufferCounter;
+			int checkbuffer = getBeforDummyCounter();
 			checkbuffer--;
 			if ( checkbuffer < 0 ) {
 				checkbuffer = dummyKeyBufferSize - 1;
