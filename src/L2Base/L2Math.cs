@@ -467,7 +467,7 @@ namespace L2Base
             }
             // The drop is how far the slope falls across the horizontal offset. For example, an
             // offset of 8 with a 45° normal gives tan(45°)=1, so the drop is 8.
-            float drop = Mathf.Abs(-offsetX * Mathf.Tan(getAngleRad(hit.normal.x, hit.normal.y)));
+            float drop = Mathf.Abs(-offsetX / Mathf.Tan(getAngleRad(hit.normal.x, hit.normal.y)));
             if (MyRayCast(ref origin, ref down, out hit, height + reach - drop, true))
             {
                 point = hit.point;
