@@ -4586,7 +4586,9 @@ namespace L2Base {
                     else if (this.getUseItemNum(ui) < 1) {
                         this.haveUsesItem(ui, false);
                     }
-                    this.haveUsesItem(ui, true);
+                    else {
+                        this.haveUsesItem(ui, true);
+                    }
                     return true;
                 }
                 test = this.getItemNum(item_name);
@@ -4767,7 +4769,7 @@ namespace L2Base {
                 this.getFlag(this.SeetNametoNo("00system"), "A_Jewel", ref num);
             }
             else if (name == "Whip2") {
-                this.getFlag(ssys, "Whip2", ref num);
+                this.getFlag(ssys, "Whip", ref num);
                 if (num >= 2) {
                     num = 1;
                 }
