@@ -173,7 +173,7 @@ namespace L2Flag
                         sysactive = true;
                     }
                     // On success flgBaseL is cached. On failure directModeL stays false and
-                    // flgBaseL is null, so the read below throws.
+                    // flgBaseL is null, so the read below gives 0.
                     if (l2sys.getFlagSys().getFlagBaseObject(seet_no1, flag_no1, out this.flgBaseL) == false)
                     {
                         directModeL = false;
@@ -188,7 +188,7 @@ namespace L2Flag
             }
             else
             {
-                return flgBaseL.flagValue;
+                return (flgBaseL != null) ? flgBaseL.flagValue : (short)0;
             }
         }
         /// <summary>
@@ -227,7 +227,7 @@ namespace L2Flag
             }
             else
             {
-                return flgBaseR.flagValue;
+                return (flgBaseR != null) ? flgBaseR.flagValue : (short)0;
             }
         }
     }
@@ -340,6 +340,10 @@ namespace L2Flag
 							{
                                 sys.L2Print("Err Sheet = " + flag.seetName[i] + ": Flag name [" + flag.cellData[i][r][0][0] + "] Ods line " + (r + 1) + " conflicting Flag name") ;
 							}
+						}
+						catch(System.OverflowException)
+						{
+                            sys.L2Print("i = " + i + " j= " + r);
 						}
 						catch(System.FormatException)
 						{
