@@ -1095,6 +1095,7 @@ namespace L2IO
 					// Body size is the file length minus the header. For example, with a 34-byte
 					// mark: 500 − (34 + 4 + 8) = 454 bytes.
 					datasize = (int)(info.Length - (marker.Length + marker_v.Length + 8));
+					if(datasize < 0) datasize = 0;
 
 					//ファイルデータ格納バイト配列
 					Byte[] readbyte = new Byte[datasize];
@@ -1283,7 +1284,14 @@ namespace L2IO
 					StreamReader sr = new StreamReader(path, new System.Text.UTF8Encoding(false));
 
 					//XMLファイルから読み込み、逆シリアル化する
-					this.configsystem = (ConfigSystem)xs.Deserialize(sr);
+					try
+					{
+						this.configsystem = (ConfigSystem)xs.Deserialize(sr);
+					}
+					finally
+					{
+						sr.Close();
+					}
 
 					//ファイルを閉じる
 					sr.Close();
@@ -1340,6 +1348,12 @@ namespace L2IO
 					this.syserr = err = L2IOERR.IOException;
 
 					sys.L2Print(ioe.Message);
+				}
+				catch(InvalidOperationException ioe2)
+				{
+					this.syserr = err = L2IOERR.FileBrokenException;
+
+					sys.L2Print(ioe2.Message);
 				}
 			}
 			else
@@ -2478,6 +2492,7 @@ namespace L2IO
 
 				FileInfo info = new FileInfo(path);//ファイル2
 				datasize = (int)(info.Length - (marker.Length + marker_v.Length + 8));
+				if(datasize < 0) datasize = 0;
 
 				//ファイルデータ格納バイト配列
 				Byte[] readbyte = new Byte[datasize];
@@ -2527,11 +2542,18 @@ namespace L2IO
 						return false;
 					}
 					this.angou.createAngouKey(BitConverter.ToInt64(angoukey, 0));
-					// memBffer is replaced here. A null result from hukugou would make memLoad
-					// fail on the null buffer.
-					this.memBffer = this.angou.hukugou(readbyte);
+					// memBffer is replaced here. A null result from hukugou is reported as
+					// TamperingWithData and leaves memBffer as it was.
+					byte[] checkdata = this.angou.hukugou(readbyte);
 
 					fs.Close();
+
+					if(checkdata == null)
+					{
+						this.syserr = err = L2IOERR.TamperingWithData;
+						return false;
+					}
+					this.memBffer = checkdata;
 
 					//データロードが終わったら
 					ret = this.memLoad(file_no);
@@ -2651,6 +2673,7 @@ namespace L2IO
 
 				FileInfo info = new FileInfo(path);//ファイル2
 				datasize = (int)(info.Length - (marker.Length + marker_v.Length + 8));
+				if(datasize < 0) datasize = 0;
 
 				//ファイルデータ格納バイト配列
 				Byte[] readbyte = new Byte[datasize];
