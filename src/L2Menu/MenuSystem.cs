@@ -3345,8 +3345,8 @@ namespace L2Menu
 			// Insertion sort from the bottom. The new entry goes just after the first entry,
 			// counting from the bottom, whose serial is >= its own (bigflag) or <= its own. For
 			// example, with serials 9 and 5 present and bigflag true, a new 7 goes between them,
-			// giving 9, 7, 5. If no entry qualifies, it goes into slot 0 only when that slot is
-			// empty.
+			// giving 9, 7, 5. If no entry qualifies, it goes into slot 0 and the others move down
+			// one.
 			for (i = (bunsyoubuff_max - 1); i > -1; i--)
 			{
 				if (bunsyou_sort_buff[i] > -1)
@@ -3385,6 +3385,11 @@ namespace L2Menu
 						bunsyou_sort_buff[i] = buff_no;
 					}
 				}
+			}
+			if (just == -1 && saigo > -1)
+			{
+				bunsyouSortSlide(saigo, 0);
+				bunsyou_sort_buff[0] = buff_no;
 			}
 		}
 
@@ -3440,6 +3445,11 @@ namespace L2Menu
 					}
 				}
 			}
+			if (just == -1 && saigo > -1)
+			{
+				bunsyouSortSlide(saigo, 0);
+				bunsyou_sort_buff[0] = buff_no;
+			}
 		}
 		/// <summary>
 		/// ○以下のコードを入力して、ソート用配列に伴ってリンク性をつくる。
@@ -3449,6 +3459,12 @@ namespace L2Menu
 			// Rebuilds the links from the sorted order. The first entry becomes start and the last
 			// non-empty entry becomes end.
 			int n = 0;
+			if (bunsyou_sort_buff[n] == -1)
+			{
+				bunsyou_start = -1;
+				bunsyou_end = -1;
+				return;
+			}
 			bunsyou_start = bunsyou_sort_buff[n];
 			bunsyoubuff[bunsyou_sort_buff[n]].parent = -1;
 			bunsyoubuff[bunsyou_sort_buff[n]].next = bunsyou_sort_buff[n + 1];
@@ -3457,7 +3473,7 @@ namespace L2Menu
 			{
 				//進行方向
 				bunsyoubuff[bunsyou_sort_buff[n]].parent = bunsyou_sort_buff[n - 1];
-				bunsyoubuff[bunsyou_sort_buff[n]].next = bunsyou_sort_buff[n + 1];
+				bunsyoubuff[bunsyou_sort_buff[n]].next = (n + 1 < bunsyoubuff_max) ? bunsyou_sort_buff[n + 1] : -1;
 				n++;
 				if (n == bunsyoubuff_max)
 				{
