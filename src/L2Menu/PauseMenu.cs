@@ -232,7 +232,7 @@ namespace L2Menu
             minimap[line, 8] = mapline[line].transform.Find("view8").gameObject;
 
             for (int viewx = 0; viewx<9;viewx++){
-                // Layer 0 reuses the prefab's "direction" child. Layers 1 to 3 copy its local
+                // Layer 0 reuses the prefab's "direction" child. Layers 1 to 3 copy its
                 // position, each a further -0.1 in z.
                 dire[0].array[line].objects[viewx] = minimap[line, viewx].transform.Find("direction").gameObject;
                 dire[0].array[line].objects[viewx].name = "dir0_" + line + "_" + viewx;
@@ -241,10 +241,9 @@ namespace L2Menu
                 dire[1].array[line].objects[viewx] = new GameObject();
                 dire[1].array[line].objects[viewx].name = "dir1_" + line + "_" + viewx;
                 dire[1].array[line].objects[viewx].AddComponent<Image>();
-                // The local position is copied while the new object has no parent yet, and
-                // SetParent then keeps the world position. So the copy is not relative to the
-                // cell.
-                dire[1].array[line].objects[viewx].transform.localPosition = dire[0].array[line].objects[viewx].transform.localPosition;
+                // The world position is copied while the new object has no parent yet, and
+                // SetParent then keeps the world position, so the copy sits on the cell.
+                dire[1].array[line].objects[viewx].transform.position = dire[0].array[line].objects[viewx].transform.position;
                 dire[1].array[line].objects[viewx].transform.Translate(0f, 0f, -0.1f);
                 dire[1].array[line].objects[viewx].transform.SetParent(minimap[line, viewx].transform);
                 dire[1].array[line].objects[viewx].SetActive(false);
@@ -252,7 +251,7 @@ namespace L2Menu
                 dire[2].array[line].objects[viewx] = new GameObject();
                 dire[2].array[line].objects[viewx].name = "dir2_" + line + "_" + viewx;
                 dire[2].array[line].objects[viewx].AddComponent<Image>();
-                dire[2].array[line].objects[viewx].transform.localPosition = dire[0].array[line].objects[viewx].transform.localPosition;
+                dire[2].array[line].objects[viewx].transform.position = dire[0].array[line].objects[viewx].transform.position;
                 dire[2].array[line].objects[viewx].transform.Translate(0f, 0f, -0.2f);
                 dire[2].array[line].objects[viewx].transform.SetParent(minimap[line, viewx].transform);
                 dire[2].array[line].objects[viewx].SetActive(false);
@@ -260,7 +259,7 @@ namespace L2Menu
                 dire[3].array[line].objects[viewx] = new GameObject();
                 dire[3].array[line].objects[viewx].name = "dir3_" + line + "_" + viewx;
                 dire[3].array[line].objects[viewx].AddComponent<Image>();
-                dire[3].array[line].objects[viewx].transform.localPosition = dire[0].array[line].objects[viewx].transform.localPosition;
+                dire[3].array[line].objects[viewx].transform.position = dire[0].array[line].objects[viewx].transform.position;
                 dire[3].array[line].objects[viewx].transform.Translate(0f, 0f, -0.3f);
                 dire[3].array[line].objects[viewx].transform.SetParent(minimap[line, viewx].transform);
                 dire[3].array[line].objects[viewx].SetActive(false);
