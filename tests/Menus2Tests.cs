@@ -168,7 +168,8 @@ public class Menus2Tests : GameTest
         Assert.Contains("text M_Text2: con Window 2", report);
         Assert.Contains("text M_Text3: con Quolity 2", report);
         Assert.Contains("text M_Text4: Chinese", report);
-        Assert.Equal(1920, Screen.width);
+        Assert.False(Screen.fullScreen);
+        Assert.Equal(960, Screen.width); // the stand-in's screen is narrower than 1920: Window 2 is 960x540 there
         Assert.Equal(1, QualitySettings.GetQualityLevel());
         Assert.Equal(2, sys.getNowLangageNo());
         GameHost.Run(new[] { "X", "80" });

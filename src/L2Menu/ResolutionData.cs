@@ -11,11 +11,11 @@ namespace L2Menu
 			// The three arrays are parallel: index i pairs fullflag[i] with x[i] and y[i], so all
 			// must keep the same length.
 			fullflag = new bool[3]{true, false,false};
-			// On a display narrower than 1920, the second preset keeps 1920 wide but drops height
-			// to 540.
+			// On a display narrower than 1920, the second preset drops to 960 wide and 540
+			// high.
 			if(UnityEngine.Screen.currentResolution.width < 1920)
 			{
-				x = new int[3]{960, 1920, 960};
+				x = new int[3]{960,  960, 960};
 				y = new int[3]{540,  540, 540};
 			}
 			else
