@@ -1055,10 +1055,10 @@ namespace L2MobTask
                                         switch (walkMode)
                                         {
                                             case 0:
-                                                animeTemp += fallTupId;
+                                                animeTemp += fallTup2Id;
                                                 break;
                                             default:
-                                                animeTemp += fallSupId;
+                                                animeTemp += fallSup2Id;
                                                 break;
                                         }
                                         bodySS.setAnime(animeTemp, 1, 0, Speed);
