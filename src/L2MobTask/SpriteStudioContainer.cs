@@ -150,6 +150,7 @@ namespace L2MobTask
 	        sysMain = syscore;
             parentObject = CharacterObject;
             colorBlend = null;
+            blendMode = COLOR_BLEND_MODE.NON;
             myGameObject = new GameObject(CharacterObject.name + "_PartsBase");
             myGameObject.transform.position = CharacterObject.transform.position;
             // The animation prefab is copied for each container and placed under a "_PartsBase"
