@@ -78,6 +78,7 @@ namespace L2Shops {
                 } else if (frame > 20) {
                     position = sub_in_end;
                 } else {
+                    position = sub_in_st;
                     position.x = sub_in_st.x + (sub_in_frame * frame);
                 }
             } else {
@@ -86,6 +87,7 @@ namespace L2Shops {
                 } else if (frame > 60) {
                     position = sub_out_end;
                 } else {
+                    position = sub_out_st;
                     position.x = sub_out_st.x + (sub_out_frame * frame);
                 }
             }
