@@ -132,19 +132,15 @@ namespace L2Task
             {
                 min = 1;
             }
-            // The last layer runs separately below, so it is pulled out of the middle range. With
+            // The last layer runs separately below, and the loop already excludes max. With
             // 8 layers and max 7, layers 1 to 6 run here and layer 7 runs afterwards.
-            if(max == tasks.getTaskLayerMax()-1)
-            {
-                max--;
-            }
             taskCommSub(0);
             // The loop uses != rather than <, so min must not be greater than max.
             for(int i=min;i!=max;i++)
             {
                 taskCommSub(i);
             }
-            if(max < tasks.getTaskLayerMax()-1)
+            if(max <= tasks.getTaskLayerMax()-1)
             {
                 taskCommSub(tasks.getTaskLayerMax()-1);
             }
