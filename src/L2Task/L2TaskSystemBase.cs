@@ -246,6 +246,7 @@ namespace L2Task
         protected void stopAnime()
         {
             this.spriteStudioRoot.AnimationStop();
+            this.nowAnimeIndex = -1;
         }
         protected void puaseAnime(bool flag)
         {
