@@ -307,7 +307,7 @@ public class Ladon : GroundCharacter
 		}
 		else
 		{
-			for (int k = 0; k < snakeCount; k++)
+			for (int k = 0; k < snakes.Length; k++)
 			{
 				snakes[k].setSnakeOut();
 			}
@@ -318,7 +318,7 @@ public class Ladon : GroundCharacter
 	public override void shadowHide()
 	{
 		// Snakes leave with the skull when its shadow is hidden.
-		for (int i = 0; i < snakeCount; i++)
+		for (int i = 0; i < snakes.Length; i++)
 		{
 			snakes[i].setSnakeOut();
 		}
