@@ -599,7 +599,7 @@ public class LastBoss0 : L2MobTask.GroundCharacter
 						// - baseY| ≤ 16, otherwise Asin returns NaN.
 						float vf = (actionPosition.y - baseY) / 16;
 						vRad = Mathf.Asin (vf);
-						turnCount = 1 + getRandom (4);
+						turnCount = 1 + getRandom (hardmode ? 2 : 4);
 						startMoving ();
 					}
 
