@@ -261,6 +261,8 @@ public class LilithBird : GroundCharacter {
 						moveRad = baseRad - 16.0f * Mathf.Deg2Rad;
 					}
 				}
+				hSpeed = moveSpd * Mathf.Cos( moveRad);
+				vSpeed = moveSpd * Mathf.Sin( moveRad);
 				
 				
 			}
