@@ -338,14 +338,14 @@ public class Lindworm : GroundCharacter {
                     switch (MoveDirection)
                     {
                         case ObjectDirection.LEFT:
-                            // Both turn directions use turnEndId + 1.
+                            // The turn-end animation matches the new facing direction.
                             bodySS.setAnime(turnEndId + 1, 1, 0, Speed);
                             MoveDirection = ObjectDirection.RIGHT;
                             hSpeed = moveSpd;
                             break;
 
                         case ObjectDirection.RIGHT:
-                            bodySS.setAnime(turnEndId + 1, 1, 0, Speed);
+                            bodySS.setAnime(turnEndId, 1, 0, Speed);
                             MoveDirection = ObjectDirection.LEFT;
                             hSpeed = -moveSpd;
                             break;
