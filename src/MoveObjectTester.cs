@@ -41,10 +41,10 @@ public class MoveObjectTester : MonoBehaviour
         moveVect.y = cPos.y - prePos.y;
         moveVect.z = cPos.z - prePos.z;
 
-        // Euler angles wrap at 360, so crossing 0 gives a jump near ±360 instead of a small step.
-        rotVect.x = cRot.x - preRot.x;
-        rotVect.y = cRot.y - preRot.y;
-        rotVect.z = cRot.z - preRot.z;
+        // Euler angles wrap at 360, so the shortest signed difference is used to keep crossing 0 a small step.
+        rotVect.x = Mathf.DeltaAngle(preRot.x, cRot.x);
+        rotVect.y = Mathf.DeltaAngle(preRot.y, cRot.y);
+        rotVect.z = Mathf.DeltaAngle(preRot.z, cRot.z);
 
         prePos = cPos;
         preRot = cRot;

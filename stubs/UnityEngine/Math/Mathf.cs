@@ -33,6 +33,13 @@ namespace UnityEngine
         public static float Atan(float f) => (float)Math.Atan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 
+        public static float DeltaAngle(float current, float target)
+        {
+            float d = (target - current) % 360f;
+            if (d < 0f) d += 360f;
+            return d > 180f ? d - 360f : d;
+        }
+
         public static bool Approximately(float a, float b) =>
             Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
     }
