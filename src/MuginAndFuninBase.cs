@@ -123,13 +123,13 @@ public abstract class MuginAndFuninBase : GroundCharacter {
 		RaycastHit hit;
 
 		// Snaps the start position so that the floor hit lies toFloorPos units below it. For
-		// example, if the start y is 120 and the hit y is 100, hitY is 4 and y becomes 124 (124 -
-		// 16 = 108? no: hitY = 120 - 16 - 100 = 4, so y = 124). The snap only happens if the floor
+		// example, if the start y is 120 and the hit y is 100, hitY = 120 - 16 - 100 = 4, so
+		// y becomes 116. The snap only happens if the floor
 		// is within 26 units.
 		if(L2Math.MyRayCast(ref startPosition, 2, out hit, toFloorPos+10, true) == true)
 		{
 			float hitY = startPosition.y - toFloorPos - hit.point.y;
-			startPosition.y += hitY;
+			startPosition.y -= hitY;
 		}
 
 		nowHp = 1;
