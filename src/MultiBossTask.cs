@@ -99,6 +99,8 @@ public class NidHoggBlade : MoveCharacterBase{
 			default:
 				// The blade moves only after the charge animation has ended.
 				actionPosition.x += moveSpeed;
+				if ( currentView == null )
+					break;
 				if ( MoveDirection == ObjectDirection.LEFT ) {
 					if ( actionPosition.x < currentView.LimitLeft ) {
 						deleteflag = true;
