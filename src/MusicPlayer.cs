@@ -61,9 +61,8 @@ public class MusicPlayer : MonoBehaviour {
             Debug.Log("No audio file error :"+this.name);
         }
         else{
-            // Buffer length counts samples of all channels, so it is larger than the clip's
-            // timeSamples range for stereo clips.
-            max_sound_buffer = BGM.samples * BGM.channels;
+            // Buffer length counts samples per channel, matching the clip's timeSamples range.
+            max_sound_buffer = BGM.samples;
         }
         seek_point = startPoint;
         au_source.clip = BGM;
@@ -289,6 +288,7 @@ public class MusicPlayer : MonoBehaviour {
     public void pause()
     {
         if (au_source.isPlaying){
+            seek_point = au_source.timeSamples;
             au_source.Pause();
             pauseflag = true;
         }
@@ -423,9 +423,14 @@ public class MusicPlayer : MonoBehaviour {
             if (au_source.loop){
                 // Loop jump keeps the overshoot, e.g. end 480000, loop 48000, position 480300
                 // gives 48300, so no samples are lost. Only for sources set to loop.
-                if (au_source.timeSamples >= endPoint){
+                // The source wraps to 0 by itself at the clip's end; that wrap counts from the buffer end.
+                int pos = au_source.timeSamples;
+                if (pos < seek_point){
+                    pos += max_sound_buffer;
+                }
+                if (pos >= endPoint){
                     loopcnt++;
-                    au_source.timeSamples = loopPoint + au_source.timeSamples - endPoint;  // new_point;
+                    au_source.timeSamples = loopPoint + pos - endPoint;  // new_point;
                 }
                 seek_point = au_source.timeSamples;
 
