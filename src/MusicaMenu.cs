@@ -351,12 +351,15 @@ public class MusicaMenu : MenuObjBase {
 							MusicaButton modeobj = con.ButtonBase2.gameObject.GetComponent<MusicaButton>();
 							modeobj.SetStatus(1);
 
-							// Mode cycles 0 order, 1 repeat, 2 shuffle. Moving into shuffle does
-							// not build the shuffle array; that happens on the next new track
-							// selected.
+							// Mode cycles 0 order, 1 repeat, 2 shuffle. Moving into shuffle once
+							// a track has been chosen builds the shuffle array from that track;
+							// otherwise it is built on the next new track selected.
 							play_mode++;
                             if(play_mode>2){
                               play_mode=0;
+                            }
+                            if(play_mode==2 && NowPlay_ID != 9999){
+                              SetShuffle(NowPlay_ID);
                             }
                             break;
                     }
