@@ -155,6 +155,7 @@ public class NageyarikunScript : L2MobTask.MoveCharacterBase
                     if(count > shotWaitFrame)
                     {
                         count = 0;
+                        shots = 0;
                         fz = 1;
                     }
                 }
