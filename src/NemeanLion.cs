@@ -414,6 +414,7 @@ public class NemeanLion : GroundCharacter
         viewIn = myView.isInView(actionPosition.x, actionPosition.y);
 
         nowAsSpd = assaultSpeed;
+        weaponAttackPower = bodyAttackPower = assaultPower;
         hSpeed = nowAsSpd * Mathf.Cos(attackRad);
         vSpeed = nowAsSpd * Mathf.Sin(attackRad);
 
@@ -454,6 +455,7 @@ public class NemeanLion : GroundCharacter
         hSpeed = 0.0f;
         vSpeed = 0.0f;
         jumpCount = 0;
+        weaponAttackPower = bodyAttackPower = basePower;
         // Drawing goes back to the normal depth after the jump or charge drew it in front.
         zDrawOffset = 0.0f;
     }
