@@ -467,7 +467,7 @@ public partial class NewPlayer : L2Task.L2TaskSystemBase
 
 				// The Vessel revive needs flag (2,9) above 2 and the item equipped. It sets the
 				// flag to 1, so it cannot trigger again until the flag rises.
-				if (sys.getFlag (2, 9, ref somaMode) &&	//　不老不死の杯を使用したことがある
+				if (sys.getPlayerHP () < 1 && sys.getFlag (2, 9, ref somaMode) &&	//　不老不死の杯を使用したことがある
 					somaMode > 2 &&	//　不老不死の杯を回収している
 					sys.isEquipItem ("Vessel")	//　不老不死の杯を袋に入れている
 				) {
