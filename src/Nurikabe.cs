@@ -64,7 +64,7 @@ public class Nurikabe : GroundCharacter
                 else
                     mainSS.setAnime(startId + 1, 1);
             }
-            return true;
+            break;
         case 1:
             if (mainSS.AnimeEndFlag)
 			{
