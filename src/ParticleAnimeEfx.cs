@@ -57,14 +57,14 @@ public class ParticleAnimeEfx : AbstractEffectBase
     {
         if (base.ActionCharacterFarst())
         {
-            bool flg = true;
+            bool flg = mcParticles.Length == 0;
             int cnt = 0;
             for (int i = 0; i < mcParticles.Length; i++)
             {
-                flg &= mcParticles[i].isPlaying;
+                flg |= mcParticles[i].isPlaying;
                 cnt += mcParticles[i].particleCount;
             }
-            // The effect ends once any system has stopped and no particles remain; while all are
+            // The effect ends once every system has stopped and no particles remain; while any is
             // playing it stays alive even with zero particles.
             if (flg == false && cnt < 1)
             {
