@@ -169,6 +169,8 @@ public class PlayerHitArea : AreaCheckBase {
                         } else {
                             counter = 0;
                         }
+                    } else {
+                        counter = 0;
                     }
                 } else {
                     counter = 0;
