@@ -624,14 +624,14 @@ public class PushObjectScript : GroundCharacter
                 fz = 0;
             }
 
-            // A falling block hits downward (2); a rising one uses 1.
+            // A falling block hits downward (2); a rising one hits upward (0).
             if (vSpeed < 0)
             {
                 this.attackDir = 2;
             }
             else if (vSpeed > 0)
             {
-                this.attackDir = 1;
+                this.attackDir = 0;
             }
         }
         setMeshEnabled(true);
