@@ -69,7 +69,7 @@ public class RatatoskBeamBaseScript : GroundCharacter {
 			}
 			switch ( fz ) {
 			case 0:			// 待機
-			case 3:			// 溜め終了で消去待ち
+			case 1025:		// 溜め終了で消去待ち
 				break;
 			default:
 				if ( ratatosk.NowHitPoint < 1 ) {
