@@ -97,9 +97,9 @@ public class RecordContentsSc : MonoBehaviour
 
                 if (bun.place_name != "NULL")
                 {
-                    // When a place exists, only its sprite is set. PlaceMark is not re-enabled
-                    // here, so a mark hidden by an earlier record stays hidden.
+                    // When a place exists, its sprite is set and PlaceMark is shown again.
                     PlaceMark.sprite = L2Base.L2Math.Load("Textures/tablet/place_markGS", bun.place_name);
+                    PlaceMark.gameObject.SetActive(true);
                 }
                 else
                 {
