@@ -178,7 +178,7 @@ public class RecordMenu : L2Menu.MenuObjBase
                 {
                     // At the last visible row the list scrolls instead. It stops once 8 rows
                     // remain, for example at start 12 when there are 20 records.
-                    if (cursol_y < RecordCount - 1 - RecordStartCount)
+                    if (cursol_y < 7 && cursol_y < RecordCount - 1 - RecordStartCount)
                     {
                         old_cursol_y = cursol_y;
                         cursol_y++;
@@ -316,15 +316,14 @@ public class RecordMenu : L2Menu.MenuObjBase
 
     void ListRefresh()
     {
-        // Holds the chain handles of up to 40 records. BnCount[i] is the handle used to fetch
-        // record i, and there is no bounds check.
-        int[] BnCount = new int[40];
+        // Holds the chain handles of up to 40 records plus the final -1. BnCount[i] is the handle
+        // used to fetch record i.
+        int[] BnCount = new int[41];
 
         int now_count = sys.getStartBunsyouemon();
         
-        // The first handle is written at the old RecordCount index, but the reads below use index
-        // 0. This only lines up when RecordCount was 0 before this call.
-        BnCount[RecordCount] = now_count;
+        // The first handle is written at index 0, where the reads below start.
+        BnCount[0] = now_count;
         RecordCount = 0;
         int r;
         L2Menu.BUNSYOEMON b;
