@@ -572,7 +572,7 @@ public override bool Farst()
 			else
 			{
 				((Component)RecordBase).transform.localPosition = new Vector3(0, 0, 400);
-				sta = 1;
+				sta = (RecoreMode == 0) ? 1 : 10;
 			}
 			break;
 
@@ -587,7 +587,7 @@ public override bool Farst()
 			else
 			{
 				((Component)RecordBase).transform.localPosition = new Vector3(0, 0, 400);
-				sta = 1;
+				sta = (RecoreMode == 0) ? 1 : 10;
 			}
 			break;
 
