@@ -56,9 +56,9 @@ public class SSResponseEfx : AbstractEffectBase
 
         if (myAnime != null)
         {
-            // The effect is also kept alive while the normalizedTime of layer 0's next state is
+            // The effect is also kept alive while the normalizedTime of layer 0's current state is
             // under 1.0.
-            if (myAnime.GetNextAnimatorStateInfo(0).normalizedTime < 1.0f)
+            if (myAnime.GetCurrentAnimatorStateInfo(0).normalizedTime < 1.0f)
             {
                 return true;
             }
