@@ -48,6 +48,14 @@ public class Scylla : GroundCharacter {
 		bitCount++;
 	}
 
+	private int countParkedBits() {
+		int n = 0;
+		for (int i = 0; i < bits.Length; i++) {
+			if (bits[i].canAttack()) n++;
+		}
+		return n;
+	}
+
 	private void startWaiting() {
 		mainSS.setAnime(waitId, 1, 0, Speed);
 		count = 0; fz = 2;
@@ -125,6 +133,7 @@ public class Scylla : GroundCharacter {
 					break;
 				case 2:
 					if (mainSS.AnimeEndFlag) {
+						bitCount = countParkedBits();
 						if (bitCount > 0) {
 							mainSS.setAnime(attackPreId, 1, 0, Speed);
 							fz++;
@@ -136,6 +145,7 @@ public class Scylla : GroundCharacter {
 				case 3:
 					if (mainSS.AnimeEndFlag) {
 						int i;
+						bitCount = countParkedBits();
 						if (bitCount > 0) {
 							if (hardMode) {
 								// Below half of BaseHp in hard mode, two drones launch per attack;
