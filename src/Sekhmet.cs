@@ -310,7 +310,7 @@ public class Sekhmet : GroundCharacter {
 										mainSS.setAnime(punchId+1, 1, 0, Speed);
 										break;
 									}
-									fz = 1;
+									fz = 0;
 								} else {
 									switch(MoveDirection) {
 									case ObjectDirection.LEFT:
