@@ -1420,8 +1420,10 @@ public class SoftMenu : L2Menu.MenuObjBase
                     L2Core.seManager.playSE(null, 121);
                     break;
                 case 1:
-                    // The bar shrinks from its current partial width. The program was never
-                    // reported live, so it does not need to be unequipped here.
+                    // The bar shrinks from its current partial width. The program was equipped
+                    // when the install started, so it is unequipped here.
+                    sys.unEquipItem(SoftSetArray[ActiveTabNo][p].getItemId());
+                    Equip_Marker[EquipPosition[ActiveTabNo][p]].SetActive(false);
                     InstallCheck[ActiveTabNo][p] = 2;//アンインストール中ステータスにするだけ
 
                     L2Core.seManager.playSE(null, 121);
