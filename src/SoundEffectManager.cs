@@ -36,7 +36,7 @@ public class SoundEffectManager : MonoBehaviour
                 sePlayers.Add(sePl);
             }
         }
-        // At most maxSE successful plays fit the per-frame list, matching the pool size.
+        // The per-frame list starts at the pool size and grows if more plays succeed in one frame.
         orders = new OrderCash[maxSE];
         orderCnt = 0;
         Debug.Log("SE SYSTEM OK");
@@ -77,6 +77,9 @@ public class SoundEffectManager : MonoBehaviour
 
     private void setSECash(int seNum, float pitch)
     {
+        if (orderCnt >= orders.Length){
+            Array.Resize(ref orders, Math.Max(1, orders.Length * 2));
+        }
         orders[orderCnt].seNo = seNum;
         orders[orderCnt].pitch = pitch;
         orderCnt++;
