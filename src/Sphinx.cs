@@ -350,9 +350,8 @@ public class Sphinx : GroundCharacter{
 		if(L2Math.MyRayCast(ref rayPos,1,out rayHit,400f,true)){
 			rightLimit=rayHit.point.x;
 		}else{
-			// Without a right hit the limit is also taken from LimitLeft, the same fallback as the
-			// left side.
-			rightLimit=myView.LimitLeft+100f;
+			// Without a right hit the limit is taken from LimitRight, mirroring the left side.
+			rightLimit=myView.LimitRight-100f;
 		}
 		rightLimit-=width;
 		pl=sys.getPlayer();
