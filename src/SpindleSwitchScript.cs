@@ -156,7 +156,10 @@ public class SpindleSwitchScript : L2TaskSystemBase
 	public override bool Farst()
 	{
 		bool result = true;
-		checkAnimeState();
+		if (sta != byte.MaxValue)
+		{
+			checkAnimeState();
+		}
 		if (sys.getSysFlag((SYSTEMFLAG)33816) != 0)
 		{
 			return true;
