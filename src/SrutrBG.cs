@@ -81,6 +81,7 @@ public class SrutrBG : L2MobTask.MoveCharacterBase
 
             call_object.initTask();
             call_object.setController(this);
+            this.nowStageRocks++;
 
             
 
