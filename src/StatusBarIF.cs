@@ -743,7 +743,7 @@ public class StatusBarIF : L2Task.L2TaskSystemBase
         // Per-frame step so the bar reaches the new HP in anime_time frames, e.g. 100 to 70 over
         // 30 frames gives -1 per frame. anime_time of 0 gives an infinite step, which the snap in
         // Farst turns into an instant jump; a step of 0 when HP is unchanged leaves the bar idle.
-        slip_hp = (num - value_nowhp) / anime_time;
+        slip_hp = (num == value_nowhp) ? 0 : (num - value_nowhp) / anime_time;
 
         value_nowhp = data;
 
