@@ -104,6 +104,7 @@ public class StepAnimationController : L2MobTask.MoveCharacterBase {
     if (nowAnime >= animeSteps.Length) {
       if (endLoopTarget < 0) {
         nowAnime = animeCnt - 1;
+        fz = 0;
         return;
       }
       nowAnime = endLoopTarget;
@@ -128,6 +129,7 @@ public class StepAnimationController : L2MobTask.MoveCharacterBase {
     if (nowAnime < 0) {
       if (zeroLoopTarget < 0) {
         nowAnime = 0;
+        fz = 0;
         return;
       }
       nowAnime = zeroLoopTarget;
@@ -285,8 +287,9 @@ public class StepAnimationController : L2MobTask.MoveCharacterBase {
     case 0:
         AnimationStep step = animeSteps[nowAnime];
         // nextFlag is tested first and only when it has entries, so an empty nextFlag never
-        // advances, and a step whose flags both hold moves forward.
-        if (step.nextFlag.Length>0 && sys.checkStartFlag(step.nextFlag)) {
+        // advances, and a step whose flags both hold moves forward. Past the last step (with no
+        // endLoopTarget) or before step 0 (with no zeroLoopTarget) nothing is played.
+        if (step.nextFlag.Length>0 && (nowAnime < animeCnt - 1 || endLoopTarget >= 0) && sys.checkStartFlag(step.nextFlag)) {
           // An empty transition name switches step at once, with no animation in between.
           if (step.nextAnimeState.Equals(string.Empty)) {
             nextState();
@@ -296,7 +299,7 @@ public class StepAnimationController : L2MobTask.MoveCharacterBase {
             myAnime.Play(step.nextAnimeState);
             fz = 1;
           }
-        } else if (!sys.checkStartFlag(step.stateFlag)) {
+        } else if ((nowAnime > 0 || zeroLoopTarget >= 0) && !sys.checkStartFlag(step.stateFlag)) {
           if (step.backAnimeState.Equals(string.Empty)) {
             prevState();
           } else {
