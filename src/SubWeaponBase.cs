@@ -547,7 +547,7 @@ public abstract class SubWeaponBase : GroundCharacter {
     // 終了処理
     public override void Final() {
         if( wallHitParticle != null ) {
-            Destroy(wallHitParticle);
+            Destroy(wallHitParticle.gameObject);
             wallHitParticle = null;
         }
 
