@@ -1461,6 +1461,7 @@ public class Surtr : L2MobTask.GroundCharacter
 				sideRightPos = myView.LimitRight+120.0f;
 
 				fz = 0;
+				madMode = false;
 				leftSta = 0;
 				rightSta = 0;
 				doubleAttack = false;	//こいつはレベルでは変わらない
