@@ -435,8 +435,8 @@ public class SystemConfigMenu: MenuObjBase {
                             }
                             break;
 
-                        // Row 11 asks before saving (state 30), row 12 before discarding (state
-                        // 20), and row 13 before restoring defaults (state 21).
+                        // Row 11 asks before restoring defaults (state 30), row 12 before saving
+                        // (state 20), and row 13 before discarding the edits (state 21).
                         case 11:
                             L2Core.seManager.playSE(null, 144);
                             //セレクトダイアログ画面を表示します
@@ -816,7 +816,7 @@ public class SystemConfigMenu: MenuObjBase {
                 } else
                 {
                     ConfigBase.transform.localPosition = new Vector3(0, 0, 600);
-                    sta=1;
+                    sta=2;
                 }
                 break;
             //81 Right 150%
@@ -830,7 +830,7 @@ public class SystemConfigMenu: MenuObjBase {
                 } else
                 {
                     ConfigBase.transform.localPosition = new Vector3(0, 0, 600);
-                    sta=1;
+                    sta=2;
                 }
                 break;
 
