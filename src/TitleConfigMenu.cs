@@ -998,6 +998,8 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                 // are already applied live.
                 if (sys.getL2Keys(L2KEYS.ok, KEYSTATE.REPEAT))
                 {
+                    sys.delSysFlag(SYSTEMFLAG.MSDNTCANCEL);
+                    sys.delSysFlag(SYSTEMFLAG.MSLIDEBLOCK);
 
                     con.M_CursolS.gameObject.SetActive(false);
                     cursol_y = 1;
@@ -1017,6 +1019,8 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
 
                 if (sys.getL2Keys(L2KEYS.cancel, KEYSTATE.REPEAT))
                 {
+                    sys.delSysFlag(SYSTEMFLAG.MSDNTCANCEL);
+                    sys.delSysFlag(SYSTEMFLAG.MSLIDEBLOCK);
 
                     con.M_CursolS.gameObject.SetActive(false);
                     cursol_y = 1;
@@ -2422,6 +2426,12 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
                     sta = 12;
                 }
                 break;
+        }
+
+        if (sta == 1)
+        {
+            sys.delSysFlag(SYSTEMFLAG.MSDNTCANCEL);
+            sys.delSysFlag(SYSTEMFLAG.MSLIDEBLOCK);
         }
 
     }
