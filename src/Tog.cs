@@ -340,6 +340,7 @@ public class Tog : GroundCharacter
                 if (attackMode)
                 {
                     startAttack();
+                    fz = 2;
                 }
                 else  if (mainSS.AnimeEndFlag)
                 {
