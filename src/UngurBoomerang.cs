@@ -279,6 +279,7 @@ public class UngurBoomerang : GroundCharacter
 		this.vSpeed = spd * Mathf.Sin(num);
 		this.moveRad = num;
 		this.moveSpd = spd;
+		this.actCnt = 0;
 		this.fz = 0;
 		this.zDrawOffset = this.getL2Core().ScrollSystem.frontZPosition - this.actionPosition.z;
 	}
