@@ -362,7 +362,7 @@ public class Unicorn : GroundCharacter{
 			bool rightHitFlag = false;
 			if (checkRightWall(ref floorPoint, 80f, out diffX, false))
 			{
-				if (diffX > checkSize)
+				if (diffX < checkSize)
 				{
 					rightHitFlag = true;
 				}
