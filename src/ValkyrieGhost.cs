@@ -311,7 +311,7 @@ public class ValkyrieGhost : GroundCharacter
 					this.vSpeed = 0f;
 				}
 			}
-			else if (this.NoCounterMode && this.somethingHit && this.nowHp < 1)
+			else if (this.somethingHit && this.nowHp < 1)
 			{
 				this.fz = DeadSTANo;
 				this.hSpeed = 0f;
