@@ -310,9 +310,7 @@ public class Vritra : GroundCharacter
             spreadPower = getLevelModValue(baseFireSpreadPower, hardestFireSpreadPower);
             spreadSpeed = getLevelModValue(baseFireSpreadSpeed, hardestFireSpreadSpeed);
 
-            // The rolling fire count is read from the base rolling value paired with
-            // hardestFireSpreadPower.
-            rollingPower = getLevelModValue(baseRollingFirePower, hardestFireSpreadPower);
+            rollingPower = getLevelModValue(baseRollingFirePower, hardestRollingFirePower);
             rollingSpeed = getLevelModValue(baseRollingFireSpeed, hardestRollingFireSpeed);
 
             needlePower = getLevelModValue(baseNeedlePower, hardestNeedlePower);
@@ -1356,7 +1354,7 @@ public class Vritra : GroundCharacter
         GameObject nobj = (GameObject)Instantiate(VritraRollingFireObject, bressPoint.transform.position, Quaternion.identity);
         VritraRollingCore bullet = nobj.GetComponent<VritraRollingCore>();
         bullet.initTask();
-        bullet.setBulletParameter(scrollCon, spreadPower, spreadSpeed, 1f, shotDeg * Mathf.Deg2Rad);
+        bullet.setBulletParameter(scrollCon, rollingPower, rollingSpeed, rollingCoreSpeed, shotDeg * Mathf.Deg2Rad);
         playSE(46, 1f, 1f);
         shotMode = 0;
     }
