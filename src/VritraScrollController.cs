@@ -46,9 +46,9 @@ public class VritraScrollController : L2Task.L2TaskSystemBase {
 		}
 		// Only whole units are handed on. prePos advances only once a unit is emitted, so
 		// fractions build up: 0.4 per frame gives 0, 0, 1 (at 1.2), and so on.
-		addPos = (int)Mathf.Round(scrollPos - prePos);
+		addPos = (int)(scrollPos - prePos);
 		if(addPos >= 1){
-			prePos = pre_scroll;
+			prePos += addPos;
 		}
 	}
 
