@@ -537,14 +537,14 @@ public class XelputterMainSC : MonoBehaviour
                 RepSc.Icon.sprite = System.Array.Find(IconSp, Sprite => Sprite.name.Equals("xel_icon_"+WhoTweet));
                 RepSc.MainText.text = sys.getMojiText( true , sheet , id , GarvoZa.mojiScriptType.xelputter );
                 RepSc.transform.localPosition = new Vector3(-46.0f,0.0f,0.0f);
-                basey = RepSc.MainText.preferredHeight; 
+                float   reph = RepSc.MainText.preferredHeight; 
 
 
                 RectTransform rt2 = RepSc.BasePlane.GetComponent<RectTransform>();
                 Vector2 size2 = rt2.sizeDelta;
-                rt2.sizeDelta = new Vector2(size2.x, basey + 38.0f);
+                rt2.sizeDelta = new Vector2(size2.x, reph + 38.0f);
 
-                RepSize[RepActiveNo] = basey;
+                RepSize[RepActiveNo] = reph;
 
                 
                 RepFlg[RepActiveNo]=true;
@@ -563,6 +563,8 @@ public class XelputterMainSC : MonoBehaviour
                 // Advances to the next entry's bit whether or not this entry was shown.
                 wrepid = wrepid >> 1;
         }
+
+        basey = (rect.y + 10.0f) * -1.0f;
 
         for( int i = 0 ; i < 10 ; i++ )
         {
