@@ -487,8 +487,8 @@ public class Yeti : GroundCharacter {
                 else {
                   switch (MoveDirection) {
                   case ObjectDirection.LEFT:
-                    // The hSpeed tests against walkSpeed keep their signs as they stand.
-                    if (this.hSpeed > walkSpeed) {
+                    // The hSpeed tests compare against walkSpeed in the facing direction.
+                    if (this.hSpeed > -walkSpeed) {
                       startRun();
                     }
                     break;
