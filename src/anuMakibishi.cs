@@ -31,7 +31,7 @@ public class AnuMakibishi : AnuSubWeaponBase {
 	public override bool subWeaponFirst(){
 		bool ret = true;
 		// The position is put back at the end of the frame, so this method only changes state,
-		// speed and angle.
+		// speed and angle, apart from the floor snap.
 		Vector3 backupPos = actionPosition;
 
 		//イベント中は、行動全般が停止する
@@ -48,6 +48,7 @@ public class AnuMakibishi : AnuSubWeaponBase {
 
 					gravityRad += addRad;
 					fixFloorPosition();
+					backupPos = actionPosition;
 
 					//回転角度調整
 					if(addRad < 0){
@@ -75,6 +76,7 @@ public class AnuMakibishi : AnuSubWeaponBase {
 
 					gravityRad = Mathf.Atan2(actionPosition.y,actionPosition.x);
 					fixFloorPosition();
+					backupPos = actionPosition;
 					vSpeed = 0;
 					hSpeed = 0;
 					fz=1;
@@ -109,6 +111,7 @@ public class AnuMakibishi : AnuSubWeaponBase {
 							addRad = (hSpeed/floorDistance);
 							gravityRad = Mathf.Atan2(actionPosition.y,actionPosition.x);
 							fixFloorPosition();
+							backupPos = actionPosition;
 							vSpeed = 0;
 							hSpeed = 0;
 						}else{
