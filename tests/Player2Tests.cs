@@ -121,6 +121,17 @@ public class Player2Tests : GameTest
         Assert.Equal("Hall", Object.FindObjectOfType<BGScrollSystem>().getCurrentView().DebugViewName);
     }
 
+    // Rule: an AUTO gate (the same door set to gateMode AUTO) warps as soon as the player stands in it, to its anchor.
+    [Fact]
+    public void AnAutoGateWarpsToItsAnchorWithoutAKey()
+    {
+        NewGame("place=Player2/AnchorGate@60,100", "2");
+        Object.FindObjectOfType<AnchorGateZ>().gateMode = AnchorGateZ.AnchorGateMode.AUTO;
+        GameHost.Run(new[] { "Right:20", "200" });
+        Assert.Equal("field02", SceneManager.GetActiveScene().name);
+        Assert.Equal(150f, sys.getPlayer().transform.position.x, 3);
+    }
+
     // Rule: standing in the gate without pressing up, or pressing up beside it, stays in the field.
     [Fact]
     public void TheGateNeedsUpInsideIt()
