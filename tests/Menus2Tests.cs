@@ -186,6 +186,14 @@ public class Menus2Tests : GameTest
         Assert.Equal(L2RESOLUTION.fullscreen, sys.getL2Resolution());
     }
 
+    // Rule: Z on the resolution row with nothing changed asks nothing, and X still closes the menu.
+    [Fact]
+    public void ZOnAnUnchangedResolutionLeavesTheMenuFreeToClose()
+    {
+        L2System sys = Field(Then(ConfigPage, "Down", "5", "Down", "5", "Z", "10", "X", "80"));
+        Assert.Equal(OPENMENU.close, sys.isOpenMenu());
+    }
+
     // Job (config, back to title): up to the last row, Z, yes: L2System.menuToTitle fades out and loads the title.
     [Fact]
     public void TheLastConfigRowGoesBackToTheTitle()
