@@ -428,6 +428,26 @@ public class FlagObjectsTests : GameTest
         Assert.Equal(1, Flag(3, 77));
     }
 
+    // Rule: a section with a brake ratio brakes just before its end point and eases into it: the camera never steps
+    // more than its target speed in a frame (brakeRatio 0.25 on target 6: braking starts 9 short of x 300).
+    [Fact]
+    public void AnEventCameraWithABrakeEasesIntoItsEndPoint()
+    {
+        Field("place=FlagObjects/EventCameraModeChangeScript@0,100", "2");
+        Object.FindObjectOfType<EventCameraModeChangeScript>().cameraParameters[0].brakeRatio = 0.25f;
+        Transform camera = Sys.getL2SystemCore().ScrollSystem.bgCamera.transform;
+        GameHost.Run(new[] { "item=Lamp", "2" });
+        float x = camera.position.x, maxStep = 0;
+        for (int f = 0; f < 80; f++)
+        {
+            Host.Frame();
+            maxStep = System.Math.Max(maxStep, System.Math.Abs(camera.position.x - x));
+            x = camera.position.x;
+        }
+        Assert.Equal(300, x, 1);
+        Assert.True(maxStep <= 6.01f, "step " + maxStep);
+    }
+
     // Job: on an armed spindle switch (Lamp held) the player presses down with a weight in hand: with none nothing
     // happens; with one the player sets it (state WEIGHT, one weight spent), the switch goes down showing the weight,
     // sets its action flags (ev78) and hides it; a second (recoverySec 1) later its recovery flags (ev79) are set and,
