@@ -306,4 +306,14 @@ public class MojiScriptTests : GameTest
 
         Assert.Throws<System.FormatException>(() => Line(sys, "[@sitm,itemText,Egg]", out next));
     }
+
+    // mojiAnalyze lists the visible text of each colour span once (start, end), as the shop and talk reveal it, then -1.
+    [Fact]
+    public void MojiAnalyzeListsEachColourSpanOnce()
+    {
+        L2System sys = Title();
+        int[] buf = new int[50];
+        sys.mojiAnalyze("<color=#ffffffff>ab</color><color=#ffffffff>cd</color>", ref buf);
+        Assert.Equal(new[] { 17, 19, 44, 46, -1 }, buf.Take(5));
+    }
 }
