@@ -810,7 +810,7 @@ public class ShopScript : ShopTask
                 {
 
                     animp_count = 0;
-                    if (anim_next == string.Empty)
+                    if (animp_next == string.Empty)
                     {
                         if (endFlag == false)
                         {
