@@ -203,6 +203,21 @@ public class EnemiesTests : GameTest
         Assert.Equal(0f, player.transform.position.x, 1);                  // at the anchor "Start"
     }
 
+    // Job (key fairy): out beside two active key blocks, the fairy flies to the first within its reach (120) in list
+    // order and opens that one; a block placed after it, out of reach, stays shut.
+    [Fact]
+    public void AKeyFairyOpensTheKeyBlockWithinItsReach()
+    {
+        NewGame();
+        MoveCharacterBase near = GameHost.Place("Enemies/KeyFairyTargetScript", new Vector3(60, 120, 0)).GetComponent<MoveCharacterBase>();
+        MoveCharacterBase far = GameHost.Place("Enemies/KeyFairyTargetScript", new Vector3(260, 120, 0)).GetComponent<MoveCharacterBase>();
+        KeyFairyScript fairy = GameHost.Place("Enemies/KeyFairyScript", new Vector3(0, 130, 0)).GetComponent<KeyFairyScript>();
+        fairy.fairyTimer = 30;
+        for (int i = 0; i < 600 && GameHost.EnemyState(near) != 2 && GameHost.EnemyState(far) != 2; i++) Host.Frame();
+        Assert.Equal(2, GameHost.EnemyState(near));                         // opened (keyAction)
+        Assert.Equal(0, GameHost.EnemyState(far));                          // still an active target
+    }
+
     // What one class did in its run: whether its state machine ran and whether it took part in hit detection.
     public class Run
     {
