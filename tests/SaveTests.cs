@@ -270,6 +270,20 @@ public class SaveTests : GameTest
         Assert.Equal(0, Sys.readSystem2Data(13)); // the BGM volume of the refused file is lost
     }
 
+    // Error path: a config file that is not the code's XML (here cut short) is refused at the next start with the
+    // code's broken-config question (errC2); the start goes on and reaches the title.
+    [Fact]
+    public void ABrokenConfigFileAsksErrC2AndTheStartGoesOn()
+    {
+        BootToTitle();
+        File.WriteAllText(Path.Combine(Data, "Config", "configsys.xml"), "<?xml version=\"1.0\"?><ConfigSystem>");
+
+        GameHost.Boot();
+        Assert.True(StepUntilShown("errC2", 300));
+        GameHost.Run(new[] { "600" });
+        Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
     // Error path: a slot file with a wrong header (version 3, or no mark at all) is listed, but loading it is refused
     // with the code's unknown-error text (err11).
     [Fact]
