@@ -92,6 +92,25 @@ public class PlayerTests : GameTest
         Assert.Equal(NewPlayer.PLAYER_MST.WALK, player.getSta());
     }
 
+    // Rule (scripted input): while an event drives the player through the dummy keys (L2System.startDummyKeySystem,
+    // the keys fed each frame with setDummyKey as PlayerActionController does), a press of the jump bit jumps as Z does.
+    [Fact]
+    public void AScriptedJumpPressJumps()
+    {
+        NewPlayer player = NewGame();
+        L2Base.L2System sys = UnityEngine.Object.FindObjectOfType<L2Base.L2System>();
+        sys.startDummyKeySystem();
+        float top = float.MinValue;
+        for (int i = 0; i < 30; i++)
+        {
+            if (i < 2) sys.setDummyKey(0x00000080);
+            Host.Frame();
+            top = Math.Max(top, player.transform.position.y);
+        }
+        sys.endDummyKeySystem();
+        Assert.True(top > 100f, "top " + top);
+    }
+
     // Job (crouch): holding down crouches in place.
     [Fact]
     public void HoldingDownCrouches()
