@@ -72,6 +72,17 @@ public class Menus2Tests : GameTest
         Assert.Contains("music 3: bgm03", GameHost.SoundReport());
     }
 
+    // Rule: in the order mode a looping track (bgm01 loops) counts its loops and, having played through, is followed
+    // by the next one of the list.
+    [Fact]
+    public void ALoopingTrackIsFollowedByTheNextOneOnceItHasPlayedThrough()
+    {
+        Field(OpenPage("item=Enga Musica"));
+        GameHost.Run(new[] { "40", "Z", "30", "140" });
+        Assert.Contains("text MusicTitle: 02:Second track", GameHost.Report());
+        Assert.Contains("music 2: bgm02", GameHost.SoundReport());
+    }
+
     // Job (report): the Report page lists as many reports as flag 00system/report-b counts; Z opens the one under
     // the cursor (menuTexts reportTextN) and X goes back to the list.
     [Fact]
