@@ -88,13 +88,13 @@ public class BossCrashEfx : AbstractEffectBase
                     }
                     break;
                 default:
-                    bool flg = true;
+                    bool flg = mcParticles.Length == 0;
                     int cnt = 0;
                     for (int i = 0; i < mcParticles.Length; i++)
                     {
-                        // flg stays true only while every system is playing, so the effect ends
-                        // once any system has stopped and no particles remain.
-                        flg &= mcParticles[i].isPlaying;
+                        // flg stays true while any system is playing, so the effect ends once
+                        // every system has stopped and no particles remain.
+                        flg |= mcParticles[i].isPlaying;
                         cnt += mcParticles[i].particleCount;
                     }
                     if (flg == false && cnt < 1)
