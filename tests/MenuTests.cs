@@ -81,6 +81,17 @@ public class MenuTests : GameTest
         Assert.False(sys.isEquipItem("Research"));
     }
 
+    // Rule: Z again on a program while its bar still fills cancels the install: it is taken off again (unEquipItem).
+    [Fact]
+    public void SoftwareCancelledWhileInstallingIsTakenOffAgain()
+    {
+        L2System sys = Field("item=Xelputter", "item=Research", "F2", "120", "S", "40", "Down", "5", "Right", "5", "Z");
+        Assert.True(sys.isEquipItem("Research"));
+        GameHost.Run(new[] { "Z", "30" });
+        Assert.Contains("soft set 0 (active): Xelputter\n", GameHost.Report());
+        Assert.False(sys.isEquipItem("Research"));
+    }
+
     // Job (records): with TextTrax installed, V at a read tablet opens the record writer (RecordWriteMenu) and Z writes
     // the tablet's text as a record; the Text page (RecordReadMenu) lists it with its place, Z reads it, and right
     // (delete), Z, left (yes), Z deletes it.
