@@ -2180,12 +2180,12 @@ public abstract class MoveCharacterBase : L2Task.L2TaskSystemBase
 		landingParticle = null;
 		if( waterParticle != null )
 		{
-			Destroy(waterParticle);
+			Destroy(waterParticle.gameObject);
 			waterParticle = null;
 		}
 		if( magmaParticle != null )
 		{
-			Destroy(magmaParticle);
+			Destroy(magmaParticle.gameObject);
 			magmaParticle = null;
 		}
 	}
