@@ -183,6 +183,18 @@ public class TitleTests : GameTest
         Assert.Contains("text M_Text4: Chinese", report);
     }
 
+    // Rule: OK on the option screen's volume rows frees the menu's no-cancel flag again, so after a new game the F2
+    // menu still closes with X.
+    [Fact]
+    public void AfterTheVolumeRowsTheGamesMenuStillClosesWithX()
+    {
+        Start("Down", "Down", "Down", "Z", "30", "Down", "Z", "Left", "Z", "X", "30");
+        Assert.Equal("option", Cursor());
+        Keys("Up", "Up", "Up", "Z", "300", "F2", "120", "X", "80");
+        Assert.Equal("field01", SceneManager.GetActiveScene().name);
+        Assert.Equal(L2Menu.OPENMENU.close, Sys.isOpenMenu());
+    }
+
     // Job: Options key config: a key bound to a row is saved to keyconfig.xml and bound again on the next start; a key
     // whose swap would leave a system row unbound is refused.
     [Fact]
