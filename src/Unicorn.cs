@@ -194,10 +194,10 @@ public class Unicorn : GroundCharacter{
 			targetY = myView.LimitTop;
 		}
 		// Peak height is estimated from frame count and gravity. Example: vSpeed 9, gravity 0.25
-		// gives 37 frames and 9*37 + 0.5*0.25*37*36 = 499.5 units above the current y, capped at
+		// gives 37 frames and 9*37 - 0.5*0.25*37*36 = 166.5 units above the current y, capped at
 		// LimitTop.
 		int checkFrame = Mathf.FloorToInt(vSpeed / gravity) + 1;
-		float checkForce = vSpeed * checkFrame + 0.5f * gravity * checkFrame * (checkFrame - 1);
+		float checkForce = vSpeed * checkFrame - 0.5f * gravity * checkFrame * (checkFrame - 1);
 		targetY = checkForce + actionPosition.y;
 		if (targetY > myView.LimitTop)
 		{
