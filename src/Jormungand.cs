@@ -1934,7 +1934,7 @@ public class Jormungand : L2MobTask.GroundCharacter
 		if (fz < DeadSTANo)
 		{
 			// Zero HP switches to the defeat state and starts a 120-step BGM fade. Mad mode turns
-			// on once, the first time HP drops below madHp, and it is never turned off here.
+			// on once, the first time HP drops below madHp, until the next reset.
 			if (nowHp < 1)
 			{
 				getL2Core().musicManager.setBaseBGMVolume(0.0f, 120, false);
@@ -2071,6 +2071,7 @@ public class Jormungand : L2MobTask.GroundCharacter
 			{
 				ssMode = 0;
 				fz = 0;
+				madMode = false;
 				MoveDirection = ObjectDirection.LEFT;
 				mainSS.setAnimeActive(true);
 				bikeSS.setAnimeActive(true);
