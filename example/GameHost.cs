@@ -104,10 +104,10 @@ public static partial class GameHost
             if (Application.quitRequested) return;
             if (WaitSeconds(token)) continue;
             int frames;
-            if (RestToken(token)) continue;
-            if (Rest3Token(token)) continue;
-            if (MenuToken(token)) continue;
-            if (Menu2Token(token)) continue;
+            if (PlaceToken(token)) continue;
+            if (UiToken(token)) continue;
+            if (ItemToken(token)) continue;
+            if (FlagToken(token)) continue;
             if (Hold(token)) continue;
             if (!int.TryParse(token, out frames)) { Press(ParseKey(token)); continue; }
             for (int i = 0; i < frames && !Application.quitRequested; i++)
@@ -167,14 +167,14 @@ public static partial class GameHost
             if (t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("text " + t.name + ": " + t.text);
         ReportTitle(sb);
         ReportPlayer(sb);
-        ReportPlayer2(sb);
+        ReportSubWeapons(sb);
         ReportShopTalk(sb);
         ReportSave(sb);
         ReportMenus(sb);
-        ReportRest2(sb);
+        ReportPickups(sb);
         ReportEnemies(sb);
-        ReportMenus2(sb);
-        ReportRest3(sb);
+        ReportMenuPages(sb);
+        ReportDebugMenu(sb);
         ReportBosses(sb);
         ReportSnap(sb);
         ReportJormungand(sb);

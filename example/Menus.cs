@@ -10,7 +10,7 @@ public static partial class GameHost
     // `item=Xelputter`, `item=Gold*50`), as picking it up would.
     // `read=<sheet>/<id>` reads a stone tablet's text (sheet and row of the tablet text database, e.g.
     // `read=tablet00/t01`) as a scanned tablet opens it (L2System.setSekihiMenu); V there transcribes it with TextTrax.
-    static bool MenuToken(string token)
+    static bool ItemToken(string token)
     {
         if (token.StartsWith("read="))
         {

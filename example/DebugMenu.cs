@@ -11,7 +11,7 @@ public static partial class GameHost
 {
     // `ui=<path>` clicks a button or flips a toggle of the debug canvas's MenuPanel; `ui=<path>=<text>` types the text
     // into an input field and ends the edit. The path is under MenuPanel, e.g. `ui=ButtonFlag`, `ui=FlagMenu/Flag0/Value=9`.
-    static bool Rest3Token(string token)
+    static bool UiToken(string token)
     {
         if (!token.StartsWith("ui=")) return false;
         string[] parts = token.Substring(3).Split(new[] { '=' }, 2);
@@ -85,7 +85,7 @@ public static partial class GameHost
     }
 
     // The debug menu: open or closed, the sub menus shown (with their input fields), the flag watch panels shown.
-    static void ReportRest3(StringBuilder sb)
+    static void ReportDebugMenu(StringBuilder sb)
     {
         ReportGimmicks(sb);
         L2DebugMenuPanel panel = UnityEngine.Object.FindObjectOfType<L2DebugMenuPanel>();

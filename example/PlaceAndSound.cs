@@ -30,7 +30,7 @@ public static partial class GameHost
 
     // A token of the key script other than a wait or a key: `debug` (read by Program before the boot) and
     // `place=<prefab>@x,y`, which places a Resources prefab into the current scene as a scene object at (x, y).
-    static bool RestToken(string token)
+    static bool PlaceToken(string token)
     {
         if (token == "debug") return true;
         if (!token.StartsWith("place=")) return false;

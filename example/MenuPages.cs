@@ -10,7 +10,7 @@ public static partial class GameHost
 {
     // `flag=<sheet>/<name>=<value>` sets a flag of the flag database, e.g. `flag=02Items/Mantra1=1` (a mantra learned)
     // or `flag=00system/report-b=2` (two reports received).
-    static bool Menu2Token(string token)
+    static bool FlagToken(string token)
     {
         if (!token.StartsWith("flag=")) return false;
         string[] at = token.Substring(5).Split('/', 2);
@@ -21,7 +21,7 @@ public static partial class GameHost
 
     // What the menus show that is not a text: the mantra rows shown (with their second meaning) and checked, the pause
     // map, the status bar, the grail menu, the Xelputter posts stored.
-    static void ReportMenus2(StringBuilder sb)
+    static void ReportMenuPages(StringBuilder sb)
     {
         MantraMenuController mantra = Object.FindObjectOfType<MantraMenuController>();
         if (mantra != null && mantra.gameObject.activeInHierarchy)

@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static partial class GameHost
 {
-    static void ReportRest2(StringBuilder sb)
+    static void ReportPickups(StringBuilder sb)
     {
         L2Base.L2System sys = UnityEngine.Object.FindObjectOfType<L2Base.L2System>();
         if (sys == null || sys.getPlayer() == null) return;

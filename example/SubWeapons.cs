@@ -7,7 +7,7 @@ using UnityEngine;
 public static partial class GameHost
 {
     // The status bar (weapon icons, sub weapon count digits, use item icon), the sub weapon ammo and the thrown weapons.
-    static void ReportPlayer2(StringBuilder sb)
+    static void ReportSubWeapons(StringBuilder sb)
     {
         L2Base.L2System sys = Object.FindObjectOfType<L2Base.L2System>();
         if (sys == null || sys.getPlayer() == null) return;
