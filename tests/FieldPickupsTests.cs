@@ -3,7 +3,7 @@ using L2Base;
 using UnityEngine;
 using Xunit;
 
-public class Rest2Tests : GameTest
+public class FieldPickupsTests : GameTest
 {
     static L2System sys;
 
