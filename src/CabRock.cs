@@ -56,7 +56,7 @@ public class CabRock : GroundCharacter {
 			vSpeed = 0f;
 			hSpeed = 0f;
 			locMode = LocationMode.FLY;
-			playSE( (int)L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
+			playSE( L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
 			crushEffect.Play();
 			fz++;
 			mySS.setAnimeActive( false);
@@ -79,7 +79,7 @@ public class CabRock : GroundCharacter {
 
 		default:
 			if( !myView.isInView( actionPosition.x, actionPosition.y)) {
-				playSE( (int)L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
+				playSE( L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
 				crushEffect.Play();
 				vSpeed = 0f;
 				hSpeed = 0f;
@@ -90,7 +90,7 @@ public class CabRock : GroundCharacter {
 			}
 
 			if( ( collHitFlag & (COL_RIGHT_WALL | COL_LEFT_WALL)) != 0) {
-				playSE( (int)L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
+				playSE( L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
 				crushEffect.Play();
 				vSpeed = 0f;
 				hSpeed = 0f;
@@ -105,7 +105,7 @@ public class CabRock : GroundCharacter {
 				if( vSpeed > 0f) {
 					vSpeed *= -0.75f;
 				} else {
-					playSE( (int)L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
+					playSE( L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
 					crushEffect.Play();
 					vSpeed = 0f;
 					hSpeed = 0f;
@@ -122,7 +122,7 @@ public class CabRock : GroundCharacter {
 			case LocationMode.GROUND:
 				switch( locMode) {
 				case LocationMode.GROUND:
-					int seNo = getL2Core().seManager.playSE(this.gameObject, (int)L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
+					int seNo = getL2Core().seManager.playSE(this.gameObject, L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
 					getL2Core().seManager.releaseGameObjectFromPlayer( seNo);
 					crushEffect.Play();
 					vSpeed = 0f;
@@ -148,7 +148,7 @@ public class CabRock : GroundCharacter {
 					// The first landing always bounces, because actCnt is 0. A later landing
 					// breaks once the reflected vSpeed drops below 0.2.
 					if( actCnt > 0 && vSpeed < 0.2f) {
-						int seNo2 = getL2Core().seManager.playSE(this.gameObject, (int)L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
+						int seNo2 = getL2Core().seManager.playSE(this.gameObject, L2SoundManager.DEFINE.BOSS_CRASH, 0.85f, 1.15f);
 						getL2Core().seManager.releaseGameObjectFromPlayer( seNo2);
 						vSpeed = 0f;
 						hSpeed = 0f;
@@ -157,7 +157,7 @@ public class CabRock : GroundCharacter {
 						fz = deadSta+1;
 						crushEffect.Play();
 					} else {
-						int seNo3 = getL2Core().seManager.playSE(this.gameObject, (int)L2SoundManager.DEFINE.GROUND, 0.85f, 1.15f);
+						int seNo3 = getL2Core().seManager.playSE(this.gameObject, L2SoundManager.DEFINE.GROUND, 0.85f, 1.15f);
 						getL2Core().seManager.releaseGameObjectFromPlayer( seNo3);
 						locMode = LocationMode.FALL;
 						actCnt++;

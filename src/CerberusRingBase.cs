@@ -109,8 +109,8 @@ public class CerberusRingBase : GroundCharacter {
 				}
 
 				fz = 3;
-				playSE( (int)L2SoundManager.DEFINE.SHOT, 0.8f, 1.2f);
-				playSE( (int)L2SoundManager.DEFINE.BURST, 0.8f, 1.2f);
+				playSE( L2SoundManager.DEFINE.SHOT, 0.8f, 1.2f);
+				playSE( L2SoundManager.DEFINE.BURST, 0.8f, 1.2f);
 			} else {
 				rotAction();
 			}

@@ -82,7 +82,7 @@ public class DeathBeamScript : MoveCharacterBase {
 				actionPosition.y += pvec.y - preStPos.y;
 			}
 			if( seCount == 0) {
-				sys.getL2SystemCore().seManager.playSE( this.gameObject, (int)L2SoundManager.DEFINE.SFX_DEATH_LAZER);
+				sys.getL2SystemCore().seManager.playSE( this.gameObject, L2SoundManager.DEFINE.SFX_DEATH_LAZER);
 			}
 			seCount++;
 			// The laser sound repeats every 30 frames while the beam fires.

@@ -173,9 +173,9 @@ public class Guhin : L2MobTask.GroundCharacter{
 							// Facing left checks the RIGHT hit bit and facing right checks DOWN,
 							// as V_LIMIT bits are tested as they stand; Hanuman's attackCheck uses
 							// the same pairing.
-							if( ((collHitFlag & (byte)V_LIMIT_RIGHT) != 0) || checkLeftFloorEdge(ref actionPosition, out distance) ){
+							if( ((collHitFlag & V_LIMIT_RIGHT) != 0) || checkLeftFloorEdge(ref actionPosition, out distance) ){
 								startTurn();
-							}else if((limitFlg & (byte)V_LIMIT_RIGHT) != 0){
+							}else if((limitFlg & V_LIMIT_RIGHT) != 0){
 								// Adds hOver back from the limit before turning, so the body does
 								// not stay past the limit and turn again on the next frame.
 								actionPosition.x += hOver;
@@ -191,9 +191,9 @@ public class Guhin : L2MobTask.GroundCharacter{
 								}
 							}
 						}else{
-							if( ((collHitFlag & (byte)V_LIMIT_DOWN) != 0) || checkRightFloorEdge(ref actionPosition, out distance) ){
+							if( ((collHitFlag & V_LIMIT_DOWN) != 0) || checkRightFloorEdge(ref actionPosition, out distance) ){
 								startTurn();
-							}else if((limitFlg & (byte)V_LIMIT_LEFT) != 0){
+							}else if((limitFlg & V_LIMIT_LEFT) != 0){
 								actionPosition.x += hOver;
 								startTurn();
 							}else{

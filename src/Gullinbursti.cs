@@ -110,7 +110,7 @@ public class Gullinbursti : GroundCharacter{
 		Vector3 pos;
 		// Falling more than its own height below the bottom limit removes the enemy without a
 		// death animation.
-		if( ( limitFlg & (byte)V_LIMIT_DOWN ) == (byte)V_LIMIT_DOWN && vOver > height ){
+		if( ( limitFlg & V_LIMIT_DOWN ) == V_LIMIT_DOWN && vOver > height ){
 			taskOut();
 			return true;
 		}

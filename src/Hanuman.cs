@@ -189,7 +189,7 @@ public class Hanuman : L2MobTask.GroundCharacter{
 		float distance;
 		//攻撃の判定 -->アタック準備
 		if( MoveDirection == ObjectDirection.LEFT ){
-			if( (collHitFlag & (byte)V_LIMIT_RIGHT )!=0 || checkLeftFloorEdge( ref actionPosition, out distance ) ){
+			if( (collHitFlag & V_LIMIT_RIGHT )!=0 || checkLeftFloorEdge( ref actionPosition, out distance ) ){
 				startTurn();
 				return true;
 			}
@@ -198,7 +198,7 @@ public class Hanuman : L2MobTask.GroundCharacter{
 				return true;
 			}
 		}else{
-			if( (collHitFlag & (byte)V_LIMIT_DOWN )!=0 || checkRightFloorEdge( ref actionPosition, out distance ) ){
+			if( (collHitFlag & V_LIMIT_DOWN )!=0 || checkRightFloorEdge( ref actionPosition, out distance ) ){
 				startTurn();
 				return true;
 			}
@@ -215,7 +215,7 @@ public class Hanuman : L2MobTask.GroundCharacter{
 
 		// Falling more than its own height below the bottom limit removes the enemy without a
 		// death animation.
-		if( ( limitFlg & (byte)V_LIMIT_DOWN ) == (byte)V_LIMIT_DOWN ){
+		if( ( limitFlg & V_LIMIT_DOWN ) == V_LIMIT_DOWN ){
 			if( vOver > height ){
 				taskOut();
 				return true;

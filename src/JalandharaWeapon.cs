@@ -83,7 +83,7 @@ public class JalandharaWeapon : GroundCharacter {
 		fz = 1;
 		vSta = 1;
 		transform.position = actionPosition = joint.transform.position;
-		playSE( (int)L2SoundManager.DEFINE.BULLET_5, 1.0f,0.7f);
+		playSE( L2SoundManager.DEFINE.BULLET_5, 1.0f,0.7f);
 		// With Speed 1, maxSpd is 4 and h_Accel is 4/60, so hSpeed goes from -4 to 0 in 60 frames
 		// before heading back.
 		maxSpd = 4.0f * Speed;

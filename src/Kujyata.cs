@@ -364,7 +364,7 @@ public class Kujyata : GroundCharacter
             if (preFlagValue != i)
             {
                 preFlagValue = i;
-                playSE((int)DEFINE.MAGMA_DASH, 2, 0.7f);
+                playSE(DEFINE.MAGMA_DASH, 2, 0.7f);
             }
         }
         else//近景
@@ -397,7 +397,7 @@ public class Kujyata : GroundCharacter
                         stCon.setNextStageMode();
                         moveFlg = false;
                         neckSS.setAnime(attackId, (int)SpriteStudioContainer.AnimeFLG.DELETE_ON_END, 0, Speed);
-                        getL2Core().seManager.playSE(weakPoints[0].gameObject, (int)DEFINE.NORMAL_CRY, 1, 0.7f);
+                        getL2Core().seManager.playSE(weakPoints[0].gameObject, DEFINE.NORMAL_CRY, 1, 0.7f);
                         fz = 5;
                     }
                     break;
@@ -407,7 +407,7 @@ public class Kujyata : GroundCharacter
                     // length shifts this event.
                     if (neckSS.getCurrentFrameNo() > 128)
                     {
-                        playSE((int)DEFINE.FALL_THE_KURIEL, 1, 1);
+                        playSE(DEFINE.FALL_THE_KURIEL, 1, 1);
                         stCon.setNextStageMode();
                         moveFlg = true;
                         fz = 6;
@@ -567,7 +567,7 @@ public class Kujyata : GroundCharacter
             if (preFlagValue != animeFlag)
             {
                 preFlagValue = animeFlag;
-                playSE((int)DEFINE.MAGMA_DASH, 2, 0.7f);
+                playSE(DEFINE.MAGMA_DASH, 2, 0.7f);
             }
 
             neckSS.jointToOtherParts(n2b, b2n);
@@ -590,13 +590,13 @@ public class Kujyata : GroundCharacter
                         if (farMode)
                         {
                             volPos = farVolJoint.transform.position;
-                            getL2Core().seManager.playSE(volJoint, (int)DEFINE.URUKEA, 1, 0.7f);
+                            getL2Core().seManager.playSE(volJoint, DEFINE.URUKEA, 1, 0.7f);
                             setYShakeOrder(1, 0.7f);
                         }
                         else
                         {
                             volPos = volJoint.transform.position;
-                            getL2Core().seManager.playSE(volJoint, (int)DEFINE.URUKEA, 1, 0.7f);
+                            getL2Core().seManager.playSE(volJoint, DEFINE.URUKEA, 1, 0.7f);
                             setYShakeOrder(2, 0.7f);
                         }
                         volcanoParticle.transform.position = volPos;

@@ -27,7 +27,7 @@ public class LabolasMagicCircle : GroundCharacter {
 		count = 0;
 		SSContainers[0].setAnimeActive(true);
 		SSContainers[0].setAnime( SSContainers[0].getAnimeIndexNo( "magic"), (int)SpriteStudioContainer.LOOP.ONCE, 0,1.0f);
-		playSE( (int)L2SoundManager.DEFINE.BOMB_2, 1.0f, 0.7f);
+		playSE( L2SoundManager.DEFINE.BOMB_2, 1.0f, 0.7f);
 		zDrawOffset = getL2Core().ScrollSystem.frontZPosition - actionPosition.z;
 	}
 

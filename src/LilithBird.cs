@@ -62,7 +62,7 @@ public class LilithBird : GroundCharacter {
 		float rad = Mathf.Atan2( waitPoint.transform.position.y - actionPosition.y, waitPoint.transform.position.x - actionPosition.x);
 		hSpeed = 2.0f * Mathf.Cos( rad);
 		vSpeed = 2.0f * Mathf.Sin( rad);
-		playSE( (int)L2SoundManager.DEFINE.SHORT_ATTACK_1, 1.0f, 0.9f);
+		playSE( L2SoundManager.DEFINE.SHORT_ATTACK_1, 1.0f, 0.9f);
 		brakeMode = false;
 		pl = sys.getPlayer();
 	}
@@ -103,7 +103,7 @@ public class LilithBird : GroundCharacter {
 		hSpeed = 0.86f;
 		vSpeed = 2.0f;
 		fz = 2;
-		playSE( (int)L2SoundManager.DEFINE.SHORT_ATTACK_1, 1.0f, 0.9f);
+		playSE( L2SoundManager.DEFINE.SHORT_ATTACK_1, 1.0f, 0.9f);
 	}
 
 	public override bool groundFirst() {

@@ -375,7 +375,7 @@ public class Odontyranus : GroundCharacter
 			}else	{
 				my_pos = this.actionPosition;
 				my_pos.y+=7f;
-				if(L2Math.MyRayCast(ref my_pos , (int)RAY_8_DIR.LEFT , out hit , 9f , true ) == true){
+				if(L2Math.MyRayCast(ref my_pos , RAY_8_DIR.LEFT , out hit , 9f , true ) == true){
 					this.startTurn();
 					return true;
 				}else{
@@ -402,7 +402,7 @@ public class Odontyranus : GroundCharacter
 			}else	{
 				my_pos = this.actionPosition;
 				my_pos.y+=7f;
-				if(L2Math.MyRayCast(ref my_pos , (int)RAY_8_DIR.RIGHT , out hit , 9f , true ) == true){
+				if(L2Math.MyRayCast(ref my_pos , RAY_8_DIR.RIGHT , out hit , 9f , true ) == true){
 					this.startTurn();
 					return true;
 				}else{

@@ -480,11 +480,11 @@ public class Skelton :GroundCharacter {
         }
         // Falling past the bottom limit by more than the body height means the skeleton has left
         // the stage, so it is removed instead of being killed.
-        if ((limitFlg & (byte)V_LIMIT_DOWN) == (byte)V_LIMIT_DOWN && vOver > height) {
+        if ((limitFlg & V_LIMIT_DOWN) == V_LIMIT_DOWN && vOver > height) {
 			taskOut();
 			return true;
 		}
-        if ((limitFlg & (byte)V_LIMIT_UP) == (byte)V_LIMIT_UP) {
+        if ((limitFlg & V_LIMIT_UP) == V_LIMIT_UP) {
 			actionPosition.y += vOver;
 		}
         

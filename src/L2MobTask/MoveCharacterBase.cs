@@ -988,7 +988,7 @@ public abstract class MoveCharacterBase : L2Task.L2TaskSystemBase
 		else
 		{
 			eventActiveFlg &= unchecked((byte)(~EVENT_FLG_OUT));
-			eventActiveFlg |= (byte)EVENT_FLG_WAIT;
+			eventActiveFlg |= EVENT_FLG_WAIT;
 		}
 
 		hAdd = 0.0f;

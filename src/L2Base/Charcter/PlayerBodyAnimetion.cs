@@ -1732,7 +1732,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				{
 					// The speed argument is isGuntlet cast to float, so the follow-up clip plays
 					// at whatever value that returns.
-					this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					// This LEFT first-whip branch does not call callLegActionAnime, while the
 					// other whip branches and the RIGHT mirror do; the legs keep their current
 					// clip.
@@ -1740,7 +1740,7 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				// Blocking stays at ATTACK through the end clip. It is lowered to NON only when
 				// the end clip itself finishes, in the case for the end clips further down.
@@ -1753,13 +1753,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.whipCon1:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.setNowDcount();
 					base.pa.callLegActionAnime(PLAYERANIME.whipCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1767,13 +1767,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.whipCon2:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.whipCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whipCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.setNowDcount();
 					base.pa.callLegActionAnime(PLAYERANIME.whipCon1, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1781,13 +1781,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.whip2:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.setNowDcount();
 					base.pa.callLegActionAnime(PLAYERANIME.whip2Con2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1795,13 +1795,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.whip2Con1:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.setNowDcount();
 					base.pa.callLegActionAnime(PLAYERANIME.whip2Con2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1809,13 +1809,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.whip2Con2:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.whip2Con1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip2Con1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.setNowDcount();
 					base.pa.callLegActionAnime(PLAYERANIME.whip2Con1, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1823,13 +1823,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.whip3:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.setNowDcount();
 					base.pa.callLegActionAnime(PLAYERANIME.whip3Con2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1837,13 +1837,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.whip3Con1:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.setNowDcount();
 					base.pa.callLegActionAnime(PLAYERANIME.whip3Con2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1851,20 +1851,20 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.whip3Con2:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.whip3Con1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip3Con1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.setNowDcount();
 					base.pa.callLegActionAnime(PLAYERANIME.whip3Con1, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
 				break;
 			// The axe has no combo; it always goes to axeend.
 			case PLAYERANIME.axe:
-				this.animetion(PLAYERANIME.axeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.axeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
 				break;
@@ -1872,12 +1872,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.knife:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1885,12 +1885,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.knifeCon1:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.knifeCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1900,12 +1900,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.knifeCon2:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.knifeCon3, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.knifeCon3, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.knifeCon3, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1913,12 +1913,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.knifeCon3:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.knifeCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.knifeCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.knifeCon1, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1926,12 +1926,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.rapier:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1939,12 +1939,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.rapierCon1:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.rapierCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1952,12 +1952,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.rapierCon2:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.rapierCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.rapierCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.rapierCon1, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1965,12 +1965,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.sword:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1978,12 +1978,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.swordCon1:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.swordCon2, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -1991,12 +1991,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 			case PLAYERANIME.swordCon2:
 				if (base.pa.getCombFlag(1))
 				{
-					this.animetion(PLAYERANIME.swordCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.swordCon1, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 					base.pa.callLegActionAnime(PLAYERANIME.swordCon1, VECTOR_TYPE.LEFT);
 				}
 				else
 				{
-					this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+					this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.LEFT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				}
 				base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 				base.pa.reSetCombFlag(1);
@@ -2156,13 +2156,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.whip:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.setNowDcount();
 				base.pa.callLegActionAnime(PLAYERANIME.whipCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2170,13 +2170,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.whipCon1:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whipCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.setNowDcount();
 				base.pa.callLegActionAnime(PLAYERANIME.whipCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2184,13 +2184,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.whipCon2:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.whipCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whipCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.setNowDcount();
 				base.pa.callLegActionAnime(PLAYERANIME.whipCon1, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whipend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2198,13 +2198,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.whip2:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.setNowDcount();
 				base.pa.callLegActionAnime(PLAYERANIME.whip2Con2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2212,13 +2212,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.whip2Con1:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip2Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.setNowDcount();
 				base.pa.callLegActionAnime(PLAYERANIME.whip2Con2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2226,13 +2226,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.whip2Con2:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.whip2Con1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip2Con1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.setNowDcount();
 				base.pa.callLegActionAnime(PLAYERANIME.whip2Con1, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip2end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2240,13 +2240,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.whip3:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.setNowDcount();
 				base.pa.callLegActionAnime(PLAYERANIME.whip3Con2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2254,13 +2254,13 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.whip3Con1:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip3Con2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.setNowDcount();
 				base.pa.callLegActionAnime(PLAYERANIME.whip3Con2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2268,31 +2268,31 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.whip3Con2:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.whip3Con1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip3Con1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.setNowDcount();
 				base.pa.callLegActionAnime(PLAYERANIME.whip3Con1, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.whip3end, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.axe:
-			this.animetion(PLAYERANIME.axeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+			this.animetion(PLAYERANIME.axeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
 			break;
 		case PLAYERANIME.knife:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2300,12 +2300,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.knifeCon1:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.knifeCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2313,12 +2313,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.knifeCon2:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.knifeCon3, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.knifeCon3, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.knifeCon3, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2326,12 +2326,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.knifeCon3:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.knifeCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.knifeCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.knifeCon1, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.knifeend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2339,12 +2339,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.rapier:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2352,12 +2352,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.rapierCon1:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.rapierCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2365,12 +2365,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.rapierCon2:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.rapierCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.rapierCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.rapierCon1, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.rapierend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2378,12 +2378,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.sword:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2391,12 +2391,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.swordCon1:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.swordCon2, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
@@ -2404,12 +2404,12 @@ public class PlayerBodyAnimetion : PlayerAnimetionBase
 		case PLAYERANIME.swordCon2:
 			if (base.pa.getCombFlag(1))
 			{
-				this.animetion(PLAYERANIME.swordCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.swordCon1, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 				base.pa.callLegActionAnime(PLAYERANIME.swordCon1, VECTOR_TYPE.RIGHT);
 			}
 			else
 			{
-				this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, (float)this.nplay.isGuntlet());
+				this.animetion(PLAYERANIME.swordend, VECTOR_TYPE.RIGHT, 1, true, this.nplay.getNormal(), 0, this.nplay.isGuntlet());
 			}
 			base.pa.setBlock(PLAYER_ANIMETION_LEVEL.ATTACK);
 			base.pa.reSetCombFlag(1);
