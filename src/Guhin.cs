@@ -170,10 +170,9 @@ public class Guhin : L2MobTask.GroundCharacter{
 						break;
 					case 1:
 						if( MoveDirection == ObjectDirection.LEFT ){
-							// Facing left checks the RIGHT hit bit and facing right checks DOWN,
-							// as V_LIMIT bits are tested as they stand; Hanuman's attackCheck uses
-							// the same pairing.
-							if( ((collHitFlag & V_LIMIT_RIGHT) != 0) || checkLeftFloorEdge(ref actionPosition, out distance) ){
+							// Facing left checks the left-edge hit bit and facing right the
+							// right-wall bit; Hanuman's attackCheck uses the same pairing.
+							if( ((collHitFlag & COL_LEFT_EDGE) != 0) || checkLeftFloorEdge(ref actionPosition, out distance) ){
 								startTurn();
 							}else if((limitFlg & V_LIMIT_RIGHT) != 0){
 								// Adds hOver back from the limit before turning, so the body does
@@ -191,7 +190,7 @@ public class Guhin : L2MobTask.GroundCharacter{
 								}
 							}
 						}else{
-							if( ((collHitFlag & V_LIMIT_DOWN) != 0) || checkRightFloorEdge(ref actionPosition, out distance) ){
+							if( ((collHitFlag & COL_RIGHT_WALL) != 0) || checkRightFloorEdge(ref actionPosition, out distance) ){
 								startTurn();
 							}else if((limitFlg & V_LIMIT_LEFT) != 0){
 								actionPosition.x += hOver;

@@ -189,7 +189,7 @@ public class Hanuman : L2MobTask.GroundCharacter{
 		float distance;
 		//攻撃の判定 -->アタック準備
 		if( MoveDirection == ObjectDirection.LEFT ){
-			if( (collHitFlag & V_LIMIT_RIGHT )!=0 || checkLeftFloorEdge( ref actionPosition, out distance ) ){
+			if( (collHitFlag & COL_LEFT_EDGE )!=0 || checkLeftFloorEdge( ref actionPosition, out distance ) ){
 				startTurn();
 				return true;
 			}
@@ -198,7 +198,7 @@ public class Hanuman : L2MobTask.GroundCharacter{
 				return true;
 			}
 		}else{
-			if( (collHitFlag & V_LIMIT_DOWN )!=0 || checkRightFloorEdge( ref actionPosition, out distance ) ){
+			if( (collHitFlag & COL_RIGHT_WALL )!=0 || checkRightFloorEdge( ref actionPosition, out distance ) ){
 				startTurn();
 				return true;
 			}

@@ -102,9 +102,9 @@ public class WheelShuriken : SubWeaponBase
     {
         bool result = true;
 
-        // Keep only bit 16 from the hit flags carried over from the previous frame, then clear
-        // them so it is merged once.
-        collHitFlag |= (byte)(preHitFlg & 16);
+        // Keep only the roof bit from the hit flags carried over from the previous frame, then
+        // clear them so it is merged once.
+        collHitFlag |= (byte)(preHitFlg & COL_ROOF);
         preHitFlg = 0;
 
         // The current position is saved and restored at the end. The wall raycasts take
