@@ -55,9 +55,7 @@ public class GuardianFinisher:L2Task.L2TaskSystemBase {
 				sysCore = GameObject.Find("SystemMain").GetComponent<L2SystemCore>();
 				sys = sysCore.L2Sys;
 
-				// The int cast goes to a setSceneTask overload that GurdianStarter and FieldGateZ
-				// call with the enum.
-				sys.setSceneTask(this, (int)SCENE_ORDER.TASKS_AFTER_SCROLL, true);  //最後に実行するSCENE_BACKの一つ前
+				sys.setSceneTask(this, SCENE_ORDER.TASKS_AFTER_SCROLL, true);  //最後に実行するSCENE_BACKの一つ前
 		}
 
 		public override void Init() {

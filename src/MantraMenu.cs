@@ -55,7 +55,7 @@ public class MantraMenu : MenuObjBase
                 // マントラを取得してない場合はカーソル自体を非表示とする。
                 for (ii = 0; ii < 10; ii++)
                 {
-                    sys.getFlag((int)sys.SeetNametoNo("02Items"), "Mantra"+(ii+(int)1).ToString(), ref findMantra);
+                    sys.getFlag(sys.SeetNametoNo("02Items"), "Mantra"+(ii+1).ToString(), ref findMantra);
                     if(findMantra > 0){
                         gotF = ii;
                         break;
@@ -329,9 +329,9 @@ public class MantraMenu : MenuObjBase
                 {
                     cy -= 1;
                     if(cy < 0){
-                        cy = 10 - (int)1;
+                        cy = 10 - 1;
                     }
-                    sys.getFlag((int)sys.SeetNametoNo("02Items"), "Mantra"+(cy+(int)1).ToString(), ref getflg);
+                    sys.getFlag(sys.SeetNametoNo("02Items"), "Mantra"+(cy+1).ToString(), ref getflg);
                 }while(getflg == 0);
                 break;
             case 1:
@@ -341,7 +341,7 @@ public class MantraMenu : MenuObjBase
                     if(cy > 10 - 1){
                         cy = 0;
                     }
-                    sys.getFlag((int)sys.SeetNametoNo("02Items"), "Mantra"+(cy+(int)1).ToString(), ref getflg);
+                    sys.getFlag(sys.SeetNametoNo("02Items"), "Mantra"+(cy+1).ToString(), ref getflg);
                 }while(getflg == 0);
                 break;
             default:
@@ -359,7 +359,7 @@ public class MantraMenu : MenuObjBase
         short getflg = 0;   // 消耗品GetFlagの引数用
 
         for(ii=0; ii<10; ii++){
-            sys.getFlag((int)sys.SeetNametoNo("02Items"), "Mantra"+(ii+(int)1).ToString(), ref getflg);
+            sys.getFlag(sys.SeetNametoNo("02Items"), "Mantra"+(ii+1).ToString(), ref getflg);
             if(getflg != 0){
                 OT++;
             }
@@ -378,7 +378,7 @@ public class MantraMenu : MenuObjBase
         // 獲得済みか未獲得かの表示の反映
         for(ii = 0; ii < 10; ii++){
             getflg = 0;
-            sys.getFlag((int)sys.SeetNametoNo("02Items"), "Mantra"+(ii+(int)1).ToString(), ref getflg); //マントラの所持フラグ
+            sys.getFlag(sys.SeetNametoNo("02Items"), "Mantra"+(ii+1).ToString(), ref getflg); //マントラの所持フラグ
             switch(getflg){
                 case 0:
                     con.MantraContents[ii].gameObject.SetActive(false);

@@ -203,7 +203,7 @@ public partial class NewPlayer : L2TaskSystemBase
         
         // The floor object is cleared first, so it is set only by a confirmed landing in this
         // step.
-        hitObjects[(int)OBJECTINDEX.FLOOR] = (GameObject)null;
+        hitObjects[(int)OBJECTINDEX.FLOOR] = null;
 
         if( L2Math.MyBoxCast( ref up , ref down , ref playerHalf , out hit ,  true ))
         {
@@ -415,7 +415,7 @@ public partial class NewPlayer : L2TaskSystemBase
         }
         v_adjust = 0.0f;
 
-        hitObjects[(int)OBJECTINDEX.FLOOR] = (GameObject)null;
+        hitObjects[(int)OBJECTINDEX.FLOOR] = null;
         jumpScrlOn = false;
 
         if( L2Math.MyBoxCast( ref up , ref down , ref playerHalf , out hit ,  true ))
@@ -453,7 +453,7 @@ public partial class NewPlayer : L2TaskSystemBase
                             float angle = Mathf.Atan2( floatPosBuffer.y , floatPosBuffer.x );
                             floatPosBuffer.x = anuFloorR*Mathf.Cos( angle );
                             floatPosBuffer.y = anuFloorR*Mathf.Sin( angle );
-                            hitObjects[(int)OBJECTINDEX.FLOOR] = (GameObject)null;
+                            hitObjects[(int)OBJECTINDEX.FLOOR] = null;
                         } else {
                             hitObjects[(int)OBJECTINDEX.FLOOR] = hit.transform.gameObject;
                         }
@@ -519,7 +519,7 @@ public partial class NewPlayer : L2TaskSystemBase
                         floatPosBuffer.y = anuFloorR*Mathf.Sin( angle );
                     }
                 }
-                hitObjects[(int)OBJECTINDEX.FLOOR] = (GameObject)null;
+                hitObjects[(int)OBJECTINDEX.FLOOR] = null;
             }
             ret = hitCheckSnow();
         }
@@ -955,7 +955,7 @@ public partial class NewPlayer : L2TaskSystemBase
         RaycastHit hit;
         int ret = 0;
         float len;
-        GameObject floorObj = (GameObject)null;
+        GameObject floorObj = null;
 
         if( sta == PLAYER_MST.SLIDE ){
             len = 40.0f; // 斜面を通過した直後は判定を大きくしないと坂の床を判定できない。
@@ -1018,7 +1018,7 @@ public partial class NewPlayer : L2TaskSystemBase
             }
             floorObj = boxhit.transform.gameObject;
         }
-        if( floorObj != (GameObject)null ){
+        if( floorObj != null ){
             GroundCharacter g = floorObj.GetComponent<GroundCharacter>();
             if( g != (GroundCharacter)null ){
                 g.onPlayer();

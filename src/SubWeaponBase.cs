@@ -410,7 +410,7 @@ public abstract class SubWeaponBase : GroundCharacter {
         // height.
         width                       = go.transform.localScale.x * 2.0f;     // width,heightは半分のサイズを想定してように <- 1024/64だと32と想定して考えていたのでちょうど半分想定にします。
         height                      = go.transform.localScale.y * 2.0f;
-        nowHp                       = (int)1;
+        nowHp                       = 1;
         if( mcParticles != null ) { prCount = mcParticles.Length; ptclControll = true; }
         else                      { prCount = 0; }
         gravityChange               = false;
