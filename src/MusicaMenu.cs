@@ -681,8 +681,8 @@ public class MusicaMenu : MenuObjBase {
     }
 
     //テスト用のテキスト表示
-    void TestNameSet (bool abbb) {
-        if (abbb) {
+    void TestNameSet (bool flag) {
+        if (flag) {
             con.MusicTitle.text =  "TRUE";
         } else {
             con.MusicTitle.text =  "FALSE";

@@ -265,8 +265,8 @@ public partial class NewPlayer : L2Task.L2TaskSystemBase
     // 弾の種類(ランプのアイコン選択)
     protected int flyingSubType = 0;
 
-    // 床判定レイの方向(L2Math.MyRayCastの2:下)
-    protected const int hitCheckLayer = 2;
+    // 床判定レイの方向(L2Math.MyRayCastの下)
+    protected const int hitCheckDir = L2Base.RAY_8_DIR.DOWN;
 
     // 追加ダメージ
     protected int hitdamege = 0;

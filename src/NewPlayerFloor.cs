@@ -766,7 +766,7 @@ public partial class NewPlayer : L2TaskSystemBase
         // A ray cast from 6 above the hit looks for a higher surface within 16. The higher of the
         // two offsets wins, so the player stands on the highest floor found.
         pos.y += 6.0f;
-        if( L2Math.MyRayCast( ref pos  , hitCheckLayer , out hit , 16.0f , true )){
+        if( L2Math.MyRayCast( ref pos  , hitCheckDir , out hit , 16.0f , true )){
             float vadj = hit.point.y - baseY;
             if( vadj > v_adjust ){
                 v_adjust = vadj;
@@ -962,7 +962,7 @@ public partial class NewPlayer : L2TaskSystemBase
         } else {
             len = 12.0f;
         }
-        if( L2Math.MyRayCast( ref checkPos  , hitCheckLayer , out hit , len , true ))
+        if( L2Math.MyRayCast( ref checkPos  , hitCheckDir , out hit , len , true ))
         {
             centerCheckPosition = hit.point;
             

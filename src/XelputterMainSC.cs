@@ -537,14 +537,14 @@ public class XelputterMainSC : MonoBehaviour
                 RepSc.Icon.sprite = System.Array.Find(IconSp, Sprite => Sprite.name.Equals("xel_icon_"+WhoTweet));
                 RepSc.MainText.text = sys.getMojiText( true , sheet , id , GarvoZa.mojiScriptType.xelputter );
                 RepSc.transform.localPosition = new Vector3(-46.0f,0.0f,0.0f);
-                float   reph = RepSc.MainText.preferredHeight; 
+                float   replyHeight = RepSc.MainText.preferredHeight; 
 
 
                 RectTransform rt2 = RepSc.BasePlane.GetComponent<RectTransform>();
                 Vector2 size2 = rt2.sizeDelta;
-                rt2.sizeDelta = new Vector2(size2.x, reph + 38.0f);
+                rt2.sizeDelta = new Vector2(size2.x, replyHeight + 38.0f);
 
-                RepSize[RepActiveNo] = reph;
+                RepSize[RepActiveNo] = replyHeight;
 
                 
                 RepFlg[RepActiveNo]=true;

@@ -3685,8 +3685,8 @@ namespace L2Base {
             msc.mojiAnalyze(testdata,ref pooltest);
         }
 
-        public string getNumMoji(string testdata, ref int[] pooltest,ref int kkkp) {
-            return msc.getNumMoji(testdata,ref pooltest,ref kkkp);
+        public string getNumMoji(string testdata, ref int[] pooltest,ref int num) {
+            return msc.getNumMoji(testdata,ref pooltest,ref num);
         }
 
         /// <summary>
