@@ -1,5 +1,5 @@
 /// <summary>
-/// Byte positions in system file 2, as TitleConfigMenu reads and writes them by number.
+/// Byte positions in system file 2 of the option settings.
 /// </summary>
 public static class SaveDataList
 {

@@ -928,7 +928,7 @@ public class SystemConfigMenu: MenuObjBase {
     void EndOfSystemConfig()
     {
         //KeyStatusをsystem2に書き込み
-        sys.writeSystem2Data(19, (byte)KeyStatus);
+        sys.writeSystem2Data(SaveDataList.KeyConfig, (byte)KeyStatus);
 
         // システム情報セーブ
         sys.saveSystemFile2();

@@ -1752,18 +1752,18 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
 
         // 0:操作設定 1~3:BGM、SE、ENV 4:ウィンドウ 5:画質 6:言語
 
-        KeyStatus = sys.readSystem2Data(19);
-        RealScreenStatus = sys.readSystem2Data(16);
-        RealQualityStatus = sys.readSystem2Data(17);
-        RealLanguageStatus = sys.readSystem2Data(18);
+        KeyStatus = sys.readSystem2Data(SaveDataList.KeyConfig);
+        RealScreenStatus = sys.readSystem2Data(SaveDataList.DisplaySizeStatus);
+        RealQualityStatus = sys.readSystem2Data(SaveDataList.QualityStatus);
+        RealLanguageStatus = sys.readSystem2Data(SaveDataList.Language);
 
         ScreenStatus = RealScreenStatus;
         QualityStatus = RealQualityStatus;
         LanguageStatus = RealLanguageStatus;
 
-        volume[0] = sys.readSystem2Data(13);
-        volume[1] = sys.readSystem2Data(14);
-        volume[2] = sys.readSystem2Data(15);
+        volume[0] = sys.readSystem2Data(SaveDataList.BGM);
+        volume[1] = sys.readSystem2Data(SaveDataList.SE);
+        volume[2] = sys.readSystem2Data(SaveDataList.AmbientSound);
 
         // ボリューム値が100を超える場合は100に置き換える
         for (int i = 0; i < 3; i++)
@@ -1807,14 +1807,14 @@ public class TitleConfigMenu : L2Menu.MenuObjBase
     private void EndOfGameConfig()
     {
         // KeyStatus is saved as it is, without any confirmation.
-        sys.writeSystem2Data(19, (byte)KeyStatus);
-        sys.writeSystem2Data(16, (byte)RealScreenStatus);
-        sys.writeSystem2Data(17, (byte)RealQualityStatus);
-        sys.writeSystem2Data(18, (byte)RealLanguageStatus);
+        sys.writeSystem2Data(SaveDataList.KeyConfig, (byte)KeyStatus);
+        sys.writeSystem2Data(SaveDataList.DisplaySizeStatus, (byte)RealScreenStatus);
+        sys.writeSystem2Data(SaveDataList.QualityStatus, (byte)RealQualityStatus);
+        sys.writeSystem2Data(SaveDataList.Language, (byte)RealLanguageStatus);
 
-        sys.writeSystem2Data(13, (byte)volume[0]);
-        sys.writeSystem2Data(14, (byte)volume[1]);
-        sys.writeSystem2Data(15, (byte)volume[2]);
+        sys.writeSystem2Data(SaveDataList.BGM, (byte)volume[0]);
+        sys.writeSystem2Data(SaveDataList.SE, (byte)volume[1]);
+        sys.writeSystem2Data(SaveDataList.AmbientSound, (byte)volume[2]);
 
         sys.saveSystemFile2();
 

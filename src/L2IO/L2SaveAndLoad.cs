@@ -278,9 +278,9 @@ namespace L2IO
 		public void setSystemBuffers()
 		{
 			//メニュー全てのバッファデータ
-			this.sys.setL2Resolution(this.readSystem2Data(16));
-			this.sys.setQuality(readSystem2Data(17), true);
-			this.sys.setNowLangage(this.readSystem2Data(18));
+			this.sys.setL2Resolution(this.readSystem2Data(SaveDataList.DisplaySizeStatus));
+			this.sys.setQuality(readSystem2Data(SaveDataList.QualityStatus), true);
+			this.sys.setNowLangage(this.readSystem2Data(SaveDataList.Language));
 
 			this.key_file_name = new string[3];
 			this.key_file_name[0] = backerskey_name_1;
@@ -2899,9 +2899,9 @@ namespace L2IO
 		/// </summary>
 		public void recoverSoundVolume()
 		{
-			SetConfig.ConfigSetVolume.SetVolume(SetConfig.VolumeNum.VolumeBGM, this.readSystem2Data(13), this.sys);
-			SetConfig.ConfigSetVolume.SetVolume(SetConfig.VolumeNum.VolumeSE, this.readSystem2Data(14),  this.sys);
-			SetConfig.ConfigSetVolume.SetVolume(SetConfig.VolumeNum.VolumeENVIRONMENT, this.readSystem2Data(15), this.sys);
+			SetConfig.ConfigSetVolume.SetVolume(SetConfig.VolumeNum.VolumeBGM, this.readSystem2Data(SaveDataList.BGM), this.sys);
+			SetConfig.ConfigSetVolume.SetVolume(SetConfig.VolumeNum.VolumeSE, this.readSystem2Data(SaveDataList.SE),  this.sys);
+			SetConfig.ConfigSetVolume.SetVolume(SetConfig.VolumeNum.VolumeENVIRONMENT, this.readSystem2Data(SaveDataList.AmbientSound), this.sys);
 		}
 
 		/// <summary>

@@ -3565,7 +3565,7 @@ namespace L2Menu
 		/// <returns>L2RESOLUTION</returns>
 		public L2RESOLUTION getL2Resolution()
 		{
-			return (L2RESOLUTION)sys.readSystem2Data(16);
+			return (L2RESOLUTION)sys.readSystem2Data(SaveDataList.DisplaySizeStatus);
 		}
 		//---- 画質調整用
 		/// <summary>
