@@ -50,10 +50,9 @@ public class FogBoxControllerScript : L2Task.L2TaskSystemBase {
         if (fogId < maskCount) {
 
             // World to screen on the game camera, then screen to world on the fog camera, so the
-            // mask overlays the same screen point; z is then replaced by the mask's stored depth.
+            // mask overlays the same screen point; z is then replaced by the mask's stored local depth.
             Vector3 mPos = gameCamera.WorldToScreenPoint(pos);
             Vector3 fogPos = fogCamera.ScreenToWorldPoint(mPos);
-            fogPos.z = fogZList[fogId];
             fogMasks[fogId].transform.position = fogPos;
             Vector3 localPos = fogMasks[fogId].transform.localPosition;
             localPos.z = fogZList[fogId];

@@ -69,7 +69,6 @@ public class RatatoskBeamBaseScript : GroundCharacter {
 			}
 			switch ( fz ) {
 			case 0:			// 待機
-			case 1025:		// 溜め終了で消去待ち
 				break;
 			default:
 				if ( ratatosk.NowHitPoint < 1 ) {

@@ -1290,11 +1290,9 @@ namespace L2IO
 					}
 					finally
 					{
+						//ファイルを閉じる
 						sr.Close();
 					}
-
-					//ファイルを閉じる
-					sr.Close();
 
 					//キーコンフィグバージョンが切り替わっていたら削除
 					if(this.configsystem.keyConfigver != 2)
