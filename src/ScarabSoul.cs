@@ -331,11 +331,14 @@ public class ScarabSoul : GroundCharacter
                 {
                     case ObjectDirection.LEFT:
                     {
-                        // Flag 8 is a wall hit on the left and flag 4 on the right. The Scarab is
-                        // moved to the ball before the ball crashes.
+                        // Flag 8 is a wall hit on the left and flag 4 on the right. A Scarab still
+                        // pushing is moved to the ball before the ball crashes.
                         if ((collHitFlag & 8) != 0)
                         {
-                            scrb.setScarabPosFromSoul(ref actionPosition);
+                            if (scrb)
+                            {
+                                scrb.setScarabPosFromSoul(ref actionPosition);
+                            }
                             playSE(237, 0.7f, 1.0f);
                             soulCrash();
                             return true;
@@ -359,7 +362,10 @@ public class ScarabSoul : GroundCharacter
                     {
                         if ((collHitFlag & 4) != 0)
                         {
-                            scrb.setScarabPosFromSoul(ref actionPosition);
+                            if (scrb)
+                            {
+                                scrb.setScarabPosFromSoul(ref actionPosition);
+                            }
                             playSE(237, 0.7f, 1.0f);
                             soulCrash();
                             return true;

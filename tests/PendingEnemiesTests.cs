@@ -94,6 +94,28 @@ public class PendingEnemiesTests : GameTest
         Assert.True(ball.transform.position.x < x - 10, "rolled from " + x + " to " + ball.transform.position.x);
     }
 
+    // Job (a Scarab's ball let go): the Scarab is struck down while it pushes its ball; the ball, left in the push state
+    // with no pusher, meets a wall and breaks (state 1025) as a pushed ball does.
+    [Fact]
+    public void AScarabsBallLetGoWhilePushedBreaksOnAWall()
+    {
+        EnemiesTests.PlayerSide side = NewGame();
+        GameHost.Run(new[] { "place=Scarab@200,240" });
+        Scarab scarab = UnityEngine.Object.FindObjectOfType<Scarab>();
+        for (int f = 0; f < 700 && GameHost.EnemyState(scarab) != 4; f++) Host.Frame();   // pushing its ball
+        ScarabSoul ball = UnityEngine.Object.FindObjectOfType<ScarabSoul>();
+        side.area = new Rect(scarab.transform.position.x + 4, scarab.transform.position.y - 4, 8, 8);
+        side.strike = true;
+        side.damage = 3;
+        Host.Frame();
+        side.strike = false;
+        GameObject wall = new GameObject("Wall");                                 // against the ball's left side
+        wall.transform.position = new Vector3(ball.transform.position.x - 17, 260, 0);
+        wall.AddComponent<BoxCollider>().size = new Vector3(20, 40, 40);
+        Frames(5);
+        Assert.Equal(1025, GameHost.EnemyState(ball));
+    }
+
     // Job (a Vimana's bomb): the bomb a Vimana drops falls to the floor and, on the frame it lands (FALL -> GROUND), bounces
     // and starts rolling; the fuse runs from that first landing and the bomb goes off (state 0 -> 1).
     [Fact]
