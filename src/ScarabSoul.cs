@@ -71,17 +71,17 @@ public class ScarabSoul : GroundCharacter
             case ObjectDirection.LEFT:
             {
                 mainSS.setAnime(ballId, 0);
-                imp = -15.0f;
+                imp = -165.0f;
                 break;
             }
             case ObjectDirection.RIGHT:
             {
                 mainSS.setAnime(ballId + 1, 0);
-                imp = -165.0f;
+                imp = -15.0f;
                 break;
             }
         }
-        // getRandom(30) - 14 gives a spread of -14..15 steps of 0.75 degrees, so a left throw
+        // getRandom(30) - 14 gives a spread of -14..15 steps of 0.75 degrees, so a right throw
         // leaves at about -25.5..-3.75 degrees.
         imp = (imp + 0.75f * (getRandom(30) - 14)) * Mathf.Deg2Rad;
         hSpeed = speed * Mathf.Cos(imp);

@@ -116,6 +116,19 @@ public class PendingEnemiesTests : GameTest
         Assert.Equal(1025, GameHost.EnemyState(ball));
     }
 
+    // Job (an AtenLa's ball): a ball that an AtenLa throws to the left flies to the left.
+    [Fact]
+    public void ABallThrownLeftFliesLeft()
+    {
+        NewGame();
+        ScarabSoul ball = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Enemies/ScarabSoul"),
+            new Vector3(200, 200, 0), Quaternion.identity).GetComponent<ScarabSoul>();
+        ball.initTask();
+        ball.setAtenLa(null, MoveCharacterBase.ObjectDirection.LEFT);
+        Frames(10);
+        Assert.True(ball.transform.position.x < 190, "at x " + ball.transform.position.x);
+    }
+
     // Job (a Vimana's bomb): the bomb a Vimana drops falls to the floor and, on the frame it lands (FALL -> GROUND), bounces
     // and starts rolling; the fuse runs from that first landing and the bomb goes off (state 0 -> 1).
     [Fact]
