@@ -410,11 +410,11 @@ public partial class NewPlayer : L2TaskSystemBase {
 			// added to shieldDamage. A shot from behind passes through.
 			switch (look_type) {
 			case LOOK_MODE.RIGHT:
-				if (x > floatPosBuffer.x && sdx <= 0)
+				if (x < floatPosBuffer.x && sdx >= 0)
 					return false;
 				break;
 			case LOOK_MODE.LEFT:
-				if (x < floatPosBuffer.x && sdx >= 0)
+				if (x > floatPosBuffer.x && sdx <= 0)
 					return false;
 				break;
 			}

@@ -139,4 +139,19 @@ public class Player2Tests : GameTest
         NewGame("place=Player2/AnchorGate@60,100", "2", "Right:20", "60", "Left:20", "Up", "100");
         Assert.Equal("field01", SceneManager.GetActiveScene().name);
     }
+
+    // Rule (shield): facing right, an enemy sub-weapon shot coming from the right and moving left is in front and is
+    // blocked (NewPlayer.shieldCallBack true); the same shot behind the player, moving right, passes.
+    [Fact]
+    public void TheShieldBlocksAShotFromTheFrontNotFromBehind()
+    {
+        NewPlayer player = NewGame("2");
+        GameObject shot = new GameObject("shot");
+        shot.transform.position = new Vector3(20f, 110f, 0f);
+        L2Hit.HITRET data = new L2Hit.HITRET { dmg = 4, element = L2Hit.HITELEMENT.ENEMY | L2Hit.HITELEMENT.SUB_WEAPON, vec = new Vector3(-3f, 0f, 0f), go = shot };
+        Assert.True(player.shieldCallBack(ref data));
+        shot.transform.position = new Vector3(-20f, 110f, 0f);
+        data.vec = new Vector3(3f, 0f, 0f);
+        Assert.False(player.shieldCallBack(ref data));
+    }
 }
