@@ -384,7 +384,7 @@ public class AnchorGateZ : L2Task.L2TaskSystemBase
 									p.y = plObj.transform.position.y;
 									p.z = plObj.transform.position.z;
 									player.setPlayerPosInView(p);
-									sys.setDummyKey(256u);
+									sys.setDummyKey(512u);
 									ladderDownColMode = true;
 								} else {
 									// 接触しつつゲートに押しつけないタイプだと下に降りる演出で

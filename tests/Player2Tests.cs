@@ -154,4 +154,20 @@ public class Player2Tests : GameTest
         data.vec = new Vector3(3f, 0f, 0f);
         Assert.False(player.shieldCallBack(ref data));
     }
+
+    // Rule (down gate): a DOWN gate with a collider (field01's floor here) that the player stands on, off a ladder,
+    // takes the input on Down and feeds the down key on the next frame (to step onto a ladder that crosses the gate).
+    [Fact]
+    public void ADownGateFeedsTheDownKey()
+    {
+        NewGame("place=Player2/AnchorGate@0,100", "2");
+        AnchorGateZ gate = Object.FindObjectOfType<AnchorGateZ>();
+        gate.vEfxPrefab = new GameObject("Wipe", typeof(Animator));
+        gate.myCollider = GameObject.Find("Floor").GetComponent<BoxCollider>();
+        gate.gateMode = AnchorGateZ.AnchorGateMode.DOWN;
+        gate.Init();
+        GameHost.Run(new[] { "Down:1" });
+        Assert.True(sys.getL2Keys(L2Base.L2KEYS.down, L2Base.KEYSTATE.NORMAL));
+        Assert.False(sys.getL2Keys(L2Base.L2KEYS.up, L2Base.KEYSTATE.NORMAL));
+    }
 }
