@@ -428,12 +428,13 @@ public class RecordReadMenu : L2Menu.MenuObjBase
                 }
                 else if (sys.getL2Keys(L2Base.L2KEYS.ok, L2Base.KEYSTATE.DOWN))    //OK
                 {
-                    // Cancel is blocked from leaving the menu as soon as OK is pressed. Each
-                    // branch that follows clears this flag again when it returns to state 1.
-                    sys.setSysFlag(L2Base.SYSTEMFLAG.MSDNTCANCEL);
                     //開くか削除か
                     if (RecordCount != 0)
                     {
+                        // Cancel is blocked from leaving the menu as soon as OK opens or deletes
+                        // a record. Each branch that follows clears this flag again when it
+                        // returns to state 1.
+                        sys.setSysFlag(L2Base.SYSTEMFLAG.MSDNTCANCEL);
                         if (SubMode == 0)       //開く
                         {
                             sys.setSysFlag(L2Base.SYSTEMFLAG.MSLIDEBLOCK);

@@ -113,6 +113,14 @@ public class MenuTests : GameTest
         Assert.DoesNotContain("records:", GameHost.Report());
     }
 
+    // Rule: on the Text page with no record, Z opens nothing and X still closes the menu.
+    [Fact]
+    public void WithNoRecordZOnTheTextPageLeavesCancelFree()
+    {
+        L2System sys = Field("item=TextTrax", "F2", "120", "S", "40", "Z", "30", "X", "80", "F2", "120", "S", "40", "S", "40", "Z", "10", "X", "80");
+        Assert.Equal(OPENMENU.close, sys.isOpenMenu());
+    }
+
     // Rule: without TextTrax, V at a tablet writes nothing.
     [Fact]
     public void WithoutTextTraxATabletCannotBeTranscribed()
