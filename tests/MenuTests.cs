@@ -121,6 +121,23 @@ public class MenuTests : GameTest
         Assert.Equal(OPENMENU.close, sys.isOpenMenu());
     }
 
+    // Rule: when a record lies outside the list (a write after a sort), the repacking a load runs links it in once,
+    // after the last one, so that deleting it leaves the others.
+    [Fact]
+    public void RepackingLinksAStrayRecordOnceAtTheEnd()
+    {
+        L2System sys = Field("2");
+        BUNSYOEMON rec = new BUNSYOEMON(10) { id = 1 };
+        sys.setBunsyouData(ref rec);
+        sys.writeBunsyouemon();
+        sys.writeBunsyouemon();
+        sys.setBunsyouemonSort(BUNSYOUSORT.timedown);
+        sys.writeBunsyouemon();
+        Assert.True(sys.salvageBunsyou());
+        sys.delBunsyouemon(sys.getEndBunsyouemon());
+        Assert.Equal(2, sys.getNowBunsyouemonNum());
+    }
+
     // Rule: without TextTrax, V at a tablet writes nothing.
     [Fact]
     public void WithoutTextTraxATabletCannotBeTranscribed()

@@ -1198,17 +1198,6 @@ namespace L2Menu
 				start++;
             }
 
-			start = 0;
-			for (i = 0; i < liveCount; i++)
-			{
-				start = salvageBunsyou_sub1(start, ref flag);
-				bunsyoubuff[n].next = start;
-				bunsyoubuff[start].parent = n;
-				bunsyoubuff[start].next = -1;
-				n = start;
-				start++;
-			}
-
 			setEndBunsyouemon(n);
 
 			//死んでいるバッファをつなげる
