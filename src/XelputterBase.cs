@@ -214,19 +214,20 @@ public class XelputterBase : L2Menu.MenuObjBase
     //=========================================================
     public override void EndSwitch()
     {
-        // With no posts the slide and row widths were never touched, so only the common teardown
-        // runs.
+        // The panel slides in with or without posts, so it is always put back aside.
+        PosSet = 540.0f;
+        sys.delSysFlag(L2Base.SYSTEMFLAG.XELPTTERON);
+
+        Vector3 k2 = Vector3.zero;
+        k2.Set(PosSet + Geta_X, 0.0f, 575.0f);
+        con.Xel_Plane.transform.localPosition = k2;
+
+        // With no posts the cursor, the rows and the enlarged view were never shown, so only the
+        // common teardown runs.
         if (xelcount != 0)
         {
             con.Cursol.SetActive(false);
             con.sc_bar.gameObject.SetActive(false);
-
-            PosSet = 540.0f;
-            sys.delSysFlag(L2Base.SYSTEMFLAG.XELPTTERON);
-
-            Vector3 k2 = Vector3.zero;
-            k2.Set(PosSet + Geta_X, 0.0f, 575.0f);
-            con.Xel_Plane.transform.localPosition = k2;
 
             if (xelcount != 0)
             {

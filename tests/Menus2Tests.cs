@@ -284,6 +284,16 @@ public class Menus2Tests : GameTest
         Assert.Contains("text StampText: 00:00:05", report);
     }
 
+    // Rule: the Xelputter slid in with no post and the pause closed (X) is put back aside: after a grail round trip
+    // (A, then S back to the pause screen) it is still aside.
+    [Fact]
+    public void AnEmptyXelputterLeftOpenIsPutBackAsideWhenThePauseCloses()
+    {
+        Field("item=Xelputter", "item=Holy Grail", "flag=00system/HollyA2=1", "F1", "120", "S", "60", "X", "80",
+            "F1", "120", "A", "80", "S", "80");
+        Assert.Equal(540f, UnityEngine.Object.FindObjectOfType<XelputterController>().Xel_Plane.transform.localPosition.x);
+    }
+
     // Rule: without the Xelputter the post is stored all the same, but no notice pops up.
     [Fact]
     public void WithoutTheXelputterAPostGivesNoNotice()
