@@ -596,15 +596,14 @@ public class Asp : GroundCharacter
                             case 1:
                                 if (!this.mainSS.AnimeEndFlag)
                                     break;
-                                // Both branches keep the current facing; the turn animation has
-                                // already shown the change.
+                                // The turn animation has ended: the snake now faces the other way.
                                 switch (this.MoveDirection)
                                 {
                                     case MoveCharacterBase.ObjectDirection.RIGHT:
-                                        this.MoveDirection = MoveCharacterBase.ObjectDirection.RIGHT;
+                                        this.MoveDirection = MoveCharacterBase.ObjectDirection.LEFT;
                                         break;
                                     default:
-                                        this.MoveDirection = MoveCharacterBase.ObjectDirection.LEFT;
+                                        this.MoveDirection = MoveCharacterBase.ObjectDirection.RIGHT;
                                         break;
                                 }
                                 // Counts turns on the same floor; landing from a fall or jump

@@ -218,6 +218,17 @@ public class EnemiesTests : GameTest
         Assert.Equal(0, GameHost.EnemyState(far));                          // still an active target
     }
 
+    // Rule (snake's turn): a snake that walks into the east end of the view turns round and walks back west.
+    [Fact]
+    public void ASnakeTurnsAtTheEndOfTheViewAndWalksBack()
+    {
+        NewGame();
+        Asp asp = GameHost.Place("Asp", new Vector3(40, 100, 0)).GetComponent<Asp>();
+        Frames(180);
+        Assert.Equal(MoveCharacterBase.ObjectDirection.RIGHT, asp.MoveDirection);   // RIGHT walks west in this class
+        Assert.True(asp.transform.position.x < 250, "x " + asp.transform.position.x);
+    }
+
     // What one class did in its run: whether its state machine ran and whether it took part in hit detection.
     public class Run
     {
