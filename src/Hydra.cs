@@ -108,7 +108,7 @@ public class Hydra : GroundCharacter
 		int num = necks.Length;
 		for (int i = 0; i < num; i++)
 		{
-			necks[i].hideSpriteStudio();
+			necks[i].headHideSpriteStudio();
 		}
 	}
 

@@ -103,10 +103,10 @@ public class Lucifer : GroundCharacter
 	public override void hideSpriteStudio()
 	{
 		base.hideSpriteStudio();
-		arrow1.hideSpriteStudio();
-		arrow2.hideSpriteStudio();
-		arrow3.hideSpriteStudio();
-		arrow4.hideSpriteStudio();		
+		arrow1.arrowHideSpriteStudio();
+		arrow2.arrowHideSpriteStudio();
+		arrow3.arrowHideSpriteStudio();
+		arrow4.arrowHideSpriteStudio();		
 	}
 
 	/*------ 初回処理 -------------------------------------------*/

@@ -61,7 +61,7 @@ public class Orthrus : GroundCharacter
 
 		int			 i;
 		for ( i = 0 ; i < this.heads.Length ; i++ ) {
-			this.heads[ i ].hideSpriteStudio();
+			this.heads[ i ].headHideSpriteStudio();
 		}
 	}
 

@@ -89,8 +89,8 @@ public class Phaia : GroundCharacter
 	{
 		base.hideSpriteStudio();
 
-		boa.hideSpriteStudio();
-		soul.hideSpriteStudio();
+		boa.boaHideSpriteStudio();
+		soul.soulHideSpriteStudio();
 	}
 
 

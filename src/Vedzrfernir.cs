@@ -770,7 +770,7 @@ public class Vedzrfernir : GroundCharacter {
 	}
 	public override void hideSpriteStudio() {
 		base.hideSpriteStudio();
-		vedrMain.hideSpriteStudio();
+		vedrMain.mainHideSpriteStudio();
 	}
 	
 	public override void Final(){

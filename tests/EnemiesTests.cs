@@ -229,6 +229,17 @@ public class EnemiesTests : GameTest
         Assert.True(asp.transform.position.x < 250, "x " + asp.transform.position.x);
     }
 
+    // Rule (hidden from view): hiding Lucifer's sprites, as leaving its room does, hides its four arrows with its body.
+    [Fact]
+    public void HidingLuciferHidesItsArrowsToo()
+    {
+        NewGame();
+        Lucifer luc = GameHost.Place("Lucifer", new Vector3(40, 130, 0)).GetComponent<Lucifer>();
+        Frames(30);
+        luc.hideSpriteStudio();
+        Assert.All(luc.GetComponentsInChildren<Script_SpriteStudio_PartsRoot>(true), r => Assert.True(r.FlagHideForce, r.name));
+    }
+
     // What one class did in its run: whether its state machine ran and whether it took part in hit detection.
     public class Run
     {
