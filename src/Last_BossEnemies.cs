@@ -550,7 +550,6 @@ public class Boss1MouthFire : AbstractBoss1Mouth
                 if (mainSS.AnimeEndFlag)
                 {
                     mainSS.setAnime(attackId, 1, 0, Speed);
-                    rapidCnt = 0;
                     attackSta++;
                     StraitEnemyBullet component = Object.Instantiate(fireBulletPrefab, shotJoint.transform.position, Quaternion.identity).GetComponent<StraitEnemyBullet>();
                     // Gravity is set before initTask.
@@ -617,6 +616,7 @@ public class Boss1MouthFire : AbstractBoss1Mouth
     public override void attackEnd()
     {
         attackSta = 0;
+        rapidCnt = 0;
     }
 }
 

@@ -86,4 +86,25 @@ public class LastBossTests : GameTest
         for (n = 0; n < 400 && SceneManager.GetActiveScene().name != "field01"; n++) Host.Frame();
         Assert.Equal("field01", SceneManager.GetActiveScene().name);
     }
+
+    // Rule (the first form's fire mouth): reset as its tentacle floor rises and facing up, the mouth fires one shot per
+    // shot interval up to its limit (baseMaxShots 3), then holds its fire until it turns away.
+    [Fact]
+    public void TheFireMouthHoldsItsFireAfterThreeShots()
+    {
+        GameHost.Boot();
+        GameHost.Run(new[] { "600", "Z", "300" });
+        Boss1MouthFire mouth = GameHost.Place("Boss1MouthFire", new Vector3(40, 130, 0)).GetComponent<Boss1MouthFire>();
+        Host.Frame();
+        mouth.mouthReset();
+        mouth.transform.rotation = Quaternion.AngleAxis(90f, Vector3.forward);
+        Script_SpriteStudio_PartsRoot root = mouth.GetComponentInChildren<Script_SpriteStudio_PartsRoot>();
+        int shots = 0;
+        for (int f = 0, was = root.AnimationNo; f < 900; f++, was = root.AnimationNo)
+        {
+            Host.Frame();
+            if (root.AnimationNo == 0 && was != 0) shots++;                   // "1attack" starts: a fireball is out
+        }
+        Assert.Equal(3, shots);
+    }
 }
