@@ -56,6 +56,7 @@ public class EchidnaLaser : L2MobTask.GroundCharacter
 		
 		mainSS = SSContainers[ 0 ];
 		mainSS.initSSData();
+		deadId = mainSS.getAnimeIndexNo( "deadL" );
 		mainSS.setColorBlendMode( L2MobTask.SpriteStudioContainer.COLOR_BLEND_MODE.ADD );
 		mainSS.setColor( 1.0f, 0, 0, 0 );
 		mainSS.setAnimeActive( false );

@@ -240,6 +240,25 @@ public class EnemiesTests : GameTest
         Assert.All(luc.GetComponentsInChildren<Script_SpriteStudio_PartsRoot>(true), r => Assert.True(r.FlagHideForce, r.name));
     }
 
+    // Rule (laser hit object's death): at 0 HP the laser plays its dead animation by name ("deadL"/"deadR"), wherever its
+    // animation set holds it (here after two others).
+    [Fact]
+    public void ALaserHitObjectAtZeroHpPlaysItsDeadAnimation()
+    {
+        NewGame();
+        EchidnaLaser laser = GameHost.Place("EchidnaLaser", new Vector3(40, 130, 0)).GetComponent<EchidnaLaser>();
+        Script_SpriteStudio_PartsRoot parts = laser.AnimeData[0].GetComponent<Script_SpriteStudio_PartsRoot>();
+        Script_SpriteStudio_PartsRoot.InformationPlay[] before = parts.ListInformationPlay;
+        parts.ListInformationPlay = new[] { "shot", "hold", "deadL", "deadR" }
+            .Select(n => new Script_SpriteStudio_PartsRoot.InformationPlay { Name = n, FrameEnd = 19 }).ToArray();
+        Host.Frame();
+        parts.ListInformationPlay = before;
+        typeof(GroundCharacter).GetField("nowHp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(laser, 0);
+        Frames(2);
+        Script_SpriteStudio_PartsRoot root = laser.GetComponentInChildren<Script_SpriteStudio_PartsRoot>(true);
+        Assert.StartsWith("dead", root.ListInformationPlay[root.AnimationNo].Name);
+    }
+
     // What one class did in its run: whether its state machine ran and whether it took part in hit detection.
     public class Run
     {
