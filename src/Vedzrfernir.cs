@@ -766,7 +766,7 @@ public class Vedzrfernir : GroundCharacter {
 	
 	public override void stopTask(bool stop) {
 		base.stopTask(stop);
-		vedrMain.stopTask(stop);
+		vedrMain.mainStopTask(stop);
 	}
 	public override void hideSpriteStudio() {
 		base.hideSpriteStudio();

@@ -259,6 +259,17 @@ public class EnemiesTests : GameTest
         Assert.StartsWith("dead", root.ListInformationPlay[root.AnimationNo].Name);
     }
 
+    // Rule (pause): pausing Vedzrfernir pauses its core with its body.
+    [Fact]
+    public void PausingVedzrfernirPausesItsCoreToo()
+    {
+        NewGame();
+        Vedzrfernir ved = GameHost.Place("Vedzrfernir", new Vector3(40, 130, 0)).GetComponent<Vedzrfernir>();
+        Frames(30);
+        ved.stopTask(true);
+        Assert.True((ved.vedrMain._EventActiveFlag & 4) != 0);
+    }
+
     // What one class did in its run: whether its state machine ran and whether it took part in hit detection.
     public class Run
     {
