@@ -314,11 +314,9 @@ public class AngraMainyu : GroundCharacter {
 				if(_flag) {
 					// count picks the attack: 0 rod, 1 otama, 2 tongue bullets.
 					switch(getRandom(10)) {
-					// Note count 0 fires setRod and count 1 setOtama, so this branch checks
-					// numOtamas but fires rods, and the next checks numRods but fires otamas.
 					case 1:	case 2:	case 3:	case 5:
 						if(numOtamas<5) {
-							count=0;
+							count=1;
 						}
 						else {
 							count=2;
@@ -328,7 +326,7 @@ public class AngraMainyu : GroundCharacter {
 					
 					case 0:	case 7:	case 8:	case 9:
 						if(numRods<3) {
-							count=1;
+							count=0;
 						}
 						else {
 							count=2;

@@ -120,4 +120,19 @@ public class FieldBossesTests : GameTest
         Assert.True(landed);                                                       // came back down onto the floor
         Assert.True(bottom > 95f, "bottom " + bottom);                            // and never sank through it
     }
+
+    // Angra Mainyu's attack caps: with three rods out (its rod cap), its attacks throw otamas or tongue bullets but no
+    // fourth rod.
+    [Fact]
+    public void AngraMainyuWithThreeRodsOutThrowsNoMoreRods()
+    {
+        NewGame();
+        GameHost.Run(new[] { "Right:38", "place=AngraMainyu@150,240", "5" });   // on the ledge, the player below it
+        AngraMainyu boss = Object.FindObjectOfType<AngraMainyu>();
+        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        typeof(AngraMainyu).GetField("numRods", flags).SetValue(boss, 3);
+        Frames(1500);
+        Assert.Equal(3, typeof(AngraMainyu).GetField("numRods", flags).GetValue(boss));
+        Assert.NotEqual(0, typeof(AngraMainyu).GetField("numOtamas", flags).GetValue(boss));
+    }
 }
