@@ -48,10 +48,10 @@ public class Boss3Saw : GroundCharacter {
 		case MoveCharacterBase.ObjectDirection.LEFT:
 			// Launch angle is the base angle plus a random 2.5-degree step from -12.5 to +10; 45
 			// degrees points up-right and 135 up-left.
-			moveRad = (45 + (MoveCharacterBase.getRandom(10)-5) * 2.5f) * L2Global.DegToRad;
+			moveRad = (135 + (MoveCharacterBase.getRandom(10)-5) * 2.5f) * L2Global.DegToRad;
 			break;
 		case MoveCharacterBase.ObjectDirection.RIGHT:
-			moveRad = (135 + (MoveCharacterBase.getRandom(10)-5) * 2.5f) * L2Global.DegToRad;
+			moveRad = (45 + (MoveCharacterBase.getRandom(10)-5) * 2.5f) * L2Global.DegToRad;
 			break;
 		}
 

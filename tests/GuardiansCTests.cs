@@ -111,4 +111,20 @@ public class GuardiansCTests : GameTest
         for (int f = 0; f < 60 && SceneManager.GetActiveScene().name != "field01"; f++) Host.Frame();
         Assert.Equal("field01", SceneManager.GetActiveScene().name);
     }
+
+    // The last boss's saw (Boss3Saw), thrown as LastBoss3 throws it (with no shadow task: a thrown saw is not woken by
+    // a view): set up facing left, it leaps up and to the left.
+    [Fact]
+    public void ASawThrownToTheLeftLeapsToTheLeft()
+    {
+        GameHost.Boot();
+        GameHost.Run(new[] { "600", "Z", "300" });
+        Boss3Saw saw = Object.Instantiate(Resources.Load<GameObject>("Enemies/Boss3Saw"), new Vector3(100, 150, 0), Quaternion.identity).GetComponent<Boss3Saw>();
+        saw.shdowtask = null;
+        saw.initTask();
+        saw.setSawParameter(MoveCharacterBase.ObjectDirection.LEFT, 4, 1.0f, false);
+        for (int f = 0; f < 10; f++) Host.Frame();
+        Assert.True(saw.transform.position.x < 95f, "x " + saw.transform.position.x);
+        Assert.True(saw.transform.position.y > 155f, "y " + saw.transform.position.y);
+    }
 }
