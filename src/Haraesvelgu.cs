@@ -218,7 +218,7 @@ public class Haraesvelgu : L2MobTask.GroundCharacter
                 targetPos.x = myView.LimitRight - width * 0.5f;
                 if (MoveDirection != dir)
                 {
-                    mainSS.setAnime(turnId, 1, 0, Speed);
+                    mainSS.setAnime(turnId + 1, 1, 0, Speed);
                     turnCheck = true;
                 }
                 break;
@@ -226,7 +226,7 @@ public class Haraesvelgu : L2MobTask.GroundCharacter
                 targetPos.x = myView.LimitLeft + width * 0.5f;
                 if (MoveDirection != dir)
                 {
-                    mainSS.setAnime(turnId + 1, 1, 0, Speed);
+                    mainSS.setAnime(turnId, 1, 0, Speed);
                     turnCheck = true;
                 }
                 break;

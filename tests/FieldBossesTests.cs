@@ -135,4 +135,19 @@ public class FieldBossesTests : GameTest
         Assert.Equal(3, typeof(AngraMainyu).GetField("numRods", flags).GetValue(boss));
         Assert.NotEqual(0, typeof(AngraMainyu).GetField("numOtamas", flags).GetValue(boss));
     }
+
+    // Haraesvelgu's fireball attack chosen while it faces away from its side (facing left, to face right): it turns
+    // with the turn from the left ("turnL"), as its other turns do.
+    [Fact]
+    public void HaraesvelguFacingLeftTurnsFromTheLeftForItsBallAttack()
+    {
+        NewGame();
+        GameHost.Run(new[] { "place=Haraesvelgu@100,200", "1" });
+        Haraesvelgu boss = Object.FindObjectOfType<Haraesvelgu>();
+        Script_SpriteStudio_PartsRoot root = boss.GetComponentInChildren<Script_SpriteStudio_PartsRoot>();
+        Assert.Equal(MoveCharacterBase.ObjectDirection.LEFT, boss.MoveDirection);
+        typeof(Haraesvelgu).GetMethod("startBallAttack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(boss, new object[] { MoveCharacterBase.ObjectDirection.RIGHT });
+        Assert.Equal("turnL", root.ListInformationPlay[root.AnimationNo].Name);
+    }
 }
