@@ -125,18 +125,18 @@ public class CabAndZip : GroundCharacter {
 				attackModeAction();
 			} else {
 				if(MoveDirection == ObjectDirection.LEFT) {
-					if((collHitFlag & (1 << 3)) != 0){
+					if((collHitFlag & (1 << 2)) != 0){
 						startAttack();
-					} else if(checkLeftFloorEdge(ref actionPosition, out landHeight)){
+					} else if(checkRightFloorEdge(ref actionPosition, out landHeight)){
 						// At a floor edge the x offset from the edge check is added before the
 						// throw starts.
 						actionPosition.x += landHeight;
 						startAttack();
 					}
 				} else {
-					if((collHitFlag & (1 << 2)) != 0){
+					if((collHitFlag & (1 << 3)) != 0){
 						startAttack();
-					} else if(checkRightFloorEdge(ref actionPosition, out landHeight)){
+					} else if(checkLeftFloorEdge(ref actionPosition, out landHeight)){
 						actionPosition.x += landHeight;
 						startAttack();
 					}

@@ -150,4 +150,20 @@ public class FieldBossesTests : GameTest
             .Invoke(boss, new object[] { MoveCharacterBase.ObjectDirection.RIGHT });
         Assert.Equal("turnL", root.ListInformationPlay[root.AnimationNo].Name);
     }
+
+    // Cab and Zip facing left backs away to the right from the player in front of it; a wall behind it (on the right)
+    // stops the back-off and it throws its rock (state 4).
+    [Fact]
+    public void CabAndZipBackingIntoAWallBehindItThrows()
+    {
+        NewGame();
+        GameObject wall = new GameObject("Wall");
+        wall.transform.position = new Vector3(60, 140, 0);
+        wall.AddComponent<BoxCollider>().size = new Vector3(20, 80, 40);
+        GameHost.Run(new[] { "place=CabAndZip@30,100" });
+        CabAndZip boss = Object.FindObjectOfType<CabAndZip>();
+        for (int f = 0; f < 300 && GameHost.EnemyState(boss) != 4; f++) Host.Frame();
+        Assert.Equal(4, GameHost.EnemyState(boss));
+        Assert.Equal(MoveCharacterBase.ObjectDirection.LEFT, boss.MoveDirection);
+    }
 }
