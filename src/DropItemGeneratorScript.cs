@@ -66,6 +66,10 @@ public class DropItemGeneratorScript : MonoBehaviour {
                 if (sys.isSubWeapon(L2Hit.SUBWEAPON.SUB_DAICHI) == false) return false;
                 prefab = yariBltPrefab;
                 break;
+            case SubBltType.GRENADE:
+                if (sys.isSubWeapon(L2Hit.SUBWEAPON.SUB_BOM) == false) return false;
+                prefab = grenadeBltPrefab;
+                break;
             case SubBltType.GUN:
                 if (sys.isSubWeapon(L2Hit.SUBWEAPON.SUB_GUN) == false) return false;
                 prefab = gunBltPrefab;

@@ -125,6 +125,16 @@ public class FieldPickupsTests : GameTest
         GameHost.Run(new[] { "place=Rest/MonsterChip@40,100", "Left:30", "5" });
         Assert.DoesNotContain("You found something.", GameHost.Report());
     }
+
+    // Rule: to a player holding the bomb, a grenade drop drops its bomb ammo pickup, as the other sub weapons' drops do.
+    [Fact]
+    public void AGrenadeDropDropsBombAmmo()
+    {
+        NewGame("item=Bomb", "2");
+        Vector3 pos = new Vector3(40, 100, 0);
+        Assert.True(sys.getL2SystemCore().dropItemGenerator.dropSubWeapon(DropItemGeneratorScript.SubBltType.GRENADE, ref pos, 5));
+        Assert.Equal("Bomb-b", Object.FindObjectOfType<DropItemScript>().itemLabel);
+    }
 }
 
 public class GameOverContinueTests : GameTest
