@@ -336,4 +336,14 @@ public class SaveTests : GameTest
         Assert.Equal(0, sys.readSystem2Data(10)); // no cloth key held
         for (int i = 0; i < 6; i++) Assert.Equal(0, sys.readSystem2Data((int)SystemData2.Getclothkey0 + i));
     }
+
+    // Rule: a holy tablet's flag set through the status is written under the tablet's name to the system sheet.
+    [Fact]
+    public void ATabletFlagSetThroughTheStatusIsWrittenUnderItsName()
+    {
+        L2System sys = BootToTitle();
+        sys.getPlayerST().setSekihiFlag("HollyA3", true);
+        Assert.Equal(1, Flag(sys, "00system", "HollyA3"));
+        Assert.True(sys.getPlayerST().isSekihiFlag("HollyA3"));
+    }
 }

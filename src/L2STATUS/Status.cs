@@ -1162,7 +1162,7 @@ namespace L2STATUS
 			}while(true);
 			return now_item;
 		}
-		public void setSekihiFlag(bool flag)
+		public void setSekihiFlag(string name, bool flag)
         {
             short num = 0;
             if(flag == true){num = 1;}
