@@ -104,6 +104,7 @@ public class EventCameraModeChangeScript : L2Task.L2TaskSystemBase {
             return false;
         }
         currentAct = cameraParameters[actId];
+        evSkipFlg = currentAct.eventSkipFlags.Length > 0;
         if (actId > 0) {
             Debug.Log("Event Camera ["+name+"] / Section " + actId + " /frame count =" + sectionFrame);
         }
@@ -394,8 +395,8 @@ public class EventCameraModeChangeScript : L2Task.L2TaskSystemBase {
                 sysCore.ScrollSystem.resetCameraZPosition();
                 return false; 
         }
-        // evSkipFlg is never set in the shown code, so the skip check only runs if that field is
-        // set to true.
+        // evSkipFlg is set when the section has skip flags, so a section without them is never
+        // skipped.
         if (evSkipFlg && sys.checkStartFlag(currentAct.eventSkipFlags)) {
             return false;
         }

@@ -448,6 +448,19 @@ public class FlagObjectsTests : GameTest
         Assert.True(maxStep <= 6.01f, "step " + maxStep);
     }
 
+    // Rule: a section's skip flags coming on cut it short: the camera stops where it is and the section's end flags
+    // (ev75) are not written.
+    [Fact]
+    public void AnEventCameraSectionIsSkippedOnItsSkipFlags()
+    {
+        Field("place=FlagObjects/EventCameraModeChangeScript@0,100", "2");
+        Object.FindObjectOfType<EventCameraModeChangeScript>().cameraParameters[0].eventSkipFlags = new[] { new L2Flag.L2FlagBoxParent {
+            BOX = new[] { new L2Flag.L2FlagBox { seet_no1 = 3, flag_no1 = 79, seet_no2 = -1, flag_no2 = 1 } } } };
+        GameHost.Run(new[] { "item=Lamp", "20", "flag=03event/ev79=1", "60" });
+        Assert.DoesNotContain("camera x 300", GameHost.Report());
+        Assert.Equal(0, Flag(3, 75));
+    }
+
     // Job: on an armed spindle switch (Lamp held) the player presses down with a weight in hand: with none nothing
     // happens; with one the player sets it (state WEIGHT, one weight spent), the switch goes down showing the weight,
     // sets its action flags (ev78) and hides it; a second (recoverySec 1) later its recovery flags (ev79) are set and,
