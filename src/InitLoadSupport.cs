@@ -61,6 +61,7 @@ public class InitLOadSupport
 			setQuality(ather_data[17], true);
 			Music_Volume = ather_data[13];
 		}else{
+			ather_data = new byte[100];
 			setL2Resolution(L2RESOLUTION.res960x540);
 			setQuality(0, true);
 			Music_Volume = 100;

@@ -22,4 +22,18 @@ public class StartTests : GameTest
                                          "TextBook: Book", "TextExit: Exit", "TextSystem: System" })
             Assert.Contains("text " + item, report);
     }
+
+    // Rule: a settings file (system2) whose tag is not the game's is not read at the loader: the resolution it applies
+    // after its wait is the default one (full screen), not one taken from a byte of the foreign file.
+    [Fact]
+    public void ASettingsFileWithAForeignTagLeavesTheDefaultResolution()
+    {
+        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "System"));
+        byte[] file = new byte[136];
+        file[16] = 1; // the windowed resolution, were the bytes taken as settings
+        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "System", "system2.dat"), file);
+        new GameObject("Music").AddComponent<AudioSource>();
+        new InitLOadSupport(out int wait, out bool stop).setLoadL2Resolution();
+        Assert.True(Screen.fullScreen);
+    }
 }
