@@ -270,6 +270,23 @@ public class SaveTests : GameTest
         Assert.Equal(0, Sys.readSystem2Data(13)); // the BGM volume of the refused file is lost
     }
 
+    // Error path: a system2 file whose tag is not the code's (here plain text) is refused at the start as unknown (err11),
+    // then errC10; its bytes are not taken as options and the start reaches the title.
+    [Fact]
+    public void ASystemFileWithAForeignTagIsRefusedAndTheStartGoesOn()
+    {
+        BootToTitle();
+        File.WriteAllText(Path.Combine(Data, "System", "system2.dat"), new string('x', 136));
+
+        GameHost.Boot();
+        Assert.True(StepUntilShown("Error err11.", 300));
+        GameHost.Run(new[] { "Z" });
+        Assert.True(StepUntilShown("Error errC10.", 30));
+        GameHost.Run(new[] { "600" });
+        Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(0, Sys.readSystem2Data(13));
+    }
+
     // Error path: a config file that is not the code's XML (here cut short) is refused at the next start with the
     // code's broken-config question (errC2); the start goes on and reaches the title.
     [Fact]

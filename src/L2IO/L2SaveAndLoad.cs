@@ -257,6 +257,8 @@ namespace L2IO
 			this.ather_data = new byte[100];
 			if(!(getSystemFile(this.system2data_name, ref this.ather_data, out err)))
 			{
+				// A file whose mark does not match (err unknown) leaves its raw bytes here.
+				if(err == L2IOERR.unknown) this.ather_data = new byte[100];
 				drawErrorCode(err);
 			}
 		}
